@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.ServiceModel;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Domain.Seedwork.CrossCuttingContracts;
+using Application.Seedwork.DataAnnotationsValidation;
+using Application.MainBoundedContext.DTO;
+using Application.MainBoundedContext.DTO.ApplicationModule;
+using Application.MainBoundedContext.DTO.SharedModule;
+using Application.MainBoundedContext.DTO.PersonsModule;
+using Application.MainBoundedContext.DTO.AccountsModule;
+using Application.MainBoundedContext.DTO.CompaniesModule;
+using Application.MainBoundedContext.DTO.SignerModule;
+using Application.MainBoundedContext.DTO.CustomerService;
+using Application.MainBoundedContext.DTO.OperationsModule;
+
+namespace Application.MainBoundedContext.AccountsModule.Services
+{
+    /// <summary>
+    /// Contract for recording and looking up collections paid from mobile wallets into customer
+    /// accounts. Every operation takes a ServiceHeader.
+    /// </summary>
+    public interface IMobileToBankCollectionAppService
+    {
+
+        MobileToBankCollectionDTO AddNewMobileToBankCollection(MobileToBankCollectionDTO mobileToBankCollectionDTO, ServiceHeader serviceHeader);
+
+        bool UpdateMobileToBankCollection(MobileToBankCollectionDTO mobileToBankCollectionDTO, ServiceHeader serviceHeader);
+
+        /// <summary>
+        /// A single collection is looked up by an int code rather than by a Guid.
+        /// </summary>
+        MobileToBankCollectionDTO FindMobileToBankCollection(int code, ServiceHeader serviceHeader);
+
+        List<MobileToBankCollectionDTO> FindMobileToBankCollectionsByCustomerAccountId(Guid customerAccountId, ServiceHeader serviceHeader);
+
+        /// <summary>
+        /// Paged search. The filter is passed as a plain int, and pageIndex with pageSize pick the
+        /// page returned.
+        /// </summary>
+        PageCollectionInfo<MobileToBankCollectionDTO> FindMobileToBankCollections(string text, int mobileToBankCollectionFilter, int pageIndex, int pageSize, ServiceHeader serviceHeader);
+    }
+}

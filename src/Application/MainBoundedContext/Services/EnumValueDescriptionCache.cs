@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace Application.MainBoundedContext.Services
+{
+    internal static class EnumValueDescriptionCache
+    {
+        /// <summary>
+        /// One entry per enum type, filled on first request and reused afterwards.
+        /// </summary>
+        private static readonly IDictionary<Type, Tuple<int[], string[]>> _cache = new Dictionary<Type, Tuple<int[], string[]>>();
+
+        public static Tuple<int[], string[]> GetValues(Type type)
+        {
+            if (!type.IsEnum)
+            {
+                throw new ArgumentException("Type '" + type.Name + "' is not an enum");
+            }
+
+            Tuple<int[], string[]> valuesAndDescriptions;
+
+            if (!_cache.TryGetValue(type, out valuesAndDescriptions))
+            {
+                // IsLiteral keeps only the declared constants and drops the enum's instance value
+                // field.
+                var fields = type.GetFields().Where(f => f.IsLiteral).ToArray();
+
+                var values = fields.Select(f => (int)f.GetValue(null)).ToArray();
+
+                // Only members carrying a DescriptionAttribute add an entry here.
+                var descriptions = fields.Select(f => f.GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault()).OfType<DescriptionAttribute>().ToArray().Select(a => a.Description).ToArray();
+
+                _cache[type] = valuesAndDescriptions = new Tuple<int[], string[]>(values, descriptions);
+            }
+
+            return valuesAndDescriptions;
+        }
+    }
+}

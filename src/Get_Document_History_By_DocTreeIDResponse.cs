@@ -1,0 +1,20 @@
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+[System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_History_By_DocTreeIDResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+public partial class Get_Document_History_By_DocTreeIDResponse {
+    
+    [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+    [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
+    public Document_History[] Get_Document_History_By_DocTreeIDResult;
+    
+    [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+    public string prefError;
+    
+    public Get_Document_History_By_DocTreeIDResponse() {
+    }
+    
+    public Get_Document_History_By_DocTreeIDResponse(Document_History[] Get_Document_History_By_DocTreeIDResult, string prefError) {
+        this.Get_Document_History_By_DocTreeIDResult = Get_Document_History_By_DocTreeIDResult;
+        this.prefError = prefError;
+    }
+}

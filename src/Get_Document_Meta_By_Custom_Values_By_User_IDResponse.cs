@@ -1,0 +1,19 @@
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+[System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Meta_By_Custom_Values_By_User_IDResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+public partial class Get_Document_Meta_By_Custom_Values_By_User_IDResponse {
+    
+    [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+    public string[] Get_Document_Meta_By_Custom_Values_By_User_IDResult;
+    
+    [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+    public string perr_msg;
+    
+    public Get_Document_Meta_By_Custom_Values_By_User_IDResponse() {
+    }
+    
+    public Get_Document_Meta_By_Custom_Values_By_User_IDResponse(string[] Get_Document_Meta_By_Custom_Values_By_User_IDResult, string perr_msg) {
+        this.Get_Document_Meta_By_Custom_Values_By_User_IDResult = Get_Document_Meta_By_Custom_Values_By_User_IDResult;
+        this.perr_msg = perr_msg;
+    }
+}
