@@ -1,0 +1,334 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using Application.MainBoundedContext.DTO.Extensions;
+using Dapper;
+using Domain.Seedwork;
+using Domain.Seedwork.Specification;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Infrastructure.Data.MainBoundedContext.UnitOfWork;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage;
+using Valrezo.EntityFramework;
+
+namespace Infrastructure.Data.MainBoundedContext.Repositories
+{
+    /// <summary>
+    /// Repository of one aggregate over the ambient DbContextScope's context. Specifications run in the database;
+    /// the references that callers read are loaded with what is returned; raw SQL runs through Dapper on the
+    /// context's connection and transaction.
+    /// </summary>
+    public class Repository<TEntity> : IRepository<TEntity> where TEntity : Entity
+    {
+        private const int ReferenceDepth = 3;
+
+        private static readonly string[] _unmergedProperties = { nameof(Entity.Id), nameof(Entity.SequentialId), nameof(Entity.CreatedBy), nameof(Entity.CreatedDate) };
+
+        private static readonly Random _random = new Random();
+
+        private DbContext Context
+        {
+            get
+            {
+                var context = DbContextScope.AmbientDbContext;
+                if (context == null)
+                    throw new InvalidOperationException("No DbContextScope is open: open one with IDbContextScopeFactory before using a repository.");
+
+                return context;
+            }
+        }
+
+        private IQueryable<TEntity> Query(ISpecification<TEntity> specification, Expression<Func<TEntity, object>>[] includes)
+        {
+            IQueryable<TEntity> query = Context.Set<TEntity>();
+
+            if (includes != null)
+                query = includes.Aggregate(query, (current, include) => current.Include(include));
+
+            return specification == null ? query : query.Where(specification.SatisfiedBy());
+        }
+
+        private static IQueryable<TEntity> Ordered(IQueryable<TEntity> query, List<string> sequentialOrders, bool orderByDirection)
+        {
+            var ordered = false;
+
+            foreach (var propertyPath in sequentialOrders ?? new List<string>())
+            {
+                var parameter = Expression.Parameter(typeof(TEntity), "x");
+                var body = propertyPath.Split('.').Aggregate((Expression)parameter, Expression.PropertyOrField);
+                var keySelector = Expression.Lambda(body, parameter);
+
+                var method = ordered
+                    ? (orderByDirection ? "ThenBy" : "ThenByDescending")
+                    : (orderByDirection ? "OrderBy" : "OrderByDescending");
+
+                query = (IQueryable<TEntity>)typeof(Queryable).GetMethods()
+                    .Single(m => m.Name == method && m.GetParameters().Length == 2)
+                    .MakeGenericMethod(typeof(TEntity), body.Type)
+                    .Invoke(null, new object[] { query, keySelector });
+
+                ordered = true;
+            }
+
+            return ordered ? query : query.OrderBy(x => x.SequentialId);
+        }
+
+        private TEntity Loaded(TEntity entity, bool withCollections)
+        {
+            LoadNavigations(entity, 0, withCollections, new HashSet<object>());
+
+            return entity;
+        }
+
+        private List<TEntity> Loaded(List<TEntity> entities)
+        {
+            var visited = new HashSet<object>();
+
+            entities.ForEach(entity => LoadNavigations(entity, 0, false, visited));
+
+            return entities;
+        }
+
+        private void LoadNavigations(object entity, int depth, bool withCollections, HashSet<object> visited)
+        {
+            if (entity == null || depth >= ReferenceDepth || !visited.Add(entity))
+                return;
+
+            var entry = Context.Entry(entity);
+
+            foreach (var reference in entry.References)
+            {
+                if (reference.Metadata.GetTargetType().IsOwned())
+                    continue;
+
+                if (!reference.IsLoaded)
+                    reference.Load();
+
+                LoadNavigations(reference.CurrentValue, depth + 1, false, visited);
+            }
+
+            if (withCollections)
+                foreach (var collection in entry.Collections.Where(c => !c.IsLoaded))
+                    collection.Load();
+        }
+
+        private static PageCollectionInfo<TProjection> Projected<TProjection>(PageCollectionInfo<TEntity> page) where TProjection : class, new()
+        {
+            return new PageCollectionInfo<TProjection> { PageCollection = page.PageCollection.ProjectedAsCollection<TProjection>(), ItemsCount = page.ItemsCount };
+        }
+
+        public void Add(TEntity item, ServiceHeader serviceHeader)
+        {
+            if (item == null)
+                throw new ArgumentNullException("item");
+
+            item.GenerateNewIdentity();
+            item.CreatedBy = serviceHeader == null ? null : serviceHeader.ApplicationUserName;
+            item.CreatedDate = DateTime.Now;
+
+            Context.Set<TEntity>().Add(item);
+        }
+
+        public void Remove(TEntity item, ServiceHeader serviceHeader)
+        {
+            if (item == null)
+                throw new ArgumentNullException("item");
+
+            Context.Set<TEntity>().Remove(item);
+        }
+
+        public void Merge(TEntity persisted, TEntity current, ServiceHeader serviceHeader)
+        {
+            if (persisted == null || current == null)
+                return;
+
+            var persistedEntry = Context.Entry(persisted);
+
+            foreach (var property in persistedEntry.Metadata.GetProperties().Where(p => p.PropertyInfo != null && !_unmergedProperties.Contains(p.Name)))
+                persistedEntry.Property(property.Name).CurrentValue = property.PropertyInfo.GetValue(current);
+
+            foreach (var reference in persistedEntry.References.Where(r => r.Metadata.GetTargetType().IsOwned()))
+            {
+                var currentValue = reference.Metadata.PropertyInfo.GetValue(current);
+
+                if (reference.CurrentValue != null && currentValue != null)
+                    reference.TargetEntry.CurrentValues.SetValues(currentValue);
+                else
+                    reference.CurrentValue = currentValue;
+            }
+        }
+
+        public TEntity Get(Guid id, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            return Loaded(Query(null, includes).FirstOrDefault(x => x.Id == id), true);
+        }
+
+        public async Task<TEntity> GetAsync(Guid id, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            return Loaded(await Query(null, includes).FirstOrDefaultAsync(x => x.Id == id), true);
+        }
+
+        public TProjection Get<TProjection>(Guid id, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        {
+            return Get(id, serviceHeader, includes).ProjectedAs<TProjection>();
+        }
+
+        public async Task<TProjection> GetAsync<TProjection>(Guid id, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        {
+            return (await GetAsync(id, serviceHeader, includes)).ProjectedAs<TProjection>();
+        }
+
+        public List<TEntity> GetAll(ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            return AllMatching(null, serviceHeader, includes);
+        }
+
+        public Task<List<TEntity>> GetAllAsync(ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            return AllMatchingAsync(null, serviceHeader, includes);
+        }
+
+        public List<TProjection> GetAll<TProjection>(ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        {
+            return GetAll(serviceHeader, includes).ProjectedAsCollection<TProjection>();
+        }
+
+        public async Task<List<TProjection>> GetAllAsync<TProjection>(ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        {
+            return (await GetAllAsync(serviceHeader, includes)).ProjectedAsCollection<TProjection>();
+        }
+
+        public List<TEntity> AllMatching(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            return Loaded(Query(specification, includes).OrderBy(x => x.SequentialId).ToList());
+        }
+
+        public async Task<List<TEntity>> AllMatchingAsync(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            return Loaded(await Query(specification, includes).OrderBy(x => x.SequentialId).ToListAsync());
+        }
+
+        public List<TProjection> AllMatching<TProjection>(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        {
+            return AllMatching(specification, serviceHeader, includes).ProjectedAsCollection<TProjection>();
+        }
+
+        public async Task<List<TProjection>> AllMatchingAsync<TProjection>(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        {
+            return (await AllMatchingAsync(specification, serviceHeader, includes)).ProjectedAsCollection<TProjection>();
+        }
+
+        public int AllMatchingCount(ISpecification<TEntity> specification, ServiceHeader serviceHeader)
+        {
+            return Query(specification, null).Count();
+        }
+
+        public Task<int> AllMatchingCountAsync(ISpecification<TEntity> specification, ServiceHeader serviceHeader)
+        {
+            return Query(specification, null).CountAsync();
+        }
+
+        public PageCollectionInfo<TEntity> AllMatchingPaged(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            var query = Query(specification, includes);
+
+            var page = Ordered(query, sequentialOrders, orderByDirection).Skip(Math.Max(pageIndex, 0) * pageSize).Take(pageSize).ToList();
+
+            return new PageCollectionInfo<TEntity> { PageCollection = Loaded(page), ItemsCount = query.Count() };
+        }
+
+        public async Task<PageCollectionInfo<TEntity>> AllMatchingPagedAsync(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            var query = Query(specification, includes);
+
+            var page = await Ordered(query, sequentialOrders, orderByDirection).Skip(Math.Max(pageIndex, 0) * pageSize).Take(pageSize).ToListAsync();
+
+            return new PageCollectionInfo<TEntity> { PageCollection = Loaded(page), ItemsCount = await query.CountAsync() };
+        }
+
+        public PageCollectionInfo<TProjection> AllMatchingPaged<TProjection>(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        {
+            return Projected<TProjection>(AllMatchingPaged(specification, pageIndex, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes));
+        }
+
+        public async Task<PageCollectionInfo<TProjection>> AllMatchingPagedAsync<TProjection>(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        {
+            return Projected<TProjection>(await AllMatchingPagedAsync(specification, pageIndex, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes));
+        }
+
+        /// <summary>
+        /// One page, picked at random, of the items that match: several workers taking batches side by side
+        /// seldom take the same one.
+        /// </summary>
+        public PageCollectionInfo<TEntity> AllMatchingRandom(ISpecification<TEntity> specification, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            return AllMatchingPaged(specification, RandomPageIndex(AllMatchingCount(specification, serviceHeader), pageSize), pageSize, sequentialOrders, orderByDirection, serviceHeader, includes);
+        }
+
+        public async Task<PageCollectionInfo<TEntity>> AllMatchingRandomAsync(ISpecification<TEntity> specification, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        {
+            var pageIndex = RandomPageIndex(await AllMatchingCountAsync(specification, serviceHeader), pageSize);
+
+            return await AllMatchingPagedAsync(specification, pageIndex, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes);
+        }
+
+        public PageCollectionInfo<TProjection> AllMatchingRandom<TProjection>(ISpecification<TEntity> specification, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        {
+            return Projected<TProjection>(AllMatchingRandom(specification, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes));
+        }
+
+        private static int RandomPageIndex(int itemsCount, int pageSize)
+        {
+            var pages = pageSize <= 0 ? 1 : (itemsCount + pageSize - 1) / pageSize;
+
+            lock (_random)
+                return pages <= 1 ? 0 : _random.Next(pages);
+        }
+
+        private CommandDefinition Command(string sql, object[] parameters)
+        {
+            var dynamicParameters = new DynamicParameters();
+
+            foreach (var parameter in parameters ?? new object[0])
+            {
+                var dbParameter = parameter as DbParameter;
+                if (dbParameter != null)
+                    dynamicParameters.Add(dbParameter.ParameterName.TrimStart('@'), dbParameter.Value == DBNull.Value ? null : dbParameter.Value);
+                else
+                    dynamicParameters.AddDynamicParams(parameter);
+            }
+
+            var transaction = Context.Database.CurrentTransaction;
+
+            return new CommandDefinition(sql, dynamicParameters, transaction == null ? null : transaction.GetDbTransaction());
+        }
+
+        public IEnumerable<T> DatabaseSqlQuery<T>(string sqlQuery, ServiceHeader serviceHeader, params object[] parameters)
+        {
+            return Context.Database.GetDbConnection().Query<T>(Command(sqlQuery, parameters)).ToList();
+        }
+
+        public async Task<IEnumerable<T>> DatabaseSqlQueryAsync<T>(string sqlQuery, ServiceHeader serviceHeader, params object[] parameters)
+        {
+            return (await Context.Database.GetDbConnection().QueryAsync<T>(Command(sqlQuery, parameters))).ToList();
+        }
+
+        public int DatabaseExecuteSqlCommand(string sqlCommand, ServiceHeader serviceHeader, params object[] parameters)
+        {
+            return Context.Database.GetDbConnection().Execute(Command(sqlCommand, parameters));
+        }
+
+        public Task<int> DatabaseExecuteSqlCommandAsync(string sqlCommand, ServiceHeader serviceHeader, params object[] parameters)
+        {
+            return Context.Database.GetDbConnection().ExecuteAsync(Command(sqlCommand, parameters));
+        }
+
+        public string Pluralize()
+        {
+            return Pluralizer.Pluralize(typeof(TEntity).Name);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using Domain.Seedwork;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Metadata;
+
+namespace Infrastructure.Data.MainBoundedContext.UnitOfWork
+{
+    /// <summary>
+    /// The EF Core context over PostgreSQL. Every entity of the domain is mapped by reflection (value objects as
+    /// owned types); tables are the table prefix plus the entity's plural name, and all names are lower case so
+    /// that hand-written SQL, which names them unquoted, finds them.
+    /// </summary>
+    public class MainBoundedContextUnitOfWork : DbContext
+    {
+        private readonly string _tablePrefix;
+
+        public MainBoundedContextUnitOfWork(DbContextOptions options, string tablePrefix)
+            : base(options)
+        {
+            _tablePrefix = tablePrefix ?? string.Empty;
+        }
+
+        protected override void OnModelCreating(ModelBuilder modelBuilder)
+        {
+            var domainTypes = typeof(Entity).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters).ToList();
+
+            foreach (var valueObjectType in domainTypes.Where(IsValueObject))
+                modelBuilder.Owned(valueObjectType);
+
+            foreach (var entityType in domainTypes.Where(t => typeof(Entity).IsAssignableFrom(t)))
+                modelBuilder.Entity(entityType);
+
+            foreach (var entityType in modelBuilder.Model.GetEntityTypes().ToList())
+            {
+                if (!entityType.IsOwned() && entityType.BaseType == null)
+                {
+                    entityType.SetTableName((_tablePrefix + Pluralizer.Pluralize(entityType.ClrType.Name)).ToLowerInvariant());
+
+                    var sequentialId = modelBuilder.Entity(entityType.ClrType).Property(nameof(Entity.SequentialId));
+                    sequentialId.UseIdentityByDefaultColumn();
+                    sequentialId.Metadata.SetAfterSaveBehavior(PropertySaveBehavior.Ignore);
+                }
+
+                foreach (var property in entityType.GetDeclaredProperties())
+                    property.SetColumnName(property.GetColumnName().ToLowerInvariant());
+            }
+        }
+
+        private static bool IsValueObject(Type type)
+        {
+            for (var baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
+                if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(ValueObject<>))
+                    return true;
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using Autofac;
+using Host;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The program as the host builds it, over a test database made anew once per run.
+    /// </summary>
+    public sealed class Fixture
+    {
+        private static readonly Lazy<IContainer> _container = new Lazy<IContainer>(() =>
+        {
+            Composition.EnsureDatabase(Composition.ConnectionString, true);
+
+            return Composition.BuildContainer(Composition.ConnectionString);
+        });
+
+        public static IContainer Container
+        {
+            get { return _container.Value; }
+        }
+
+        public static ServiceHeader ServiceHeader
+        {
+            get { return Composition.DefaultServiceHeader; }
+        }
+
+        public static T Resolve<T>()
+        {
+            return Container.Resolve<T>();
+        }
+
+        public static object Execute(string command)
+        {
+            return Program.Execute(Container, command);
+        }
+    }
+}
