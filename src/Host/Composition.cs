@@ -71,10 +71,6 @@ namespace Host
         {
             var builder = new ContainerBuilder();
 
-            builder.Register(c => new DbContextScopeFactory(() => CreateDbContext(connectionString))).As<IDbContextScopeFactory>().SingleInstance();
-            builder.RegisterGeneric(typeof(Repository<>)).As(typeof(IRepository<>)).SingleInstance();
-            builder.RegisterInstance(new CachingService()).As<IAppCache>();
-
             var assembly = typeof(Entity).Assembly;
 
             var services = assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && !t.IsNested
@@ -82,6 +78,10 @@ namespace Host
                 && t.GetInterfaces().Any(i => i.Assembly == assembly));
 
             builder.RegisterTypes(services.ToArray()).AsImplementedInterfaces().SingleInstance();
+
+            builder.Register(c => new DbContextScopeFactory(() => CreateDbContext(connectionString))).As<IDbContextScopeFactory>().SingleInstance();
+            builder.RegisterGeneric(typeof(Repository<>)).As(typeof(IRepository<>)).SingleInstance();
+            builder.RegisterInstance(new CachingService()).As<IAppCache>();
 
             return builder.Build();
         }

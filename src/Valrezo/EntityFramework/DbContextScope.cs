@@ -69,12 +69,12 @@ namespace Valrezo.EntityFramework
             return Commits ? DbContext.SaveChanges() : 0;
         }
 
-        public async Task<int> SaveChangesAsync(ServiceHeader serviceHeader)
+        /// <summary>
+        /// Saves synchronously: EF Core 3.1's asynchronous transaction path does not load under Mono.
+        /// </summary>
+        public Task<int> SaveChangesAsync(ServiceHeader serviceHeader)
         {
-            if (_disposed)
-                throw new ObjectDisposedException("DbContextScope");
-
-            return Commits ? await DbContext.SaveChangesAsync() : 0;
+            return Task.FromResult(SaveChanges(serviceHeader));
         }
 
         public void Dispose()

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using System.Runtime.Serialization;
 
 namespace Application.MainBoundedContext.DTO
 {
@@ -9,7 +8,6 @@ namespace Application.MainBoundedContext.DTO
     /// Base class of DTOs and binding models: ValidateAll checks the DataAnnotations of every property
     /// and of IValidatableObject, and keeps the messages.
     /// </summary>
-    [DataContract]
     public abstract class BindingModelBase
     {
         private List<string> _errorMessages;

@@ -19,7 +19,8 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
     /// <summary>
     /// Repository of one aggregate over the ambient DbContextScope's context. Specifications run in the database;
     /// the references that callers read are loaded with what is returned; raw SQL runs through Dapper on the
-    /// context's connection and transaction.
+    /// context's connection and transaction. The asynchronous forms do their work synchronously: EF Core 3.1's
+    /// asynchronous paths don't load under Mono.
     /// </summary>
     public class Repository<TEntity> : IRepository<TEntity> where TEntity : Entity
     {
@@ -166,9 +167,9 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             return Loaded(Query(null, includes).FirstOrDefault(x => x.Id == id), true);
         }
 
-        public async Task<TEntity> GetAsync(Guid id, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        public Task<TEntity> GetAsync(Guid id, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
         {
-            return Loaded(await Query(null, includes).FirstOrDefaultAsync(x => x.Id == id), true);
+            return Task.FromResult(Get(id, serviceHeader, includes));
         }
 
         public TProjection Get<TProjection>(Guid id, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
@@ -176,9 +177,9 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             return Get(id, serviceHeader, includes).ProjectedAs<TProjection>();
         }
 
-        public async Task<TProjection> GetAsync<TProjection>(Guid id, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        public Task<TProjection> GetAsync<TProjection>(Guid id, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
         {
-            return (await GetAsync(id, serviceHeader, includes)).ProjectedAs<TProjection>();
+            return Task.FromResult(Get<TProjection>(id, serviceHeader, includes));
         }
 
         public List<TEntity> GetAll(ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
@@ -188,7 +189,7 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
 
         public Task<List<TEntity>> GetAllAsync(ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
         {
-            return AllMatchingAsync(null, serviceHeader, includes);
+            return Task.FromResult(GetAll(serviceHeader, includes));
         }
 
         public List<TProjection> GetAll<TProjection>(ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
@@ -196,9 +197,9 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             return GetAll(serviceHeader, includes).ProjectedAsCollection<TProjection>();
         }
 
-        public async Task<List<TProjection>> GetAllAsync<TProjection>(ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        public Task<List<TProjection>> GetAllAsync<TProjection>(ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
         {
-            return (await GetAllAsync(serviceHeader, includes)).ProjectedAsCollection<TProjection>();
+            return Task.FromResult(GetAll<TProjection>(serviceHeader, includes));
         }
 
         public List<TEntity> AllMatching(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
@@ -206,9 +207,9 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             return Loaded(Query(specification, includes).OrderBy(x => x.SequentialId).ToList());
         }
 
-        public async Task<List<TEntity>> AllMatchingAsync(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        public Task<List<TEntity>> AllMatchingAsync(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
         {
-            return Loaded(await Query(specification, includes).OrderBy(x => x.SequentialId).ToListAsync());
+            return Task.FromResult(AllMatching(specification, serviceHeader, includes));
         }
 
         public List<TProjection> AllMatching<TProjection>(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
@@ -216,9 +217,9 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             return AllMatching(specification, serviceHeader, includes).ProjectedAsCollection<TProjection>();
         }
 
-        public async Task<List<TProjection>> AllMatchingAsync<TProjection>(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        public Task<List<TProjection>> AllMatchingAsync<TProjection>(ISpecification<TEntity> specification, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
         {
-            return (await AllMatchingAsync(specification, serviceHeader, includes)).ProjectedAsCollection<TProjection>();
+            return Task.FromResult(AllMatching<TProjection>(specification, serviceHeader, includes));
         }
 
         public int AllMatchingCount(ISpecification<TEntity> specification, ServiceHeader serviceHeader)
@@ -228,7 +229,7 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
 
         public Task<int> AllMatchingCountAsync(ISpecification<TEntity> specification, ServiceHeader serviceHeader)
         {
-            return Query(specification, null).CountAsync();
+            return Task.FromResult(AllMatchingCount(specification, serviceHeader));
         }
 
         public PageCollectionInfo<TEntity> AllMatchingPaged(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
@@ -240,13 +241,9 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             return new PageCollectionInfo<TEntity> { PageCollection = Loaded(page), ItemsCount = query.Count() };
         }
 
-        public async Task<PageCollectionInfo<TEntity>> AllMatchingPagedAsync(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        public Task<PageCollectionInfo<TEntity>> AllMatchingPagedAsync(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
         {
-            var query = Query(specification, includes);
-
-            var page = await Ordered(query, sequentialOrders, orderByDirection).Skip(Math.Max(pageIndex, 0) * pageSize).Take(pageSize).ToListAsync();
-
-            return new PageCollectionInfo<TEntity> { PageCollection = Loaded(page), ItemsCount = await query.CountAsync() };
+            return Task.FromResult(AllMatchingPaged(specification, pageIndex, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes));
         }
 
         public PageCollectionInfo<TProjection> AllMatchingPaged<TProjection>(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
@@ -254,9 +251,9 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             return Projected<TProjection>(AllMatchingPaged(specification, pageIndex, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes));
         }
 
-        public async Task<PageCollectionInfo<TProjection>> AllMatchingPagedAsync<TProjection>(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
+        public Task<PageCollectionInfo<TProjection>> AllMatchingPagedAsync<TProjection>(ISpecification<TEntity> specification, int pageIndex, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
         {
-            return Projected<TProjection>(await AllMatchingPagedAsync(specification, pageIndex, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes));
+            return Task.FromResult(AllMatchingPaged<TProjection>(specification, pageIndex, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes));
         }
 
         /// <summary>
@@ -268,11 +265,9 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             return AllMatchingPaged(specification, RandomPageIndex(AllMatchingCount(specification, serviceHeader), pageSize), pageSize, sequentialOrders, orderByDirection, serviceHeader, includes);
         }
 
-        public async Task<PageCollectionInfo<TEntity>> AllMatchingRandomAsync(ISpecification<TEntity> specification, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
+        public Task<PageCollectionInfo<TEntity>> AllMatchingRandomAsync(ISpecification<TEntity> specification, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes)
         {
-            var pageIndex = RandomPageIndex(await AllMatchingCountAsync(specification, serviceHeader), pageSize);
-
-            return await AllMatchingPagedAsync(specification, pageIndex, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes);
+            return Task.FromResult(AllMatchingRandom(specification, pageSize, sequentialOrders, orderByDirection, serviceHeader, includes));
         }
 
         public PageCollectionInfo<TProjection> AllMatchingRandom<TProjection>(ISpecification<TEntity> specification, int pageSize, List<string> sequentialOrders, bool orderByDirection, ServiceHeader serviceHeader, params Expression<Func<TEntity, object>>[] includes) where TProjection : class, new()
@@ -311,9 +306,9 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             return Context.Database.GetDbConnection().Query<T>(Command(sqlQuery, parameters)).ToList();
         }
 
-        public async Task<IEnumerable<T>> DatabaseSqlQueryAsync<T>(string sqlQuery, ServiceHeader serviceHeader, params object[] parameters)
+        public Task<IEnumerable<T>> DatabaseSqlQueryAsync<T>(string sqlQuery, ServiceHeader serviceHeader, params object[] parameters)
         {
-            return (await Context.Database.GetDbConnection().QueryAsync<T>(Command(sqlQuery, parameters))).ToList();
+            return Task.FromResult(DatabaseSqlQuery<T>(sqlQuery, serviceHeader, parameters));
         }
 
         public int DatabaseExecuteSqlCommand(string sqlCommand, ServiceHeader serviceHeader, params object[] parameters)
@@ -323,7 +318,7 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
 
         public Task<int> DatabaseExecuteSqlCommandAsync(string sqlCommand, ServiceHeader serviceHeader, params object[] parameters)
         {
-            return Context.Database.GetDbConnection().ExecuteAsync(Command(sqlCommand, parameters));
+            return Task.FromResult(DatabaseExecuteSqlCommand(sqlCommand, serviceHeader, parameters));
         }
 
         public string Pluralize()

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Domain.Seedwork;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
@@ -29,7 +31,12 @@ namespace Infrastructure.Data.MainBoundedContext.UnitOfWork
                 modelBuilder.Owned(valueObjectType);
 
             foreach (var entityType in domainTypes.Where(t => typeof(Entity).IsAssignableFrom(t)))
-                modelBuilder.Entity(entityType);
+            {
+                var entityTypeBuilder = modelBuilder.Entity(entityType);
+
+                foreach (var property in entityType.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.CanRead && p.CanWrite && !IsMapped(p.PropertyType)))
+                    entityTypeBuilder.Ignore(property.Name);
+            }
 
             foreach (var entityType in modelBuilder.Model.GetEntityTypes().ToList())
             {
@@ -45,6 +52,23 @@ namespace Infrastructure.Data.MainBoundedContext.UnitOfWork
                 foreach (var property in entityType.GetDeclaredProperties())
                     property.SetColumnName(property.GetColumnName().ToLowerInvariant());
             }
+        }
+
+        /// <summary>
+        /// Scalars, entities, value objects and collections of entities are mapped; any other property type is
+        /// left to the domain alone.
+        /// </summary>
+        private static bool IsMapped(Type type)
+        {
+            type = Nullable.GetUnderlyingType(type) ?? type;
+
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(DateTimeOffset)
+                || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(byte[]) || typeof(Entity).IsAssignableFrom(type) || IsValueObject(type))
+                return true;
+
+            var collection = type.IsGenericType ? type.GetGenericArguments() : new Type[0];
+
+            return collection.Length == 1 && typeof(Entity).IsAssignableFrom(collection[0]) && typeof(IEnumerable<>).MakeGenericType(collection[0]).IsAssignableFrom(type);
         }
 
         private static bool IsValueObject(Type type)
