@@ -6,12 +6,9 @@ using System.Diagnostics;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Xml.Serialization;
-using Valrezo.EntityFramework.Interfaces;
-using Domain.Seedwork;
-using Domain.MainBoundedContext;
-using Application.MainBoundedContext.DTO;
-using Infrastructure.Crosscutting.Framework;
 
+namespace es2.caltano.Web_Service_WF
+{
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Create_Proxy", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -710,4 +707,5 @@ public partial class Export_DocumentResponse
         this.filename = filename;
         this.err_msg = err_msg;
     }
+}
 }

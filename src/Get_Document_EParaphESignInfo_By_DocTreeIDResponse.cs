@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_EParaphESignInfo_By_DocTreeIDResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -26,4 +28,5 @@ public partial class Get_Document_EParaphESignInfo_By_DocTreeIDResponse {
         this.pSignInfoList = pSignInfoList;
         this.prefError = prefError;
     }
+}
 }

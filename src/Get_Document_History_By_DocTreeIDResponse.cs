@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_History_By_DocTreeIDResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -17,4 +19,5 @@ public partial class Get_Document_History_By_DocTreeIDResponse {
         this.Get_Document_History_By_DocTreeIDResult = Get_Document_History_By_DocTreeIDResult;
         this.prefError = prefError;
     }
+}
 }

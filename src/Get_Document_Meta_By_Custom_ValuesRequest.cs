@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Meta_By_Custom_Values", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -32,4 +34,5 @@ public partial class Get_Document_Meta_By_Custom_ValuesRequest {
         this.perr_msg = perr_msg;
         this.pDoc_Def_Id = pDoc_Def_Id;
     }
+}
 }

@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Meta_By_Custom_ValuesResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -16,4 +18,5 @@ public partial class Get_Document_Meta_By_Custom_ValuesResponse {
         this.Get_Document_Meta_By_Custom_ValuesResult = Get_Document_Meta_By_Custom_ValuesResult;
         this.perr_msg = perr_msg;
     }
+}
 }

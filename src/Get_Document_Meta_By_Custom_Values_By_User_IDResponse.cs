@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Meta_By_Custom_Values_By_User_IDResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -16,4 +18,5 @@ public partial class Get_Document_Meta_By_Custom_Values_By_User_IDResponse {
         this.Get_Document_Meta_By_Custom_Values_By_User_IDResult = Get_Document_Meta_By_Custom_Values_By_User_IDResult;
         this.perr_msg = perr_msg;
     }
+}
 }

@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Meta_By_Custom_Values_With_Attachment", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -36,4 +38,5 @@ public partial class Get_Document_Meta_By_Custom_Values_With_AttachmentRequest {
         this.pDoc_Def_Id = pDoc_Def_Id;
         this.pAttachmentsDoc_IDs = pAttachmentsDoc_IDs;
     }
+}
 }

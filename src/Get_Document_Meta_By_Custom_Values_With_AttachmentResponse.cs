@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Meta_By_Custom_Values_With_AttachmentResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -20,4 +22,5 @@ public partial class Get_Document_Meta_By_Custom_Values_With_AttachmentResponse 
         this.perr_msg = perr_msg;
         this.pAttachmentsDoc_IDs = pAttachmentsDoc_IDs;
     }
+}
 }

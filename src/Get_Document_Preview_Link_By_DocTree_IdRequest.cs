@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Preview_Link_By_DocTree_Id", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -28,4 +30,5 @@ public partial class Get_Document_Preview_Link_By_DocTree_IdRequest {
         this.pDownload_original_Doc = pDownload_original_Doc;
         this.perr_msg = perr_msg;
     }
+}
 }

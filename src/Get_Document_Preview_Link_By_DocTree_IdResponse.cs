@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Preview_Link_By_DocTree_IdResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -16,4 +18,5 @@ public partial class Get_Document_Preview_Link_By_DocTree_IdResponse {
         this.Get_Document_Preview_Link_By_DocTree_IdResult = Get_Document_Preview_Link_By_DocTree_IdResult;
         this.perr_msg = perr_msg;
     }
+}
 }

@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Status_By_Doc_Tree_ID", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -24,4 +26,5 @@ public partial class Get_Document_Status_By_Doc_Tree_IDRequest {
         this.pDoc_Tree_ID = pDoc_Tree_ID;
         this.prefErrorMessage = prefErrorMessage;
     }
+}
 }

@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Document_Status_By_Doc_Tree_IDResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -16,4 +18,5 @@ public partial class Get_Document_Status_By_Doc_Tree_IDResponse {
         this.Get_Document_Status_By_Doc_Tree_IDResult = Get_Document_Status_By_Doc_Tree_IDResult;
         this.prefErrorMessage = prefErrorMessage;
     }
+}
 }

@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Domain_InformationResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -17,4 +19,5 @@ public partial class Get_Domain_InformationResponse {
         this.Get_Domain_InformationResult = Get_Domain_InformationResult;
         this.err_msg = err_msg;
     }
+}
 }

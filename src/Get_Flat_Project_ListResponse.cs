@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Flat_Project_ListResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -16,4 +18,5 @@ public partial class Get_Flat_Project_ListResponse {
         this.Get_Flat_Project_ListResult = Get_Flat_Project_ListResult;
         this.prefErrorMessage = prefErrorMessage;
     }
+}
 }

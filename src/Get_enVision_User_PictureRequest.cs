@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_enVision_User_Picture", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -20,4 +22,5 @@ public partial class Get_enVision_User_PictureRequest {
         this.password_enc = password_enc;
         this.err_msg = err_msg;
     }
+}
 }

@@ -1,3 +1,5 @@
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_enVision_User_PictureResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -17,4 +19,5 @@ public partial class Get_enVision_User_PictureResponse {
         this.Get_enVision_User_PictureResult = Get_enVision_User_PictureResult;
         this.err_msg = err_msg;
     }
+}
 }

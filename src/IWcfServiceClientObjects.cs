@@ -6,6 +6,8 @@ using System.ServiceModel;
 using System.ComponentModel;
 
 
+namespace es2.caltano.Web_Service_WF
+{
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.MessageContractAttribute(WrapperName="Get_User_ID_By_UserName_Password", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
@@ -671,4 +673,5 @@ public class Get_Form_External_Data_Entry_URL_With_User_IDResponse
         this.Get_Form_External_Data_Entry_URL_With_User_IDResult = Get_Form_External_Data_Entry_URL_With_User_IDResult;
         this.prefError = prefError;
     }
+}
 }

@@ -1,5 +1,7 @@
 #pragma warning disable 1591
 
+namespace es2.caltano.Web_Service_WF
+{
     // CODEGEN: Parametre adı Export_Document_With_CadesIntegratedSign_ContentRequest olan mesaj, 'http://tempuri.org/:customSignatureFile' öğesiyle eşleşen '' ad alanına (namespace) sahip olmadığından ek olarak çıkarılıyor.
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
@@ -511,3 +513,4 @@
     }
 
 #pragma warning restore 1591
+}

@@ -2,6 +2,8 @@ using System;
 using System.CodeDom.Compiler;
 using System.Xml.Serialization;
 
+namespace es2.caltano.Web_Service_WF
+{
 [Serializable]
 [GeneratedCode("svcutil", "4.6.1055.0")]
 [XmlType(Namespace = "http://tempuri.org/")]
@@ -36,4 +38,5 @@ public enum enumIntegrationXMLRequestTypes
     CREATE,
     UPDATE,
     DELETE
+}
 }

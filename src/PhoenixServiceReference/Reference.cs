@@ -1,40 +1,5 @@
-namespace PhoenixServiceReference {
+namespace es2.caltano.Web_Service_WF {
     
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "4.6.1055.0")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/")]
-    public partial class stSylarelDocDefObj {
-        
-        private string meta_Dokuman_Tanim_AdiField;
-        
-        private int meta_Dokuman_Tanim_idField;
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public string meta_Dokuman_Tanim_Adi {
-            get {
-                return this.meta_Dokuman_Tanim_AdiField;
-            }
-            set {
-                this.meta_Dokuman_Tanim_AdiField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public int meta_Dokuman_Tanim_id {
-            get {
-                return this.meta_Dokuman_Tanim_idField;
-            }
-            set {
-                this.meta_Dokuman_Tanim_idField = value;
-            }
-        }
-    }
     
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "4.6.1055.0")]

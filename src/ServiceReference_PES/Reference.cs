@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace ServiceReference_PES {
+namespace es2.caltano.Web_Service_WF {
 
     /// <remarks/>
     [System.Diagnostics.DebuggerStepThroughAttribute()]

@@ -1,4 +1,4 @@
-namespace Application.MainBoundedContext.Integration {
+namespace es2.caltano.Web_Service_WF {
     using System.CodeDom.Compiler;
     using System.ServiceModel;
     using System.Threading.Tasks;

@@ -1,4 +1,4 @@
-namespace Application.MainBoundedContext.ProxyServiceReference {
+namespace es2.caltano.Web_Service_WF {
     using System.Xml.Serialization;
     using System;
     using System.ServiceModel;

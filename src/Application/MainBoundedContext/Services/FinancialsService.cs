@@ -7,7 +7,6 @@ namespace Application.MainBoundedContext.Services
     using System.Linq;
 
     using Application.MainBoundedContext.DTO;
-    using Application.MainBoundedContext.ServiceContracts;
 
     using Infrastructure.Crosscutting.Framework.Extensions;
     using Infrastructure.Crosscutting.Framework.Utils;

@@ -10,7 +10,6 @@ using CancellationEntry = Domain.MainBoundedContext.AggregatesModel.AccountsAggr
 using System.ComponentModel;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO;
-using Domain.MainBoundedContext.AggregatesModel.CustomersAggregate;
 
 namespace Application.MainBoundedContext.Services
 {

@@ -1,4 +1,4 @@
-namespace Data.Integrations.Sylarel
+namespace es2.caltano.Web_Service_WF
 {
     using System;
     using System.CodeDom.Compiler;

@@ -1,4 +1,4 @@
-namespace Valrezo.EntityFramework.Application
+namespace es2.caltano.Web_Service_WF
 {
     #pragma warning disable
 

@@ -1,4 +1,4 @@
-namespace ValrezoEF.Web.ImportWS {
+namespace es2.caltano.Web_Service_WF {
     /// <remarks/>
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]

@@ -4,12 +4,9 @@ using System.ServiceModel;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO.HumanResourcesModule;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.RoleAggregate;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.UserAggregate;
 using Domain.Seedwork;
 using Infrastructure.Crosscutting.Framework.Utils;
 using System.Threading.Tasks;
-using Domain.MainBoundedContext.HumanResourcesModule.Aggregates.EmployeeAggregate;
 
 namespace Application.MainBoundedContext.AdministrationModule.Services
 {

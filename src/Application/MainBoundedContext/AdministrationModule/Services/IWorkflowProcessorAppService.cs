@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using Application.MainBoundedContext.DTO.AdministrationModule;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.WorkflowAggregate;
 using Domain.Seedwork;
 using Infrastructure.Crosscutting.Framework.Utils;
 using System.Threading.Tasks;

@@ -10,7 +10,6 @@ using Valrezo.EntityFramework.Interfaces;
 using Domain.Seedwork;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 
 namespace Application.MainBoundedContext.AdministrationModule.Services
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.TemporaryAccessControlAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.TemporaryAccessControlRoleAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.TemporaryAccessControlSuppressedPermissionAgg;

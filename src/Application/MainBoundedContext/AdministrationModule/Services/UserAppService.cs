@@ -1,7 +1,7 @@
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO.HumanResourcesModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
+using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.Services;
 using Infrastructure.Crosscutting.Framework.Configuration;
 using Infrastructure.Crosscutting.Framework.Extensions;
@@ -9,13 +9,11 @@ using Infrastructure.Crosscutting.Framework.Utils;
 using LazyCache;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.RoleAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.UserAgg;
-using Domain.MainBoundedContext.AdministrationModule.Services;
 using Valrezo.EntityFramework.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Domain.MainBoundedContext.HumanResourcesModule.Aggregates.InstitutionAgg;
 using Domain.MainBoundedContext.HumanResourcesModule.Aggregates.EmployeeAgg;
 using Domain.Seedwork;
 

@@ -1,4 +1,4 @@
-namespace Application.MainBoundedContext.Container.Web_ServiceReference {
+namespace es2.caltano.Web_Service_WF {
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
@@ -385,11 +385,11 @@ namespace Application.MainBoundedContext.Container.Web_ServiceReference {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
         [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
-        public Application.MainBoundedContext.Container.Web_ServiceReference.FormSearchCriteria[] pSearchCriteria;
+        public es2.caltano.Web_Service_WF.FormSearchCriteria[] pSearchCriteria;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=4)]
         [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
-        public Application.MainBoundedContext.Container.Web_ServiceReference.FormUpdateField[] pUpdateFields;
+        public es2.caltano.Web_Service_WF.FormUpdateField[] pUpdateFields;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=5)]
         public string prefError;
@@ -397,7 +397,7 @@ namespace Application.MainBoundedContext.Container.Web_ServiceReference {
         public UpdateFormDatas_With_SearchRequest() {
         }
         
-        public UpdateFormDatas_With_SearchRequest(string username_enc, string password_enc, int pFormID, Application.MainBoundedContext.Container.Web_ServiceReference.FormSearchCriteria[] pSearchCriteria, Application.MainBoundedContext.Container.Web_ServiceReference.FormUpdateField[] pUpdateFields, string prefError) {
+        public UpdateFormDatas_With_SearchRequest(string username_enc, string password_enc, int pFormID, es2.caltano.Web_Service_WF.FormSearchCriteria[] pSearchCriteria, es2.caltano.Web_Service_WF.FormUpdateField[] pUpdateFields, string prefError) {
             this.username_enc = username_enc;
             this.password_enc = password_enc;
             this.pFormID = pFormID;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Domain.Seedwork.Specification;
-using Domain.Seedwork.Specification.Repository;
 using Application.MainBoundedContext.DTO.HumanResourcesModule;
 
 using Infrastructure.Crosscutting.Framework.Utils;

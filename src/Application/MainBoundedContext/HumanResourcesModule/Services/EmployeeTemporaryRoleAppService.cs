@@ -4,9 +4,7 @@ using System.Linq;
 using Application.Seedwork;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.HumanResourcesModule;
-using Infrastructure.Crosscutting.Framework.Data;
 using Infrastructure.Crosscutting.Framework.Utils;
-using Infrastructure.Crosscutting.Framework.Exceptions;
 using Valrezo.EntityFramework.Interfaces;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
@@ -16,10 +14,6 @@ using Domain.MainBoundedContext.ValueObjects;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using System.Linq.Expressions;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.Translators;
-using Application.MainBoundedContext.DTO.Assemblers.HumanResourcesModule;
-using Application.MainBoundedContext.DTO.Assemblers;
-using Application.MainBoundedContext.DTO.Assemblers.Helpers;
 
 namespace Application.MainBoundedContext.HumanResourcesModule.Services
 {

@@ -1,9 +1,5 @@
-using Domain.MainBoundedContext.CoreModule.RepositoryContracts;
-using Domain.MainBoundedContext.CoreModule;
 using Domain.MainBoundedContext.HumanResourcesModule;
-using Domain.MainBoundedContext.HumanResourcesModule.RepositoryContracts;
 using Infrastructure.Crosscutting.Framework.Utils;
-using Seedwork.Application.AppServices;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.HumanResourcesModule;
 using System;

@@ -10,14 +10,12 @@ using Domain.MainBoundedContext.HumanResourcesModule.Aggregates.LeaveApplication
 using Domain.MainBoundedContext.HumanResourcesModule.Aggregates.EmployeeLeaveHistoryAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using System.ServiceModel;
-using Infrastructure.Crosscutting.Framework.Exceptions;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using Application.MainBoundedContext.Services;
 using Application.MainBoundedContext.AdministrationModule.Services;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Infrastructure.Crosscutting.Framework.Utils;
 
 namespace Application.MainBoundedContext.HumanResourcesModule.Services

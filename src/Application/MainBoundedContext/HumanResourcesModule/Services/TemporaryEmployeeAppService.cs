@@ -12,7 +12,6 @@ namespace Application.MainBoundedContext.HumanResourcesModule.Services
     using DTO.HumanResourcesModule;
     using DTO.Extensions;
     using Domain.MainBoundedContext.ValueObjects;
-    using Domain.MainBoundedContext.Extensions;
     using Infrastructure.Crosscutting.Framework.Utils;
 
     /// <summary>

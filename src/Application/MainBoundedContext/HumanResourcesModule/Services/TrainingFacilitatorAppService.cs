@@ -10,9 +10,7 @@ namespace Application.MainBoundedContext.HumanResourcesModule.Services
     using DTO;
     using DTO.HumanResourcesModule;
     using DTO.Extensions;
-    using DTO.TypeAdapter;
     using Domain.MainBoundedContext.ValueObjects;
-    using Domain.MainBoundedContext.Extensions;
     using Infrastructure.Crosscutting.Framework.Utils;
     using System.Linq;
 

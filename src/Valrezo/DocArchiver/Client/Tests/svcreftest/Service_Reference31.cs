@@ -1,4 +1,4 @@
-namespace Valrezo.DocArchiver.Client.Tests.svcreftest {
+namespace es2.caltano.Web_Service_WF {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ServiceModel.MessageContractAttribute(WrapperName="Get_Workflow_Start_URL_With_User_ID", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Application.MainBoundedContext.DTO.AccountsModule
+{
+    public class DividendSlipDTO
+    {
+
+    }
+}

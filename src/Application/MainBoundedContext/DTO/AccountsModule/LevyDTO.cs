@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using Application.MainBoundedContext.DTO;
+
+namespace Application.MainBoundedContext.DTO.AccountsModule
+{
+    public class LevyDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public decimal ChargeFixedAmount { get; set; }
+
+        public double ChargePercentage { get; set; }
+
+        public bool IsLocked { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+
+        public string Description { get; set; }
+
+        public int ChargeType { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Application.MainBoundedContext.DTO.AdministrationModule
+{
+    public class RoleBindingModel : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        [Required(ErrorMessage = "Description is required.")]
+        public string Description { get; set; }
+
+        public bool IsLocked { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.AdministrationModule
+{
+    public class SystemModuleDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public int Code { get; set; }
+
+        public string Description { get; set; }
+
+        public bool IsLocked { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Application.MainBoundedContext.DTO.AdministrationModule
+{
+    public class TemporaryAccessControlQueryableDTO : TemporaryAccessControlDTO
+    {
+    }
+}

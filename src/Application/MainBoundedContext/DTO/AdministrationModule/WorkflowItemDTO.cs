@@ -1,0 +1,9 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.AdministrationModule
+{
+    public class WorkflowItemDTO
+    {
+        public Guid Id { get; set; }
+    }
+}

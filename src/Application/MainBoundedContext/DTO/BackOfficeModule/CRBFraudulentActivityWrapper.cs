@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Application.MainBoundedContext.DTO.BackOfficeModule
+{
+    public class CRBFraudulentActivityWrapper
+    {
+
+    }
+}

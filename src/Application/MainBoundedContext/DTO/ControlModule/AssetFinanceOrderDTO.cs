@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using Application.MainBoundedContext.DTO;
+
+namespace Application.MainBoundedContext.DTO.ControlModule
+{
+    public class AssetFinanceOrderDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public string Description { get; set; }
+
+        public string DocumentReferenceNumber { get; set; }
+
+        public string PaddedSerialNumber { get; set; }
+
+        public Guid SupplierId { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using Application.MainBoundedContext.DTO;
+
+namespace Application.MainBoundedContext.DTO.ControlModule
+{
+    public class AssetFinanceOrderEntryDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public decimal TotalCost { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

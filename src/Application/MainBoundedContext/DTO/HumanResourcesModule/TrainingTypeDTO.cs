@@ -1,0 +1,15 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.HumanResourcesModule
+{
+    public class TrainingTypeDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public string Description { get; set; }
+
+        public bool IsLocked { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

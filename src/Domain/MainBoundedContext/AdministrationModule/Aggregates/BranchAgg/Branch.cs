@@ -1,0 +1,16 @@
+using System;
+using Domain.Seedwork;
+
+namespace Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg
+{
+    public class Branch : Entity
+    {
+        public int Code { get; set; }
+
+        public string Description { get; set; }
+
+        public Guid? NumberingSeriesId { get; set; }
+
+        public bool IsLocked { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Domain.MainBoundedContext.AdministrationModule.Aggregates.NumberingSeriesEntryAgg
+{
+    public enum NumberingSeriesEntryStatus : byte
+    {
+        Free = 0,
+        Allocated = 1,
+    }
+}
