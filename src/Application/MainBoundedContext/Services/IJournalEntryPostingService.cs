@@ -10,7 +10,7 @@ namespace Application.MainBoundedContext.Services
     /// <summary>
     /// Adds the entries of a journal (credits positive, debits negative) and saves journals in bulk.
     /// </summary>
-    public interface IJournalEntryPostingService
+    public partial interface IJournalEntryPostingService
     {
         void PerformDoubleEntry(Journal journal, Guid creditChartOfAccountId, Guid debitChartOfAccountId, CustomerAccountDTO creditCustomerAccountDTO = null, CustomerAccountDTO debitCustomerAccountDTO = null, Guid? creditCostCenterId = null, Guid? debitCostCenterId = null, string remarks = null);
 

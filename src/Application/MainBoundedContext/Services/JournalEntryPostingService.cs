@@ -15,7 +15,7 @@ using Valrezo.EntityFramework.Interfaces;
 
 namespace Application.MainBoundedContext.Services
 {
-    public class JournalEntryPostingService : IJournalEntryPostingService
+    public partial class JournalEntryPostingService : IJournalEntryPostingService
     {
         private readonly IDbContextScopeFactory _dbContextScopeFactory;
         private readonly IRepository<Journal> _journalRepository;

@@ -1,5 +1,6 @@
-using System.Globalization;
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Domain.Seedwork;
 
@@ -7,7 +8,7 @@ namespace Domain.MainBoundedContext.ValueObjects
 {
     public class Address : ValueObject<Address>
     {
-        public Address(string addressLine1, string addressLine2, string street, string postalCode, string city, string email, string landLine, string mobileLine, string internet = null, string locationLongitude = null, string locationLatitude = null)
+        public Address(string addressLine1, string addressLine2, string street, string postalCode, string city, string email, string landLine, string mobileLine, string internet = null, object locationLongitude = null, object locationLatitude = null)
         {
             AddressLine1 = addressLine1;
             AddressLine2 = addressLine2;
@@ -18,14 +19,8 @@ namespace Domain.MainBoundedContext.ValueObjects
             LandLine = landLine;
             MobileLine = mobileLine;
             Internet = internet;
-            LocationLongitude = locationLongitude;
-            LocationLatitude = locationLatitude;
-        }
-
-        public Address(string addressLine1, string addressLine2, string street, string postalCode, string city, string email, string landLine, string mobileLine, string internet, double? locationLongitude, double? locationLatitude)
-            : this(addressLine1, addressLine2, street, postalCode, city, email, landLine, mobileLine, internet,
-                  locationLongitude.HasValue ? locationLongitude.Value.ToString(CultureInfo.InvariantCulture) : null, locationLatitude.HasValue ? locationLatitude.Value.ToString(CultureInfo.InvariantCulture) : null)
-        {
+            LocationLongitude = locationLongitude == null ? null : Convert.ToString(locationLongitude, CultureInfo.InvariantCulture);
+            LocationLatitude = locationLatitude == null ? null : Convert.ToString(locationLatitude, CultureInfo.InvariantCulture);
         }
 
         protected Address()

@@ -9,7 +9,7 @@ namespace Domain.MainBoundedContext.ValueObjects
     /// </summary>
     public class ConsumerToBusinessPayload : ValueObject<ConsumerToBusinessPayload>
     {
-        public ConsumerToBusinessPayload(int status, string msisdn, string businessShortCode, string transID, decimal transAmount, DateTime? transTime, string billRefNumber, string kycInfo, Guid originIdentifier, string levenshteinScoreInputValue, string levenshteinScoreTestValue, double levenshteinScorePercentage)
+        public ConsumerToBusinessPayload(int status, string msisdn, string businessShortCode, string transID, decimal transAmount, DateTime? transTime, string billRefNumber, string kycInfo, Guid? originIdentifier, string levenshteinScoreInputValue, string levenshteinScoreTestValue, double? levenshteinScorePercentage)
         {
             Status = status;
             MSISDN = msisdn;
@@ -45,12 +45,12 @@ namespace Domain.MainBoundedContext.ValueObjects
 
         public string KYCInfo { get; private set; }
 
-        public Guid OriginIdentifier { get; private set; }
+        public Guid? OriginIdentifier { get; private set; }
 
         public string LevenshteinScoreInputValue { get; private set; }
 
         public string LevenshteinScoreTestValue { get; private set; }
 
-        public double LevenshteinScorePercentage { get; private set; }
+        public double? LevenshteinScorePercentage { get; private set; }
     }
 }

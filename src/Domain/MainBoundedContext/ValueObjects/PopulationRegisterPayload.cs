@@ -8,7 +8,7 @@ namespace Domain.MainBoundedContext.ValueObjects
     /// </summary>
     public class PopulationRegisterPayload : ValueObject<PopulationRegisterPayload>
     {
-        public PopulationRegisterPayload(int status, string idNumber, string serialNumber, int gender, string firstName, string otherName, string surname, DateTime? dateOfBirth, DateTime? dateOfDeath, DateTime? dateOfIssue, DateTime? dateOfExpiry, string levenshteinScoreInputValue, string levenshteinScoreTestValue, double levenshteinScorePercentage)
+        public PopulationRegisterPayload(int status, string idNumber, string serialNumber, int gender, string firstName, string otherName, string surname, DateTime? dateOfBirth, DateTime? dateOfDeath, DateTime? dateOfIssue, DateTime? dateOfExpiry, string levenshteinScoreInputValue, string levenshteinScoreTestValue, double? levenshteinScorePercentage)
         {
             Status = status;
             IDNumber = idNumber;
@@ -56,6 +56,6 @@ namespace Domain.MainBoundedContext.ValueObjects
 
         public string LevenshteinScoreTestValue { get; private set; }
 
-        public double LevenshteinScorePercentage { get; private set; }
+        public double? LevenshteinScorePercentage { get; private set; }
     }
 }

@@ -18,6 +18,15 @@ namespace Domain.MainBoundedContext.ValueObjects
             SecurityCritical = securityCritical;
         }
 
+        public TextMessage(string recipient, string body, int dlrStatus, string reference, int origin, string catalyst, int priority, int sendRetry, bool securityCritical, int category, decimal availableBalance = 0m)
+            : this(recipient, body, dlrStatus, origin, priority, category, securityCritical)
+        {
+            Reference = reference;
+            Catalyst = catalyst;
+            SendRetry = sendRetry;
+            AvailableBalance = availableBalance;
+        }
+
         protected TextMessage()
         {
         }
@@ -35,5 +44,13 @@ namespace Domain.MainBoundedContext.ValueObjects
         public int Category { get; private set; }
 
         public bool SecurityCritical { get; private set; }
+
+        public string Reference { get; private set; }
+
+        public string Catalyst { get; private set; }
+
+        public int SendRetry { get; private set; }
+
+        public decimal AvailableBalance { get; private set; }
     }
 }

@@ -73,6 +73,11 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             return _journalEntryPostingService.GetCachedSystemGeneralLedgerAccountMappingForSystemGeneralLedgerAccountCode(systemGeneralLedgerAccountCode, serviceHeader);
         }
 
+        public SystemGeneralLedgerAccountMappingSummaryDTO GetSystemGeneralLedgerAccountMappingForSystemGeneralLedgerAccountCode(int systemGeneralLedgerAccountCode, ServiceHeader serviceHeader)
+        {
+            return GetCachedSystemGeneralLedgerAccountMappingForSystemGeneralLedgerAccountCode(systemGeneralLedgerAccountCode, serviceHeader);
+        }
+
         #endregion
     }
 }

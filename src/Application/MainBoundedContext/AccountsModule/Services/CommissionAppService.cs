@@ -20,7 +20,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
     /// commission's splits, each a tariff crediting the split's GL account and debiting the
     /// account the value is charged to.
     /// </summary>
-    public class CommissionAppService : ICommissionAppService
+    public partial class CommissionAppService : ICommissionAppService
     {
         private readonly IDbContextScopeFactory _dbContextScopeFactory;
         private readonly IRepository<Commission> _commissionRepository;
@@ -93,6 +93,16 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         public List<TariffWrapper> ComputeTariffsByLoanDisbursementModeId(Guid loanDisbursementModeId, decimal totalValue, Guid debitChartOfAccountId, int debitChartOfAccountCode, string debitChartOfAccountName, ServiceHeader serviceHeader, bool useCache = false)
         {
             return ComputeTariffs(LinkedCommissionIds("LoanDisbursementModeCommission", "loandisbursementmodeid", loanDisbursementModeId, serviceHeader), totalValue, 1d, debitChartOfAccountId, debitChartOfAccountCode, debitChartOfAccountName, serviceHeader);
+        }
+
+        public List<TariffWrapper> ComputeTariffsByBankersChequeBook(Guid bankersChequeBookId, decimal totalValue, CustomerAccountDTO customerAccountDTO, ServiceHeader serviceHeader, bool useCache = false)
+        {
+            return ComputeTariffs(LinkedCommissionIds("BankersChequeCommission", "bankerschequebookid", bankersChequeBookId, serviceHeader), totalValue, 1d, customerAccountDTO, serviceHeader);
+        }
+
+        public List<TariffWrapper> ComputeTariffsByBankersChequeBook(Guid bankersChequeBookId, decimal totalValue, Guid debitChartOfAccountId, int debitChartOfAccountCode, string debitChartOfAccountName, ServiceHeader serviceHeader, bool useCache = false)
+        {
+            return ComputeTariffs(LinkedCommissionIds("BankersChequeCommission", "bankerschequebookid", bankersChequeBookId, serviceHeader), totalValue, 1d, debitChartOfAccountId, debitChartOfAccountCode, debitChartOfAccountName, serviceHeader);
         }
 
         public List<TariffWrapper> ComputeTariffsByEmolumentType(Guid emolumentTypeId, decimal totalValue, CustomerAccountDTO customerAccountDTO, ServiceHeader serviceHeader, bool useCache = false)

@@ -94,7 +94,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 var existing = _customerAccountRepository.AllMatching(CustomerAccountSpecifications.CustomerAccountWithCustomerId(customerDTO.Id), serviceHeader);
 
                 foreach (var product in products.Where(p => !existing.Any(x => x.CustomerAccountTypeTargetProductId == p.Item2)))
-                    _customerAccountRepository.Add(NewCustomerAccount(customerDTO.Id, customerDTO.BranchId, null, product.Item1, product.Item2, product.Item3, null, serviceHeader), serviceHeader);
+                    _customerAccountRepository.Add(NewCustomerAccount(customerDTO.Id, customerDTO.BranchId.GetValueOrDefault(), null, product.Item1, product.Item2, product.Item3, null, serviceHeader), serviceHeader);
 
                 scope.SaveChanges(serviceHeader);
 
@@ -122,6 +122,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                             customerAccountDTO.CustomerAccountTypeTargetProductDescription = savingsProductDTO.Description;
                             customerAccountDTO.CustomerAccountTypeTargetProductChartOfAccountId = savingsProductDTO.ChartOfAccountId;
                             customerAccountDTO.CustomerAccountTypeTargetProductMaximumBalance = savingsProductDTO.MaximumBalance;
+                            customerAccountDTO.CustomerAccountTypeTargetProductMinimumBalance = savingsProductDTO.MinimumBalance;
                             customerAccountDTO.CustomerAccountTypeTargetProductAnnualPercentageYield = (double)savingsProductDTO.AnnualPercentageYield;
                             customerAccountDTO.CustomerAccountTypeTargetProductIsDefault = savingsProductDTO.IsDefault;
                             customerAccountDTO.CustomerAccountTypeTargetProductPermitMultipleCustomerAccounts = savingsProductDTO.PermitMultipleCustomerAccounts;

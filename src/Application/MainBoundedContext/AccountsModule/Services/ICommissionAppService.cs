@@ -9,7 +9,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
     /// Computes the charges (tariffs) that the commissions linked to a product, a mode or a type levy
     /// on an amount, with the GL accounts each charge moves between.
     /// </summary>
-    public interface ICommissionAppService
+    public partial interface ICommissionAppService
     {
         List<TariffWrapper> ComputeTariffsByCommissions(List<CommissionDTO> commissionDTOs, decimal totalValue, CustomerAccountDTO customerAccountDTO, ServiceHeader serviceHeader, bool useCache = false);
 
@@ -28,6 +28,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         List<TariffWrapper> ComputeTariffsByRefundType(Guid refundTypeId, decimal totalValue, CustomerAccountDTO customerAccountDTO, ServiceHeader serviceHeader, bool useCache = false);
 
         List<TariffWrapper> ComputeTariffsByLoanDisbursementModeId(Guid loanDisbursementModeId, decimal totalValue, Guid debitChartOfAccountId, int debitChartOfAccountCode, string debitChartOfAccountName, ServiceHeader serviceHeader, bool useCache = false);
+
+        List<TariffWrapper> ComputeTariffsByBankersChequeBook(Guid bankersChequeBookId, decimal totalValue, CustomerAccountDTO customerAccountDTO, ServiceHeader serviceHeader, bool useCache = false);
+
+        List<TariffWrapper> ComputeTariffsByBankersChequeBook(Guid bankersChequeBookId, decimal totalValue, Guid debitChartOfAccountId, int debitChartOfAccountCode, string debitChartOfAccountName, ServiceHeader serviceHeader, bool useCache = false);
 
         List<TariffWrapper> ComputeTariffsByEmolumentType(Guid emolumentTypeId, decimal totalValue, CustomerAccountDTO customerAccountDTO, ServiceHeader serviceHeader, bool useCache = false);
 

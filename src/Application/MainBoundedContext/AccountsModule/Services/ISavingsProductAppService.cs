@@ -11,5 +11,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         SavingsProductDTO FindCachedSavingsProduct(Guid savingsProductId, Guid branchId, ServiceHeader serviceHeader);
 
         SavingsProductDTO FindSavingsProduct(int savingsProductCode, ServiceHeader serviceHeader);
+
+        SavingsProductDTO FindDefaultSavingsProduct(ServiceHeader serviceHeader);
     }
 }

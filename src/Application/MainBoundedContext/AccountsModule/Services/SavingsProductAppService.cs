@@ -60,6 +60,16 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             }
         }
 
+        public SavingsProductDTO FindDefaultSavingsProduct(ServiceHeader serviceHeader)
+        {
+            using (_dbContextScopeFactory.CreateReadOnly())
+            {
+                var savingsProductDTOs = _savingsProductRepository.AllMatching<SavingsProductDTO>(new DirectSpecification<SavingsProduct>(x => x.IsDefault && !x.IsLocked), serviceHeader);
+
+                return savingsProductDTOs.Count == 1 ? savingsProductDTOs[0] : null;
+            }
+        }
+
         #endregion
     }
 }

@@ -1,5 +1,4 @@
 using Application.MainBoundedContext.DTO;
-using Application.MainBoundedContext.DTO.AccountsPayableModule;
 using Application.MainBoundedContext.DTO.ControlModule;
 using Infrastructure.Crosscutting.Framework.Configuration;
 using Infrastructure.Crosscutting.Framework.Utils;

@@ -7,7 +7,6 @@ using Infrastructure.Crosscutting.Framework.Utils;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.ControlModule;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Domain.MainBoundedContext.ControlModule.Aggregates.AssetAgg;
 using Domain.Seedwork;
 using Domain.MainBoundedContext.ControlModule.Aggregates.AssetMovementHistoryAgg;

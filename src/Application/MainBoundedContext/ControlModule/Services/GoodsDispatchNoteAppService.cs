@@ -5,7 +5,6 @@ using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO.ControlModule;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.MainBoundedContext.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
@@ -483,7 +482,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                     goodsDispatchNoteDTO.EmployeeId,
                     goodsDispatchNoteDTO.Status,
                     goodsDispatchNoteDTO.CancelledDate,
-                    goodsDispatchNoteDTO.CreatedBy,
+                    goodsDispatchNoteDTO.CancelledBy,
                     goodsDispatchNoteDTO.CancellationRemarks);
 
                     goodsDispatchNote.ReferenceNumber = persisted.ReferenceNumber;

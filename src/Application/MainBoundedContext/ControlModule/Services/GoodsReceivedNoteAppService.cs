@@ -6,7 +6,6 @@ namespace Application.MainBoundedContext.ControlModule.Services
     using Application.MainBoundedContext.DTO.AdministrationModule;
     using Application.MainBoundedContext.DTO.ControlModule;
     using Application.MainBoundedContext.DTO.Extensions;
-    using Application.MainBoundedContext.DTO.TypeAdapter;
     using Application.MainBoundedContext.Services;
     using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
     using Domain.MainBoundedContext.ControlModule.Aggregates.GoodsReceivedNoteAgg;
@@ -62,7 +61,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
         /// <summary>
         /// Defines the _purchaseOrderAppService
         /// </summary>
-        private readonly PurchaseOrderAppService _purchaseOrderAppService;
+        private readonly IPurchaseOrderAppService _purchaseOrderAppService;
 
         /// <summary>
         /// Defines the _inventoryMovementHistoryAppService
@@ -95,7 +94,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
         /// <param name="journalEntryPostingService">The journalEntryPostingService<see cref="IJournalEntryPostingService"/></param>
         public GoodsReceivedNoteAppService(IDbContextScopeFactory dbContextScopeFactory, IRepository<GoodsReceivedNote> goodsReceivedNoteRepository,
             IRepository<GoodsReceivedNoteItem> goodsReceivedNoteItemRepository, IInventoryAppService inventoryAppService, IAssetAppService assetAppService,
-            IItemRegisterAppService itemRegisterAppService, IWorkflowAppService workflowAppService, PurchaseOrderAppService purchaseOrderAppService,
+            IItemRegisterAppService itemRegisterAppService, IWorkflowAppService workflowAppService, IPurchaseOrderAppService purchaseOrderAppService,
             IInventoryMovementHistoryAppService inventoryMovementHistoryAppService, IPostingPeriodAppService postingPeriodAppService,
             IJournalEntryPostingService journalEntryPostingService)
         {

@@ -6,7 +6,7 @@ using Infrastructure.Crosscutting.Framework.Utils;
 
 namespace Application.MainBoundedContext.ControlModule.Services
 {
-    public interface IInventoryAppService
+    public partial interface IInventoryAppService
     {
         InventoryDTO FindInventory(Guid inventoryId, ServiceHeader serviceHeader);
 

@@ -1,33 +1,14 @@
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.ControlModule;
-using Application.MainBoundedContext.DTO.ModuleStoresManagement;
-using Application.Seedwork.FileStorage;
-using Application.Seedwork.Mappings;
-using Application.Seedwork.Services;
 using Domain.MainBoundedContext.AccountsModule;
-using Domain.MainBoundedContext.AccountsModule.Specifications;
 using Domain.MainBoundedContext.ControlModule;
-using Domain.MainBoundedContext.ControlModule.Repositories;
-using Domain.MainBoundedContext.ModuleCommissioning;
-using Domain.MainBoundedContext.ModuleStoresManagement;
-using Domain.MainBoundedContext.ModuleStoresManagement.Specifications;
-using Domain.MainBoundedContext.MultiTenantManagement;
-using Domain.MainBoundedContext.MultiTenantManagement.Repositories;
-using Domain.MainBoundedContext.MultiTenantManagement.Specifications;
-using Domain.MainBoundedContext.SecurityModule;
-using Domain.MainBoundedContext.SecurityModule.Repositories;
-using Domain.Seedwork.CrossCuttingEnums;
 using Domain.Seedwork.Specification;
-using Foundation.DorroRen.Application.Seedwork.Exceptions;
 using Infrastructure.Crosscutting.Framework.Utils;
-using Valrezo.EntityFramework.Application;
-using Valrezo.EntityFramework.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
-using ApplicationService = Application.Seedwork.ApplicationService;
 
 namespace Application.MainBoundedContext.ControlModule.Services
 {

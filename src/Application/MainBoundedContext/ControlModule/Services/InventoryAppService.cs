@@ -13,7 +13,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
     /// <summary>
     /// The stock held of each registered item.
     /// </summary>
-    public class InventoryAppService : IInventoryAppService
+    public partial class InventoryAppService : IInventoryAppService
     {
         private readonly IDbContextScopeFactory _dbContextScopeFactory;
         private readonly IRepository<Inventory> _inventoryRepository;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.ControlModule;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Domain.MainBoundedContext.ControlModule.Aggregates.InventoryPackageTypeAgg;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;

@@ -9,7 +9,6 @@ using Application.MainBoundedContext.DTO;
 using System.Linq.Expressions;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Domain.Seedwork.Specification;
 using System.ComponentModel.Composition;
 

@@ -1,14 +1,13 @@
 using Application.MainBoundedContext.AdministrationModule.Services;
 using Application.MainBoundedContext.DTO;
+using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO.ControlModule;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.MainBoundedContext.Services;
 using Application.Seedwork;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.EmployeeJobAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.InvoiceAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.InvoiceItemAgg;
 using Domain.Seedwork;
@@ -289,7 +288,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
             }
 
             // Check for pending workflows
-            if (this._workflowAppService.IsWorkflowInProgress(invoiceDTO.Id, Infrastructure.Crosscutting.Framework.Utils.SystemPermissionType.Post, serviceHeader))
+            if (this._workflowAppService.IsWorkflowInProgress(invoiceDTO.Id, (int)Infrastructure.Crosscutting.Framework.Utils.SystemPermissionType.Post, serviceHeader))
             {
                 throw new InvalidOperationException(string.Format("Workflow is in progress for this invoice Ref# {0}", invoiceDTO.ReferenceNumber));
             }
@@ -340,7 +339,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
             // Lets do a little action..
 
             // Mark current workflow to matched status, but only in main application where this code is executed.
-            if (this._workflowAppService.MarkWorkflowMatched(invoiceId, Infrastructure.Crosscutting.Framework.Utils.SystemPermissionType.Post, serviceHeader))
+            if (this._workflowAppService.MarkWorkflowMatched(invoiceId, (int)Infrastructure.Crosscutting.Framework.Utils.SystemPermissionType.Post, serviceHeader))
             {
                 // Journals are only collected inside the first scope. They are saved by BulkSave
                 // once that scope has committed, so invoice statuses and ledger entries are
@@ -650,7 +649,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
         {
             // The first item's InvoiceId is used for the workflow check, so all items are assumed
             // to belong to the same invoice. An empty list fails on the null from FirstOrDefault.
-            if (this._workflowAppService.IsWorkflowInProgress(invoiceItems.FirstOrDefault().InvoiceId, Infrastructure.Crosscutting.Framework.Utils.SystemPermissionType.Post, serviceHeader))
+            if (this._workflowAppService.IsWorkflowInProgress(invoiceItems.FirstOrDefault().InvoiceId, (int)Infrastructure.Crosscutting.Framework.Utils.SystemPermissionType.Post, serviceHeader))
             {
                 throw new InvalidOperationException(string.Format("Workflow is in progress for this Invoice Ref# {0}", invoiceItems.FirstOrDefault().InvoiceReferenceNumber));
             }

@@ -1,7 +1,7 @@
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.ControlModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
+using Application.MainBoundedContext.DTO.Extensions;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.LevyAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.ItemRegisterAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.ItemRegisterLevyAgg;
@@ -60,13 +60,13 @@ namespace Application.MainBoundedContext.ControlModule.Services
             // item type are filled with throwaway Guids. This is so the binding model's
             // required-field rules pass for inventory and PPE items alike. The DTO itself is not
             // changed at this point.
-            if (bindingModel.ItemType == ItemTypeEnum.Inventory)
+            if (bindingModel.ItemType == ItemTypeEnum.PPE)
             {
                 bindingModel.InventoryCategoryId = Guid.NewGuid();
                 bindingModel.InventoryPackageTypeId = Guid.NewGuid();
                 bindingModel.InventoryUnitOfMeasureId = Guid.NewGuid();
             }
-            else if (bindingModel.ItemType == ItemTypeEnum.PPE)
+            else if (bindingModel.ItemType == ItemTypeEnum.Inventory)
             {
                 bindingModel.AssetTypeId = Guid.NewGuid();
             }
@@ -77,13 +77,13 @@ namespace Application.MainBoundedContext.ControlModule.Services
                 throw new InvalidOperationException(string.Join(Environment.NewLine, bindingModel.ErrorMessages));
 
             //Reestablcer escenarios
-            if (itemRegisterDTO.ItemType == ItemTypeEnum.Inventory)
+            if (itemRegisterDTO.ItemType == ItemTypeEnum.PPE)
             {
                 itemRegisterDTO.InventoryCategoryId = null;
                 itemRegisterDTO.InventoryPackageTypeId = null;
                 itemRegisterDTO.InventoryUnitOfMeasureId = null;
             }
-            else if (itemRegisterDTO.ItemType == ItemTypeEnum.PPE)
+            else if (itemRegisterDTO.ItemType == ItemTypeEnum.Inventory)
             {
                 itemRegisterDTO.AssetTypeId = null;
             }
@@ -116,13 +116,13 @@ namespace Application.MainBoundedContext.ControlModule.Services
         {
             //Forzar escenarios
             var bindingModel = itemRegisterDTO.ProjectedAs<ItemRegisterBindingModel>();
-            if (bindingModel.ItemType == ItemTypeEnum.Inventory)
+            if (bindingModel.ItemType == ItemTypeEnum.PPE)
             {
                 bindingModel.InventoryCategoryId = Guid.NewGuid();
                 bindingModel.InventoryPackageTypeId = Guid.NewGuid();
                 bindingModel.InventoryUnitOfMeasureId = Guid.NewGuid();
             }
-            else if (bindingModel.ItemType == ItemTypeEnum.PPE)
+            else if (bindingModel.ItemType == ItemTypeEnum.Inventory)
             {
                 bindingModel.AssetTypeId = Guid.NewGuid();
             }
@@ -133,13 +133,13 @@ namespace Application.MainBoundedContext.ControlModule.Services
                 throw new InvalidOperationException(string.Join(Environment.NewLine, bindingModel.ErrorMessages));
 
             //Reestablcer escenarios
-            if (itemRegisterDTO.ItemType == ItemTypeEnum.Inventory)
+            if (itemRegisterDTO.ItemType == ItemTypeEnum.PPE)
             {
                 itemRegisterDTO.InventoryCategoryId = null;
                 itemRegisterDTO.InventoryPackageTypeId = null;
                 itemRegisterDTO.InventoryUnitOfMeasureId = null;
             }
-            else if (itemRegisterDTO.ItemType == ItemTypeEnum.PPE)
+            else if (itemRegisterDTO.ItemType == ItemTypeEnum.Inventory)
             {
                 itemRegisterDTO.AssetTypeId = null;
             }
@@ -376,7 +376,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                         // that works out to nothing adds no entries.
                         if (interest != 0)
                         {
-                            var levySplits = _levyAppService.FindLevySplits(item.Id, serviceHeader);
+                            var levySplits = _levyAppService.FindLevySplits(item.LevyId, serviceHeader);
                             if (levySplits != null && levySplits.Any())
                             {
                                 foreach (var levySplitDTO in levySplits)

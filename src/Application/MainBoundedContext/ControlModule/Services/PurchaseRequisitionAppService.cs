@@ -10,7 +10,6 @@ using Domain.MainBoundedContext.ControlModule.Aggregates.PurchaseRequisitionAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.PurchaseRequisitionItemAgg;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.ControlModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.AdministrationModule.Services;

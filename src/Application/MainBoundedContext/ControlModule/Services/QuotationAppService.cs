@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.DTO;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Infrastructure.Crosscutting.Framework.Utils;
 using System.IO;
 using Valrezo.EntityFramework.Interfaces;

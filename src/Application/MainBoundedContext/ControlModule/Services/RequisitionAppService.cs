@@ -7,7 +7,6 @@ using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO.ControlModule;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Domain.MainBoundedContext.ControlModule.Aggregates.RequisitionAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.RequisitionItemAgg;
 using Domain.Seedwork;

@@ -10,12 +10,9 @@ using Domain.MainBoundedContext.ControlModule.Aggregates.SupplierAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
-using Domain.MainBoundedContext.ControlModule.Aggregates.ReferenceEntityAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.Seedwork;
 using Application.MainBoundedContext.DTO.Extensions;
-using Domain.MainBoundedContext.ControlModule.Aggregates.CurrencyAgg;
 using Application.MainBoundedContext.Services;
 
 namespace Application.MainBoundedContext.ControlModule.Services

@@ -5,6 +5,25 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 {
     public class CreditBatchEntryDTO
     {
+        public Guid Id { get; set; }
 
+        public Guid CreditBatchId { get; set; }
+
+        public Guid CustomerAccountId { get; set; }
+
+        public Guid CustomerAccountCustomerAccountTypeTargetProductId { get; set; }
+
+        public decimal Principal { get; set; }
+
+        public decimal Interest { get; set; }
+
+        public decimal TotalValue
+        {
+            get { return Principal + Interest; }
+        }
+
+        public DateTime CreatedDate { get; set; }
+
+        public string CustomerAccountCustomerAccountTypeTargetProductDescription { get; set; }
     }
 }

@@ -8,6 +8,8 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
     {
         public Guid Id { get; set; }
 
+        public decimal CustomerAccountTypeTargetProductMinimumBalance { get; set; }
+
         public string AccountName { get; set; }
 
         public decimal AvailableBalance { get; set; }
@@ -74,69 +76,69 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public decimal InterestDefaultAmount { get; set; }
 
-        public decimal LoanBalanceExpected { get; set; }
+        public decimal? LoanBalanceExpected { get; set; }
 
-        public decimal LoanCaseDisbursedAmount { get; set; }
+        public decimal? LoanCaseDisbursedAmount { get; set; }
 
-        public DateTime LoanCaseDisbursedDate { get; set; }
+        public DateTime? LoanCaseDisbursedDate { get; set; }
 
         public string LoanCaseDocumentReferenceNumber { get; set; }
 
         public Guid? LoanCaseId { get; set; }
 
-        public decimal LoanCaseLoanInterestAnnualPercentageRate { get; set; }
+        public double? LoanCaseLoanInterestAnnualPercentageRate { get; set; }
 
-        public int LoanCaseLoanInterestCalculationMode { get; set; }
+        public int? LoanCaseLoanInterestCalculationMode { get; set; }
 
-        public int LoanCaseLoanRegistrationGracePeriod { get; set; }
+        public int? LoanCaseLoanRegistrationGracePeriod { get; set; }
 
-        public int LoanCaseLoanRegistrationRoundingType { get; set; }
+        public int? LoanCaseLoanRegistrationRoundingType { get; set; }
 
-        public int LoanCaseLoanRegistrationTermInMonths { get; set; }
+        public int? LoanCaseLoanRegistrationTermInMonths { get; set; }
 
         public string LoanCaseOriginIdentifier { get; set; }
 
-        public int LoanClassification { get; set; }
+        public int? LoanClassification { get; set; }
 
         public DateTime LoanClassificationDate { get; set; }
 
         public string LoanClassificationDescription { get; set; }
 
-        public int LoanClassificationMode { get; set; }
+        public string LoanClassificationMode { get; set; }
 
-        public decimal LoanClassificationModeNegligibleBalance { get; set; }
+        public decimal? LoanClassificationModeNegligibleBalance { get; set; }
 
-        public decimal LoanDefaultAmount { get; set; }
+        public decimal? LoanDefaultAmount { get; set; }
 
-        public DateTime LoanDefaultDate { get; set; }
+        public DateTime? LoanDefaultDate { get; set; }
 
-        public int LoanDefaultTimeline { get; set; }
+        public int? LoanDefaultTimeline { get; set; }
 
-        public DateTime LoanExpectedPaymentDueDate { get; set; }
+        public DateTime? LoanExpectedPaymentDueDate { get; set; }
 
         public int LoanGuaranteeType { get; set; }
 
-        public decimal LoanInterestPaymentExpected { get; set; }
+        public decimal? LoanInterestPaymentExpected { get; set; }
 
-        public decimal LoanLastInterestPayment { get; set; }
+        public decimal? LoanLastInterestPayment { get; set; }
 
-        public decimal LoanLastPayment { get; set; }
+        public decimal? LoanLastPayment { get; set; }
 
-        public DateTime LoanLastPaymentDueDate { get; set; }
+        public DateTime? LoanLastPaymentDueDate { get; set; }
 
-        public decimal LoanLastPrincipalPayment { get; set; }
+        public decimal? LoanLastPrincipalPayment { get; set; }
 
-        public decimal LoanLossProvisionAmount { get; set; }
+        public decimal? LoanLossProvisionAmount { get; set; }
 
-        public decimal LoanLossProvisionPercentage { get; set; }
+        public double? LoanLossProvisionPercentage { get; set; }
 
-        public decimal LoanPrepaidAmount { get; set; }
+        public decimal? LoanPrepaidAmount { get; set; }
 
-        public decimal LoanPrincipalPaymentExpected { get; set; }
+        public decimal? LoanPrincipalPaymentExpected { get; set; }
 
-        public decimal LoanTotalInterestPayment { get; set; }
+        public decimal? LoanTotalInterestPayment { get; set; }
 
-        public decimal LoanTotalPrincipalPayment { get; set; }
+        public decimal? LoanTotalPrincipalPayment { get; set; }
 
         public decimal PenaltyBalance { get; set; }
 
@@ -163,5 +165,39 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
         public bool CustomerAccountTypeTargetProductIsRefundable { get; set; }
 
         public string FullAccountNumber { get; set; }
+
+        public decimal CarryForwardsBalance { get; set; }
+
+        public decimal ClearanceCharges { get; set; }
+
+        public bool CustomerAccountTypeTargetProductApplyPrincipalLoanClearanceFees { get; set; }
+
+        public bool CustomerAccountTypeTargetProductChargeClearanceFee { get; set; }
+
+        public bool CustomerAccountTypeTargetProductIsDefaultersProduct { get; set; }
+
+        public bool CustomerAccountTypeTargetProductIsMicrocredit { get; set; }
+
+        public bool CustomerAccountTypeTargetProductLoanInterestChargeForOffsetting { get; set; }
+
+        public double CustomerAccountTypeTargetProductLoanInterestOffsettingPercentageRate { get; set; }
+
+        public int CustomerAccountTypeTargetProductLoanRegistrationPaymentFrequencyPerYear { get; set; }
+
+        public int CustomerSerialNumber { get; set; }
+
+        public DateTime? StandingOrderDurationEndDate { get; set; }
+
+        public DateTime? StandingOrderDurationStartDate { get; set; }
+
+        public Guid? StandingOrderId { get; set; }
+
+        public decimal StandingOrderInterest { get; set; }
+
+        public decimal StandingOrderPrincipal { get; set; }
+
+        public int StandingOrderTrigger { get; set; }
+
+        public decimal ProratedPrincipalRecoveryBalance { get; set; }
     }
 }

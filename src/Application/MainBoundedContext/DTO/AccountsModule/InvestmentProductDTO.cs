@@ -31,5 +31,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
         public bool IsLocked { get; set; }
 
         public int ChartOfAccountAccountType { get; set; }
+
+        public bool IsRefundable { get; set; }
     }
 }

@@ -21,5 +21,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
         public decimal AppraisalMultiplier { get; set; }
 
         public Guid MembershipClassId { get; set; }
+
+        public Guid EmploymentSectorId { get; set; }
     }
 }

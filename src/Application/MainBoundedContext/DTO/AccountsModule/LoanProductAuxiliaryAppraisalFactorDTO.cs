@@ -20,7 +20,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public DateTime CreatedDate { get; set; }
 
-        public Guid InvestmentProductId { get; set; }
+        public Guid? InvestmentProductId { get; set; }
 
         public decimal RangeLowerLimit { get; set; }
 

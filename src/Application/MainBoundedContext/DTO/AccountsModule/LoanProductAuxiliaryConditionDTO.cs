@@ -18,7 +18,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public string TargetLoanProductDescription { get; set; }
 
-        public decimal MaximumEligiblePercentage { get; set; }
+        public double MaximumEligiblePercentage { get; set; }
 
         public string CreatedBy { get; set; }
 

@@ -14,7 +14,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid InterestReceivableChartOfAccountId { get; set; }
 
-        public decimal LoanInterestAnnualPercentageRate { get; set; }
+        public double LoanInterestAnnualPercentageRate { get; set; }
 
         public int LoanInterestCalculationMode { get; set; }
 
@@ -81,5 +81,93 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
         public int LoanRegistrationMinimumGuarantors { get; set; }
 
         public int LoanRegistrationStandingOrderTrigger { get; set; }
+
+        public int LoanRegistrationAggregateCheckOffRecoveryMode { get; set; }
+
+        public bool LoanRegistrationAllowDiscretionaryTopup { get; set; }
+
+        public bool LoanRegistrationAllowSelfGuarantee { get; set; }
+
+        public bool LoanRegistrationApplyPrincipalLoanClearanceFees { get; set; }
+
+        public bool LoanRegistrationBypassAudit { get; set; }
+
+        public bool LoanRegistrationChargeArrearsFee { get; set; }
+
+        public bool LoanRegistrationChargeClearanceFee { get; set; }
+
+        public bool LoanRegistrationChargeDeductiblesFee { get; set; }
+
+        public int LoanRegistrationConsecutiveIncome { get; set; }
+
+        public bool LoanRegistrationConsiderInvestmentsBalanceForIncomeBasedLoanAppraisal { get; set; }
+
+        public bool LoanRegistrationCreateStandingOrderOnLoanAudit { get; set; }
+
+        public bool LoanRegistrationDisburseMicroLoanLessDeductions { get; set; }
+
+        public bool LoanRegistrationDisregardDepositsBalanceForInvestmentBasedLoanAppraisal { get; set; }
+
+        public bool LoanRegistrationEnforceConsecutiveIncomeValidation { get; set; }
+
+        public bool LoanRegistrationEnforceSystemAppraisalRecommendation { get; set; }
+
+        public bool LoanRegistrationEvaluateStandingOrderHistoryForArrearagesRecovery { get; set; }
+
+        public bool LoanRegistrationExcludeOutstandingLoansOnMaximumEntitlement { get; set; }
+
+        public int LoanRegistrationGuarantorSecurityMode { get; set; }
+
+        public int LoanRegistrationIncomeAssessmentMode { get; set; }
+
+        public int LoanRegistrationLoanProductCategory { get; set; }
+
+        public bool LoanRegistrationLoaneeMustBorrowScoredLoanLimit { get; set; }
+
+        public decimal LoanRegistrationMaximumAmount { get; set; }
+
+        public double LoanRegistrationMaximumSelfGuaranteeEligiblePercentage { get; set; }
+
+        public decimal LoanRegistrationMinimumAmount { get; set; }
+
+        public decimal LoanRegistrationMinimumInvestments { get; set; }
+
+        public int LoanRegistrationMinimumMembershipPeriod { get; set; }
+
+        public decimal LoanRegistrationMinimumNetDisbursementAmount { get; set; }
+
+        public int LoanRegistrationPayoutRecoveryMode { get; set; }
+
+        public double LoanRegistrationPayoutRecoveryPercentage { get; set; }
+
+        public bool LoanRegistrationPermitPartialOffsetting { get; set; }
+
+        public bool LoanRegistrationSecurityRequired { get; set; }
+
+        public bool LoanRegistrationThrottleScheduledArrearsRecovery { get; set; }
+
+        public bool LoanRegistrationTopupLoanAppraisalDeposits { get; set; }
+
+        public bool LoanInterestCapitalizePerLoanCaseParameters { get; set; }
+
+        public bool LoanInterestChargeForOffsetting { get; set; }
+
+        public int LoanInterestChargeMode { get; set; }
+
+        public double LoanInterestOffsettingPercentageRate { get; set; }
+
+        public int LoanInterestRecoveryMode { get; set; }
+
+        public int TakeHomeType { get; set; }
+
+        public decimal TakeHomeFixedAmount { get; set; }
+
+        public double TakeHomePercentage { get; set; }
+
+        public string DocumentReferenceNumber { get; set; }
+
+        public bool RequireSecurityValidationOnRegistration { get; set; }
+
+        public bool ValidateMinimumsOnLoanRegistration { get; set; }
     }
 }

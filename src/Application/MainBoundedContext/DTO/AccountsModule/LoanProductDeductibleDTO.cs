@@ -24,12 +24,16 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public int ChargeType { get; set; }
 
-        public decimal ChargePercentage { get; set; }
+        public double ChargePercentage { get; set; }
 
         public decimal ChargeFixedAmount { get; set; }
 
         public string CreatedBy { get; set; }
 
         public DateTime CreatedDate { get; set; }
+
+        public decimal RangeLowerLimit { get; set; }
+
+        public decimal RangeUpperLimit { get; set; }
     }
 }

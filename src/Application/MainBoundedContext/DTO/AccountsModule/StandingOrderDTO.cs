@@ -26,7 +26,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid? BeneficiaryCustomerAccountLoanCaseId { get; set; }
 
-        public decimal BeneficiaryCustomerAccountLoanCaseLoanInterestAnnualPercentageRate { get; set; }
+        public double BeneficiaryCustomerAccountLoanCaseLoanInterestAnnualPercentageRate { get; set; }
 
         public int BeneficiaryCustomerAccountLoanCaseLoanInterestCalculationMode { get; set; }
 
@@ -48,7 +48,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public bool Chargeable { get; set; }
 
-        public Guid CreditTypeId { get; set; }
+        public Guid? CreditTypeId { get; set; }
 
         public DateTime DurationEndDate { get; set; }
 
@@ -74,19 +74,19 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public decimal ScheduleCurrentBalance { get; set; }
 
-        public DateTime ScheduleDefaultDate { get; set; }
+        public DateTime? ScheduleDefaultDate { get; set; }
 
-        public int ScheduleDefaultTimeline { get; set; }
+        public int? ScheduleDefaultTimeline { get; set; }
 
-        public decimal ScheduleDefaultedAmount { get; set; }
+        public decimal? ScheduleDefaultedAmount { get; set; }
 
-        public decimal ScheduleExpectedBalance { get; set; }
+        public decimal? ScheduleExpectedBalance { get; set; }
 
-        public decimal ScheduleExpectedInterestPayment { get; set; }
+        public decimal? ScheduleExpectedInterestPayment { get; set; }
 
-        public DateTime ScheduleExpectedPaymentDueDate { get; set; }
+        public DateTime? ScheduleExpectedPaymentDueDate { get; set; }
 
-        public decimal ScheduleExpectedPrincipalPayment { get; set; }
+        public decimal? ScheduleExpectedPrincipalPayment { get; set; }
 
         public int ScheduleFrequency { get; set; }
 
@@ -94,23 +94,23 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public bool ScheduleIsRipeForExecution { get; set; }
 
-        public decimal ScheduleLastPayment { get; set; }
+        public decimal? ScheduleLastPayment { get; set; }
 
-        public DateTime ScheduleLastPaymentDueDate { get; set; }
+        public DateTime? ScheduleLastPaymentDueDate { get; set; }
 
-        public decimal SchedulePrepaidAmount { get; set; }
+        public decimal? SchedulePrepaidAmount { get; set; }
 
         public bool ScheduleRebaseDueDate { get; set; }
 
-        public int ScheduleRiskClassification { get; set; }
+        public int? ScheduleRiskClassification { get; set; }
 
-        public int ScheduleRiskClassificationMode { get; set; }
+        public string ScheduleRiskClassificationMode { get; set; }
 
         public decimal ScheduleRiskClassificationModeNegligibleBalance { get; set; }
 
-        public decimal ScheduleRiskProvisioningAmount { get; set; }
+        public decimal? ScheduleRiskProvisioningAmount { get; set; }
 
-        public decimal ScheduleRiskProvisioningPercentage { get; set; }
+        public double? ScheduleRiskProvisioningPercentage { get; set; }
 
         public decimal ScheduleStartingBalance { get; set; }
 
@@ -121,5 +121,11 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
         public string CreatedBy { get; set; }
 
         public DateTime CreatedDate { get; set; }
+
+        public Guid? BenefactorCustomerAccountCustomerId { get; set; }
+
+        public Guid BeneficiaryCustomerAccountCustomerId { get; set; }
+
+        public string BeneficiaryProductDescription { get; set; }
     }
 }

@@ -26,7 +26,7 @@ namespace Application.MainBoundedContext.DTO.AdministrationModule
 
         public Guid BranchId { get; set; }
 
-        public string ReferenceNumber { get; set; }
+        public int ReferenceNumber { get; set; }
 
         public string SecondaryReference { get; set; }
     }

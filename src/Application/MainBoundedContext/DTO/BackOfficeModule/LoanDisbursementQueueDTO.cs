@@ -30,9 +30,9 @@ namespace Application.MainBoundedContext.DTO.BackOfficeModule
 
         public Guid LoanCaseBranchId { get; set; }
 
-        public Guid LoanCaseCreditTypeId { get; set; }
+        public Guid? LoanCaseCreditTypeId { get; set; }
 
-        public Guid LoanCaseCustomerEmployerId { get; set; }
+        public Guid? LoanCaseCustomerEmployerId { get; set; }
 
         public Guid LoanCaseCustomerId { get; set; }
 
@@ -42,11 +42,11 @@ namespace Application.MainBoundedContext.DTO.BackOfficeModule
 
         public string LoanCaseElectronicDocumentId { get; set; }
 
-        public Guid? LoanCaseId { get; set; }
+        public Guid LoanCaseId { get; set; }
 
-        public Guid LoanCaseLoanDisbursementModeId { get; set; }
+        public Guid? LoanCaseLoanDisbursementModeId { get; set; }
 
-        public decimal LoanCaseLoanInterestAnnualPercentageRate { get; set; }
+        public double LoanCaseLoanInterestAnnualPercentageRate { get; set; }
 
         public int LoanCaseLoanInterestCalculationMode { get; set; }
 
@@ -60,7 +60,7 @@ namespace Application.MainBoundedContext.DTO.BackOfficeModule
 
         public bool LoanCaseLoanProductComputeDeductibleChargeOnTopUp { get; set; }
 
-        public decimal LoanCaseLoanProductDeductiblesBasisValue { get; set; }
+        public int LoanCaseLoanProductDeductiblesBasisValue { get; set; }
 
         public string LoanCaseLoanProductDescription { get; set; }
 
@@ -76,7 +76,7 @@ namespace Application.MainBoundedContext.DTO.BackOfficeModule
 
         public bool LoanCaseLoanProductNetOffDeductibleInvestmentBalance { get; set; }
 
-        public decimal LoanCaseLoanRegistrationChargeDeductiblesFee { get; set; }
+        public bool LoanCaseLoanRegistrationChargeDeductiblesFee { get; set; }
 
         public int LoanCaseLoanRegistrationGracePeriod { get; set; }
 
@@ -92,12 +92,23 @@ namespace Application.MainBoundedContext.DTO.BackOfficeModule
 
         public decimal LoanCaseMonthlyPaybackAmount { get; set; }
 
-        public string PaddedSerialNumber { get; set; }
+        public string PaddedSerialNumber
+        {
+            get { return string.Format("{0}", SerialNumber).PadLeft(7, '0'); }
+        }
 
         public int Status { get; set; }
 
         public string CreatedBy { get; set; }
 
         public DateTime CreatedDate { get; set; }
+
+        public int SerialNumber { get; set; }
+
+        public int LoanCaseLoanRegistrationLoanProductSection { get; set; }
+
+        public bool LoanCaseLoanRegistrationMicrocredit { get; set; }
+
+        public Guid? LoanCaseParentId { get; set; }
     }
 }

@@ -16,6 +16,8 @@ namespace Application.MainBoundedContext.DTO.ControlModule
 
         public Guid SupplierId { get; set; }
 
+        public Guid? LoanDisbursementQueueId { get; set; }
+
         public string CreatedBy { get; set; }
 
         public DateTime CreatedDate { get; set; }

@@ -8,6 +8,12 @@ namespace Application.MainBoundedContext.DTO.ControlModule
     {
         public Guid Id { get; set; }
 
+        public string Description { get; set; }
+
+        public decimal Quantity { get; set; }
+
+        public decimal UnitCost { get; set; }
+
         public decimal TotalCost { get; set; }
 
         public string CreatedBy { get; set; }

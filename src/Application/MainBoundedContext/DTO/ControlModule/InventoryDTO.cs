@@ -10,6 +10,14 @@ namespace Application.MainBoundedContext.DTO.ControlModule
 
         public Guid ItemRegisterId { get; set; }
 
+        public Guid? SupplierId { get; set; }
+
+        public Guid? GoodsReceivedNoteItemId { get; set; }
+
+        public string Model { get; set; }
+
+        public decimal UnitPrice { get; set; }
+
         public string ItemRegisterDescription { get; set; }
 
         public decimal ItemRegisterEstimatedUnitCost { get; set; }

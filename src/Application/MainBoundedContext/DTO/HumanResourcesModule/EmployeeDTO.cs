@@ -37,5 +37,7 @@ namespace Application.MainBoundedContext.DTO.HumanResourcesModule
         public string CreatedBy { get; set; }
 
         public DateTime CreatedDate { get; set; }
+
+        public bool BranchCompanyEnforceLoanApplicationSanityChecks { get; set; }
     }
 }

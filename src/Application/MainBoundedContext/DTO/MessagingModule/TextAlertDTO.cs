@@ -10,9 +10,13 @@ namespace Application.MainBoundedContext.DTO.MessagingModule
 
         public Guid? CustomerId { get; set; }
 
+        public Guid? BranchId { get; set; }
+
         public string TextMessageRecipient { get; set; }
 
         public string TextMessageBody { get; set; }
+
+        public string TextMessageCatalyst { get; set; }
 
         public int TextMessageDLRStatus { get; set; }
 

@@ -8,7 +8,7 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
     {
         public Guid Id { get; set; }
 
-        public Guid AlternateChannelActivationRequestId { get; set; }
+        public Guid? AlternateChannelActivationRequestId { get; set; }
 
         public Guid BranchId { get; set; }
 
@@ -49,5 +49,29 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
         public string CreatedBy { get; set; }
 
         public DateTime CreatedDate { get; set; }
+
+        public string AuthorizationRemarks { get; set; }
+
+        public string Pin { get; set; }
+
+        public string Citizenship { get; set; }
+
+        public string Family { get; set; }
+
+        public string Clan { get; set; }
+
+        public string EthnicGroup { get; set; }
+
+        public string Occupation { get; set; }
+
+        public string PlaceOfBirth { get; set; }
+
+        public string PlaceOfDeath { get; set; }
+
+        public string PlaceOfLive { get; set; }
+
+        public string RegOffice { get; set; }
+
+        public DateTime? DateOfBirthFromPassport { get; set; }
     }
 }

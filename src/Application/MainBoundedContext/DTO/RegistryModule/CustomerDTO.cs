@@ -34,17 +34,17 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public Guid AdministrativeDivisionId { get; set; }
 
-        public Guid BranchId { get; set; }
+        public Guid? BranchId { get; set; }
 
-        public Guid DutyStationId { get; set; }
+        public Guid? DutyStationId { get; set; }
 
         public bool EdmsEnabled { get; set; }
 
         public string EdmsUrl { get; set; }
 
-        public Guid EmployerId { get; set; }
+        public Guid? EmployerId { get; set; }
 
-        public Guid EmploymentSectorId { get; set; }
+        public Guid? EmploymentSectorId { get; set; }
 
         public Guid EnrollmentRequestId { get; set; }
 
@@ -96,7 +96,7 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public bool MembershipClassEnforceInvestmentProductExemptions { get; set; }
 
-        public Guid MembershipClassId { get; set; }
+        public Guid? MembershipClassId { get; set; }
 
         public int MembershipStatus { get; set; }
 
@@ -139,5 +139,56 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
         public string CreatedBy { get; set; }
 
         public DateTime CreatedDate { get; set; }
+        public Guid? BranchNumberingSeriesId { get; set; }
+
+        public Guid? DividendCodeId { get; set; }
+
+        public Guid? ElectoralZoneId { get; set; }
+
+        public string FullName { get; set; }
+
+        public string IdentificationNumber { get; set; }
+
+        public int IndividualEducationLevel { get; set; }
+
+        public int IndividualRetirementAge { get; set; }
+
+        public bool InhibitGuaranteeing { get; set; }
+
+        public bool IsTaxExempt { get; set; }
+
+        public Guid? MembershipClassNumberingSeriesId { get; set; }
+
+        public DateTime? MembershipTerminationDate { get; set; }
+
+        public decimal MonthlyContribution { get; set; }
+
+        public int NonIndividualMeetingDayOfWeek { get; set; }
+
+        public int NonIndividualMeetingFrequency { get; set; }
+
+        public string NonIndividualMeetingPlace { get; set; }
+
+        public string NonIndividualMeetingTime { get; set; }
+
+        public string NonIndividualRegistrationSerialNumber { get; set; }
+
+        public int Origin { get; set; }
+
+        public string PayrollNumbers { get; set; }
+
+        public int RecordStatus { get; set; }
+
+        public string Remarks { get; set; }
+
+        public bool MembershipClassEnforceRetirementAge { get; set; }
+
+        public Guid? MembershipClassPrincipalInvestmentProductId { get; set; }
+
+        public int MembershipPeriod { get; set; }
+
+        public string MembershipStatusDescription { get; set; }
+
+        public string RecordStatusDescription { get; set; }
     }
 }

@@ -8,6 +8,8 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
     {
         public Guid Id { get; set; }
 
+        public string Description { get; set; }
+
         public Guid CustomerAccountTypeTargetProductId { get; set; }
 
         public string CreatedBy { get; set; }

@@ -38,7 +38,7 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public Guid BranchId { get; set; }
 
-        public Guid BranchNumberingSeriesId { get; set; }
+        public Guid? BranchNumberingSeriesId { get; set; }
 
         public bool BypassIprsKYCValidation { get; set; }
 
@@ -52,7 +52,7 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public string ConsumerToBusinessPayloadLevenshteinScoreInputValue { get; set; }
 
-        public double ConsumerToBusinessPayloadLevenshteinScorePercentage { get; set; }
+        public double? ConsumerToBusinessPayloadLevenshteinScorePercentage { get; set; }
 
         public string ConsumerToBusinessPayloadLevenshteinScoreTestValue { get; set; }
 
@@ -128,7 +128,7 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public byte MembershipClassCustomerType { get; set; }
 
-        public Guid MembershipClassId { get; set; }
+        public Guid? MembershipClassId { get; set; }
 
         public double MembershipClassKYCScoreThreshold { get; set; }
 
@@ -182,7 +182,7 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public string PopulationRegisterPayloadLevenshteinScoreInputValue { get; set; }
 
-        public double PopulationRegisterPayloadLevenshteinScorePercentage { get; set; }
+        public double? PopulationRegisterPayloadLevenshteinScorePercentage { get; set; }
 
         public string PopulationRegisterPayloadLevenshteinScoreTestValue { get; set; }
 

@@ -38,7 +38,7 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public string LastName { get; set; }
 
-        public string Relationship { get; set; }
+        public int Relationship { get; set; }
 
         public string Remarks { get; set; }
 

@@ -35,5 +35,9 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
         public string CreatedBy { get; set; }
 
         public DateTime CreatedDate { get; set; }
+
+        public Guid MembershipClassId { get; set; }
+
+        public bool EffectCharges { get; set; }
     }
 }

@@ -137,6 +137,17 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Extensions
             }
         }
 
+        /// <summary>
+        /// A requisition has no template: its reference is its padded serial number, set once.
+        /// </summary>
+        public static void GenerateDocumentReferenceNumber(
+             this PettyCashRequisitionDTO pettyCashRequisitionDTO,
+             IServiceBrokerConfigOptions serviceBrokerConfigOptions, ServiceHeader serviceHeader)
+        {
+            if (pettyCashRequisitionDTO != null && string.IsNullOrWhiteSpace(pettyCashRequisitionDTO.DocumentReferenceNumber))
+                pettyCashRequisitionDTO.DocumentReferenceNumber = pettyCashRequisitionDTO.PaddedSerialNumber;
+        }
+
         #endregion TellerCashRequisition & PettyCashRequest Related Extensions
     }
 }

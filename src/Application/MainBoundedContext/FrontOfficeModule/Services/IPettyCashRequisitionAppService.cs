@@ -1,11 +1,9 @@
 using Domain.MainBoundedContext.AccountsModule;
 using Domain.MainBoundedContext.FrontOfficeModule;
-using Domain.MainBoundedContext.FrontOfficeModule.RepositoryContracts;
 using Domain.Seedwork;
 
 using Infrastructure.Crosscutting.Framework.Utils;
 using LazyCache;
-using Seedwork.Application.AppServices;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.FrontOfficeModule;
@@ -13,13 +11,8 @@ using Application.MainBoundedContext.Services;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using Domain.MainBoundedContext.CoreModule.RepositoryContracts;
-using Domain.MainBoundedContext.CoreModule;
 
-using Domain.MainBoundedContext.AccountsModule.RepositoryContracts;
 using Application.MainBoundedContext.AccountsModule.Services;
-using Application.MainBoundedContext.FrontOfficeModule.TransactionProcessing;
-using Application.MainBoundedContext.Utils;
 
 
 

@@ -1,18 +1,13 @@
 using Domain.MainBoundedContext.BackOfficeModule;
 using Domain.MainBoundedContext.FrontOfficeModule;
-using Domain.MainBoundedContext.FrontOfficeModule.RepositoryContracts;
 using Domain.Seedwork;
 
 using Infrastructure.Crosscutting.Framework.Utils;
-using Seedwork.Application.AppServices;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.FrontOfficeModule;
-using Application.MainBoundedContext.FrontOfficeModule.TransactionProcessing;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using Domain.MainBoundedContext.FrontOfficeModule.DomainServiceContracts;
-using Domain.MainBoundedContext.FrontOfficeModule.DomainServices;
 
 namespace Application.MainBoundedContext.FrontOfficeModule.Services
 {

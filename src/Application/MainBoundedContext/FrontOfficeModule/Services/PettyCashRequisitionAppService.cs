@@ -14,7 +14,6 @@ using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
 using Domain.MainBoundedContext.FrontOfficeModule.Aggregates.PettyCashRequisitionAgg;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
-using Infrastructure.Crosscutting.Framework.Exceptions;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Infrastructure.Crosscutting.Framework.Configuration;
@@ -301,7 +300,7 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
 
                 PageCollectionInfo<PettyCashRequisition> pagedPettyCashRequisitions =
                     _pettyCashRequisitionRepository.AllMatchingPaged(spec, pageIndex, pageSize,
-                        pettyCashRequisitionSequentialOrder, ascending: true, serviceHeader);
+                        pettyCashRequisitionSequentialOrder, orderByDirection: true, serviceHeader);
 
                 // Returns null when the repository returns no page info.
                 if (pagedPettyCashRequisitions != null)
@@ -345,7 +344,7 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
 
                 PageCollectionInfo<PettyCashRequisition> pagedPettyCashRequisitions =
                     _pettyCashRequisitionRepository.AllMatchingPaged(spec, pageIndex, pageSize,
-                        pettyCashRequisitionSequentialOrder, ascending: true, serviceHeader);
+                        pettyCashRequisitionSequentialOrder, orderByDirection: true, serviceHeader);
 
                 if (pagedPettyCashRequisitions != null)
                 {
@@ -401,7 +400,7 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
 
                     PageCollectionInfo<PettyCashRequisition> pagedPettyCashRequisitions =
                         _pettyCashRequisitionRepository.AllMatchingPaged(spec, pageIndex, pageSize,
-                            pettyCashRequisitionSequentialOrder, ascending: true, serviceHeader);
+                            pettyCashRequisitionSequentialOrder, orderByDirection: true, serviceHeader);
 
                     if (pagedPettyCashRequisitions != null)
                     {

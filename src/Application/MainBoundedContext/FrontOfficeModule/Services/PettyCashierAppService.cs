@@ -223,7 +223,7 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                 pettyCashiers.ForEach(pettyCashier =>
                 {
                     // Book balance is taken as of now for every transaction type.
-                    pettyCashier.BookBalance = _sqlCommandAppService.FindGlAccountBalance(pettyCashier.ChartOfAccountId, DateTime.Now, (int)ERPTransactionTypeEnum.Any, serviceHeader);
+                    pettyCashier.BookBalance = _sqlCommandAppService.FindGlAccountBalance(pettyCashier.ChartOfAccountId, DateTime.Now, (int)ERPTransactionTypeEnum.Any, serviceHeader, 30);
 
                     // Statistics run from local midnight to now, so they cover only today. The
                     // tuple order is credits, debits, item count.

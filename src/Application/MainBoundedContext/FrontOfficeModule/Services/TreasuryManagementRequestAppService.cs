@@ -477,7 +477,7 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                                                     treasuryManagementRequestDTO.PostingPeriodId, treasuryManagementRequestDTO.BranchId, sourceFiscalCount.Id, Math.Abs(treasuryManagementRequestDTO.Variance),
                                                     treasuryManagementRequestDTO.PrimaryDescription + " - " + treasuryManagementRequestDTO.VarianceKindDescription,
                                                     treasuryManagementRequestDTO.SecondaryDescription, treasuryManagementRequestDTO.Reference, moduleNavigationItemCode,
-                                                    transactionCode, null, serviceHeader, JournalEntrySource.OperationalVarianceJournalAsChild);
+                                                    transactionCode, null, serviceHeader, category: (int)JournalEntrySource.OperationalVarianceJournalAsChild);
 
                                                 // For a shortage the teller's cash account is the
                                                 // first account and the teller's shortage account is
@@ -502,7 +502,7 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                                                     treasuryManagementRequestDTO.PostingPeriodId, treasuryManagementRequestDTO.BranchId, sourceFiscalCount.Id, Math.Abs(treasuryManagementRequestDTO.Variance),
                                                     treasuryManagementRequestDTO.PrimaryDescription + " - " + treasuryManagementRequestDTO.VarianceKindDescription,
                                                     treasuryManagementRequestDTO.SecondaryDescription, treasuryManagementRequestDTO.Reference, moduleNavigationItemCode,
-                                                    transactionCode, null, serviceHeader, JournalEntrySource.OperationalVarianceJournalAsChild);
+                                                    transactionCode, null, serviceHeader, category: (int)JournalEntrySource.OperationalVarianceJournalAsChild);
 
                                                 _journalEntryPostingService.PerformDoubleEntry(financialExcessJournal, checkOutSourceTellerDTO.ExcessChartOfAccountId.Value,
                                                     checkOutSourceTellerDTO.ChartOfAccountId.Value, null, null, treasuryManagementRequestDTO.VarianceKindDescription);

@@ -39,9 +39,10 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                     var textAlert = new TextAlert
                     {
                         CustomerId = textAlertDTO.CustomerId,
+                        BranchId = textAlertDTO.BranchId,
                         MessageCategory = textAlertDTO.MessageCategory,
-                        TextMessage = new TextMessage(textAlertDTO.TextMessageRecipient, textAlertDTO.TextMessageBody, textAlertDTO.TextMessageDLRStatus, textAlertDTO.TextMessageOrigin,
-                            textAlertDTO.TextMessagePriority, textAlertDTO.TextMessageCategory, textAlertDTO.TextMessageSecurityCritical)
+                        TextMessage = new TextMessage(textAlertDTO.TextMessageRecipient, textAlertDTO.TextMessageBody, textAlertDTO.TextMessageDLRStatus, null, textAlertDTO.TextMessageOrigin,
+                            textAlertDTO.TextMessageCatalyst, textAlertDTO.TextMessagePriority, 0, textAlertDTO.TextMessageSecurityCritical, textAlertDTO.TextMessageCategory)
                     };
 
                     textAlert.GenerateNewIdentity();

@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.MorgueModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
+using Application.MainBoundedContext.DTO.Extensions;
 using Domain.MainBoundedContext.MorgueModule.Aggregates.FuneralHomeAgg;
 using Domain.Seedwork;
 using Domain.MainBoundedContext.ValueObjects;

@@ -1,11 +1,11 @@
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.AdministrationModule.Services;
 using Application.MainBoundedContext.DTO;
+using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.DTO.MessagingModule;
 using Application.MainBoundedContext.DTO.MorgueModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.MainBoundedContext.MessagingModule.Services;
 using Application.MainBoundedContext.Services;
 using Domain.MainBoundedContext;

@@ -1,6 +1,6 @@
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.MorgueModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
+using Application.MainBoundedContext.DTO.Extensions;
 using Domain.MainBoundedContext.MorgueModule.Aggregates.MorguePatientSampleAgg;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;

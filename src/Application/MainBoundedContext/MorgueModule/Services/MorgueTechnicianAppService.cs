@@ -9,7 +9,7 @@ namespace Application.MainBoundedContext.MorgueModule.Services
 
     using Application.MainBoundedContext.DTO;
     using Application.MainBoundedContext.DTO.MorgueModule;
-    using Application.MainBoundedContext.DTO.TypeAdapter;
+    using Application.MainBoundedContext.DTO.Extensions;
 
     using Domain.MainBoundedContext.MorgueModule.Aggregates.MorgueTechnicianAgg;
     using Domain.Seedwork;

@@ -1,12 +1,10 @@
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.MorgueModule;
-using Application.MainBoundedContext.DTO.Search;
-using Application.MainBoundedContext.DTO.TypeAdapter;
+using Application.MainBoundedContext.DTO.Extensions;
 using Domain.MainBoundedContext.MorgueModule.Aggregates.MorgueTransactionTypeAgg;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Domain.MainBoundedContext.HumanResourceModule.Aggregates.CityAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 
 namespace Application.MainBoundedContext.MorgueModule.Services

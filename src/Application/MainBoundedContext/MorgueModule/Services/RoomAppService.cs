@@ -1,16 +1,11 @@
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.DTO.MorgueModule;
-using Application.MainBoundedContext.DTO.Search;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Domain.MainBoundedContext.MorgueModule.Aggregates.RoomAgg;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Domain.MainBoundedContext.HumanResourceModule.Aggregates.CityAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
-using Domain.MainBoundedContext.IncidentModule.Aggregates.ProtocolSettingsAgg;
-using Domain.MainBoundedContext.FinancialModule.Aggregates.ChartOfAccountAgg;
 
 namespace Application.MainBoundedContext.MorgueModule.Services
 {

@@ -13,6 +13,7 @@ using Application.MainBoundedContext.DTO.MicroCreditModule;
 using Application.MainBoundedContext.DTO.RegistryModule;
 using Application.MainBoundedContext.DTO.ThirdPartyModule;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
+using es2.caltano.Web_Service_WF;
 using Infrastructure.Crosscutting.Framework.Configuration;
 using Infrastructure.Crosscutting.Framework.Disposable;
 using Infrastructure.Crosscutting.Framework.Extensions;

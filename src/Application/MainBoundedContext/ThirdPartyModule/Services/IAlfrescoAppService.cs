@@ -1,5 +1,4 @@
 using System.ServiceModel;
-using Infrastructure.Crosscutting.Framework.Adapters;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Application.MainBoundedContext.DTO; 
 using Application.MainBoundedContext.DTO.ThirdPartyModule;

@@ -400,6 +400,7 @@ namespace Application.MainBoundedContext.VehicleFleetModule.Services
             // for the same entry add the quantity back at most once.
             if (MarkAutoshopReceivableEntryReversed(autoshopReceivableEntryId, serviceHeader))
             {
+                result = true;
                 var autoshopReceivableEntryDTO = this.FindAutoshopReceivableEntry(autoshopReceivableEntryId, serviceHeader);
                 if (autoshopReceivableEntryDTO != null)
                 {

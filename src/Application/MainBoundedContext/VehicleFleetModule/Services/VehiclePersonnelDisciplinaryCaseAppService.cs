@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Valrezo.EntityFramework.Interfaces;
 using Domain.MainBoundedContext.VehicleFleetModule.Aggregates.VehiclePersonnelDisciplinaryCaseAgg;
-using Domain.MainBoundedContext.VehicleFleetModule.Aggregates.VehiclePersonnelIncidentAgg;
 using Domain.Seedwork;
 using Application.MainBoundedContext.DTO;
 using System.ServiceModel;

@@ -12,6 +12,8 @@ namespace Domain.MainBoundedContext.AggregatesModel.CompanyAggregate
 
         public virtual Address Address { get; set; }
 
+        public bool IsWithholdingTaxAgent { get; set; }
+
         public Address GetPostalAddress()
         {
             return Address;

@@ -20,7 +20,10 @@ namespace Infrastructure.Crosscutting.Framework.Configuration
                 FieldValueTemplatesPath = Read("FieldValueTemplatesPath") ?? Path.Combine(Path.GetTempPath(), "templates"),
                 MaxDegreeOfParallelism = ReadInt("MaxDegreeOfParallelism", Environment.ProcessorCount),
                 IdentityServerRootUserName = Read("IdentityServerRootUserName"),
-                QueuePath = Read("QueuePath") ?? Path.Combine(Path.GetTempPath(), "servicebroker-queue")
+                QueuePath = Read("QueuePath") ?? Path.Combine(Path.GetTempPath(), "servicebroker-queue"),
+                SSRSHost = Read("SSRSHost"),
+                SSRSPort = ReadInt("SSRSPort", 80),
+                SSRSScheme = Read("SSRSScheme") ?? "http"
             };
         }
 

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Domain.Seedwork.Specification;
+using Infrastructure.Crosscutting.Framework.Utils;
 
 namespace Infrastructure.Crosscutting.Framework.Extensions
 {
@@ -29,6 +31,17 @@ namespace Infrastructure.Crosscutting.Framework.Extensions
             var list = items.ToList();
 
             return list.Skip(System.Math.Max(0, list.Count - count));
+        }
+
+        /// <summary>
+        /// One page of the items that the specification matches, in their given order, with the count of all
+        /// the matches.
+        /// </summary>
+        public static PageCollectionInfo<T> AllMatchingPaged<T>(this IQueryable<T> items, ISpecification<T> specification, int pageIndex, int pageSize) where T : class
+        {
+            var matches = items.Where(specification.SatisfiedBy());
+
+            return new PageCollectionInfo<T> { PageCollection = matches.Skip(pageIndex * pageSize).Take(pageSize).ToList(), ItemsCount = matches.Count() };
         }
     }
 }

@@ -8,5 +8,15 @@ namespace Infrastructure.Crosscutting.Framework.Extensions
         {
             return values != null && values.Contains(value);
         }
+
+        public static bool IsNull(this object value)
+        {
+            return value == null;
+        }
+
+        public static bool IsNotNull(this object value)
+        {
+            return value != null;
+        }
     }
 }

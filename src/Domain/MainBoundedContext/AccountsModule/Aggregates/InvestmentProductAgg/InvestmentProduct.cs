@@ -21,5 +21,7 @@ namespace Domain.MainBoundedContext.AccountsModule.Aggregates.InvestmentProductA
         public decimal AnnualPercentageYield { get; set; }
 
         public bool IsLocked { get; set; }
+
+        public bool IsRefundable { get; set; }
     }
 }

@@ -16,5 +16,7 @@ namespace Domain.MainBoundedContext.AccountsModule.Aggregates.InvestmentProductA
         public decimal MaximumBalance { get; set; }
 
         public decimal AppraisalMultiplier { get; set; }
+
+        public Guid EmploymentSectorId { get; set; }
     }
 }

@@ -60,6 +60,8 @@ namespace Domain.MainBoundedContext.AccountsModule.Aggregates.LoanProductAgg
 
         public int LoanRegistrationStandingOrderTrigger { get; set; }
 
+        public bool EnableInteractiveGuarantorAlert { get; set; }
+
         public bool IsLocked { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Domain.MainBoundedContext.AggregatesModel.CompanyAggregate;
 using Domain.Seedwork;
 
 namespace Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg
@@ -10,6 +11,10 @@ namespace Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg
         public string Description { get; set; }
 
         public Guid? NumberingSeriesId { get; set; }
+
+        public Guid? CompanyId { get; set; }
+
+        public virtual Company Company { get; set; }
 
         public bool IsLocked { get; set; }
     }

@@ -15,7 +15,7 @@ namespace Domain.MainBoundedContext.AdministrationModule.Aggregates.WorkflowAgg
 
         public string Description { get; set; }
 
-        public string ReferenceNumber { get; set; }
+        public int ReferenceNumber { get; set; }
 
         public int Status { get; set; }
 

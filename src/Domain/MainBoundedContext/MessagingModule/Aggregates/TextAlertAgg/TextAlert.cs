@@ -8,6 +8,8 @@ namespace Domain.MainBoundedContext.MessagingModule.Aggregates.TextAlertAgg
     {
         public Guid? CustomerId { get; set; }
 
+        public Guid? BranchId { get; set; }
+
         public virtual TextMessage TextMessage { get; set; }
 
         public int MessageCategory { get; set; }

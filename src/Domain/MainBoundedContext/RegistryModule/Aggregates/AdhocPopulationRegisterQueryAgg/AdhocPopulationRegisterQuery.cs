@@ -67,5 +67,29 @@ namespace Domain.MainBoundedContext.RegistryModule.Aggregates.AdhocPopulationReg
         {
             get { return DateOfBirth.HasValue ? DateOfBirth.Value.Year.ToString() : null; }
         }
+
+        public string Pin { get; set; }
+
+        public string Citizenship { get; set; }
+
+        public string Family { get; set; }
+
+        public string Clan { get; set; }
+
+        public string EthnicGroup { get; set; }
+
+        public string Occupation { get; set; }
+
+        public string PlaceOfBirth { get; set; }
+
+        public string PlaceOfDeath { get; set; }
+
+        public string PlaceOfLive { get; set; }
+
+        public string RegOffice { get; set; }
+
+        public DateTime? DateOfBirthFromPassport { get; set; }
+
+        public string ThirdPartyWalletResponse { get; set; }
     }
 }

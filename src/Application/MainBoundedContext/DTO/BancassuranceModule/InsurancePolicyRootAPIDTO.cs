@@ -1,0 +1,7 @@
+namespace Application.MainBoundedContext.DTO.BancassuranceModule
+{
+    public class InsurancePolicyRootAPIDTO
+    {
+        public InsurancePolicyAPIDTO policy { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.ControlModule
+{
+    public class PurchaseRequisitionDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public Guid DepartmentId { get; set; }
+
+        public Guid BranchId { get; set; }
+
+        public DateTime ExpectedDate { get; set; }
+
+        public byte RecordStatus { get; set; }
+
+        public int ReferenceNumber { get; set; }
+
+        public DateTime? AuthorizedDate { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.ControlModule
+{
+    public class RequisitionDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public Guid DepartmentId { get; set; }
+
+        public string DepartmentDescription { get; set; }
+
+        public Guid BranchId { get; set; }
+
+        public DateTime ExpectedDate { get; set; }
+
+        public byte RecordStatus { get; set; }
+
+        public byte Status { get; set; }
+
+        public string Reason { get; set; }
+
+        public int ReferenceNumber { get; set; }
+
+        public DateTime? AuthorizedDate { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+
+        public string PaddedReferenceNumber
+        {
+            get { return ReferenceNumber.ToString().PadLeft(6, '0'); }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Application.MainBoundedContext.DTO.ControlModule
+{
+    public class SupplyCategoryDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        [Required]
+        public string Description { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Application.MainBoundedContext.DTO.FrontOfficeModule
+{
+    public class PettyCashRequisitionSummaryDTO
+    {
+        public decimal Amount { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.MicroCreditModule
+{
+    public class MicroCreditGroupDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public string FormattedCustomerMemberNumber { get; set; }
+
+        public string CustomerOriginIdentifier { get; set; }
+
+        public string EdmsUrl { get; set; }
+
+        public bool EdmsEnabled { get; set; }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.MorgueModule
+{
+    public class FuneralHomeDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public string Description { get; set; }
+
+        public string AddressAddressLine1 { get; set; }
+
+        public string AddressAddressLine2 { get; set; }
+
+        public string AddressStreet { get; set; }
+
+        public string AddressPostalCode { get; set; }
+
+        public string AddressCity { get; set; }
+
+        public string AddressEmail { get; set; }
+
+        public string AddressLandLine { get; set; }
+
+        public string AddressMobileLine { get; set; }
+
+        public string AddressInternet { get; set; }
+
+        public bool IsLocked { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Domain.Seedwork;
+
+namespace Domain.MainBoundedContext.ControlModule.Aggregates.InventoryPackageTypeAgg
+{
+    public class InventoryPackageType : Entity
+    {
+        public string Description { get; set; }
+
+        public string Remarks { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using Domain.Seedwork;
+
+namespace Domain.MainBoundedContext.ControlModule.Aggregates.SupplierTypeAgg
+{
+    public class SupplierType : Entity
+    {
+        public string Description { get; set; }
+
+        public Guid? ChartOfAccountId { get; set; }
+
+        public Guid? GoodsReceivedNotInvoicedChartOfAccountId { get; set; }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using Domain.MainBoundedContext.MorgueModule.Aggregates.FuneralHomeAgg;
+using Domain.Seedwork;
+
+namespace Domain.MainBoundedContext.MorgueModule.Aggregates.RoomAgg
+{
+    public class Room : Entity
+    {
+        public Guid FuneralHomeId { get; set; }
+
+        public virtual FuneralHome FuneralHome { get; set; }
+
+        public Guid ChartOfAccountId { get; set; }
+
+        public string Description { get; set; }
+
+        public int Type { get; set; }
+
+        public bool IsLocked { get; private set; }
+
+        public void Lock()
+        {
+            IsLocked = true;
+        }
+
+        public void UnLock()
+        {
+            IsLocked = false;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Infrastructure.Crosscutting.Framework.Configuration
+{
+    /// <summary>
+    /// The Alfresco document server: whether it is used and where it answers.
+    /// </summary>
+    public class AlfrescoSettingsCollection
+    {
+        public int Enabled { get; set; }
+
+        public string Host { get; set; }
+
+        public int Port { get; set; }
+
+        public string Scheme { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Infrastructure.Crosscutting.Framework.Configuration
+{
+    public interface IAlfrescoConfigOptions
+    {
+        AlfrescoSettingsCollection GetAlfrescoSettingsItems();
+
+        AlfrescoSettingsElement GetAlfrescoSettings(AlfrescoKeyField keyField);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Infrastructure.Crosscutting.Framework.Configuration
+{
+    public interface ICosekeConfigOptions
+    {
+        CosekeSettingsCollection GetCosekeSettingsItems();
+
+        CosekeSettingsElement GetCosekeSettings(CosekeKeyField keyField);
+    }
+}

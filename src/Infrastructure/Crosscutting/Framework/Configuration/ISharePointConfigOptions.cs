@@ -1,0 +1,9 @@
+namespace Infrastructure.Crosscutting.Framework.Configuration
+{
+    public interface ISharePointConfigOptions
+    {
+        SharePointSettingsCollection GetSharePointSettingsItems();
+
+        SharePointSettingsElement GetSharePointSettings(SharePointKeyField keyField);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum AssetMovementHistoryType : byte
+    {
+        ManualDispatchForDistribution = 1,
+    }
+}

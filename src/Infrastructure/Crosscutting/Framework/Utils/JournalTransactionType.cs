@@ -1,0 +1,7 @@
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum JournalTransactionType
+    {
+        StockIssue = 1,
+    }
+}

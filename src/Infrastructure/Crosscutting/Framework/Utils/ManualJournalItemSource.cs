@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum ManualJournalItemSource
+    {
+        [Description("In-House Cheque")]
+        InHouseCheque = 1
+    }
+}

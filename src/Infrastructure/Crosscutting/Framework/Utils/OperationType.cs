@@ -1,0 +1,7 @@
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum OperationType : byte
+    {
+        Debit = 1,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum POItemStatus : byte
+    {
+        PendingSupply = 0,
+    }
+}

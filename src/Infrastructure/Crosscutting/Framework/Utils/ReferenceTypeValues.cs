@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum ReferenceTypeValues
+    {
+        [Description("Morgue Patient")]
+        MorguePatient = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum WorkflowOption : byte
+    {
+        Edit = 1,
+    }
+}

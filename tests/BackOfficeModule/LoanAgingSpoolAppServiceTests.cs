@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Application.MainBoundedContext.BackOfficeModule.Services;
+using Application.MainBoundedContext.DTO.BackOfficeModule;
+using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanAgingSpoolEntryAgg;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Xunit;
+
+namespace Tests.BackOfficeModule
+{
+    public class LoanAgingSpoolAppServiceTests
+    {
+        private readonly ILoanAgingSpoolAppService _service = Fixture.Resolve<ILoanAgingSpoolAppService>();
+
+        private LoanAgingSpoolDTO Spool()
+        {
+            var reference = "Aging " + Guid.NewGuid().ToString("N");
+
+            Assert.True(_service.SpoolLoanAging(new LoanAgingSpoolDTO { DateFilter = 1, CutOffDate = DateTime.Today, Reference = reference }, Fixture.ServiceHeader));
+
+            for (var i = 0; i < 50; i++)
+            {
+                var spool = _service.FindLoanAgingSpools(DateTime.Today, DateTime.Today.AddDays(1), reference, 0, 10, Fixture.ServiceHeader).PageCollection.SingleOrDefault();
+
+                if (spool != null)
+                    return spool;
+
+                Thread.Sleep(100);
+            }
+
+            return null;
+        }
+
+        [Fact]
+        public void SpoolIsNumbered()
+        {
+            var first = Spool();
+            var second = Spool();
+
+            Assert.Equal(first.BatchNumber + 1, second.BatchNumber);
+        }
+
+        [Fact]
+        public void PostedEntryIsRequeuedAndQueuedOneIsLeft()
+        {
+            var spool = Spool();
+
+            var loanAccount = BackOfficeTestData.AddLoanAccount(BackOfficeTestData.AddCustomer("Rose", "Nduta"), BackOfficeTestData.AddLoanProduct("Aged loan"), null);
+
+            var entry = LoanAgingSpoolEntryFactory.CreateLoanAgingSpoolEntry(spool.Id, loanAccount.Id);
+            entry.Status = (byte)LoanAgingSpoolEntryStatus.Posted;
+            entry.PrincipalBalance = -5000m;
+            BackOfficeTestData.Add(entry);
+
+            Assert.True(_service.UnPostLoanAgingSpoolEntry(entry.Id, Fixture.ServiceHeader));
+
+            var requeued = _service.FindLoanAgingSpoolEntry(entry.Id, Fixture.ServiceHeader);
+
+            Assert.Equal((int)LoanAgingSpoolEntryStatus.Queued, requeued.Status);
+            Assert.Null(requeued.PrincipalBalance);
+            Assert.False(_service.UnPostLoanAgingSpoolEntry(entry.Id, Fixture.ServiceHeader));
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using Application.MainBoundedContext.BackOfficeModule.Services;
+using Application.MainBoundedContext.DTO.BackOfficeModule;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.LoanProductAgg;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Xunit;
+
+namespace Tests.BackOfficeModule
+{
+    public class LoanGuarantorAppServiceTests
+    {
+        private readonly ILoanGuarantorAppService _service = Fixture.Resolve<ILoanGuarantorAppService>();
+
+        [Fact]
+        public void GuarantorIsAttachedToTheLoaneeOnce()
+        {
+            var loanProduct = BackOfficeTestData.AddLoanProduct("Development loan");
+            var loanee = BackOfficeTestData.AddCustomer("Mary", "Atieno");
+            var guarantor = BackOfficeTestData.AddCustomer("John", "Kamau");
+
+            var loanGuarantorDTO = new LoanGuarantorDTO { CustomerId = guarantor.Id, LoaneeCustomerId = loanee.Id, LoanProductId = loanProduct.Id, TotalShares = 80000m, AmountGuaranteed = 50000m };
+
+            var added = _service.AddNewLoanGuarantor(loanGuarantorDTO, Fixture.ServiceHeader);
+
+            Assert.Equal((int)LoanGuarantorStatus.Approved, added.Status);
+
+            var found = _service.FindLoanGuarantorsByLoaneeCustomerIdAndLoanProductId(loanee.Id, loanProduct.Id, Fixture.ServiceHeader);
+
+            Assert.Single(found);
+            Assert.Equal("Development loan", found[0].LoanProductDescription);
+            Assert.Equal(50000m, found[0].AmountGuaranteed);
+
+            Assert.Throws<InvalidOperationException>(() => _service.AddNewLoanGuarantor(loanGuarantorDTO, Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public void GuarantorFactorOfTheAmountSetsTheMinimumGuarantors()
+        {
+            var loanProduct = BackOfficeTestData.AddLoanProduct("Emergency loan");
+
+            BackOfficeTestData.Add(new LoanProductAuxiliaryGuarantorFactor { LoanProductId = loanProduct.Id, AmountAppliedLowerLimit = 100000m, AmountAppliedUpperLimit = 500000m, MinimumGuarantors = 4 });
+
+            Assert.Equal(4, _service.EvaluateLoanApplicationMinimums(loanProduct.Id, 200000m, null, Fixture.ServiceHeader).MinimumGuarantors);
+            Assert.Equal(2, _service.EvaluateLoanApplicationMinimums(loanProduct.Id, 50000m, null, Fixture.ServiceHeader).MinimumGuarantors);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Linq;
+using Application.MainBoundedContext.BackOfficeModule.Services;
+using Application.MainBoundedContext.DTO.BackOfficeModule;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Xunit;
+
+namespace Tests.BackOfficeModule
+{
+    public class LoanGuarantorSubstitutionRequestAppServiceTests
+    {
+        private readonly ILoanGuarantorSubstitutionRequestAppService _service = Fixture.Resolve<ILoanGuarantorSubstitutionRequestAppService>();
+
+        [Fact]
+        public void SubmittedRequestReplacesTheGuarantor()
+        {
+            var loanGuarantorAppService = Fixture.Resolve<ILoanGuarantorAppService>();
+
+            var loanProduct = BackOfficeTestData.AddLoanProduct("School fees loan");
+            var loanee = BackOfficeTestData.AddCustomer("Ann", "Njeri");
+            var guarantor = BackOfficeTestData.AddCustomer("Paul", "Otieno");
+            var substitute = BackOfficeTestData.AddCustomer("Grace", "Wambui");
+
+            var loanGuarantor = loanGuarantorAppService.AddNewLoanGuarantor(new LoanGuarantorDTO { CustomerId = guarantor.Id, LoaneeCustomerId = loanee.Id, LoanProductId = loanProduct.Id, AmountGuaranteed = 30000m }, Fixture.ServiceHeader);
+
+            var request = _service.AddNewLoanGuarantorSubstitutionRequest(new LoanGuarantorSubstitutionRequestDTO { BranchId = System.Guid.NewGuid(), CustomerId = loanee.Id, Remarks = "Guarantor retired" },
+                new List<LoanGuarantorSubstitutionRequestEntryDTO> { new LoanGuarantorSubstitutionRequestEntryDTO { LoanGuarantorId = loanGuarantor.Id, SubstituteCustomerId = substitute.Id, Reference = "Letter 12" } },
+                (int)LoanGuarantorSubstitutionRegistrationOption.SaveAndSubmit, Fixture.ServiceHeader);
+
+            Assert.Equal((int)LoanGuarantorSubstitutionRequestStatus.Submitted, request.Status);
+
+            var guarantors = loanGuarantorAppService.FindLoanGuarantorsByLoaneeCustomerIdAndLoanProductId(loanee.Id, loanProduct.Id, Fixture.ServiceHeader);
+
+            Assert.Equal((int)LoanGuarantorStatus.Inactive, guarantors.Single(x => x.CustomerId == guarantor.Id).Status);
+            Assert.Equal((int)LoanGuarantorStatus.Active, guarantors.Single(x => x.CustomerId == substitute.Id).Status);
+            Assert.Equal(30000m, guarantors.Single(x => x.CustomerId == substitute.Id).AmountGuaranteed);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using Application.MainBoundedContext.BackOfficeModule.Services;
+using Application.MainBoundedContext.DTO.BackOfficeModule;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Xunit;
+
+namespace Tests.BackOfficeModule
+{
+    public class LoanRescheduleRequestAppServiceTests
+    {
+        private readonly ILoanRescheduleRequestAppService _service = Fixture.Resolve<ILoanRescheduleRequestAppService>();
+
+        private LoanRescheduleRequestDTO NewRequest(decimal disbursed)
+        {
+            var loanProduct = BackOfficeTestData.AddLoanProduct("Rescheduled loan");
+            var customer = BackOfficeTestData.AddCustomer("Esther", "Achieng");
+            var postingPeriod = BackOfficeTestData.AddPostingPeriod();
+            var loanAccount = BackOfficeTestData.AddLoanAccount(customer, loanProduct, null);
+
+            if (disbursed > 0m)
+                BackOfficeTestData.Debit(loanAccount, disbursed, postingPeriod.Id);
+
+            return new LoanRescheduleRequestDTO
+            {
+                BranchId = loanAccount.BranchId,
+                PostingPeriodId = postingPeriod.Id,
+                CustomerAccountId = loanAccount.Id,
+                CustomerAccountCustomerId = customer.Id,
+                CustomerAccountCustomerAccountTypeTargetProductId = loanProduct.Id,
+                NumberOfPeriods = 24,
+                PaymentPerPeriod = 500m,
+                Reference = "Hardship " + Guid.NewGuid().ToString("N").Substring(0, 6),
+            };
+        }
+
+        [Fact]
+        public void RequestIsAuditedAndAuthorized()
+        {
+            var request = _service.AddNewLoanRescheduleRequest(NewRequest(10000m), Fixture.ServiceHeader);
+
+            Assert.Equal((int)BackOfficeLoanRescheduleRequestStatusesEnum.PendingInitiatedAudit, request.Status);
+
+            Assert.True(_service.AuditLoanRescheduleRequest(request, (int)LoanRescheduleRequestProcessingOption.Accept, Fixture.ServiceHeader));
+            Assert.False(_service.AuditLoanRescheduleRequest(request, (int)LoanRescheduleRequestProcessingOption.Accept, Fixture.ServiceHeader));
+
+            var page = _service.FindLoanRescheduleRequests(DateTime.Today, DateTime.Today.AddDays(1), (int)BackOfficeLoanRescheduleRequestStatusesEnum.PendingInitiatedAuthorization, request.Reference, 0, 0, 10, Fixture.ServiceHeader);
+
+            Assert.Single(page.PageCollection);
+        }
+
+        [Fact]
+        public void AccountWithoutPrincipalIsRefused()
+        {
+            var exception = Assert.Throws<InvalidOperationException>(() => _service.AddNewLoanRescheduleRequest(NewRequest(0m), Fixture.ServiceHeader));
+
+            Assert.Contains("principal balance", exception.Message);
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Application.MainBoundedContext.DTO.HumanResourcesModule;
+using Application.MainBoundedContext.HumanResourcesModule.Services;
+using Xunit;
+
+namespace Tests.HumanResourcesModule
+{
+    public class PerformanceTests
+    {
+        [Fact]
+        public async Task AddedPillarIsFoundByText()
+        {
+            var service = Fixture.Resolve<IPerformancePillarAppService>();
+            var tag = Guid.NewGuid().ToString("N");
+
+            var added = await service.AddNewPerformancePillarAsync(new PerformancePillarDTO { Description = "Service " + tag, Weight = 0 }, Fixture.ServiceHeader);
+
+            var page = await service.FindPerformancePillarsAsync(tag, 0, 10, Fixture.ServiceHeader);
+
+            Assert.Equal(added.Id, page.PageCollection.Single().Id);
+        }
+
+        [Fact]
+        public async Task PillarWeightsCannotExceedOneHundred()
+        {
+            var service = Fixture.Resolve<IPerformancePillarAppService>();
+            var used = (await service.FindPerformancePillarsAsync(Fixture.ServiceHeader) ?? new List<PerformancePillarDTO>()).Sum(x => x.Weight);
+
+            var exception = await Assert.ThrowsAsync<InvalidOperationException>(() => service.AddNewPerformancePillarAsync(new PerformancePillarDTO { Description = "Too heavy", Weight = 101 - used }, Fixture.ServiceHeader));
+
+            Assert.Equal("Invalid weight!", exception.Message);
+        }
+
+        [Fact]
+        public async Task AddedObjectiveIsFoundForItsEmployee()
+        {
+            var pillar = await Fixture.Resolve<IPerformancePillarAppService>().AddNewPerformancePillarAsync(new PerformancePillarDTO { Description = "Growth", Weight = 0 }, Fixture.ServiceHeader);
+            var service = Fixture.Resolve<IPerformanceObjectiveAppService>();
+            var employeeId = Guid.NewGuid();
+
+            var objective = await service.AddNewPerformanceObjectiveAsync(new PerformanceObjectiveDTO { PerformancePillarId = pillar.Id, EmployeeId = employeeId, Description = "Grow deposits" }, Fixture.ServiceHeader);
+
+            var page = await service.FindPerformanceObjectivesAsync(employeeId, "deposits", 0, 10, Fixture.ServiceHeader);
+
+            Assert.Equal(objective.Id, page.PageCollection.Single().Id);
+        }
+
+        [Fact]
+        public async Task MeasuresCannotOutweighTheirPillar()
+        {
+            var pillar = await Fixture.Resolve<IPerformancePillarAppService>().AddNewPerformancePillarAsync(new PerformancePillarDTO { Description = "Efficiency", Weight = 10 }, Fixture.ServiceHeader);
+            var employeeId = Guid.NewGuid();
+            var periodId = Guid.NewGuid();
+            var objective = await Fixture.Resolve<IPerformanceObjectiveAppService>().AddNewPerformanceObjectiveAsync(new PerformanceObjectiveDTO { PerformancePillarId = pillar.Id, EmployeeId = employeeId, Description = "Faster service" }, Fixture.ServiceHeader);
+            var service = Fixture.Resolve<IPerformanceMeasureAppService>();
+            Func<decimal, PerformanceMeasureDTO> measure = weight => new PerformanceMeasureDTO { EmployeeAppraisalPeriodId = periodId, PerformanceObjectiveId = objective.Id, PerformanceObjectivePerformancePillarId = pillar.Id, PerformanceObjectiveEmployeeId = employeeId, Description = "Queue time", Weight = weight };
+
+            await service.AddNewPerformanceMeasureAsync(measure(6), Fixture.ServiceHeader);
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() => service.AddNewPerformanceMeasureAsync(measure(5), Fixture.ServiceHeader));
+            Assert.Single(await service.FindPerformanceMeasuresByEmployeeAppraisalPeriodIdAndEmployeeIdAsync(periodId, employeeId, Fixture.ServiceHeader));
+        }
+    }
+}

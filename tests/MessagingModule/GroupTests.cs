@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Application.MainBoundedContext.DTO.MessagingModule;
+using Application.MainBoundedContext.MessagingModule.Services;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Xunit;
+
+namespace Tests.MessagingModule
+{
+    public class GroupTests
+    {
+        [Fact]
+        public void MessageGroupReachesTheCustomersOfItsEmployers()
+        {
+            var employerId = Guid.NewGuid();
+            var member = MessagingSetup.AddCustomer("Faith", MessagingSetup.NewMobileLine(), employerId);
+            MessagingSetup.AddCustomer("Other", MessagingSetup.NewMobileLine(), Guid.NewGuid());
+            var service = Fixture.Resolve<IMessageGroupAppService>();
+            var name = "Teachers " + employerId.ToString("N");
+            var group = new MessageGroupDTO { Description = name, Target = (int)MessageTarget.Region, MembershipStatus = MessagingSetup.MembershipStatus };
+
+            Assert.True(service.AddNewMessageGroup(group, new List<MessageGroupTargetDTO> { new MessageGroupTargetDTO { TargetIdentifier = employerId.ToString() } }, true, Fixture.ServiceHeader));
+
+            var groupId = service.FindMessageGroups(name, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id;
+            Assert.Equal(member.Id, service.FindCustomersByMessageGroupId(groupId, null, (int)CustomerFilter.All, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id);
+        }
+
+        [Fact]
+        public async Task SurveyGroupTargetsAreReplacedWhenDeletesAreHonored()
+        {
+            var first = MessagingSetup.AddCustomer("Alice", MessagingSetup.NewMobileLine());
+            var second = MessagingSetup.AddCustomer("Brian", MessagingSetup.NewMobileLine());
+            var service = Fixture.Resolve<ISurveyGroupAppService>();
+            var group = await service.AddNewSurveyGroupAsync(new SurveyGroupDTO { Description = "Pilot", Target = (int)MessageTarget.Individual, MembershipStatus = MessagingSetup.MembershipStatus }, Fixture.ServiceHeader);
+            await service.UpdateSurveyGroupTargetsAsync(group.Id, new List<SurveyGroupTargetDTO> { new SurveyGroupTargetDTO { TargetIdentifier = first.Id.ToString() } }, true, Fixture.ServiceHeader);
+
+            await service.UpdateSurveyGroupTargetsAsync(group.Id, new List<SurveyGroupTargetDTO> { new SurveyGroupTargetDTO { TargetIdentifier = second.Id.ToString() } }, true, Fixture.ServiceHeader);
+
+            Assert.Equal(second.Id, (await service.FindCustomersBySurveyGroupIdAsync(group.Id, null, 0, 0, 10, Fixture.ServiceHeader)).PageCollection.Single().Id);
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Application.MainBoundedContext.DTO.RegistryModule;
+using Application.MainBoundedContext.RegistryModule.Services;
+using Xunit;
+
+namespace Tests.RegistryModule
+{
+    public class ConcessionExceptionTests
+    {
+        private readonly IConcessionExceptionAppService _service = Fixture.Resolve<IConcessionExceptionAppService>();
+
+        [Fact]
+        public async Task EntriesOfAnExemptionAreFoundByCustomerAndCreditType()
+        {
+            var creditTypeId = Guid.NewGuid();
+            var customer = Seed.Customer("Concessioned");
+
+            var exemption = await _service.AddNewConcessionExceptionAsync(new ConcessionExceptionDTO { CreditTypeId = creditTypeId, Description = "Staff concession" },
+                new List<ConcessionExceptionEntryDTO> { new ConcessionExceptionEntryDTO { CustomerId = customer.Id, ConcessionType = 1, ConcessionPercentage = 50m, Remarks = "Staff" } }, Fixture.ServiceHeader);
+
+            var entry = Assert.Single(_service.FindConcessionExceptionEntriesByCustomerIdAndCreditTypeId(customer.Id, creditTypeId, Fixture.ServiceHeader));
+            Assert.Equal(exemption.Id, entry.ConcessionExceptionId);
+            Assert.Equal(50m, entry.ConcessionPercentage);
+            Assert.Equal("Concessioned", entry.CustomerIndividualFirstName);
+        }
+
+        [Fact]
+        public async Task SecondExemptionForTheSameCreditTypeIsRefused()
+        {
+            var creditTypeId = Guid.NewGuid();
+            await _service.AddNewConcessionExceptionAsync(new ConcessionExceptionDTO { CreditTypeId = creditTypeId, Description = "First" }, Fixture.ServiceHeader);
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() => _service.AddNewConcessionExceptionAsync(new ConcessionExceptionDTO { CreditTypeId = creditTypeId, Description = "Second" }, Fixture.ServiceHeader));
+        }
+    }
+}

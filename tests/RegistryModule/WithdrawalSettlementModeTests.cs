@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using Application.MainBoundedContext.DTO.RegistryModule;
+using Application.MainBoundedContext.RegistryModule.Services;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.InvestmentProductAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
+using Xunit;
+
+namespace Tests.RegistryModule
+{
+    public class WithdrawalSettlementModeTests
+    {
+        [Fact]
+        public void ModeMadeDefaultIsFoundAsTheDefaultWithItsProducts()
+        {
+            var service = Fixture.Resolve<IWithdrawalSettlementModeAppService>();
+            var chartOfAccount = Seed.Add(new ChartOfAccount { AccountName = "Member Deposits", AccountCode = 2100 });
+            var savingsProduct = Seed.Add(new SavingsProduct { Code = 11, Description = "Savings", ChartOfAccountId = chartOfAccount.Id, PermitMultipleCustomerAccounts = true });
+            var investmentProduct = Seed.Add(new InvestmentProduct { Code = 21, Description = "Shares", ChartOfAccountId = chartOfAccount.Id });
+
+            var mode = service.AddNewWithdrawalSettlementMode(new WithdrawalSettlementModeDTO { Description = "Transfer to savings", SavingsProductId = savingsProduct.Id, ConsolidationInvestmentProductId = investmentProduct.Id, SuppressNettingOff = true }, Fixture.ServiceHeader);
+            mode.IsDefault = true;
+            service.UpdateWithdrawalSettlementMode(mode, Fixture.ServiceHeader);
+
+            var found = service.FindDefaultWithdrawalSettlementMode(Fixture.ServiceHeader);
+
+            Assert.Equal(mode.Id, found.Id);
+            Assert.Equal(11, found.SavingsProductCode);
+            Assert.Equal(21, found.ConsolidationInvestmentProductCode);
+            Assert.True(found.SavingsProductPermitMultipleCustomerAccounts);
+            Assert.Equal(mode.Id, service.FindWithdrawalSettlementModeWithSavingsProductId(savingsProduct.Id, Fixture.ServiceHeader).Id);
+        }
+    }
+}
