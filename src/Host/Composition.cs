@@ -77,7 +77,7 @@ namespace Host
                 && !typeof(Entity).IsAssignableFrom(t) && !typeof(BindingModelBase).IsAssignableFrom(t) && !typeof(Exception).IsAssignableFrom(t)
                 && t.GetInterfaces().Any(i => i.Assembly == assembly));
 
-            builder.RegisterTypes(services.ToArray()).AsImplementedInterfaces().SingleInstance();
+            builder.RegisterTypes(services.ToArray()).AsSelf().AsImplementedInterfaces().SingleInstance();
 
             builder.Register(c => new DbContextScopeFactory(() => CreateDbContext(connectionString))).As<IDbContextScopeFactory>().SingleInstance();
             builder.RegisterGeneric(typeof(Repository<>)).As(typeof(IRepository<>)).SingleInstance();

@@ -12,6 +12,8 @@ namespace Tests.AdministrationModule
         {
             var number = new Random().Next(10000, int.MaxValue);
 
+            Fixture.Resolve<ICurrencyAppService>().SeedCurrencies(Fixture.ServiceHeader);
+
             return Fixture.Resolve<ICurrencyAppService>().AddNewCurrency(new CurrencyDTO { Description = "Test " + code, ISOCode = code, ISONumber = number, Symbol = code }, Fixture.ServiceHeader);
         }
 

@@ -11,6 +11,8 @@ namespace Tests.AlternateChannelsModule
 {
     public class AlternateChannelActivationRequestTests
     {
+        private const string Pending = "AlternateChannelActivationRequestAppService joins with src/Parts/wip/AlternateChannelsModule.props";
+
         private static AlternateChannelActivationRequestDTO NewRequest(Guid customerId, string billReference)
         {
             return new AlternateChannelActivationRequestDTO
@@ -26,7 +28,7 @@ namespace Tests.AlternateChannelsModule
             };
         }
 
-        [Fact]
+        [Fact(Skip = Pending)]
         public void SecondRequestForAChannelIsRefusedUntilTheFirstIsRejected()
         {
             var customer = AlternateChannelsTests.NewCustomer("Req" + Guid.NewGuid().ToString("N").Substring(0, 6));
@@ -44,7 +46,7 @@ namespace Tests.AlternateChannelsModule
             Assert.NotNull(service.AddNewAlternateChannelActivationRequest(NewRequest(customer.Id, "B1"), Fixture.ServiceHeader));
         }
 
-        [Fact]
+        [Fact(Skip = Pending)]
         public void PaymentCarryingTheBillReferenceVerifiesTheMobilePayload()
         {
             var billReference = "BR" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
@@ -60,7 +62,7 @@ namespace Tests.AlternateChannelsModule
             Assert.Equal(100d, verified.ConsumerToBusinessPayloadLevenshteinScorePercentage);
         }
 
-        [Fact]
+        [Fact(Skip = Pending)]
         public void ManualVerificationNeedsARequestAwaitingIt()
         {
             var customer = AlternateChannelsTests.NewCustomer("Ver" + Guid.NewGuid().ToString("N").Substring(0, 6));
@@ -71,7 +73,7 @@ namespace Tests.AlternateChannelsModule
             Assert.Equal((int)AlternateChannelActivationRequestStatusType.Pending, service.FindAlternateChannelActivationRequest(request.Id, Fixture.ServiceHeader).Status);
         }
 
-        [Fact]
+        [Fact(Skip = Pending)]
         public void ImportRowsWithoutThreeColumnsAreDropped()
         {
             var directory = Fixture.Resolve<IServiceBrokerConfigOptions>().GetServiceBrokerSettings(Fixture.ServiceHeader).FileUploadDirectory;

@@ -70,7 +70,7 @@ namespace Tests.ControlModule
 
             Assert.Equal("Poor", found.ConditionDescription);
             Assert.Equal((byte)AssetStatus.Disposed, service.FindAssetAsync(asset.Id, Seed.Header).Result.Status);
-            Assert.Equal(new[] { 1500m, 2500m }, Seed.PostedAmounts(stored.ItemRegisterAssetTypeGainLossAccountId).Where(x => x > 0).OrderBy(x => x));
+            Assert.Equal(new[] { -2500m, -1500m }, Seed.PostedAmounts(stored.ItemRegisterAssetTypeGainLossAccountId).OrderBy(x => x));
         }
 
         [Fact]

@@ -62,7 +62,7 @@ namespace Tests.FrontOfficeModule
         {
             var directory = Fixture.Resolve<IServiceBrokerConfigOptions>().GetServiceBrokerSettings(Fixture.ServiceHeader).FieldValueTemplatesPath;
             Directory.CreateDirectory(directory);
-            File.Copy(Path.Combine(Path.GetDirectoryName(testFile), "..", "..", "src", "Application", "MainBoundedContext", "FrontOfficeModule", "Templates", name), Path.Combine(directory, name), true);
+            File.Copy(Path.Combine(Path.GetDirectoryName(testFile), "..", "..", "src", "Application", "MainBoundedContext", "FieldValueTemplates", name), Path.Combine(directory, name), true);
         }
 
         private static TransactionModel CashPayment(Guid branchId, decimal amount)

@@ -22,11 +22,11 @@ namespace Tests.RegistryModule
             return entity;
         }
 
-        public static Customer Customer(string firstName, string identityCardNumber = null, Guid? membershipClassId = null, int serialNumber = 0, int memberNumber = 0)
+        public static Customer Customer(string firstName, string identityCardNumber = null, Guid? membershipClassId = null, int serialNumber = 0, int memberNumber = 0, Guid? branchId = null)
         {
             var individual = new Individual(0, 0, 0, firstName, "Member", null, 0, 0, identityCardNumber, null, 0, 0, null, 0, null, 0, null, 0);
 
-            var customer = CustomerFactory.CreateCustomer(Guid.NewGuid(), null, null, null, null, null, null, membershipClassId, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "0711000000"), null, null, null);
+            var customer = CustomerFactory.CreateCustomer(branchId ?? Guid.NewGuid(), null, null, null, null, null, null, membershipClassId, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "0711000000"), null, null, null);
             customer.SerialNumber = serialNumber;
             customer.MemberNumber = memberNumber;
 

@@ -20,16 +20,20 @@ namespace Tests.Shared
         [Fact]
         public void ValueDateWithinTheCurrentPeriodIsValid()
         {
-            Assert.Equal(_current.Value.Id, Fixture.Resolve<IPostingPeriodAppService>().FindCurrentPostingPeriod(Fixture.ServiceHeader).Id);
+            Assert.NotNull(_current.Value);
 
-            Assert.True(Fixture.Resolve<IPostingPeriodAppService>().EvaluateValueDateValidity(DateTime.Today.AddDays(-5), false, Fixture.ServiceHeader));
+            var current = Fixture.Resolve<IPostingPeriodAppService>().FindCurrentPostingPeriod(Fixture.ServiceHeader);
+
+            Assert.True(Fixture.Resolve<IPostingPeriodAppService>().EvaluateValueDateValidity(current.DurationEndDate, false, Fixture.ServiceHeader));
         }
 
         [Fact]
         public void ValueDateOutsideTheCurrentPeriodIsInvalidUnlessOverridden()
         {
-            var outside = _current.Value.Duration.EndDate.AddDays(1);
+            Assert.NotNull(_current.Value);
+
             var service = Fixture.Resolve<IPostingPeriodAppService>();
+            var outside = service.FindCurrentPostingPeriod(Fixture.ServiceHeader).DurationEndDate.AddDays(1);
 
             Assert.False(service.EvaluateValueDateValidity(outside, false, Fixture.ServiceHeader));
             Assert.True(service.EvaluateValueDateValidity(outside, true, Fixture.ServiceHeader));

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.IO;
@@ -20,12 +21,12 @@ namespace Tests.Shared
             var queuePath = Fixture.Resolve<IServiceBrokerConfigOptions>().GetServiceBrokerSettings(Fixture.ServiceHeader).QueuePath;
             Directory.CreateDirectory(queuePath);
             var before = Directory.GetFiles(queuePath);
+            var recipient = "2547" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-            Fixture.Resolve<IBrokerService>().ProcessTextAlerts(DMLCommand.Insert, Fixture.ServiceHeader, new TextAlertDTO { TextMessageRecipient = "254700000001", TextMessageBody = "Welcome" });
+            Fixture.Resolve<IBrokerService>().ProcessTextAlerts(DMLCommand.Insert, Fixture.ServiceHeader, new TextAlertDTO { TextMessageRecipient = recipient, TextMessageBody = "Welcome" });
 
-            var message = File.ReadAllText(Assert.Single(Directory.GetFiles(queuePath).Except(before)));
+            var message = File.ReadAllText(Assert.Single(Directory.GetFiles(queuePath).Except(before), file => File.ReadAllText(file).Contains(recipient)));
             Assert.Contains("ProcessTextAlerts", message);
-            Assert.Contains("254700000001", message);
         }
 
         [Fact]

@@ -2,17 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using Infrastructure.Crosscutting.Framework.Utils;
-using Domain.Seedwork.CrossCuttingContracts;
-using Application.Seedwork.DataAnnotationsValidation;
 using Application.MainBoundedContext.DTO;
-using Application.MainBoundedContext.DTO.ApplicationModule;
-using Application.MainBoundedContext.DTO.SharedModule;
-using Application.MainBoundedContext.DTO.PersonsModule;
 using Application.MainBoundedContext.DTO.AccountsModule;
-using Application.MainBoundedContext.DTO.CompaniesModule;
-using Application.MainBoundedContext.DTO.SignerModule;
-using Application.MainBoundedContext.DTO.CustomerService;
-using Application.MainBoundedContext.DTO.OperationsModule;
 
 namespace Application.MainBoundedContext.AccountsModule.Services
 {

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Application.MainBoundedContext.DTO.Extensions;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalEntryAgg;
 using Domain.Seedwork;
+using Domain.Seedwork.Specification;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Infrastructure.Data.MainBoundedContext.UnitOfWork;
 using Valrezo.EntityFramework.Interfaces;
@@ -45,6 +48,72 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             }
         }
 
+        /// <summary>
+        /// The G/L account's statement from startDate to endDate (whole days, by journal date); see FindGeneralLedgerTransactions.
+        /// The filter and status arguments are accepted for the callers' sake.
+        /// </summary>
+        public PageCollectionInfo<GeneralLedgerTransaction> FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(Guid chartOfAccountId, DateTime startDate, DateTime endDate, string text, int generalLedgerTransactionFilter, int generalLedgerTransactionStatus, bool tallyDebitsCredits, ServiceHeader serviceHeader)
+        {
+            return FindGeneralLedgerTransactions(new DirectSpecification<JournalEntry>(e => e.ChartOfAccountId == chartOfAccountId), startDate, endDate, text, false, tallyDebitsCredits, serviceHeader);
+        }
+
+        /// <summary>
+        /// The customer account's statement from startDate to endDate (whole days, by journal date), only its credits when
+        /// postingType is PostingType.Credit; see FindGeneralLedgerTransactions.
+        /// </summary>
+        public PageCollectionInfo<GeneralLedgerTransaction> FindGeneralLedgerTransactionsByCustomerAccountIdAndDateRange(CustomerAccountDTO customerAccountDTO, DateTime startDate, DateTime endDate, string text, int postingType, bool tallyDebitsCredits, ServiceHeader serviceHeader)
+        {
+            if (customerAccountDTO == null)
+                return null;
+
+            var customerAccountId = customerAccountDTO.Id;
+
+            return FindGeneralLedgerTransactions(new DirectSpecification<JournalEntry>(e => e.CustomerAccountId == customerAccountId), startDate, endDate, text, postingType == (int)PostingType.Credit, tallyDebitsCredits, serviceHeader);
+        }
+
         #endregion
+
+        /// <summary>
+        /// The account's entries of the period whose journal descriptions or reference hold the text, oldest first, each with
+        /// the balance after it; the page carries the balance brought forward (all entries before the period), the balance
+        /// carried forward, and, when tallied, the total credits and debits (as positive values) of the entries found.
+        /// </summary>
+        private PageCollectionInfo<GeneralLedgerTransaction> FindGeneralLedgerTransactions(Specification<JournalEntry> accountSpecification, DateTime startDate, DateTime endDate, string text, bool creditsOnly, bool tallyDebitsCredits, ServiceHeader serviceHeader)
+        {
+            var from = startDate.Date;
+            var to = endDate.Date.AddDays(1);
+
+            using (_dbContextScopeFactory.CreateReadOnly())
+            {
+                var entries = _journalEntryRepository.AllMatching(accountSpecification & new DirectSpecification<JournalEntry>(e => e.Journal.CreatedDate < to), serviceHeader)
+                    .OrderBy(e => e.Journal.CreatedDate).ThenBy(e => e.SequentialId).ToList();
+
+                var balance = entries.Where(e => e.Journal.CreatedDate < from).Sum(e => e.Amount);
+
+                var page = new PageCollectionInfo<GeneralLedgerTransaction> { PageCollection = new List<GeneralLedgerTransaction>(), BalanceBroughtFoward = balance };
+
+                foreach (var entry in entries.Where(e => e.Journal.CreatedDate >= from))
+                {
+                    balance += entry.Amount;
+
+                    if ((creditsOnly && entry.Amount <= 0m) || !(string.IsNullOrWhiteSpace(text) || (entry.Journal.PrimaryDescription + " " + entry.Journal.SecondaryDescription + " " + entry.Journal.Reference).IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0))
+                        continue;
+
+                    var transaction = entry.ProjectedAs<GeneralLedgerTransaction>();
+                    transaction.RunningBalance = balance;
+                    page.PageCollection.Add(transaction);
+
+                    if (tallyDebitsCredits && entry.Amount > 0m)
+                        page.TotalCredits += entry.Amount;
+                    else if (tallyDebitsCredits)
+                        page.TotalDebits -= entry.Amount;
+                }
+
+                page.ItemsCount = page.PageCollection.Count;
+                page.BalanceCarriedForward = balance;
+
+                return page;
+            }
+        }
     }
 }

@@ -135,7 +135,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 
         public List<DTO.AccountsModule.MobileToBankTerminalDTO> FindMobileToBankTerminals(ServiceHeader serviceHeader)
         {
-            using (IDbContextScope scope = this._dbContextScopeFactory.CreateReadOnly())
+            using (IDbContextReadOnlyScope scope = this._dbContextScopeFactory.CreateReadOnly())
             {
                 var mobileToBankTerminals = this._mobileToBankTerminalRepository.GetAll(serviceHeader);
 
@@ -150,9 +150,9 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             }
         }
 
-        public DTO.PageCollectionInfo<DTO.AccountsModule.MobileToBankTerminalDTO> FindMobileToBankTerminals(int pageIndex, int pageSize, ServiceHeader serviceHeader)
+        public PageCollectionInfo<DTO.AccountsModule.MobileToBankTerminalDTO> FindMobileToBankTerminals(int pageIndex, int pageSize, ServiceHeader serviceHeader)
         {
-            using (IDbContextScope scope = this._dbContextScopeFactory.CreateReadOnly())
+            using (IDbContextReadOnlyScope scope = this._dbContextScopeFactory.CreateReadOnly())
             {
                 var specification = MobileToBankTerminalSpecifications.DefaultSpec();
 
@@ -167,7 +167,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     var mobileToBankTerminalDTOs = mobileToBankTerminals.PageCollection.ProjectedAsCollection<DTO.AccountsModule.MobileToBankTerminalDTO>();
                     var itemsCount = mobileToBankTerminals.ItemsCount;
 
-                    return new DTO.PageCollectionInfo<DTO.AccountsModule.MobileToBankTerminalDTO>
+                    return new PageCollectionInfo<DTO.AccountsModule.MobileToBankTerminalDTO>
                     {
                         PageCollection = mobileToBankTerminalDTOs,
                         ItemsCount = itemsCount
@@ -178,9 +178,9 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             }
         }
 
-        public DTO.PageCollectionInfo<DTO.AccountsModule.MobileToBankTerminalDTO> FindMobileToBankTerminals(string text, int pageIndex, int pageSize, ServiceHeader serviceHeader)
+        public PageCollectionInfo<DTO.AccountsModule.MobileToBankTerminalDTO> FindMobileToBankTerminals(string text, int pageIndex, int pageSize, ServiceHeader serviceHeader)
         {
-            using (IDbContextScope scope = this._dbContextScopeFactory.CreateReadOnly())
+            using (IDbContextReadOnlyScope scope = this._dbContextScopeFactory.CreateReadOnly())
             {
                 // Same paging and ordering as the unfiltered overload; only the specification
                 // differs.
@@ -195,7 +195,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     var mobileToBankTerminalDTOs = mobileToBankTerminals.PageCollection.ProjectedAsCollection<DTO.AccountsModule.MobileToBankTerminalDTO>();
                     var itemsCount = mobileToBankTerminals.ItemsCount;
 
-                    return new DTO.PageCollectionInfo<DTO.AccountsModule.MobileToBankTerminalDTO>
+                    return new PageCollectionInfo<DTO.AccountsModule.MobileToBankTerminalDTO>
                     {
                         PageCollection = mobileToBankTerminalDTOs,
                         ItemsCount = itemsCount
@@ -209,7 +209,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 
         public List<DTO.AccountsModule.MobileToBankTerminalDTO> FindMobileToBankTerminalsByBusinessShortCode(string businessShortCode, ServiceHeader serviceHeader)
         {
-            using (IDbContextScope scope = this._dbContextScopeFactory.CreateReadOnly())
+            using (IDbContextReadOnlyScope scope = this._dbContextScopeFactory.CreateReadOnly())
             {
                 var specification = MobileToBankTerminalSpecifications.MobileToBankTerminalWithBusinessShortCode(businessShortCode);
 
@@ -232,7 +232,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             // Guid.Empty is treated as no id and returns null without opening a scope.
             if(mobileToBankTerminalId != Guid.Empty)
             {
-                using(IDbContextScope scope = this._dbContextScopeFactory.CreateReadOnly())
+                using(IDbContextReadOnlyScope scope = this._dbContextScopeFactory.CreateReadOnly())
                 {
                     var mobileToBankTerminal = this._mobileToBankTerminalRepository.Get(mobileToBankTerminalId, serviceHeader);
 
@@ -251,7 +251,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             // A null, empty or whitespace short code returns null without querying.
             if(!string.IsNullOrWhiteSpace(businessShortCode))
             {
-                using (IDbContextScope scope = this._dbContextScopeFactory.CreateReadOnly())
+                using (IDbContextReadOnlyScope scope = this._dbContextScopeFactory.CreateReadOnly())
                 {
                     var specification = MobileToBankTerminalSpecifications.MobileToBankTerminalWithBusinessShortCode(businessShortCode);
 
@@ -278,7 +278,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         {
             if(mobileToBankTerminalId != Guid.Empty)
             {
-                using (IDbContextScope scope = this._dbContextScopeFactory.CreateReadOnly())
+                using (IDbContextReadOnlyScope scope = this._dbContextScopeFactory.CreateReadOnly())
                 {
                     var specCommissions = MobileToBankTerminalCommissionSpecifications.MobileToBankTerminalCommissionWithMobileToBankTerminalId(mobileToBankTerminalId);
 

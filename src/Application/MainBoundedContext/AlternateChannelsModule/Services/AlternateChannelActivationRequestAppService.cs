@@ -731,7 +731,7 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                                     var debitTypeTariffs = _commissionAppService.ComputeTariffsByDebitType(debitType.Id, 0m, 1d, customerAccountDTO, serviceHeader, true);
                                     debitTypeTariffs.ForEach(tariff =>
                                     {
-                                        var journal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, (Guid)customerDTO.BranchId, null, tariff.Amount, tariff.Description, debitType.Description, "Enrollment - " + customerDTO.PaddedSerialNumber, moduleNavigationItemCode, Infrastructure.Crosscutting.Framework.Utils.SystemTransactionCode.RegisterEnrollment, null, serviceHeader, tariff.Type, true);
+                                        var journal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, (Guid)customerDTO.BranchId, null, tariff.Amount, tariff.Description, debitType.Description, "Enrollment - " + customerDTO.PaddedSerialNumber, moduleNavigationItemCode, (int)Infrastructure.Crosscutting.Framework.Utils.SystemTransactionCode.RegisterEnrollment, null, serviceHeader, tariff.Type, true);
                                         _journalEntryPostingService.PerformDoubleEntry(journal, tariff.CreditGLAccountId, tariff.DebitGLAccountId, customerAccountDTO, customerAccountDTO, null, null);
                                         journals.Add(journal);
                                     });
@@ -1213,7 +1213,7 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                                         var tillNumber = mobileToBankRequest.TransID;
                                         // The journal is tied to the mobile-to-bank request id and
                                         // uses its transaction id as the reference.
-                                        var journal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, (Guid)alternateChannelActivationRequestDTO.CustomerBranchId, mobileToBankRequest.Id, mobileToBankRequest.TransAmount, narration, drCr, tillNumber, 39321, Infrastructure.Crosscutting.Framework.Utils.SystemTransactionCode.ProcessMobileToBankTransaction, null, serviceHeader, 0, false); //39321 == Posting MOBILE TO BANK REQUEST
+                                        var journal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, (Guid)alternateChannelActivationRequestDTO.CustomerBranchId, mobileToBankRequest.Id, mobileToBankRequest.TransAmount, narration, drCr, tillNumber, 39321, (int)Infrastructure.Crosscutting.Framework.Utils.SystemTransactionCode.ProcessMobileToBankTransaction, null, serviceHeader, 0, false); //39321 == Posting MOBILE TO BANK REQUEST
                                         // The savings product's ledger account is credited and the
                                         // mobile-to-bank terminal account debited, both against
                                         // the customer's account.
@@ -1466,7 +1466,7 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                                     CustomerAccountTypeTargetProductCode = membershipClassAlternateChannelDTO.MembershipClassPrincipalSavingsProductCode,
                                     CustomerAccountTypeTargetProductPermitMultipleCustomerAccounts = membershipClassAlternateChannelDTO.MembershipClassPrincipalSavingsProductPermitMultipleCustomerAccounts,
                                     Status = (byte)Infrastructure.Crosscutting.Framework.Utils.CustomerAccountStatus.Active,
-                                    RecordStatus = (byte)Infrastructure.Crosscutting.Framework.Enums.RecordStatus.Approved
+                                    RecordStatus = (byte)Infrastructure.Crosscutting.Framework.Utils.RecordStatus.Approved
                                 };
                                 var tmp = _customerAccountAppService.AddNewCustomerAccount(customerAccountDTO, serviceHeader);
                                 if (tmp != null)
@@ -1502,7 +1502,7 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                                     // midnight.
                                     var endDate = startDate.AddDays(membershipClassAlternateChannelDTO.ValidityPeriod);
                                     var proposed = AlternateChannelFactory.CreateAlternateChannel((Guid)customerAccountId, alternateChannelActivationRequestDTO.AlternateChannelType, cardNumber, startDate, endDate, membershipClassAlternateChannelDTO.DailyLimit, null);
-                                    proposed.RecordStatus = (byte)Infrastructure.Crosscutting.Framework.Enums.RecordStatus.Approved;
+                                    proposed.RecordStatus = (byte)Infrastructure.Crosscutting.Framework.Utils.RecordStatus.Approved;
                                     proposed.Remarks = alternateChannelActivationRequestDTO.ActivationRequestPayloadTransactionCode;
                                     if (membershipClassAlternateChannelDTO.AutoLock)
                                     {
@@ -1547,10 +1547,10 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                 proposed.Status = (byte)Infrastructure.Crosscutting.Framework.Utils.AdhocPopulationRegisterQueryStatusType.Scheduled;
                 // Image ids are generated up front so the register response can be stored against
                 // fixed ids.
-                proposed.PhotoImageId = Infrastructure.Crosscutting.Framework.Utils.IdentityGenerator.NewSequentialGuid();
-                proposed.PhotoFromPassportImageId = Infrastructure.Crosscutting.Framework.Utils.IdentityGenerator.NewSequentialGuid();
-                proposed.SignatureImageId = Infrastructure.Crosscutting.Framework.Utils.IdentityGenerator.NewSequentialGuid();
-                proposed.FingerprintImageId = Infrastructure.Crosscutting.Framework.Utils.IdentityGenerator.NewSequentialGuid();
+                proposed.PhotoImageId = IdentityGenerator.NewSequentialGuid();
+                proposed.PhotoFromPassportImageId = IdentityGenerator.NewSequentialGuid();
+                proposed.SignatureImageId = IdentityGenerator.NewSequentialGuid();
+                proposed.FingerprintImageId = IdentityGenerator.NewSequentialGuid();
                 _adhocPopulationRegisterQueryRepository.Add(proposed, serviceHeader);
                 dbContextScope.SaveChanges(serviceHeader);
                 adhocPopulationRegisterQueryDTO = proposed.ProjectedAs<AdhocPopulationRegisterQueryDTO>();
@@ -1633,7 +1633,7 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                         // Same journal as in PostAlternateChannelActivationMobileToBankRequest,
                         // but posted against the channel's account and branch from the finalized
                         // request.
-                        var journal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, (Guid)alternateChannelActivationRequestDTO.CustomerBranchId, mobileToBankRequest.Id, mobileToBankRequest.TransAmount, narration, drCr, tillNumber, 39321, Infrastructure.Crosscutting.Framework.Utils.SystemTransactionCode.ProcessMobileToBankTransaction, null, serviceHeader, 0, false); //39321 == Posting MOBILE TO BANK REQUEST
+                        var journal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, (Guid)alternateChannelActivationRequestDTO.CustomerBranchId, mobileToBankRequest.Id, mobileToBankRequest.TransAmount, narration, drCr, tillNumber, 39321, (int)Infrastructure.Crosscutting.Framework.Utils.SystemTransactionCode.ProcessMobileToBankTransaction, null, serviceHeader, 0, false); //39321 == Posting MOBILE TO BANK REQUEST
                         _journalEntryPostingService.PerformDoubleEntry(journal, membershipClassAlternateChannelDTO.SavingsProductChartOfAccountId, mobileToBankRequest.MobileToBankTerminalChartOfAccountId, customerAccountDTO, customerAccountDTO, null, null);
                         journals.Add(journal);
                         // The request is marked Posted only when the bulk save reports written

@@ -2,7 +2,6 @@ using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.BancassuranceModule;
 using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.Services;
-using Application.Seedwork;
 using Domain.MainBoundedContext.BancassuranceModule.Aggregates.InsurancePolicyAgg;
 using Domain.Seedwork;
 using Infrastructure.Crosscutting.Framework.Utils;

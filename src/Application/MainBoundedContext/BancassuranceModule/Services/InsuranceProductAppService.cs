@@ -1,6 +1,5 @@
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.Seedwork;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Domain.Seedwork.Specification;
 using System;

@@ -61,7 +61,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
         /// <summary>
         /// Defines the _purchaseOrderAppService
         /// </summary>
-        private readonly IPurchaseOrderAppService _purchaseOrderAppService;
+        private readonly PurchaseOrderAppService _purchaseOrderAppService;
 
         /// <summary>
         /// Defines the _inventoryMovementHistoryAppService
@@ -94,7 +94,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
         /// <param name="journalEntryPostingService">The journalEntryPostingService<see cref="IJournalEntryPostingService"/></param>
         public GoodsReceivedNoteAppService(IDbContextScopeFactory dbContextScopeFactory, IRepository<GoodsReceivedNote> goodsReceivedNoteRepository,
             IRepository<GoodsReceivedNoteItem> goodsReceivedNoteItemRepository, IInventoryAppService inventoryAppService, IAssetAppService assetAppService,
-            IItemRegisterAppService itemRegisterAppService, IWorkflowAppService workflowAppService, IPurchaseOrderAppService purchaseOrderAppService,
+            IItemRegisterAppService itemRegisterAppService, IWorkflowAppService workflowAppService, PurchaseOrderAppService purchaseOrderAppService,
             IInventoryMovementHistoryAppService inventoryMovementHistoryAppService, IPostingPeriodAppService postingPeriodAppService,
             IJournalEntryPostingService journalEntryPostingService)
         {

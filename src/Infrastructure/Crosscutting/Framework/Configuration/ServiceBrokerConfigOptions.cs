@@ -17,7 +17,7 @@ namespace Infrastructure.Crosscutting.Framework.Configuration
             {
                 SqlTextSearchMode = ReadInt("SqlTextSearchMode", 0),
                 FileUploadDirectory = Read("FileUploadDirectory") ?? Path.Combine(Path.GetTempPath(), "uploads"),
-                FieldValueTemplatesPath = Read("FieldValueTemplatesPath") ?? Path.Combine(Path.GetTempPath(), "templates"),
+                FieldValueTemplatesPath = Read("FieldValueTemplatesPath") ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FieldValueTemplates"),
                 MaxDegreeOfParallelism = ReadInt("MaxDegreeOfParallelism", Environment.ProcessorCount),
                 IdentityServerRootUserName = Read("IdentityServerRootUserName"),
                 QueuePath = Read("QueuePath") ?? Path.Combine(Path.GetTempPath(), "servicebroker-queue"),

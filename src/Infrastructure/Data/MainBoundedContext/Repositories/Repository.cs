@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
@@ -112,8 +113,14 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             }
 
             if (withCollections)
-                foreach (var collection in entry.Collections.Where(c => !c.IsLoaded))
-                    collection.Load();
+                foreach (var collection in entry.Collections)
+                {
+                    if (!collection.IsLoaded)
+                        collection.Load();
+
+                    foreach (var element in (IEnumerable)collection.CurrentValue ?? new object[0])
+                        LoadNavigations(element, depth + 1, false, visited);
+                }
         }
 
         private static PageCollectionInfo<TProjection> Projected<TProjection>(PageCollectionInfo<TEntity> page) where TProjection : class, new()

@@ -1,0 +1,25 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.AccountsModule
+{
+    public class BankReconciliationDiscrepancyBulkCopyDTO
+    {
+        public Guid Id { get; set; }
+
+        public Guid BankReconciliationPeriodId { get; set; }
+
+        public int AdjustmentType { get; set; }
+
+        public decimal Amount { get; set; }
+
+        public DateTime ValueDate { get; set; }
+
+        public string Remarks { get; set; }
+
+        public byte Status { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Application.MainBoundedContext.DTO.AccountsModule
+{
+    public class BrokerRequestPayloadDTO : BindingModelBase
+    {
+        public int PayloadType { get; set; }
+    }
+}

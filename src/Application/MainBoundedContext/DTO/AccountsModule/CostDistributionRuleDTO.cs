@@ -1,0 +1,23 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Application.MainBoundedContext.DTO.AccountsModule
+{
+    public class CostDistributionRuleDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        [Required(ErrorMessage = "Description is required.")]
+        public string Description { get; set; }
+
+        public DateTime DurationStartDate { get; set; }
+
+        public DateTime DurationEndDate { get; set; }
+
+        public bool IsLocked { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.AccountsModule
+{
+    public class CustomerAccountBalanceSpoolEntrySummaryDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public Guid CustomerAccountBalanceSpoolId { get; set; }
+
+        public Guid CustomerAccountId { get; set; }
+
+        public Guid CustomerAccountBranchId { get; set; }
+
+        public int CustomerAccountCustomerAccountTypeProductCode { get; set; }
+
+        public Guid CustomerAccountCustomerAccountTypeTargetProductId { get; set; }
+
+        public int CustomerAccountCustomerAccountTypeTargetProductCode { get; set; }
+
+        public int Status { get; set; }
+
+        public decimal January { get; set; }
+
+        public decimal February { get; set; }
+
+        public decimal March { get; set; }
+
+        public decimal April { get; set; }
+
+        public decimal May { get; set; }
+
+        public decimal June { get; set; }
+
+        public decimal July { get; set; }
+
+        public decimal August { get; set; }
+
+        public decimal September { get; set; }
+
+        public decimal October { get; set; }
+
+        public decimal November { get; set; }
+
+        public decimal December { get; set; }
+    }
+}

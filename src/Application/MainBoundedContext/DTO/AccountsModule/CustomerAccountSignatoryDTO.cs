@@ -1,0 +1,60 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Application.MainBoundedContext.DTO.AccountsModule
+{
+    public class CustomerAccountSignatoryDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public Guid CustomerAccountId { get; set; }
+
+        public int Salutation { get; set; }
+
+        [Required(ErrorMessage = "First name is required.")]
+        public string FirstName { get; set; }
+
+        [Required(ErrorMessage = "Last name is required.")]
+        public string LastName { get; set; }
+
+        public int IdentityCardType { get; set; }
+
+        public string IdentityCardNumber { get; set; }
+
+        public int Gender { get; set; }
+
+        public int Relationship { get; set; }
+
+        public string AddressAddressLine1 { get; set; }
+
+        public string AddressAddressLine2 { get; set; }
+
+        public string AddressStreet { get; set; }
+
+        public string AddressPostalCode { get; set; }
+
+        public string AddressCity { get; set; }
+
+        public string AddressEmail { get; set; }
+
+        public string AddressLandLine { get; set; }
+
+        public string AddressMobileLine { get; set; }
+
+        public string AddressInternet { get; set; }
+
+        public string Remarks { get; set; }
+
+        public Guid? PassportImageId { get; set; }
+
+        public Guid? SignatureImageId { get; set; }
+
+        public Guid? IdentityCardBackSideImageId { get; set; }
+
+        public Guid? IdentityCardFrontSideImageId { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using Domain.MainBoundedContext.ValueObjects;
+using Domain.Seedwork;
+
+namespace Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountSignatoryAgg
+{
+    public class CustomerAccountSignatory : Entity
+    {
+        public Guid CustomerAccountId { get; set; }
+
+        public int Salutation { get; set; }
+
+        public string FirstName { get; set; }
+
+        public string LastName { get; set; }
+
+        public int IdentityCardType { get; set; }
+
+        public string IdentityCardNumber { get; set; }
+
+        public int Gender { get; set; }
+
+        public int Relationship { get; set; }
+
+        public Address Address { get; set; }
+
+        public string Remarks { get; set; }
+
+        public Guid? PassportImageId { get; set; }
+
+        public Guid? SignatureImageId { get; set; }
+
+        public Guid? IdentityCardBackSideImageId { get; set; }
+
+        public Guid? IdentityCardFrontSideImageId { get; set; }
+    }
+}
