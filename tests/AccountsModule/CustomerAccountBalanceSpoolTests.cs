@@ -19,7 +19,7 @@ namespace Tests.AccountsModule
             var service = Fixture.Resolve<ICustomerAccountBalanceSpoolAppService>();
             var reference = Guid.NewGuid().ToString("N");
 
-            service.AddNewCustomerAccountBalanceSpool(new CustomerAccountBalanceSpoolDTO { PostingPeriodId = Guid.NewGuid(), Statistic = (int)CustomerAccountBalanceStatistic.EndOfMonth, DurationStartDate = DateTime.Today.AddMonths(-1), DurationEndDate = DateTime.Today, Reference = reference }, Fixture.ServiceHeader);
+            service.AddNewCustomerAccountBalanceSpool(new CustomerAccountBalanceSpoolDTO { PostingPeriodId = Seed.PostingPeriod("Spooling").Id, Statistic = (int)CustomerAccountBalanceStatistic.EndOfMonth, DurationStartDate = DateTime.Today.AddMonths(-1), DurationEndDate = DateTime.Today, Reference = reference }, Fixture.ServiceHeader);
 
             var spool = service.FindCustomerAccountBalanceSpools(DateTime.Today, DateTime.Today.AddDays(1), reference, 0, 10, Fixture.ServiceHeader).PageCollection.Single();
 
@@ -44,7 +44,7 @@ namespace Tests.AccountsModule
             }
             posting.BulkSave(Fixture.ServiceHeader, null, journals);
 
-            var spool = service.AddNewCustomerAccountBalanceSpool(new CustomerAccountBalanceSpoolDTO { PostingPeriodId = Guid.NewGuid(), Statistic = (int)CustomerAccountBalanceStatistic.MaxDayBalance, DurationStartDate = firstOfMonth, DurationEndDate = DateTime.Today.AddDays(1), Reference = "Max" }, Fixture.ServiceHeader);
+            var spool = service.AddNewCustomerAccountBalanceSpool(new CustomerAccountBalanceSpoolDTO { PostingPeriodId = Seed.PostingPeriod("Spooling").Id, Statistic = (int)CustomerAccountBalanceStatistic.MaxDayBalance, DurationStartDate = firstOfMonth, DurationEndDate = DateTime.Today.AddDays(1), Reference = "Max" }, Fixture.ServiceHeader);
             var entry = CustomerAccountBalanceSpoolEntryFactory.CreateCustomerAccountBalanceSpoolEntry(spool.Id, customerAccount.Id);
             entry.Status = (byte)CustomerAccountBalanceSpoolEntryStatus.Pending;
             Seed.Add(entry);

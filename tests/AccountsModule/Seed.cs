@@ -2,6 +2,7 @@ using System;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
+using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
@@ -33,6 +34,11 @@ namespace Tests.AccountsModule
         public static ChartOfAccount ChartOfAccount(string accountName, int accountCode)
         {
             return Add(new ChartOfAccount { AccountName = accountName, AccountCode = accountCode, AccountCategory = 1 });
+        }
+
+        public static PostingPeriod PostingPeriod(string description)
+        {
+            return Add(new PostingPeriod { Description = description, Duration = new Duration(new DateTime(DateTime.Today.Year, 1, 1), new DateTime(DateTime.Today.Year, 12, 31)) });
         }
 
         public static Customer Customer(string firstName, Guid branchId)

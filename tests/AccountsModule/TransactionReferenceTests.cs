@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
 namespace Tests.AccountsModule
@@ -10,14 +11,13 @@ namespace Tests.AccountsModule
     public class TransactionReferenceTests
     {
         [Fact]
-        public async Task AddedReferenceIsFoundByTextAndKeepsItsLock()
+        public void AddedReferenceIsFoundByTextAndKeepsItsLock()
         {
-            var service = Fixture.Resolve<ITransactionReferenceAppService>();
             var tag = Guid.NewGuid().ToString("N");
 
-            var added = await service.AddNewTransactionReferenceAsync(new TransactionReferenceDTO { Description = "Salary " + tag, IsLocked = true }, Fixture.ServiceHeader);
+            var added = (TransactionReferenceDTO)Fixture.Execute("ITransactionReferenceAppService.AddNewTransactionReferenceAsync {\"transactionReferenceDTO\": {\"Description\": \"Salary " + tag + "\", \"IsLocked\": true}}");
 
-            var found = (await service.FindTransactionReferencesAsync(tag, 0, 10, Fixture.ServiceHeader)).PageCollection.Single();
+            var found = ((PageCollectionInfo<TransactionReferenceDTO>)Fixture.Execute("ITransactionReferenceAppService.FindTransactionReferencesAsync {\"text\": \"" + tag + "\", \"pageIndex\": 0, \"pageSize\": 10}")).PageCollection.Single();
 
             Assert.Equal(added.Id, found.Id);
             Assert.True(found.IsLocked);

@@ -12,6 +12,7 @@ using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
+using Newtonsoft.Json;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Valrezo.EntityFramework.Interfaces;
 
@@ -23,6 +24,14 @@ namespace Tests.BackOfficeModule
     public static class BackOfficeTestData
     {
         private static readonly Random _random = new Random();
+
+        /// <summary>
+        /// Runs "Service.Method {arguments}" as the host runs a typed command line.
+        /// </summary>
+        public static T Command<T>(string target, object arguments)
+        {
+            return (T)Fixture.Execute(target + " " + JsonConvert.SerializeObject(arguments));
+        }
 
         public static T Add<T>(T entity) where T : Entity
         {
@@ -51,6 +60,7 @@ namespace Tests.BackOfficeModule
                 InterestReceivableChartOfAccountId = AddChartOfAccount(description + " interest receivable").Id,
                 InterestReceivedChartOfAccountId = AddChartOfAccount(description + " interest received").Id,
                 InterestChargedChartOfAccountId = AddChartOfAccount(description + " interest charged").Id,
+                LoanInterestCalculationMode = (int)InterestCalculationMode.StraightLine,
                 LoanRegistrationTermInMonths = 12,
                 LoanRegistrationPaymentFrequencyPerYear = 12,
                 LoanRegistrationMinimumGuarantors = 2,

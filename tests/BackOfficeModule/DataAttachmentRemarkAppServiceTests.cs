@@ -14,7 +14,7 @@ namespace Tests.BackOfficeModule
         {
             var description = "Signature unclear " + Guid.NewGuid().ToString("N");
 
-            var added = _service.AddNewDataAttachmentRemark(new DataAttachmentRemarkDTO { Description = description, IsLocked = true }, Fixture.ServiceHeader);
+            var added = BackOfficeTestData.Command<DataAttachmentRemarkDTO>("IDataAttachmentRemarkAppService.AddNewDataAttachmentRemark", new { dataAttachmentRemarkDTO = new DataAttachmentRemarkDTO { Description = description, IsLocked = true } });
 
             var page = _service.FindDataAttachmentRemarks(description, 0, 10, Fixture.ServiceHeader);
 

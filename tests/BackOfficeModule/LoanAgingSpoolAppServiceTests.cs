@@ -17,7 +17,7 @@ namespace Tests.BackOfficeModule
         {
             var reference = "Aging " + Guid.NewGuid().ToString("N");
 
-            Assert.True(_service.SpoolLoanAging(new LoanAgingSpoolDTO { DateFilter = 1, CutOffDate = DateTime.Today, Reference = reference }, Fixture.ServiceHeader));
+            Assert.True(BackOfficeTestData.Command<bool>("ILoanAgingSpoolAppService.SpoolLoanAging", new { loanAgingSpoolDTO = new LoanAgingSpoolDTO { DateFilter = 1, CutOffDate = DateTime.Today, Reference = reference } }));
 
             for (var i = 0; i < 50; i++)
             {

@@ -4,6 +4,7 @@ using System.Linq;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.BackOfficeModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Application.MainBoundedContext.DTO.BackOfficeModule;
 using Application.MainBoundedContext.DTO.RegistryModule;
 using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanCaseAgg;
 using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanGuarantorAgg;
@@ -46,8 +47,17 @@ namespace Tests.BackOfficeModule
 
         private bool Attach(CustomerAccountDTO loanAccountDTO, string membershipStatus)
         {
-            return _service.AttachLoanGuarantors(new CustomerDTO { Id = loanAccountDTO.CustomerId }, null, new List<CustomerAccountDTO> { loanAccountDTO },
-                new List<EnumBindingWrapper> { new EnumBindingWrapper { Value = membershipStatus } }, null, (int)GuarantorAttachmentMode.Proportional, 0, 0, Fixture.ServiceHeader);
+            return BackOfficeTestData.Command<bool>("ILoanGuarantorAttachmentHistoryAppService.AttachLoanGuarantors", new
+            {
+                customerDTO = new CustomerDTO { Id = loanAccountDTO.CustomerId },
+                loanProductDTO = (LoanProductDTO)null,
+                customerLoanAccountDTOs = new List<CustomerAccountDTO> { loanAccountDTO },
+                customerMembershipStatuses = new List<EnumBindingWrapper> { new EnumBindingWrapper { Value = membershipStatus } },
+                manualAllocationLoanGuarantorDTOs = (List<LoanGuarantorDTO>)null,
+                guarantorAttachmentMode = (int)GuarantorAttachmentMode.Proportional,
+                standingOrderTrigger = 0,
+                moduleNavigationItemCode = 0,
+            });
         }
 
         private decimal PrincipalBalance(Guid customerAccountId)

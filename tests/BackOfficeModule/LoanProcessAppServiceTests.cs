@@ -21,7 +21,7 @@ namespace Tests.BackOfficeModule
 
             var attachedLoans = new List<AttachedLoanDTO> { new AttachedLoanDTO { CustomerAccountId = Guid.NewGuid(), CustomerAccountTypeTargetProductDescription = "Old loan", PrincipalBalance = -4000m, InterestBalance = -500m } };
 
-            var result = _service.FindLoanProcessPreRequisitesDeductionsSchedule(attachedLoans, loanCaseDTO, Fixture.ServiceHeader);
+            var result = BackOfficeTestData.Command<LoanProcessDTO>("ILoanProcessAppService.FindLoanProcessPreRequisitesDeductionsSchedule", new { attachedLoans, loanCaseDto = loanCaseDTO });
 
             Assert.Equal(2, result.DeductionSchedule.Count);
             Assert.Equal(15500m, result.NetDisbursedAmount);

@@ -13,7 +13,7 @@ namespace Tests.BackOfficeModule
         [Fact]
         public void MappedModeIsTheDefaultForItsEmployerAndProduct()
         {
-            var mode = _service.AddNewLoanRepaymentMode(new LoanRepaymentModeDTO { CreditTypeId = Guid.NewGuid(), Description = "Check-off", StandingOrderTrigger = 1 }, Fixture.ServiceHeader);
+            var mode = BackOfficeTestData.Command<LoanRepaymentModeDTO>("ILoanRepaymentModeAppService.AddNewLoanRepaymentMode", new { loanRepaymentModeDTO = new LoanRepaymentModeDTO { CreditTypeId = Guid.NewGuid(), Description = "Check-off", StandingOrderTrigger = 1 } });
 
             var employerId = Guid.NewGuid();
             var loanProductId = Guid.NewGuid();

@@ -36,7 +36,7 @@ namespace Tests.BackOfficeModule
         [Fact]
         public void RequestIsAuditedAndAuthorized()
         {
-            var request = _service.AddNewLoanRescheduleRequest(NewRequest(10000m), Fixture.ServiceHeader);
+            var request = BackOfficeTestData.Command<LoanRescheduleRequestDTO>("ILoanRescheduleRequestAppService.AddNewLoanRescheduleRequest", new { loanRescheduleRequestDTO = NewRequest(10000m) });
 
             Assert.Equal((int)BackOfficeLoanRescheduleRequestStatusesEnum.PendingInitiatedAudit, request.Status);
 

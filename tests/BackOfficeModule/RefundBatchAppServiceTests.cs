@@ -14,7 +14,7 @@ namespace Tests.BackOfficeModule
         {
             var postingPeriod = BackOfficeTestData.AddPostingPeriod();
 
-            return _service.AddNewRefundBatch(new RefundBatchDTO { BranchId = Guid.NewGuid(), PostingPeriodId = postingPeriod.Id, Reference = "March refunds", Month = 3, Priority = 1 }, Fixture.ServiceHeader);
+            return BackOfficeTestData.Command<RefundBatchDTO>("IRefundBatchAppService.AddNewRefundBatch", new { refundBatchDTO = new RefundBatchDTO { BranchId = Guid.NewGuid(), PostingPeriodId = postingPeriod.Id, Reference = "March refunds", Month = 3, Priority = 1 } });
         }
 
         private RefundBatchEntryDTO SweepEntry(RefundBatchDTO batch)
@@ -29,7 +29,7 @@ namespace Tests.BackOfficeModule
 
             Assert.Equal((int)BatchStatus.Pending, batch.Status);
             Assert.Equal("March", batch.MonthDescription);
-            Assert.Equal(DateTime.Today.Year, batch.PostingPeriodDurationEndDate.Year);
+            Assert.Equal(DateTime.Today.Year, _service.FindRefundBatch(batch.Id, Fixture.ServiceHeader).PostingPeriodDurationEndDate.Year);
 
             var entry = _service.AddNewRefundBatchEntry(SweepEntry(batch), Fixture.ServiceHeader);
 

@@ -26,7 +26,7 @@ namespace Tests.BackOfficeModule
                 Remarks = "Check-off overdeduction",
             };
 
-            return _service.AddNewRefundNotification(notification, (int)RefundNotificationRegistrationOption.RegisterNew, Fixture.ServiceHeader);
+            return BackOfficeTestData.Command<RefundNotificationDTO>("IRefundNotificationAppService.AddNewRefundNotification", new { refundNotificationDTO = notification, refundNotificationRegistrationOption = (int)RefundNotificationRegistrationOption.RegisterNew });
         }
 
         [Fact]

@@ -4,7 +4,6 @@ using Application.MainBoundedContext.AdministrationModule.Services;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.MainBoundedContext.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.AccruedInterestBatchAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.AccruedInterestBatchEntryAgg;

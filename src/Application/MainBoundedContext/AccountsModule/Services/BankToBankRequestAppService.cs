@@ -3,7 +3,7 @@ using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO.RegistryModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
+using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.RegistryModule.Services;
 using Application.MainBoundedContext.Services;
 using Kent.Boogaart.KBCsv;
@@ -897,7 +897,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                     }
                                 }
                                 result = (bool)(cb.RowCount > 0);
-                            }, journals, null, null, null, null, null, null);
+                            }, journals);
                         }
                     }
                     result2 = result;

@@ -126,6 +126,9 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                             customerAccountDTO.CustomerAccountTypeTargetProductAnnualPercentageYield = (double)savingsProductDTO.AnnualPercentageYield;
                             customerAccountDTO.CustomerAccountTypeTargetProductIsDefault = savingsProductDTO.IsDefault;
                             customerAccountDTO.CustomerAccountTypeTargetProductPermitMultipleCustomerAccounts = savingsProductDTO.PermitMultipleCustomerAccounts;
+                            customerAccountDTO.CustomerAccountTypeTargetProductInterestPayableChartOfAccountId = savingsProductDTO.InterestPayableChartOfAccountId;
+                            customerAccountDTO.CustomerAccountTypeTargetProductInterestExpenseChartOfAccountId = savingsProductDTO.InterestExpenseChartOfAccountId;
+                            customerAccountDTO.CustomerAccountTypeTargetProductOperatingBalance = savingsProductDTO.OperatingBalance;
                         }
                         break;
                     case ProductCode.Investment:
@@ -182,6 +185,21 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 standingOrderDTO.BeneficiaryFullAccountNumber = beneficiaryCustomerAccountDTO.FullAccountNumber;
                 standingOrderDTO.BeneficiaryProductProductCode = beneficiaryCustomerAccountDTO.CustomerAccountTypeProductCode;
                 standingOrderDTO.BeneficiaryProductRoundingType = beneficiaryCustomerAccountDTO.CustomerAccountTypeTargetProductRoundingType;
+            }
+        }
+
+        /// <summary>
+        /// Fills each execution's benefactor and beneficiary product descriptions from its accounts' products.
+        /// </summary>
+        public void FetchCustomerAccountsProductDescription(List<StandingOrderHistoryDTO> standingOrderHistoryDTOs, ServiceHeader serviceHeader, bool useCache = false)
+        {
+            foreach (var standingOrderHistoryDTO in standingOrderHistoryDTOs ?? new List<StandingOrderHistoryDTO>())
+            {
+                var benefactorCustomerAccountDTO = FindCustomerAccountDTO(standingOrderHistoryDTO.BenefactorCustomerAccountId, serviceHeader, useCache);
+                var beneficiaryCustomerAccountDTO = FindCustomerAccountDTO(standingOrderHistoryDTO.BeneficiaryCustomerAccountId, serviceHeader, useCache);
+
+                standingOrderHistoryDTO.BenefactorProductDescription = benefactorCustomerAccountDTO != null ? benefactorCustomerAccountDTO.CustomerAccountTypeTargetProductDescription : null;
+                standingOrderHistoryDTO.BeneficiaryProductDescription = beneficiaryCustomerAccountDTO != null ? beneficiaryCustomerAccountDTO.CustomerAccountTypeTargetProductDescription : null;
             }
         }
 

@@ -16,6 +16,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 
         void FetchCustomerAccountsProductDescription(List<StandingOrderDTO> standingOrderDTOs, ServiceHeader serviceHeader, bool useCache = false);
 
+        void FetchCustomerAccountsProductDescription(List<StandingOrderHistoryDTO> standingOrderHistoryDTOs, ServiceHeader serviceHeader, bool useCache = false);
+
         void FetchCustomerAccountBalances(List<CustomerAccountDTO> customerAccountDTOs, ServiceHeader serviceHeader, DateTime? cutOffDate = null);
 
         CustomerAccountDTO FindCustomerAccountDTO(Guid customerAccountId, ServiceHeader serviceHeader);

@@ -10,7 +10,7 @@ using Infrastructure.Crosscutting.Framework.Utils;
 using Valrezo.EntityFramework.Interfaces;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AccountsModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
+using Application.MainBoundedContext.DTO.Extensions;
 using Domain.Seedwork;
 using Application.MainBoundedContext.AdministrationModule.Services;
 using Application.MainBoundedContext.RegistryModule.Services;

@@ -16,8 +16,6 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid CustomerAccountId { get; set; }
 
-        public string CustomerAccountCustomerFullName { get; set; }
-
         public decimal Yield { get; set; }
 
         public int Status { get; set; }

@@ -21,10 +21,6 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid? JournalEntryJournalBranchId { get; set; }
 
-        public string JournalEntryJournalPrimaryDescription { get; set; }
-
-        public string JournalEntryJournalReference { get; set; }
-
         public int AdjustmentType { get; set; }
 
         public string AdjustmentTypeDescription

@@ -8,8 +8,6 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid? BranchId { get; set; }
 
-        public string BranchDescription { get; set; }
-
         public bool? BranchCompanyEnforceBankToBankReconciliationVerification { get; set; }
 
         public Guid? ChartOfAccountId { get; set; }

@@ -8,13 +8,9 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid BudgetHierarchyId { get; set; }
 
-        public string BudgetHierarchyDescription { get; set; }
-
         public Guid PostingPeriodId { get; set; }
 
         public Guid BranchId { get; set; }
-
-        public string BranchDescription { get; set; }
 
         public string Description { get; set; }
 

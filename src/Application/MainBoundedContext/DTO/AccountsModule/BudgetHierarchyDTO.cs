@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 
 namespace Application.MainBoundedContext.DTO.AccountsModule
 {
@@ -32,7 +31,6 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public string ChartOfAccountCurrencyDescription { get; set; }
 
-        [Required(ErrorMessage = "Description is required.")]
         public string Description { get; set; }
 
         public int Category { get; set; }

@@ -8,11 +8,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid SourceBudgetHierarchyId { get; set; }
 
-        public string SourceBudgetHierarchyDescription { get; set; }
-
         public Guid DestinationBudgetHierarchyId { get; set; }
-
-        public string DestinationBudgetHierarchyDescription { get; set; }
 
         public Guid PostingPeriodId { get; set; }
 

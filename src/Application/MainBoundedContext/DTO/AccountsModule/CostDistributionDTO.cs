@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.DataAnnotations;
 
 namespace Application.MainBoundedContext.DTO.AccountsModule
 {
@@ -13,7 +12,6 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public string Description { get; set; }
 
-        [Range(0, 100, ErrorMessage = "Percentage must be between 0 and 100.")]
         public double Percentage { get; set; }
 
         public string CreatedBy { get; set; }

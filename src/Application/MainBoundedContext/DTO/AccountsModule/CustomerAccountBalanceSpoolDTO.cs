@@ -8,10 +8,6 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid PostingPeriodId { get; set; }
 
-        public string PostingPeriodDescription { get; set; }
-
-        public DateTime PostingPeriodDurationEndDate { get; set; }
-
         public int Statistic { get; set; }
 
         public string StatisticDescription { get; set; }

@@ -10,11 +10,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid CustomerAccountId { get; set; }
 
-        public string CustomerAccountCustomerFullName { get; set; }
-
         public int CustomerAccountCustomerAccountTypeProductCode { get; set; }
-
-        public int CustomerAccountCustomerAccountTypeTargetProductCode { get; set; }
 
         public int Status { get; set; }
 

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.DataAnnotations;
 
 namespace Application.MainBoundedContext.DTO.AccountsModule
 {
@@ -11,10 +10,8 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public int Salutation { get; set; }
 
-        [Required(ErrorMessage = "First name is required.")]
         public string FirstName { get; set; }
 
-        [Required(ErrorMessage = "Last name is required.")]
         public string LastName { get; set; }
 
         public int IdentityCardType { get; set; }

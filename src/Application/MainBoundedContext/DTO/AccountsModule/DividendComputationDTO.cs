@@ -8,10 +8,6 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid CustomerId { get; set; }
 
-        public string CustomerFullName { get; set; }
-
-        public int CustomerSerialNumber { get; set; }
-
         public Guid PostingPeriodId { get; set; }
 
         public decimal Amount { get; set; }

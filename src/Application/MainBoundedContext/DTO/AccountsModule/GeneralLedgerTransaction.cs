@@ -9,19 +9,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
     {
         public Guid Id { get; set; }
 
-        public Guid JournalId { get; set; }
-
         public DateTime JournalCreatedDate { get; set; }
-
-        public string JournalPrimaryDescription { get; set; }
-
-        public string JournalSecondaryDescription { get; set; }
-
-        public string JournalReference { get; set; }
-
-        public Guid ChartOfAccountId { get; set; }
-
-        public Guid? CustomerAccountId { get; set; }
 
         public decimal Amount { get; set; }
 

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.DataAnnotations;
 
 namespace Application.MainBoundedContext.DTO.AccountsModule
 {
@@ -11,13 +10,10 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid MobileToBankTerminalId { get; set; }
 
-        public string MobileToBankTerminalDescription { get; set; }
-
         public string MobileToBankTerminalBusinessShortCode { get; set; }
 
         public int Code { get; set; }
 
-        [Required(ErrorMessage = "Description is required.")]
         public string Description { get; set; }
 
         public string Reference { get; set; }

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.DataAnnotations;
 
 namespace Application.MainBoundedContext.DTO.AccountsModule
 {
@@ -11,10 +10,8 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid? PayrollNumberTypeId { get; set; }
 
-        [Required(ErrorMessage = "Description is required.")]
         public string Description { get; set; }
 
-        [Required(ErrorMessage = "Business short code is required.")]
         public string BusinessShortCode { get; set; }
 
         public string BillRefNumberPrefix { get; set; }

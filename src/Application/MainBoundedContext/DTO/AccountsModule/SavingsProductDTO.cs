@@ -22,6 +22,12 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public string ChartOfAccountAccountName { get; set; }
 
+        public Guid? InterestPayableChartOfAccountId { get; set; }
+
+        public Guid? InterestExpenseChartOfAccountId { get; set; }
+
+        public decimal OperatingBalance { get; set; }
+
         public decimal MinimumBalance { get; set; }
 
         public decimal MaximumBalance { get; set; }

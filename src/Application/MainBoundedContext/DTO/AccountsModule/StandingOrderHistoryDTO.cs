@@ -8,6 +8,14 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid StandingOrderId { get; set; }
 
+        public Guid BenefactorCustomerAccountId { get; set; }
+
+        public string BenefactorProductDescription { get; set; }
+
+        public Guid BeneficiaryCustomerAccountId { get; set; }
+
+        public string BeneficiaryProductDescription { get; set; }
+
         public Guid? TransactionOriginIdentifier { get; set; }
 
         public decimal Principal { get; set; }

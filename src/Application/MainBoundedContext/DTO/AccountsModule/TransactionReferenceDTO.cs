@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.DataAnnotations;
 
 namespace Application.MainBoundedContext.DTO.AccountsModule
 {
@@ -7,7 +6,6 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
     {
         public Guid Id { get; set; }
 
-        [Required(ErrorMessage = "Description is required.")]
         public string Description { get; set; }
 
         public bool IsLocked { get; set; }

@@ -431,6 +431,7 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                 {
                     // The caller gets the save result before any alert is queued. Queueing
                     // failures are only logged, and the batch stays Authorized.
+                    using (System.Threading.ExecutionContext.SuppressFlow()) // the task opens its own scopes, not this one's
                     Task
                         .Run(() =>
                         {

@@ -1,5 +1,6 @@
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.MessagingModule;
+using Infrastructure.Crosscutting.Framework.Utils;
 using System;
 using System.Collections.Generic;
 

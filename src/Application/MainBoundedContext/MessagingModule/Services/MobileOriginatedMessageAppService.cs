@@ -11,7 +11,6 @@ using Application.MainBoundedContext.DTO;
 using Domain.MainBoundedContext.MessagingModule.Aggregates.MobileOriginatedMessageAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Infrastructure.Crosscutting.Framework.Models;
-using Domain.Seedwork.Transaction.Specification;
 using Application.MainBoundedContext.DTO.Extensions;
 
 namespace Application.MainBoundedContext.MessagingModule.Services

@@ -13,21 +13,13 @@ namespace Application.MainBoundedContext.MessagingModule.Services
     using Domain.Seedwork;
     using Domain.Seedwork.Specification;
     using Domain.MainBoundedContext;
-    using Domain.MainBoundedContext.AccountsModule.Specifications;
-    using Domain.MainBoundedContext.MessagingModule.Specifications;
 
     using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
     using Domain.MainBoundedContext.ValueObjects;
-    using Domain.MainBoundedContext.Services;
-    using Domain.MainBoundedContext.AccountsModule.Schema;
-    using Domain.MainBoundedContext.AccountsModule.Services;
     using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
-    using Domain.MainBoundedContext.MessagingModule.Schema;
     using Domain.MainBoundedContext.MessagingModule.Aggregates.NotificationJobAgg;
     using Domain.MainBoundedContext.MessagingModule.Aggregates.TextAlertAgg;
     using Domain.MainBoundedContext.MessagingModule.Aggregates.EmailAlertAgg;
-    using Domain.MainBoundedContext.MessagingModule.Services;
-    using Domain.MainBoundedContext.PartiesModule.Schema;
 
     using Infrastructure.Crosscutting.Framework.Configuration;
     using Infrastructure.Crosscutting.Framework.Utils;
@@ -39,7 +31,6 @@ namespace Application.MainBoundedContext.MessagingModule.Services
     using System.Collections.Generic;
     using System.Data;
     using System.Linq.Expressions;
-    using System.Data.Entity;
     using System.Text;
 
     using Infrastructure.Crosscutting.Framework;

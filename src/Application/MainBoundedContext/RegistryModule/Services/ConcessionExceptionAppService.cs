@@ -6,7 +6,6 @@ using Valrezo.EntityFramework.Interfaces;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.DTO.RegistryModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.ConcessionExceptionAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.ConcessionExceptionEntryAgg;
 using Domain.MainBoundedContext.ValueObjects;

@@ -10,7 +10,6 @@ using Valrezo.EntityFramework.Interfaces;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.RegistryModule;
 using Infrastructure.Crosscutting.Framework.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.MainBoundedContext.DTO.Extensions;
 using LazyCache;
 
@@ -214,7 +213,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             }
         }
 
-        public async Task<Application.MainBoundedContext.DTO.PageCollectionInfo<DutyStationDTO>> FindDutyStationsAsync(int pageIndex, int pageSize, ServiceHeader serviceHeader)
+        public async Task<PageCollectionInfo<DutyStationDTO>> FindDutyStationsAsync(int pageIndex, int pageSize, ServiceHeader serviceHeader)
         {
             using (var dbContextScope = _dbContextScopeFactory.CreateReadOnly())
             {
@@ -235,7 +234,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     var pageCollection = pagedDutyStations.PageCollection.ProjectedAsCollection<DutyStationDTO>();
                     var itemsCount = pagedDutyStations.ItemsCount;
 
-                    return new Application.MainBoundedContext.DTO.PageCollectionInfo<DutyStationDTO>
+                    return new PageCollectionInfo<DutyStationDTO>
                     {
                         PageCollection = pageCollection,
                         ItemsCount = itemsCount
@@ -255,7 +254,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 , () => FindDutyStations(serviceHeader, updateDepth, traverseTree));
         }
 
-        public Application.MainBoundedContext.DTO.PageCollectionInfo<DutyStationDTO> FindDutyStationsAsync(string text, int pageIndex, int pageSize, bool updateDepth, bool traverseTree, ServiceHeader serviceHeader)
+        public PageCollectionInfo<DutyStationDTO> FindDutyStationsAsync(string text, int pageIndex, int pageSize, bool updateDepth, bool traverseTree, ServiceHeader serviceHeader)
         { 
             // Reads the whole tree from the database on every call, bypassing the cache. Filtering
             // and paging then happen in memory.

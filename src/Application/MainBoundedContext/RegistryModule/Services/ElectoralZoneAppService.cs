@@ -3,11 +3,11 @@ namespace Application.MainBoundedContext.RegistryModule.Services
     #region Using Directives
 
     using Application.MainBoundedContext.DTO;
+    using Application.MainBoundedContext.DTO.Extensions;
     using Application.MainBoundedContext.DTO.RegistryModule;
     using Domain.MainBoundedContext.RegistryModule.Aggregates.ElectoralZoneAgg;
     using Domain.Seedwork;
     using Domain.Seedwork.Specification;
-    using Infrastructure.Crosscutting.Framework.Services;
     using Infrastructure.Crosscutting.Framework.Utils;
     using LazyCache;
     using Valrezo.EntityFramework.Interfaces;
@@ -16,8 +16,8 @@ namespace Application.MainBoundedContext.RegistryModule.Services
     using System.Linq;
     using System.Linq.Expressions;
     using System.Threading.Tasks;
+    using Infrastructure.Crosscutting.Framework.Extensions;
     using static Infrastructure.Crosscutting.Framework.Extensions.StringExtensions;
-    using static Infrastructure.Crosscutting.Framework.Services.ServicesConfigurationManager;
 
     #endregion Using Directives
 

@@ -7,14 +7,12 @@ using Domain.Seedwork.Specification;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.EmployerAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.EmployerDisbursementFactorAgg;
-using Domain.MainBoundedContext.RegistryModule.Aggregates.EmployerDisbursementFactorAgg.Brokers;
 using Domain.Seedwork;
 using LazyCache;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using Application.MainBoundedContext.DTO.RegistryModule;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Infrastructure.Crosscutting.Framework;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
@@ -79,7 +77,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 using (var scope = _dbContextScopeFactory.Create())
                 {
                     var address = new Address(employerDTO.AddressAddressLine1, employerDTO.AddressAddressLine2, employerDTO.AddressStreet, employerDTO.AddressPostalCode, employerDTO.AddressCity
-                                            , employerDTO.AddressEmail, employerDTO.AddressLandLine, employerDTO.AddressMobileLine, employerDTO.AddressInternet, null, null);
+                                            , employerDTO.AddressEmail, employerDTO.AddressLandLine, employerDTO.AddressMobileLine, employerDTO.AddressInternet);
 
                     var employer = EmployerFactory.CreateEmployer(employerDTO.ParentId, employerDTO.Description, address, employerDTO.CompanyCode, employerDTO.Type,
                         employerDTO.LoanClassificationDate, employerDTO.LoanInterestArrearsGracePeriod, employerDTO.MaximumGuarantees, employerDTO.ThrottleScoring,
@@ -142,7 +140,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     if (employer != null)
                     {
                         var address = new Address(employerDTO.AddressAddressLine1, employerDTO.AddressAddressLine2, employerDTO.AddressStreet, employerDTO.AddressPostalCode, employerDTO.AddressCity
-                                    , employerDTO.AddressEmail, employerDTO.AddressLandLine, employerDTO.AddressMobileLine, employerDTO.AddressInternet, null, null);
+                                    , employerDTO.AddressEmail, employerDTO.AddressLandLine, employerDTO.AddressMobileLine, employerDTO.AddressInternet);
 
                         var employerUpdated = EmployerFactory.CreateEmployer(employerDTO.ParentId, employerDTO.Description, address, employerDTO.CompanyCode, employerDTO.Type,
                             employerDTO.LoanClassificationDate, employerDTO.LoanInterestArrearsGracePeriod, employerDTO.MaximumGuarantees, employerDTO.ThrottleScoring,

@@ -3,6 +3,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
     #region Using Directives
 
     using Application.MainBoundedContext.DTO;
+    using Application.MainBoundedContext.DTO.Extensions;
     using Application.MainBoundedContext.DTO.RegistryModule;
     using Domain.MainBoundedContext.RegistryModule.Aggregates.EmploymentSectorAgg;
     using Domain.Seedwork;

@@ -102,7 +102,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     _fingerprintBiometricRegisterRepository.Add(fingerprintBiometricRegister, serviceHeader);
 
                     //Child Entities
-                    var fingerDigitValues = (Tuple<object[], string[]>)Infrastructure.Crosscutting.Framework.Utils.EnumValueDescriptionCache.GetValues(typeof(Infrastructure.Crosscutting.Framework.Utils.FingerDigit));
+                    var fingerDigitValues = (Tuple<int[], string[]>)Application.MainBoundedContext.Services.EnumValueDescriptionCache.GetValues(typeof(Infrastructure.Crosscutting.Framework.Utils.FingerDigit));
                     // One empty specimen is created for each value of the FingerDigit enum, so the
                     // number of child rows follows the enum. Adding or removing a member changes
                     // how many specimens every new register gets.
@@ -235,7 +235,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 List<string> sortFieldList = new List<string>() { "SequentialId" };
                 PageCollectionInfo<FingerprintBiometricRegister> pageCollectionInfo = 
                     this._fingerprintBiometricRegisterRepository.AllMatchingPaged(fingerprintBiometricRegisterSpec, pageIndex: pageIndex, pageSize: pageSize, 
-                                                                                    sortFieldList: sortFieldList, isDescending: true, serviceHeader: serviceHeader);
+                                                                                    sequentialOrders: sortFieldList, orderByDirection: true, serviceHeader: serviceHeader);
 
                 // A null page from the repository is passed on as null. Otherwise only the page
                 // items are projected, while ItemsCount keeps the total count used for paging.
@@ -276,7 +276,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 List<string> sortFieldList = new List<string>() { "SequentialId" };
                 PageCollectionInfo<FingerprintBiometricRegister> pageCollectionInfo = 
                     this._fingerprintBiometricRegisterRepository.AllMatchingPaged(fingerprintBiometricRegisterFullTextSearchSpec, pageIndex: pageIndex, pageSize: pageSize,
-                                                                                    sortFieldList: sortFieldList, isDescending: true, serviceHeader: serviceHeader);
+                                                                                    sequentialOrders: sortFieldList, orderByDirection: true, serviceHeader: serviceHeader);
 
                 if (pageCollectionInfo != null)
                 {
@@ -497,7 +497,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 // mapping happens here.
                 return this._fingerprintAcquisitionHistoryRepository.AllMatchingPaged<FingerprintAcquisitionHistoryDTO>(fingerprintAcquisitionHistoryWithParentIdSpec, 
                                                                                                                     pageIndex: pageIndex, pageSize: pageSize,
-                                                                                                                    sortFieldList: sortFieldList, isDescending: true, 
+                                                                                                                    sequentialOrders: sortFieldList, orderByDirection: true, 
                                                                                                                     serviceHeader: serviceHeader);
             }
         }

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using LazyCache;
 using System.Linq;
 using Application.MainBoundedContext.DTO;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.MainBoundedContext.DTO.Extensions;
 using Application.Seedwork;
 

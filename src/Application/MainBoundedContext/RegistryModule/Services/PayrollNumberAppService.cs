@@ -2,7 +2,6 @@ using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.DTO.RegistryModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.Seedwork;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.InvestmentProductAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.LoanProductAgg;

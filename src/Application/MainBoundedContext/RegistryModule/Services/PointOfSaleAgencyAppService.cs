@@ -421,7 +421,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                                                                                                                 pointOfSaleAgencyOwnerDTO.Designation,
                                                                                                                 pointOfSaleAgencyOwnerDTO.BirthDate,
                                                                                                                 pointOfSaleAgencyOwnerDTO.IdentityCardType,
-                                                                                                                pointOfSaleAgencyOwnerDTO.IdentityCardSerialNumber,
+                                                                                                                pointOfSaleAgencyOwnerDTO.IdentityCardNumber,
                                                                                                                 pointOfSaleAgencyOwnerDTO.IdentityCardSerialNumber,
                                                                                                                 pointOfSaleAgencyOwnerDTO.Nationality,
                                                                                                                 ownerAddress);

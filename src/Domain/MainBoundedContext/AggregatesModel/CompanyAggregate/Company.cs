@@ -14,6 +14,8 @@ namespace Domain.MainBoundedContext.AggregatesModel.CompanyAggregate
 
         public bool IsWithholdingTaxAgent { get; set; }
 
+        public bool EnforceBankToBankReconciliationVerification { get; set; }
+
         public Address GetPostalAddress()
         {
             return Address;

@@ -7,8 +7,6 @@ namespace Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountBal
     {
         public Guid CustomerAccountBalanceSpoolEntryId { get; set; }
 
-        public virtual CustomerAccountBalanceSpoolEntry CustomerAccountBalanceSpoolEntry { get; set; }
-
         public int Month { get; set; }
 
         public int Day { get; set; }

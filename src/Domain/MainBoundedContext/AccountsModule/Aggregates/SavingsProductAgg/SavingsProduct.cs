@@ -14,6 +14,12 @@ namespace Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg
 
         public virtual ChartOfAccount ChartOfAccount { get; set; }
 
+        public Guid? InterestPayableChartOfAccountId { get; set; }
+
+        public Guid? InterestExpenseChartOfAccountId { get; set; }
+
+        public decimal OperatingBalance { get; set; }
+
         public decimal MinimumBalance { get; set; }
 
         public decimal MaximumBalance { get; set; }

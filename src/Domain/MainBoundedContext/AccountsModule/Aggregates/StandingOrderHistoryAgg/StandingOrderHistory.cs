@@ -10,6 +10,10 @@ namespace Domain.MainBoundedContext.AccountsModule.Aggregates.StandingOrderHisto
     {
         public Guid StandingOrderId { get; set; }
 
+        public Guid BenefactorCustomerAccountId { get; set; }
+
+        public Guid BeneficiaryCustomerAccountId { get; set; }
+
         public Guid? TransactionOriginIdentifier { get; set; }
 
         public decimal Principal { get; set; }

@@ -1,0 +1,11 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.HumanResourcesModule
+{
+    public class EmployeeSummaryDTO
+    {
+        public Guid Id { get; set; }
+
+        public Guid CustomerId { get; set; }
+    }
+}

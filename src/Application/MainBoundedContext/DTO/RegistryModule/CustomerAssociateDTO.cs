@@ -1,0 +1,21 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.RegistryModule
+{
+    public class CustomerAssociateDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public Guid CustomerId { get; set; }
+
+        public Guid AssociateId { get; set; }
+
+        public int Relationship { get; set; }
+
+        public string Remarks { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+
+namespace Application.MainBoundedContext.DTO.RegistryModule
+{
+    public class EnrollmentRequestNextOfKinDTOEqualityComparer : IEqualityComparer<EnrollmentRequestNextOfKinDTO>
+    {
+        public bool Equals(EnrollmentRequestNextOfKinDTO x, EnrollmentRequestNextOfKinDTO y)
+        {
+            if (ReferenceEquals(x, y))
+                return true;
+
+            if (x == null || y == null)
+                return false;
+
+            return x.EnrollmentRequestId == y.EnrollmentRequestId && x.FirstName == y.FirstName && x.LastName == y.LastName
+                && x.IdentityCardNumber == y.IdentityCardNumber && x.Relationship == y.Relationship;
+        }
+
+        public int GetHashCode(EnrollmentRequestNextOfKinDTO obj)
+        {
+            return obj == null ? 0 : obj.EnrollmentRequestId.GetHashCode() ^ (obj.IdentityCardNumber ?? string.Empty).GetHashCode();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using Domain.Seedwork;
+
+namespace Domain.MainBoundedContext.RegistryModule.Aggregates.DutyStationAgg
+{
+    public class DutyStation : Entity
+    {
+        public Guid? ParentId { get; set; }
+
+        public virtual DutyStation Parent { get; set; }
+
+        public string Code { get; set; }
+
+        public string Description { get; set; }
+
+        public int Type { get; set; }
+
+        public string Remarks { get; set; }
+
+        public bool IsLocked { get; private set; }
+
+        public virtual HashSet<DutyStation> Children { get; set; }
+
+        public void Lock()
+        {
+            IsLocked = true;
+        }
+
+        public void UnLock()
+        {
+            IsLocked = false;
+        }
+    }
+}

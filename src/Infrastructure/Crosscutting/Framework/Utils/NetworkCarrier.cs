@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum NetworkCarrier
+    {
+        [Description("Safaricom")]
+        SafariCom = 1
+    }
+}
