@@ -67,6 +67,27 @@ namespace Tests.AccountsModule
         }
 
         [Fact]
+        public async Task PostedEventMovesTheAmountFromSettlementToTheApportionedAccountOnce()
+        {
+            var service = Fixture.Resolve<IPayToFosaEventAppService>();
+            var settlementId = SettlementAccountId();
+            var commissions = Seed.ChartOfAccount("Commissions received", 41100);
+            var payToFosaEvent = NewEvent();
+            payToFosaEvent.BranchId = Seed.Branch("Posting").Id;
+            Seed.CurrentPostingPeriod();
+
+            var added = await service.AddNewPayToFosaEventAsync(payToFosaEvent, Fixture.ServiceHeader);
+            await service.AddNewPayToFosaEventEntryAsync(new PayToFosaEventEntryDTO { PayToFosaEventId = added.Id, Apportion = (int)ApportionTo.InternalAccount, ChartOfAccountId = commissions.Id, ApportionedAmount = 1000m }, Fixture.ServiceHeader);
+            await service.ReconcilePayToFosaEventAsync(added, Fixture.ServiceHeader);
+
+            Assert.True(await service.PostPayToFosaEventAsync(added.Id, 0, Fixture.ServiceHeader));
+            Assert.False(await service.PostPayToFosaEventAsync(added.Id, 0, Fixture.ServiceHeader));
+
+            Assert.Equal(1000m, Fixture.Resolve<IJournalEntryAppService>().FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(commissions.Id, DateTime.Today, DateTime.Today, null, 0, 0, false, Fixture.ServiceHeader).BalanceCarriedForward);
+            Assert.Equal((int)PayToFosaEventEntryStatus.Posted, (await service.FindPayToFosaEventEntriesByPayToFosaEventIdAsync(added.Id, Fixture.ServiceHeader)).Single().Status);
+        }
+
+        [Fact]
         public async Task ApportionmentsMustAddUpToTheAmount()
         {
             var entries = new List<PayToFosaEventEntryDTO> { new PayToFosaEventEntryDTO { Apportion = (int)ApportionTo.InternalAccount, ApportionedAmount = 999m } };

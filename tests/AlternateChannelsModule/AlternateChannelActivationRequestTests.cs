@@ -11,8 +11,6 @@ namespace Tests.AlternateChannelsModule
 {
     public class AlternateChannelActivationRequestTests
     {
-        private const string Pending = "AlternateChannelActivationRequestAppService joins with src/Parts/wip/AlternateChannelsModule.props";
-
         private static AlternateChannelActivationRequestDTO NewRequest(Guid customerId, string billReference)
         {
             return new AlternateChannelActivationRequestDTO
@@ -28,7 +26,7 @@ namespace Tests.AlternateChannelsModule
             };
         }
 
-        [Fact(Skip = Pending)]
+        [Fact]
         public void SecondRequestForAChannelIsRefusedUntilTheFirstIsRejected()
         {
             var customer = AlternateChannelsTests.NewCustomer("Req" + Guid.NewGuid().ToString("N").Substring(0, 6));
@@ -46,7 +44,7 @@ namespace Tests.AlternateChannelsModule
             Assert.NotNull(service.AddNewAlternateChannelActivationRequest(NewRequest(customer.Id, "B1"), Fixture.ServiceHeader));
         }
 
-        [Fact(Skip = Pending)]
+        [Fact]
         public void PaymentCarryingTheBillReferenceVerifiesTheMobilePayload()
         {
             var billReference = "BR" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
@@ -62,7 +60,7 @@ namespace Tests.AlternateChannelsModule
             Assert.Equal(100d, verified.ConsumerToBusinessPayloadLevenshteinScorePercentage);
         }
 
-        [Fact(Skip = Pending)]
+        [Fact]
         public void ManualVerificationNeedsARequestAwaitingIt()
         {
             var customer = AlternateChannelsTests.NewCustomer("Ver" + Guid.NewGuid().ToString("N").Substring(0, 6));
@@ -73,7 +71,7 @@ namespace Tests.AlternateChannelsModule
             Assert.Equal((int)AlternateChannelActivationRequestStatusType.Pending, service.FindAlternateChannelActivationRequest(request.Id, Fixture.ServiceHeader).Status);
         }
 
-        [Fact(Skip = Pending)]
+        [Fact]
         public void ImportRowsWithoutThreeColumnsAreDropped()
         {
             var directory = Fixture.Resolve<IServiceBrokerConfigOptions>().GetServiceBrokerSettings(Fixture.ServiceHeader).FileUploadDirectory;

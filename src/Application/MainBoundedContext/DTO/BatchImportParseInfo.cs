@@ -9,6 +9,8 @@ namespace Application.MainBoundedContext.DTO
 
         public List<Application.MainBoundedContext.DTO.RegistryModule.CustomerDTO> MatchedCollection4 { get; set; }
 
+        public List<Application.MainBoundedContext.DTO.BackOfficeModule.RefundBatchEntryDTO> MatchedCollection8 { get; set; }
+
         public List<BatchImportEntryWrapper> MismatchedCollection { get; set; }
     }
 }

@@ -1,19 +1,13 @@
 using Domain.MainBoundedContext.BackOfficeModule;
-using Domain.MainBoundedContext.BackOfficeModule.RepositoryContracts;
-using Domain.MainBoundedContext.CoreModule;
-using Domain.MainBoundedContext.CoreModule.RepositoryContracts;
 using Infrastructure.Crosscutting.Framework.Utils;
-using Seedwork.Application.AppServices;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.BackOfficeModule;
 using Domain.Seedwork;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using Application.MainBoundedContext.Utils;
 using Microsoft.VisualBasic;
 using System;
 using System.Threading.Tasks;
-using Domain.MainBoundedContext.AccountsModule.RepositoryContracts;
 
 namespace Application.MainBoundedContext.BackOfficeModule.Services
 {

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Infrastructure.Crosscutting.Framework.Configuration;
 using Application.MainBoundedContext.DTO;
+using Application.MainBoundedContext.DTO.Extensions;
 using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanAgingSpoolAgg;
 using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanAgingSpoolEntryAgg;
 using Domain.Seedwork;

@@ -318,7 +318,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     BranchId = loanDisbursementQueueDTO.LoanCaseBranchId,
                     CustomerId = loanDisbursementQueueDTO.LoanCaseCustomerId,
                     LoanCaseId = loanDisbursementQueueDTO.LoanCaseId,
-                    CustomerAccountTypeProductCode = (int)LoanProduct.Loan,
+                    CustomerAccountTypeProductCode = (int)ProductCode.Loan,
                     CustomerAccountTypeTargetProductId = loanDisbursementQueueDTO.LoanCaseLoanProductId,
                     CustomerAccountTypeTargetProductCode = loanDisbursementQueueDTO.LoanCaseLoanProductCode,
                     Status = (int)AccountStatus.Current,
@@ -403,7 +403,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             loanDisbursementQueueDTO.LoanCaseLoanRegistrationPaymentFrequencyPerYear, loanDisbursementQueueDTO.LoanCaseLoanRegistrationGracePeriod,
                             loanDisbursementQueueDTO.LoanCaseLoanInterestCalculationMode, loanDisbursementQueueDTO.LoanCaseLoanInterestAnnualPercentageRate,
                             (double)-loanAmount, loanDisbursementQueueDTO.LoanCaseLoanRegistrationRoundingType,
-                            rebasePaymentDueDate:
+                            rebaseDueDate:
                                 loanDisbursementQueueDTO.LoanCaseLoanRegistrationRebasePaymentDueDate);
 
                     // The first period's interest is raised to the registration minimum. This
@@ -457,7 +457,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                     standingOrderDTO.ScheduleFrequency = loanDisbursementQueueDTO.LoanCaseLoanRegistrationPaymentFrequencyPerYear;
                                     standingOrderDTO.IsLocked = false;
                                     standingOrderDTO.Remarks = string.Empty;
-                                    standingOrderDTO.BeneficiaryProductProductCode = (int) LoanProduct.Loan;
+                                    standingOrderDTO.BeneficiaryProductProductCode = (int) ProductCode.Loan;
                                     standingOrderDTO.BeneficiaryProductRoundingType = loanDisbursementQueueDTO.LoanCaseLoanRegistrationRoundingType;
 
 
@@ -506,7 +506,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                         ? loanDisbursementQueueDTO.LoanCaseCreditTypeId
                                         : loanCaseRepaymentDTO.LoanRepaymentModeCreditTypeId,
                                     BeneficiaryCustomerAccountId = customerLoanAccountDTO.Id,
-                                    BeneficiaryProductProductCode = (int) LoanProduct.Loan,
+                                    BeneficiaryProductProductCode = (int) ProductCode.Loan,
                                     BeneficiaryProductRoundingType = loanDisbursementQueueDTO.LoanCaseLoanRegistrationRoundingType,
                                     PaymentPerPeriod = paymentPerPeriodActual,
                                     Principal = loanCaseRepaymentDTO.Principal != 0.0M

@@ -10,7 +10,6 @@ using Application.MainBoundedContext.RegistryModule.Services;
 using Application.MainBoundedContext.Services;
 using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanGuarantorAgg;
 using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanCaseAgg;
-using Infrastructure.Crosscutting.Framework.Persistence;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using Valrezo.EntityFramework.Interfaces;
@@ -29,7 +28,6 @@ using Domain.MainBoundedContext.FrontOfficeModule.Aggregates.FixedDepositPayable
 using Domain.MainBoundedContext.FrontOfficeModule.Aggregates.FixedDepositLienAgg;
 using Domain.MainBoundedContext.MicroCreditModule.Aggregates.MicroCreditGroupMemberAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.ChargeAgg;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
 using Domain.MainBoundedContext;

@@ -17,30 +17,12 @@ using Application.MainBoundedContext.HumanResourcesModule.Services;
 using Application.MainBoundedContext.RegistryModule.Services;
 using Application.MainBoundedContext.Services;
 using Application.Seedwork;
-using Application.Seedwork.Repository;
 using Domain.MainBoundedContext.BackOfficeModule;
-using Domain.MainBoundedContext.Services;
 using Domain.Seedwork;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using Infrastructure.Crosscutting.Framework.Utils;
 
-using AccountLeg = Domain.MainBoundedContext.AccountsModule.AccountLeg;
-using CreditBatch = Domain.MainBoundedContext.AccountsModule.CreditBatch;
-using CreditBatchEntry = Domain.MainBoundedContext.AccountsModule.CreditBatchEntry;
-using CustomerAccount = Domain.MainBoundedContext.AccountsModule.CustomerAccount;
 using Domain.MainBoundedContext.RegistryModule;
-using Customer = Domain.MainBoundedContext.RegistryModule.Customer;
-using FiscalMonth = Domain.MainBoundedContext.AccountsModule.FiscalMonth;
-using FiscalMonthSchedule = Domain.MainBoundedContext.AccountsModule.FiscalMonthSchedule;
-using LoanCase = Domain.MainBoundedContext.AlternateChannelsModule.LoanCase;
-using LoanCaseDeduction = Domain.MainBoundedContext.BackOfficeModule.LoanCaseDeduction;
-using LoanProductType = Domain.MainBoundedContext.AccountsModule.LoanProductType;
-using MembershipClass = Domain.MainBoundedContext.RegistryModule.MembershipClass;
-using SalaryComponent = Domain.MainBoundedContext.HumanResourcesModule.SalaryComponent;
-using StandingOrder = Domain.MainBoundedContext.AccountsModule.StandingOrder;
-using CustomerAccountType = Domain.MainBoundedContext.AccountsModule.CustomerAccountType;
-using SalaryProcessingCycle = Domain.MainBoundedContext.HumanResourcesModule.SalaryProcessingCycle;
-using SalarySlip = Domain.MainBoundedContext.HumanResourcesModule.SalarySlip;
 
 #endregion
 
@@ -170,9 +152,9 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             // failure throws.
             if (customerDTO.IsLocked)
                 throw new InvalidOperationException("Customer is locked.");
-            if (!customerDTO.RecordStatus.In(RecordStatus.Verified))
+            if (!customerDTO.RecordStatus.In((int)RecordStatus.Verified))
                 throw new InvalidOperationException("Customer record status is " + customerDTO.RecordStatusDescription + ".");
-            if (!customerDTO.MembershipStatus.In(MembershipStatus.Active, MembershipStatus.Matured))
+            if (!customerDTO.MembershipStatus.In((int)MembershipStatus.Active, (int)MembershipStatus.Matured))
                 throw new InvalidOperationException("Customer membership status is " + customerDTO.MembershipStatusDescription + ".");
             if (customerDTO.MembershipPeriod < loanProductDTO.LoanRegistrationMinimumMembershipPeriod)
                 throw new InvalidOperationException(string.Format("Sorry, but loan product '{0}' REQUIRES a minimum membership period of {1} month(s).", loanProductDTO.Description.Trim(), loanProductDTO.LoanRegistrationMinimumMembershipPeriod));
@@ -362,7 +344,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 result.CustomerAccountDTOs = customerAccountPageCollection.PageCollection;
                 foreach (var customerAccountDTO in result.CustomerAccountDTOs)
                 {
-                    if (customerAccountDTO.CustomerAccountTypeProductCode == CustomerAccountTypeProductCode.LoanProduct)
+                    if (customerAccountDTO.CustomerAccountTypeProductCode == (int)CustomerAccountTypeProductCode.LoanProduct)
                     {
                         // A principal balance still at or above the disbursed amount means the
                         // loan has not been repaid at least once, so a note is recorded. This is
@@ -395,7 +377,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     foreach (var savingsProduct in membershipClassAttachedProducts.SavingsProductCollection)
                     {
                         var customerSavingsAccountDTOs = _customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customerDTO.Id, savingsProduct.Id, serviceHeader);
-                        if (customerSavingsAccountDTOs != null && customerSavingsAccountDTOs.Any(x => x.Status != CustomerAccountStatus.Closed))
+                        if (customerSavingsAccountDTOs != null && customerSavingsAccountDTOs.Any(x => x.Status != (int)CustomerAccountStatus.Closed))
                         {
                             savingsProductDTO = savingsProduct;
                             break;
@@ -410,7 +392,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     if (defaultSavingsProduct != null)
                     {
                         var customerSavingsAccountDTOs = _customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customerDTO.Id, defaultSavingsProduct.Id, serviceHeader);
-                        if (customerSavingsAccountDTOs != null && customerSavingsAccountDTOs.Any(x => x.Status != CustomerAccountStatus.Closed))
+                        if (customerSavingsAccountDTOs != null && customerSavingsAccountDTOs.Any(x => x.Status != (int)CustomerAccountStatus.Closed))
                         {
                             savingsProductDTO = defaultSavingsProduct;
                         }
@@ -504,7 +486,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 result.LoanCaseDTO.LoanRegistrationInvestmentsMultiplier = loanGuarantorEvaluationDTO.LoaneeAppraisalFactor;
                 result.LoanCaseDTO.TotalLoansBalanceDivisor = loanGuarantorEvaluationDTO.LoaneeOustandingBalancesDivisor;
             }
-            var standingOrders = _standingOrderAppService.FindStandingOrdersByBeneficiaryCustomerId(customerId, serviceHeader);
+            var standingOrders = _standingOrderAppService.FindStandingOrdersByBeneficiaryCustomerId(customerId, serviceHeader, false);
             if (standingOrders != null && standingOrders.Any())
                 result.StandingOrderDTOs = new System.Collections.Generic.List<StandingOrderDTO>(standingOrders.Where(x => !x.IsLocked));
 
@@ -570,7 +552,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                             continue;
                                         // Only immediate-trigger standing orders count as monthly
                                         // charges.
-                                        if (standingOrder.Trigger != StandingOrderTrigger.Immediate)
+                                        if (standingOrder.Trigger != (int)StandingOrderTrigger.Immediate)
                                             continue;
                                         // At most one factor is added per account, from its first
                                         // qualifying standing order.
@@ -615,7 +597,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                     {
                                         if (standingOrder.IsLocked)
                                             continue;
-                                        if (standingOrder.Trigger != StandingOrderTrigger.Immediate)
+                                        if (standingOrder.Trigger != (int)StandingOrderTrigger.Immediate)
                                             continue;
                                         // For investment accounts, only fixed-charge standing
                                         // orders count, and the charge is their fixed amount.
@@ -660,7 +642,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                     {
                                         if (standingOrder.IsLocked)
                                             continue;
-                                        if (standingOrder.Trigger != StandingOrderTrigger.Immediate)
+                                        if (standingOrder.Trigger != (int)StandingOrderTrigger.Immediate)
                                             continue;
                                         // For savings accounts, likewise only fixed-charge
                                         // standing orders count.
@@ -734,10 +716,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
             // Minimum checks apply only to individual customers whose product requests validation,
             // and their failures are informational.
-            if (loanProductDTO.ValidateMinimumsOnLoanRegistration && customerDTO.MembershipClassCustomerType == CustomerType.Individual)
+            if (loanProductDTO.ValidateMinimumsOnLoanRegistration && customerDTO.MembershipClassCustomerType == (int)CustomerType.Individual)
             {
                 // The minimum deposits check applies only to the Foods section.
-                if (((int)loanProductDTO.LoanRegistrationLoanProductSection).In(LoanProductSection.Foods))
+                if (((int)loanProductDTO.LoanRegistrationLoanProductSection).In((int)LoanProductSection.Foods))
                 {
                     if (result.LoanCaseDTO.LoanProductInvestmentsBalance < loanProductDTO.LoanRegistrationMinimumInvestments)
                     {
@@ -798,7 +780,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             {
                 foreach (var customerAccount in customerAccountPageCollection.PageCollection)
                 {
-                    if (customerAccount.CustomerAccountTypeProductCode != CustomerAccountTypeProductCode.LoanProduct)
+                    if (customerAccount.CustomerAccountTypeProductCode != (int)CustomerAccountTypeProductCode.LoanProduct)
                         continue;
 
                     // Only loan accounts with outstanding debt are offered for offsetting.
@@ -827,7 +809,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                         // section, the tariff is taken from the new product instead of the old
                         // loan's product. At this point ApprovedAmount is whatever the new result
                         // DTO holds by default.
-                        var clearanceTariffs = _commissionAppService.ComputeTariffsByLoanProduct((customerAccount.CustomerAccountTypeTargetProductApplyPrincipalLoanClearanceFees && ((int)result.LoanCaseDTO.LoanRegistrationLoanProductSection).In(LoanProductSection.Credit)) ? result.LoanCaseDTO.LoanProductId : customerAccount.CustomerAccountTypeTargetProductId, TariffActivity.LoanClearanceFees, totalValue, actualPrincipalBalance, result.LoanCaseDTO.ApprovedAmount, customerAccount, serviceHeader, true);
+                        var clearanceTariffs = _commissionAppService.ComputeTariffsByLoanProduct((customerAccount.CustomerAccountTypeTargetProductApplyPrincipalLoanClearanceFees && ((int)result.LoanCaseDTO.LoanRegistrationLoanProductSection).In((int)LoanProductSection.Credit)) ? result.LoanCaseDTO.LoanProductId : customerAccount.CustomerAccountTypeTargetProductId, TariffActivity.LoanClearanceFees, totalValue, actualPrincipalBalance, result.LoanCaseDTO.ApprovedAmount, customerAccount, serviceHeader, true);
                         if (clearanceTariffs != null && clearanceTariffs.Any())
                             customerAccount.ClearanceCharges = clearanceTariffs.Sum(x => x.Amount);
                     }
@@ -970,7 +952,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                     {
                                         if (standingOrder.IsLocked)
                                             continue;
-                                        if (standingOrder.Trigger != StandingOrderTrigger.Immediate)
+                                        if (standingOrder.Trigger != (int)StandingOrderTrigger.Immediate)
                                             continue;
                                         if (result.LoanAppraisalFactorDTOs.Any(x => x.CustomerAccountId == loanAccount.Id))
                                             continue;
@@ -1011,7 +993,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                     {
                                         if (standingOrder.IsLocked)
                                             continue;
-                                        if (standingOrder.Trigger != StandingOrderTrigger.Immediate)
+                                        if (standingOrder.Trigger != (int)StandingOrderTrigger.Immediate)
                                             continue;
                                         if (standingOrder.ChargeType != (int)StandingOrderChargeType.Fixed)
                                             continue;
@@ -1054,7 +1036,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                     {
                                         if (standingOrder.IsLocked)
                                             continue;
-                                        if (standingOrder.Trigger != StandingOrderTrigger.Immediate)
+                                        if (standingOrder.Trigger != (int)StandingOrderTrigger.Immediate)
                                             continue;
                                         if (standingOrder.ChargeType != (int) StandingOrderChargeType.Fixed)
                                             continue;
@@ -1086,7 +1068,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             {
                 foreach (var customerAccount in customerAccountPageCollection.PageCollection)
                 {
-                    if (customerAccount.CustomerAccountTypeProductCode != CustomerAccountTypeProductCode.LoanProduct)
+                    if (customerAccount.CustomerAccountTypeProductCode != (int)CustomerAccountTypeProductCode.LoanProduct)
                         continue;
 
                     if ((customerAccount.BookBalance * -1) <= 0)
@@ -1109,7 +1091,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                         decimal totalValue = actualPrincipalBalance + actualInterestBalance + actualCarryForwardsBalance;
                         // result.LoanCaseDTO is fresh here, so its section and product id are
                         // defaults and the Credit branch does not reflect the requested product.
-                        var clearanceTariffs = _commissionAppService.ComputeTariffsByLoanProduct((customerAccount.CustomerAccountTypeTargetProductApplyPrincipalLoanClearanceFees && ((int)result.LoanCaseDTO.LoanRegistrationLoanProductSection).In(LoanProductSection.Credit)) ? result.LoanCaseDTO.LoanProductId : customerAccount.CustomerAccountTypeTargetProductId, TariffActivity.LoanClearanceFees, totalValue, actualPrincipalBalance, result.LoanCaseDTO.ApprovedAmount, customerAccount, serviceHeader, true);
+                        var clearanceTariffs = _commissionAppService.ComputeTariffsByLoanProduct((customerAccount.CustomerAccountTypeTargetProductApplyPrincipalLoanClearanceFees && ((int)result.LoanCaseDTO.LoanRegistrationLoanProductSection).In((int)LoanProductSection.Credit)) ? result.LoanCaseDTO.LoanProductId : customerAccount.CustomerAccountTypeTargetProductId, TariffActivity.LoanClearanceFees, totalValue, actualPrincipalBalance, result.LoanCaseDTO.ApprovedAmount, customerAccount, serviceHeader, true);
                         if (clearanceTariffs != null && clearanceTariffs.Any())
                             customerAccount.ClearanceCharges = clearanceTariffs.Sum(x => x.Amount);
                     }
@@ -1374,9 +1356,9 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             // Customer and product are not null-checked here, unlike in the eligibility method.
             if (customerDTO.IsLocked)
                 throw new InvalidOperationException("Customer is locked.");
-            if (!customerDTO.RecordStatus.In(RecordStatus.Verified))
+            if (!customerDTO.RecordStatus.In((int)RecordStatus.Verified))
                 throw new InvalidOperationException("Customer record status is " + customerDTO.RecordStatusDescription + ".");
-            if (!customerDTO.MembershipStatus.In(MembershipStatus.Active, MembershipStatus.Matured))
+            if (!customerDTO.MembershipStatus.In((int)MembershipStatus.Active, (int)MembershipStatus.Matured))
                 throw new InvalidOperationException("Customer membership status is " + customerDTO.MembershipStatusDescription + ".");
             if (customerDTO.MembershipPeriod < loanProductDTO.LoanRegistrationMinimumMembershipPeriod)
                 throw new InvalidOperationException(string.Format("Sorry, but loan product '{0}' REQUIRES a minimum membership period of {1} month(s).", loanProductDTO.Description.Trim(), loanProductDTO.LoanRegistrationMinimumMembershipPeriod));
@@ -1440,7 +1422,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             continue;
                         // An account list that is empty, or fully closed, skips the product,
                         // because All is true on an empty list.
-                        if (customerSavingsAccountDTOs.All(x => x.Status == CustomerAccountStatus.Closed))
+                        if (customerSavingsAccountDTOs.All(x => x.Status == (int)CustomerAccountStatus.Closed))
                             continue;
                         savingsProductDTO = savingsProduct;
                         break;
@@ -1452,7 +1434,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     if (defaultSavingsProduct != null)
                     {
                         var customerSavingsAccountDTOs = _customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(loanCaseDto.CustomerId, defaultSavingsProduct.Id, serviceHeader);
-                        if (customerSavingsAccountDTOs != null && customerSavingsAccountDTOs.Any(x => x.Status != CustomerAccountStatus.Closed))
+                        if (customerSavingsAccountDTOs != null && customerSavingsAccountDTOs.Any(x => x.Status != (int)CustomerAccountStatus.Closed))
                         {
                             savingsProductDTO = defaultSavingsProduct;
                         }
@@ -1527,7 +1509,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                         if (customerSavingsAccountDTOs == null)
                             continue;
                         // An empty or fully closed account list skips the product.
-                        if (customerSavingsAccountDTOs.All(x => x.Status == CustomerAccountStatus.Closed))
+                        if (customerSavingsAccountDTOs.All(x => x.Status == (int)CustomerAccountStatus.Closed))
                             continue;
                         defaultSavingsProductDTO = savingsProduct;
                         break;
@@ -1539,7 +1521,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     if (defaultSavingsProduct != null)
                     {
                         var customerSavingsAccountDTOs = _customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customerDTO.Id, defaultSavingsProduct.Id, serviceHeader);
-                        if (customerSavingsAccountDTOs != null && customerSavingsAccountDTOs.Any(x => x.Status != CustomerAccountStatus.Closed))
+                        if (customerSavingsAccountDTOs != null && customerSavingsAccountDTOs.Any(x => x.Status != (int)CustomerAccountStatus.Closed))
                         {
                             defaultSavingsProductDTO = defaultSavingsProduct;
                         }

@@ -2,7 +2,6 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 {
     #region Using Directives
 
-    using Application.MainBoundedContext.BackOfficeModule.ServiceContracts;
     using Application.MainBoundedContext.DTO;
     using Application.MainBoundedContext.DTO.BackOfficeModule;
     using Application.MainBoundedContext.DTO.Extensions;

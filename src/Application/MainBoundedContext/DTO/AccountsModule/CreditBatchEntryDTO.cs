@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Infrastructure.Crosscutting.Framework.Utils;
 
 namespace Application.MainBoundedContext.DTO.AccountsModule
 {
@@ -9,6 +10,8 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid CreditBatchId { get; set; }
 
+        public CreditBatchStatus CreditBatchStatus { get; set; }
+
         public Guid CustomerAccountId { get; set; }
 
         public Guid CustomerAccountCustomerAccountTypeTargetProductId { get; set; }
@@ -16,6 +19,8 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
         public decimal Principal { get; set; }
 
         public decimal Interest { get; set; }
+
+        public EntryStatus Status { get; set; }
 
         public decimal TotalValue
         {

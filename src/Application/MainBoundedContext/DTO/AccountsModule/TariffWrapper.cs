@@ -22,5 +22,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
         public string Description { get; set; }
 
         public int Type { get; set; }
+
+        public DynamicChargeDTO DynamicCharge { get; set; }
     }
 }

@@ -214,6 +214,9 @@ namespace Application.MainBoundedContext.DTO.BackOfficeModule
 
         public int TotalNumberOfIncomes { get; set; }
 
-        public string StatusDescription { get; set; }
+        public string StatusDescription
+        {
+            get { return EnumHelper.GetDescription((LoanCaseStatus)Status); }
+        }
     }
 }

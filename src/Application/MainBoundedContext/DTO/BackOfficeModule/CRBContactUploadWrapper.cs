@@ -1,0 +1,6 @@
+namespace Application.MainBoundedContext.DTO.BackOfficeModule
+{
+    public class CRBContactUploadWrapper
+    {
+    }
+}

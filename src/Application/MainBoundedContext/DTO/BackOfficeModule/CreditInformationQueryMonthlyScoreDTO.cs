@@ -1,0 +1,15 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.BackOfficeModule
+{
+    public class CreditInformationQueryMonthlyScoreDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public Guid CreditInformationQueryId { get; set; }
+
+        public string CreditScore { get; set; }
+
+        public DateTime? Month { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace Application.MainBoundedContext.DTO.BackOfficeModule
+{
+    public class LoanCaseHistoryDTO : BindingModelBase
+    {
+        public Guid Id { get; set; }
+
+        public Guid LoanCaseId { get; set; }
+
+        public int Status { get; set; }
+
+        public string Description { get; set; }
+
+        public decimal? Amount { get; set; }
+
+        public string Remarks { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Domain.MainBoundedContext.AccountsModule.Aggregates.LedgerAccountAgg
+{
+    public enum LedgerAccountType
+    {
+        Principal = 1,
+
+        Interest = 2
+    }
+}

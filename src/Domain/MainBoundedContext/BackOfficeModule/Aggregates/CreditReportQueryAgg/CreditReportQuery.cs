@@ -1,0 +1,44 @@
+using System;
+using Domain.Seedwork;
+
+namespace Domain.MainBoundedContext.BackOfficeModule.Aggregates.CreditReportQueryAgg
+{
+    public class CreditReportQuery : Entity
+    {
+        public byte Type { get; set; }
+
+        public byte ReportReason { get; set; }
+
+        public byte IdentityType { get; set; }
+
+        public string IdentityNumber { get; set; }
+
+        public decimal LoanAmount { get; set; }
+
+        public byte Status { get; set; }
+
+        public string TransactionId { get; set; }
+
+        public bool HasError { get; set; }
+
+        public string APICode { get; set; }
+
+        public string APICodeDescription { get; set; }
+
+        public string ThirdPartyResponse { get; set; }
+
+        public string ThirdPartyWalletResponse { get; set; }
+
+        public string ReferenceNumber { get; set; }
+
+        public string FileName { get; set; }
+
+        public string FileTitle { get; set; }
+
+        public string FileDescription { get; set; }
+
+        public string FileMIMEType { get; set; }
+
+        public string Encoding { get; set; }
+    }
+}

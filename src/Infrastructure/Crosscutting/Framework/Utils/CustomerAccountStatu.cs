@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum CustomerAccountStatu
+    {
+        [Description("Disbursed")]
+        Disbursed = 1
+    }
+}

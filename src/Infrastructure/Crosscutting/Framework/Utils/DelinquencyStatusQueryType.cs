@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum DelinquencyStatusQueryType
+    {
+        [Description("Delinquency Status")]
+        DelinquencyStatus = 1
+    }
+}

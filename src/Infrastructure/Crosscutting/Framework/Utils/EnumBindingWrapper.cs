@@ -1,0 +1,9 @@
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public class EnumBindingWrapper
+    {
+        public string Description { get; set; }
+
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum IdentityVerificationQueryType
+    {
+        [Description("Default")]
+        Default = 1
+    }
+}

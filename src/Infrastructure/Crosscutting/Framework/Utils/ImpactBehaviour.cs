@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum ImpactBehaviour
+    {
+        [Description("Credit Loan Generates Revenue")]
+        CreditLoanGeneratesRevenue = 1
+    }
+}

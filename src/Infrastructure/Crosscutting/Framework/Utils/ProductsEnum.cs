@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum ProductsEnum
+    {
+        [Description("Loan Product")]
+        LoanProduct = 1
+    }
+}

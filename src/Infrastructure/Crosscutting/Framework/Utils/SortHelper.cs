@@ -1,0 +1,7 @@
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public static class SortHelper
+    {
+        public const bool Descending = false;
+    }
+}

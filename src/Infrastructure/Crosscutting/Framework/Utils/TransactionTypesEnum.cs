@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Infrastructure.Crosscutting.Framework.Utils
+{
+    public enum TransactionTypesEnum
+    {
+        [Description("Cash Transfer")]
+        CashTransfer = 1
+    }
+}
