@@ -23,7 +23,7 @@ namespace Valrezo.EntityFramework
 
         public DbContextScope(Func<DbContext> dbContextFactory, DbContextScopeOption joiningOption, bool readOnly)
         {
-            _parentScope = _ambientScope.Value;
+            _parentScope = AmbientScope;
             _readOnly = readOnly;
 
             if (_parentScope != null && joiningOption != DbContextScopeOption.None)
@@ -39,11 +39,27 @@ namespace Valrezo.EntityFramework
         public DbContext DbContext { get; private set; }
 
         /// <summary>
+        /// The innermost scope still open on this call path. A task started inside a scope inherits it, and may
+        /// outlive it: a disposed scope is passed over.
+        /// </summary>
+        private static DbContextScope AmbientScope
+        {
+            get
+            {
+                var scope = _ambientScope.Value;
+                while (scope != null && scope._disposed)
+                    scope = scope._parentScope;
+
+                return scope;
+            }
+        }
+
+        /// <summary>
         /// The DbContext of the innermost scope open on this call path, or null outside any scope.
         /// </summary>
         public static DbContext AmbientDbContext
         {
-            get { return _ambientScope.Value == null ? null : _ambientScope.Value.DbContext; }
+            get { return AmbientScope == null ? null : AmbientScope.DbContext; }
         }
 
         private bool Commits

@@ -5,72 +5,32 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using Application.MainBoundedContext.AccountsModule.Adapters;
-using Application.MainBoundedContext.AccountsModule.Adapters.AdapterIn.MemberCard;
 using Application.MainBoundedContext.BackOfficeModule.Services;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.BackOfficeModule;
-using Application.MainBoundedContext.DTO.DapperPoco;
 using Application.MainBoundedContext.DTO.RegistryModule;
 using Application.MainBoundedContext.DTO.ThirdPartyModule;
 using Application.MainBoundedContext.ThirdPartyModule.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountHistoryAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAlternateLoanOfferContractAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerCreditTypeAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerLoanOfferContractAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerPayoffArrangementAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerSessionAgg;
-using Domain.MainBoundedContext.BackOfficeModule.Aggregates.DutyStationAgg;
-using Domain.MainBoundedContext.BackOfficeModule.SpecificationsContext;
-using Domain.MainBoundedContext.LogModule.SpecificationsContext;
-using Domain.MainBoundedContext.LogModule.ValueObjects;
-using Domain.MainBoundedContext.PaymentModule.Aggregates.PartPaymentAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CorporationMemberAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAssociateAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerBankAccountAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.RefereeAgg;
-using Domain.MainBoundedContext.RegistryModule.Specifications;
-using Domain.MainBoundedContext.ThirdPartyModule.Aggregates.DirectDebitAgg;
-using Domain.MainBoundedContext.ThirdPartyModule.Aggregates.TransferAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using Infrastructure.Crosscutting.Framework.Utils;
-using Infrastructure.Crosscutting.NetFramework.Log;
 using Application.MainBoundedContext.AccountsModule.Services;
-using CustomerProcedureModuleSpecs = Domain.MainBoundedContext.RegistryModule.Specifications;
 using CustomerAccountProcedureModuleSpecs = Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using CustomerAccountHistoryProcedureModuleSpecs = Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountHistoryAgg;
-using TdApi = Infrastructure.Crosscutting.NetFramework.TdApi;
-using Application.MainBoundedContext.BackOfficeModule.Adapters;
-using Domain.MainBoundedContext.BackOfficeModule.Aggregates.BranchAgg;
-using Domain.MainBoundedContext.BackOfficeModule.Aggregates.RealStateAgg;
-using Domain.MainBoundedContext.BackOfficeModule.Aggregates.RealStateAgg.Specifications;
-using Domain.MainBoundedContext.RegistryModule.Specifications.Customers;
-using Domain.MainBoundedContext.RegistryModule.Specifications.CustomerPayoffArrangements;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.BankAccountTypeAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CreditTypeAgg;
-using Domain.MainBoundedContext.ThirdPartyModule.Aggregates.PaymentServiceProviderAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerPaymentArrangementAgg.Specifications;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccount.Specifications;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerCreditTypeAgg;
-using Domain.MainBoundedContext.LogModule.ValueObjects.GroupingModels;
-using Domain.MainBoundedContext.ThirdPartyModule.Aggregates.DirectDebitAgg.Specifications;
-using Domain.MainBoundedContext.ThirdPartyModule.Aggregates.BankAgg;
-using Domain.MainBoundedContext.ThirdPartyModule.Aggregates.BankAgg.Specifications;
-using FileHelpers;
-using static Organization.ProcessBridgeService;
 using Task = System.Threading.Tasks.Task;
-using Hl.Core.Utils;
 using LazyCache;
-using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerNoteAgg.Specifications;
-using Application.MainBoundedContext.DTO.LogModule;
-using Application.MainBoundedContext.LogModule.Adapters;
-using Domain.MainBoundedContext.PaymentModule.Aggregates.SettlementAgg;
 
 namespace Application.MainBoundedContext.RegistryModule.Services
 {
@@ -115,7 +75,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                         var address = new Address(corporatioMemberDTO.AddressAddressLine1, corporatioMemberDTO.AddressAddressLine2, 
                                corporatioMemberDTO.AddressStreet, corporatioMemberDTO.AddressPostalCode, corporatioMemberDTO.AddressCity,
                                corporatioMemberDTO.AddressEmail, corporatioMemberDTO.AddressLandLine, corporatioMemberDTO.AddressMobileLine, 
-                               corporatioMemberDTO.AddressInternet,null, null);
+                               corporatioMemberDTO.AddressInternet);
                         var newCorporationMember = CorporationMemberFactory.CreateCorporationMember(corporationId, corporatioMemberDTO.MemberType,
                             corporatioMemberDTO.CustomerId, corporatioMemberDTO.Salutation, corporatioMemberDTO.FirstName, corporatioMemberDTO.LastName,
                             corporatioMemberDTO.Family, corporatioMemberDTO.Clan, corporatioMemberDTO.EthnicGroup, corporatioMemberDTO.Nationality,
@@ -148,7 +108,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                         var address = new Address(corporatioMemberDTO.AddressAddressLine1, corporatioMemberDTO.AddressAddressLine2,
                                corporatioMemberDTO.AddressStreet, corporatioMemberDTO.AddressPostalCode, corporatioMemberDTO.AddressCity,
                                corporatioMemberDTO.AddressEmail, corporatioMemberDTO.AddressLandLine, corporatioMemberDTO.AddressMobileLine,
-                               corporatioMemberDTO.AddressInternet, null, null);
+                               corporatioMemberDTO.AddressInternet);
                         var newCorporationMember = CorporationMemberFactory.CreateCorporationMember(corporationId, corporatioMemberDTO.MemberType,
                             corporatioMemberDTO.CustomerId, corporatioMemberDTO.Salutation, corporatioMemberDTO.FirstName, corporatioMemberDTO.LastName,
                             corporatioMemberDTO.Family, corporatioMemberDTO.Clan, corporatioMemberDTO.EthnicGroup, corporatioMemberDTO.Nationality,
@@ -331,7 +291,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     {
                         // Setting a duty station also re-enables the customer record.
                         customer.DutyStationId = dutyStationDTO.Id;
-                        customer.RecordStatus = EnableStatus.Enabled;
+                        customer.RecordStatus = (int)EnableStatus.Enabled;
                     }
 
                     result = (scope.SaveChanges(serviceHeader) >= 0);
@@ -357,7 +317,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                         if (customer != null)
                         {
                             customer.DutyStationId = null;
-                            customer.RecordStatus = EnableStatus.Enabled;
+                            customer.RecordStatus = (int)EnableStatus.Enabled;
                         }
                     }
                 }
@@ -444,7 +404,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             var result = false;
             // Does nothing and returns false when the DTO already reports Active. The stored
             // status is not read here, so a stale DTO decides the outcome.
-            if (customerDTO == null || customerDTO.MembershipStatus == MembershipStatus.Active)
+            if (customerDTO == null || customerDTO.MembershipStatus == (int)MembershipStatus.Active)
                 return result;
 
             using (var scope = _dbContextScopeFactory.Create())
@@ -454,9 +414,9 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 {
                     // Clears the termination date and re-enables the record together with the
                     // status. A reactivated member therefore carries no leftover termination data.
-                    customer.MembershipStatus = MembershipStatus.Active;
+                    customer.MembershipStatus = (int)MembershipStatus.Active;
                     customer.MembershipTerminationDate = null;
-                    customer.RecordStatus = EnableStatus.Enabled;
+                    customer.RecordStatus = (int)EnableStatus.Enabled;
                     customer.Remarks = customerDTO.Remarks;
 
                     // Accounts are read through FindCustomerAccountsByCustomerId, but each one is
@@ -469,13 +429,13 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                         {
                             // Accounts already Alive are skipped, so they get no new history entry
                             // and keep their existing remarks.
-                            if (accountDTO.Status == ProductStatus.Alive)
+                            if (accountDTO.Status == (int)ProductStatus.Alive)
                                 continue;
 
                             var account = this._customerAccountRepository.Get(accountDTO.Id, serviceHeader);
                             if (account != null)
                             {
-                                account.Status = ProductStatus.Alive;
+                                account.Status = (int)ProductStatus.Alive;
                                 account.Remarks = customerDTO.Remarks;
                                 // One Activated history row is written per account that actually
                                 // changes status. The remarks supplied to reactivate the

@@ -94,7 +94,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             }
         }
 
-        public Dtos.PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.CustomerBankAccountDTO> FindBankAccountCollection(Guid customerId, int pageIndex, int pageSize, ServiceHeader serviceHeader)
+        public PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.CustomerBankAccountDTO> FindBankAccountCollection(Guid customerId, int pageIndex, int pageSize, ServiceHeader serviceHeader)
         {
             // An empty customer id returns null before any query runs, unlike the unpaged
             // overload, which queries with whatever id it is given.
@@ -108,7 +108,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     var sortOrderColumns = new List<string> { "SequentialId" };
                     var dbResult = this._customerBankAccountRepository.AllMatchingPaged(specification, pageIndex, pageSize, sortOrderColumns, true, serviceHeader);
                     if (dbResult != null)
-                        return new Dtos.PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.CustomerBankAccountDTO>
+                        return new PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.CustomerBankAccountDTO>
                         {
                             PageCollection = dbResult.PageCollection.ProjectedAsCollection<Application.MainBoundedContext.DTO.RegistryModule.CustomerBankAccountDTO>(),
                             ItemsCount = dbResult.ItemsCount
@@ -137,7 +137,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             }
         }
 
-        public async Task<Dtos.PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.CustomerCreditTypeDTO>> FindCustomerCreditTypesByCreditTypeId(Guid creditTypeId, int pageIndex, int pageSize, ServiceHeader serviceHeader)
+        public async Task<PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.CustomerCreditTypeDTO>> FindCustomerCreditTypesByCreditTypeId(Guid creditTypeId, int pageIndex, int pageSize, ServiceHeader serviceHeader)
         {
             using (var scope = this._dbContextScopeFactory.CreateReadOnly(DbContextScopeOption.JoinExisting))
             {
@@ -147,7 +147,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 // the results are read.
                 var dbResult = await this._customerCreditTypeRepository.AllMatchingPagedAsync(specification, pageIndex, pageSize, sortOrderColumns, true, serviceHeader);
                 if (dbResult != null)
-                    return new Dtos.PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.CustomerCreditTypeDTO>
+                    return new PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.CustomerCreditTypeDTO>
                     {
                         PageCollection = dbResult.PageCollection.ProjectedAsCollection<Application.MainBoundedContext.DTO.RegistryModule.CustomerCreditTypeDTO>(),
                         ItemsCount = dbResult.ItemsCount
@@ -369,7 +369,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             }
         }
 
-        public Dtos.PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.RefereeDTO> FindRefereesByCustomerIdAndFilterInPage(Guid customerId, string text, Int32 pageIndex, Int32 pageSize, ServiceHeader serviceHeader)
+        public PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.RefereeDTO> FindRefereesByCustomerIdAndFilterInPage(Guid customerId, string text, Int32 pageIndex, Int32 pageSize, ServiceHeader serviceHeader)
         {
             using (var scope = this._dbContextScopeFactory.CreateReadOnly(DbContextScopeOption.JoinExisting))
             {
@@ -379,7 +379,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 var sortOrderColumns = new List<String> { "SequentialId" };
                 var dbResult = this._refereeRepository.AllMatchingPaged(specification, pageIndex, pageSize, sortOrderColumns, true, serviceHeader);
                 if (dbResult != null)
-                    return new Dtos.PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.RefereeDTO>
+                    return new PageCollectionInfo<Application.MainBoundedContext.DTO.RegistryModule.RefereeDTO>
                     {
                         PageCollection = dbResult.PageCollection.ProjectedAsCollection<Application.MainBoundedContext.DTO.RegistryModule.RefereeDTO>(),
                         ItemsCount = dbResult.ItemsCount,

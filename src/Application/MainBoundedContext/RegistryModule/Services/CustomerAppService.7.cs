@@ -14,7 +14,6 @@ using Domain.MainBoundedContext.RegistryModule.Aggregates.PartnershipMemberAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CorporationMemberAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 
 namespace Application.MainBoundedContext.RegistryModule.Services
 {

@@ -22,9 +22,9 @@ using Application.MainBoundedContext.HumanResourcesModule.Services;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Valrezo.EntityFramework.Interfaces;
 using Application.MainBoundedContext.DTO.RegistryModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Domain.MainBoundedContext.HumanResourcesModule.Aggregates.EmployeeAgg;
 using Application.MainBoundedContext.DTO;
+using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.AlternateChannelsModule.Services;
 using Application.MainBoundedContext.DTO.AdministrationModule;
@@ -340,7 +340,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     String.Concat(customerDTO.FullName, ":", customerDTO.IdentificationNumber, ":", "ACCNO"), serviceHeader);
                 if (tmpAccountNumberingSeriesEntryDTO != null)
                 {
-                    tmpCustomer.AccountNumber = tmpAccountNumberingSeriesEntryDTO.SequentialNumber;
+                    tmpCustomer.AccountNumber = tmpAccountNumberingSeriesEntryDTO.SequentialNumber.ToString();
                 }
                 _customerRepository.Add(tmpCustomer, serviceHeader);
                 if (!String.IsNullOrWhiteSpace(customerDTO.PayrollNumbers))

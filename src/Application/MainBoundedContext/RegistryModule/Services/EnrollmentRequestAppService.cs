@@ -11,7 +11,6 @@ using Application.MainBoundedContext.DTO.RegistryModule;
 using Application.MainBoundedContext.RegistryModule.Extensions;
 using Domain.Seedwork;
 using Application.MainBoundedContext.DTO.Extensions;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.FrontOfficeModule;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.AdhocPopulationRegisterQueryAgg;
@@ -258,7 +257,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     {
                         var signatoryAddress = new Address(enrollmentRequestSignatoryDTO.AddressAddressLine1, enrollmentRequestSignatoryDTO.AddressAddressLine2, enrollmentRequestSignatoryDTO.AddressStreet,
                             enrollmentRequestSignatoryDTO.AddressPostalCode, enrollmentRequestSignatoryDTO.AddressCity, enrollmentRequestSignatoryDTO.AddressEmail,
-                            enrollmentRequestSignatoryDTO.AddressLandLine, enrollmentRequestSignatoryDTO.AddressMobileLine, enrollmentRequestSignatoryDTO.AddressInternet, null, null);
+                            enrollmentRequestSignatoryDTO.AddressLandLine, enrollmentRequestSignatoryDTO.AddressMobileLine, enrollmentRequestSignatoryDTO.AddressInternet);
 
                         // enrollmentRequest.Id is read before SaveChanges, so the Id is expected
                         // to be assigned when the factory creates the entity.
@@ -276,7 +275,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     {
                         var nextOfKinAddress = new Address(enrollmentRequestNextOfKinDTO.AddressAddressLine1, enrollmentRequestNextOfKinDTO.AddressAddressLine2, enrollmentRequestNextOfKinDTO.AddressStreet,
                             enrollmentRequestNextOfKinDTO.AddressPostalCode, enrollmentRequestNextOfKinDTO.AddressCity, enrollmentRequestNextOfKinDTO.AddressEmail,
-                            enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet, null, null);
+                            enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet);
 
                         var nextOfKin = EnrollmentRequestNextOfKinFactory.CreateEnrollmentRequestNextOfKin(enrollmentRequest.Id, enrollmentRequestNextOfKinDTO.Salutation, enrollmentRequestNextOfKinDTO.FirstName,
                             enrollmentRequestNextOfKinDTO.LastName, enrollmentRequestNextOfKinDTO.BirthDate, (int)enrollmentRequestNextOfKinDTO.EducationLevel,
@@ -489,7 +488,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     {
                         var addressSignatory = new Address(enrollmentRequestSignatoryDTO.AddressAddressLine1, enrollmentRequestSignatoryDTO.AddressAddressLine2, enrollmentRequestSignatoryDTO.AddressStreet,
                             enrollmentRequestSignatoryDTO.AddressPostalCode, enrollmentRequestSignatoryDTO.AddressCity, enrollmentRequestSignatoryDTO.AddressEmail,
-                            enrollmentRequestSignatoryDTO.AddressLandLine, enrollmentRequestSignatoryDTO.AddressMobileLine, enrollmentRequestSignatoryDTO.AddressInternet, null, null);
+                            enrollmentRequestSignatoryDTO.AddressLandLine, enrollmentRequestSignatoryDTO.AddressMobileLine, enrollmentRequestSignatoryDTO.AddressInternet);
 
                         EnrollmentRequestSignatory signatory = EnrollmentRequestSignatoryFactory.CreateEnrollmentRequestSignatory(enrollmentRequestId, enrollmentRequestSignatoryDTO.Salutation, enrollmentRequestSignatoryDTO.FirstName,
                             enrollmentRequestSignatoryDTO.LastName, enrollmentRequestSignatoryDTO.IdentityCardType, enrollmentRequestSignatoryDTO.IdentityCardNumber,
@@ -514,7 +513,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     {
                         var addressSignatory = new Address(enrollmentRequestSignatoryDTO.AddressAddressLine1, enrollmentRequestSignatoryDTO.AddressAddressLine2, enrollmentRequestSignatoryDTO.AddressStreet,
                             enrollmentRequestSignatoryDTO.AddressPostalCode, enrollmentRequestSignatoryDTO.AddressCity, enrollmentRequestSignatoryDTO.AddressEmail,
-                            enrollmentRequestSignatoryDTO.AddressLandLine, enrollmentRequestSignatoryDTO.AddressMobileLine, enrollmentRequestSignatoryDTO.AddressInternet, null, null);
+                            enrollmentRequestSignatoryDTO.AddressLandLine, enrollmentRequestSignatoryDTO.AddressMobileLine, enrollmentRequestSignatoryDTO.AddressInternet);
 
                         EnrollmentRequestSignatory signatory = EnrollmentRequestSignatoryFactory.CreateEnrollmentRequestSignatory(enrollmentRequestId, enrollmentRequestSignatoryDTO.Salutation, enrollmentRequestSignatoryDTO.FirstName,
                             enrollmentRequestSignatoryDTO.LastName, enrollmentRequestSignatoryDTO.IdentityCardType, enrollmentRequestSignatoryDTO.IdentityCardNumber,
@@ -557,7 +556,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     {
                         var addressSignatory = new Address(enrollmentRequestNextOfKinDTO.AddressAddressLine1, enrollmentRequestNextOfKinDTO.AddressAddressLine2, enrollmentRequestNextOfKinDTO.AddressStreet,
                             enrollmentRequestNextOfKinDTO.AddressPostalCode, enrollmentRequestNextOfKinDTO.AddressCity, enrollmentRequestNextOfKinDTO.AddressEmail,
-                            enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet, null, null);
+                            enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet);
 
                         EnrollmentRequestNextOfKin nextOfKin = EnrollmentRequestNextOfKinFactory.CreateEnrollmentRequestNextOfKin(enrollmentRequestId, enrollmentRequestNextOfKinDTO.Salutation, enrollmentRequestNextOfKinDTO.FirstName,
                             enrollmentRequestNextOfKinDTO.LastName, enrollmentRequestNextOfKinDTO.BirthDate, (int)enrollmentRequestNextOfKinDTO.EducationLevel,
@@ -586,7 +585,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     {
                         var addressSignatory = new Address(enrollmentRequestNextOfKinDTO.AddressAddressLine1, enrollmentRequestNextOfKinDTO.AddressAddressLine2, enrollmentRequestNextOfKinDTO.AddressStreet,
                             enrollmentRequestNextOfKinDTO.AddressPostalCode, enrollmentRequestNextOfKinDTO.AddressCity, enrollmentRequestNextOfKinDTO.AddressEmail,
-                            enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet, null, null);
+                            enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet);
 
                         EnrollmentRequestNextOfKin nextOfKin = EnrollmentRequestNextOfKinFactory.CreateEnrollmentRequestNextOfKin(enrollmentRequestId, enrollmentRequestNextOfKinDTO.Salutation, enrollmentRequestNextOfKinDTO.FirstName,
                             enrollmentRequestNextOfKinDTO.LastName, enrollmentRequestNextOfKinDTO.BirthDate, (int)enrollmentRequestNextOfKinDTO.EducationLevel,
@@ -830,7 +829,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     var branchNumberingSeriesEntryAccount = _numberingSeriesAppService.AllocateNumberingSeriesEntry(enrollmentRequestDTO.BranchNumberingSeriesId, string.Concat(enrollmentRequestDTO.FullName, ":", enrollmentRequestDTO.IdentificationNumber, ":ACCNO"), serviceHeader);
                     if (branchNumberingSeriesEntryAccount != null)
                     {
-                        customer.AccountNumber = branchNumberingSeriesEntryAccount.SequentialNumber;
+                        customer.AccountNumber = branchNumberingSeriesEntryAccount.SequentialNumber.ToString();
                     }
                     _customerRepository.Add(customer, serviceHeader);
 
@@ -877,7 +876,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                         {
                             var nextOfKinAddress = new Address(enrollmentRequestNextOfKinDTO.AddressAddressLine1, enrollmentRequestNextOfKinDTO.AddressAddressLine2, enrollmentRequestNextOfKinDTO.AddressStreet,
                                 enrollmentRequestNextOfKinDTO.AddressPostalCode, enrollmentRequestNextOfKinDTO.AddressCity, enrollmentRequestNextOfKinDTO.AddressEmail,
-                                enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet, null, null);
+                                enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet);
 
                             var nextOfKin = NextOfKinFactory.CreateNextOfKin(customer.Id, enrollmentRequestNextOfKinDTO.Salutation, enrollmentRequestNextOfKinDTO.FirstName,
                                 enrollmentRequestNextOfKinDTO.LastName, enrollmentRequestNextOfKinDTO.BirthDate, (int)enrollmentRequestNextOfKinDTO.EducationLevel,
@@ -1112,7 +1111,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     //Create value objects
                     var address = new Address(enrollmentRequestSignatoryDTO.AddressAddressLine1, enrollmentRequestSignatoryDTO.AddressAddressLine2, enrollmentRequestSignatoryDTO.AddressStreet,
                         enrollmentRequestSignatoryDTO.AddressPostalCode, enrollmentRequestSignatoryDTO.AddressCity, enrollmentRequestSignatoryDTO.AddressEmail,
-                        enrollmentRequestSignatoryDTO.AddressLandLine, enrollmentRequestSignatoryDTO.AddressMobileLine, enrollmentRequestSignatoryDTO.AddressInternet, null, null);
+                        enrollmentRequestSignatoryDTO.AddressLandLine, enrollmentRequestSignatoryDTO.AddressMobileLine, enrollmentRequestSignatoryDTO.AddressInternet);
 
                     //Create domain object
                     var enrollmentRequestSignatory = EnrollmentRequestSignatoryFactory.CreateEnrollmentRequestSignatory(enrollmentRequestSignatoryDTO.EnrollmentRequestId, enrollmentRequestSignatoryDTO.Salutation,
@@ -1226,7 +1225,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     //Create value objects
                     var address = new Address(enrollmentRequestNextOfKinDTO.AddressAddressLine1, enrollmentRequestNextOfKinDTO.AddressAddressLine2, enrollmentRequestNextOfKinDTO.AddressStreet,
                         enrollmentRequestNextOfKinDTO.AddressPostalCode, enrollmentRequestNextOfKinDTO.AddressCity, enrollmentRequestNextOfKinDTO.AddressEmail,
-                        enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet, null, null);
+                        enrollmentRequestNextOfKinDTO.AddressLandLine, enrollmentRequestNextOfKinDTO.AddressMobileLine, enrollmentRequestNextOfKinDTO.AddressInternet);
 
                     //Create domain object
                     var enrollmentRequestNextOfKin = EnrollmentRequestNextOfKinFactory.CreateEnrollmentRequestNextOfKin(enrollmentRequestNextOfKinDTO.EnrollmentRequestId, enrollmentRequestNextOfKinDTO.Salutation,
@@ -1529,7 +1528,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     {
                         // The first account of the principal savings product is used as both the
                         // debit and credit customer account in the double entry.
-                        var customerAccountDTOs = _customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customerId, membershipClassAlternateChannelDTO.MembershipClassPrincipalSavingsProductId.Value, serviceHeader);
+                        var customerAccountDTOs = _customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customerId, membershipClassAlternateChannelDTO.MembershipClassPrincipalSavingsProductId, serviceHeader);
                         if (customerAccountDTOs != null && customerAccountDTOs.Any())
                         {
                             var customerAccountDTO = customerAccountDTOs.FirstOrDefault();
@@ -1577,7 +1576,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                                             }
                                         }
                                         return;
-                                    }, journals, null, null, null, null, null, null);
+                                    }, journals);
                                 }
                             }
                         }

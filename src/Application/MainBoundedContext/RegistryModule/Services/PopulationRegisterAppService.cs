@@ -4,7 +4,6 @@ using Domain.Seedwork;
 using Domain.Seedwork.Specification;
 using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.RegistryModule;
-using Application.MainBoundedContext.DTO.TypeAdapter;
 using Application.MainBoundedContext.Services;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using Infrastructure.Crosscutting.Framework.Utils;
@@ -14,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Application.Seedwork;
-using Domain.MainBoundedContext.RegistryModule.Aggregates.PopulationReadyQueryAgg;
 using Application.MainBoundedContext.DTO.Extensions;
 using Application.MainBoundedContext.AlternateChannelsModule.Services;
 

@@ -6,7 +6,6 @@ using Domain.MainBoundedContext.RegistryModule.Aggregates.WithdrawalNotification
 using Domain.MainBoundedContext.RegistryModule.Aggregates.WithdrawalSettlementBatchAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.WithdrawalSettlementBatchEntryAgg;
 using Domain.Seedwork;
-using Infrastructure.Crosscutting.Framework.ExceptionHandling;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using Infrastructure.Crosscutting.Framework.Utils;
 using LazyCache;
@@ -617,7 +616,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             }//End Using Scope
         }//FindWithdrawalSettlementBatches
 
-        public DTO.PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchDTO> FindWithdrawalSettlementBatches(int status, DateTime startDate, DateTime endDate, string text,
+        public PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchDTO> FindWithdrawalSettlementBatches(int status, DateTime startDate, DateTime endDate, string text,
             int pageIndex, int pageSize, ServiceHeader serviceHeader)
         {
             using (var scope = _dbContextScopeFactory.CreateReadOnly())
@@ -629,7 +628,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 {
                     var pagedCollection = pageCollection.PageCollection.ProjectedAsCollection<DTO.RegistryModule.WithdrawalSettlementBatchDTO>();
                     int itemsCount = pageCollection.ItemsCount;
-                    return new DTO.PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchDTO>()
+                    return new PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchDTO>()
                     {
                         PageCollection = pagedCollection,
                         ItemsCount = itemsCount
@@ -639,7 +638,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             }//End Using Scope
         }//FindWithdrawalSettlementBatches
 
-        public DTO.PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchDTO> FindWithdrawalSettlementBatches(int status, Guid branchId, DateTime startDate, DateTime endDate, string text,
+        public PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchDTO> FindWithdrawalSettlementBatches(int status, Guid branchId, DateTime startDate, DateTime endDate, string text,
             int pageIndex, int pageSize, ServiceHeader serviceHeader)
         {
             using (var scope = _dbContextScopeFactory.CreateReadOnly())
@@ -651,7 +650,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 {
                     var pagedCollection = pageCollection.PageCollection.ProjectedAsCollection<DTO.RegistryModule.WithdrawalSettlementBatchDTO>();
                     int itemsCount = pageCollection.ItemsCount;
-                    return new DTO.PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchDTO>()
+                    return new PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchDTO>()
                     {
                         PageCollection = pagedCollection,
                         ItemsCount = itemsCount
@@ -724,7 +723,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 return null;
         }//FindWithdrawalSettlementBatchEntries
 
-        public DTO.PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO> FindWithdrawalSettlementBatchEntries(Guid withdrawalSettlementBatchId, int status, string text,
+        public PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO> FindWithdrawalSettlementBatchEntries(Guid withdrawalSettlementBatchId, int status, string text,
             int customerFilter, int pageIndex, int pageSize, ServiceHeader serviceHeader)
         {
             using (var scope = _dbContextScopeFactory.CreateReadOnly())
@@ -740,7 +739,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     // filters. StatusEntries shows filtered count over total.
                     int totalItems = _withdrawalSettlementBatchEntryRepository.AllMatchingCount(WithdrawalSettlementBatchEntrySpecifications.WithdrawalSettlementBatchEntryWithWithdrawalSettlementBatchId(withdrawalSettlementBatchId), serviceHeader);
                     _edmsProxyService.BuildEdmsUrl(serviceHeader, pagedCollection.ExtendedToArray());
-                    return new DTO.PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO>()
+                    return new PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO>()
                     {
                         PageCollection = pagedCollection,
                         ItemsCount = itemsCount,
@@ -752,7 +751,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             }//End Using Scope
         }//FindWithdrawalSettlementBatchEntries
 
-        public DTO.PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO> FindQueableWithdrawalSettlementBatchEntries(int pageSize, int daysCap, ServiceHeader serviceHeader)
+        public PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO> FindQueableWithdrawalSettlementBatchEntries(int pageSize, int daysCap, ServiceHeader serviceHeader)
         {
             using (var scope = _dbContextScopeFactory.CreateReadOnly())
             {
@@ -766,7 +765,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     var pagedCollection = pageCollection.PageCollection.ProjectedAsCollection<DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO>();
                     int itemsCount = pageCollection.ItemsCount;
                     _edmsProxyService.BuildEdmsUrl(serviceHeader, pagedCollection.ExtendedToArray());
-                    return new DTO.PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO>()
+                    return new PageCollectionInfo<DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO>()
                     {
                         PageCollection = pagedCollection,
                         ItemsCount = itemsCount
@@ -838,7 +837,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
         /// </summary>
         private bool PerformInternalSettlement(DTO.RegistryModule.WithdrawalSettlementBatchDTO withdrawalSettlementBatchDTO,
              DTO.RegistryModule.WithdrawalSettlementBatchEntryDTO withdrawalSettlementBatchEntryDTO, DTO.RegistryModule.WithdrawalSettlementModeDTO withdrawalSettlementModeDTO,
-            DTO.AdministrationModule.PostingPeriodDTO postingPeriodDTO, int moduleNavigationItemCode, ServiceHeader serviceHeader)
+            PostingPeriodDTO postingPeriodDTO, int moduleNavigationItemCode, ServiceHeader serviceHeader)
         {
             var success = false;
 

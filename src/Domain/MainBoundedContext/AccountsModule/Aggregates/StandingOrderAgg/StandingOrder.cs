@@ -7,7 +7,7 @@ namespace Domain.MainBoundedContext.AccountsModule.Aggregates.StandingOrderAgg
 {
     public class StandingOrder : Entity
     {
-        public Guid BenefactorCustomerAccountId { get; set; }
+        public Guid? BenefactorCustomerAccountId { get; set; }
 
         public virtual CustomerAccount BenefactorCustomerAccount { get; set; }
 

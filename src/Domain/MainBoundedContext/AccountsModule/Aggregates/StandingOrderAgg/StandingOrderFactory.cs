@@ -9,7 +9,7 @@ namespace Domain.MainBoundedContext.AccountsModule.Aggregates.StandingOrderAgg
         {
             var standingOrder = new StandingOrder
             {
-                BenefactorCustomerAccountId = benefactorCustomerAccountId,
+                BenefactorCustomerAccountId = benefactorCustomerAccountId == Guid.Empty ? (Guid?)null : benefactorCustomerAccountId,
                 BeneficiaryCustomerAccountId = beneficiaryCustomerAccountId,
                 CreditTypeId = creditTypeId,
                 Duration = duration,

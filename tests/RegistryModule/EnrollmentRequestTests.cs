@@ -1,0 +1,53 @@
+using System;
+using Application.MainBoundedContext.DTO.RegistryModule;
+using Application.MainBoundedContext.RegistryModule.Services;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Xunit;
+
+namespace Tests.RegistryModule
+{
+    public class EnrollmentRequestTests
+    {
+        private readonly IEnrollmentRequestAppService _service = Fixture.Resolve<IEnrollmentRequestAppService>();
+
+        private static EnrollmentRequestDTO Request(string identityCardNumber)
+        {
+            var membershipClass = Fixture.Resolve<IMembershipClassAppService>().AddNewMembershipClass(new MembershipClassDTO { Description = "Enrollees", CustomerType = (int)CustomerType.IndividualCustomer }, Fixture.ServiceHeader);
+
+            return new EnrollmentRequestDTO
+            {
+                MembershipClassId = membershipClass.Id,
+                MembershipClassCustomerType = (byte)CustomerType.IndividualCustomer,
+                IndividualFirstName = "Akinyi",
+                IndividualLastName = "Otieno",
+                IndividualIdentityCardNumber = identityCardNumber,
+                BypassIprsKYCValidation = true,
+                BypassMpesaKYCValidation = true
+            };
+        }
+
+        [Fact]
+        public void BypassedRequestIsFoundWithFullScoreAndIsAuditedOnce()
+        {
+            var added = _service.AddNewEnrollmentRequest(Request("40000001"), Fixture.ServiceHeader);
+
+            var found = Assert.Single(_service.FindEnrollmentRequestsByIdentityCardNumber("40000001", true, Fixture.ServiceHeader));
+            Assert.Equal(added.Id, found.Id);
+            Assert.Equal(100d, found.OverallScore);
+            Assert.Equal((int)BatchStatus.Pending, found.Status);
+
+            found.AuditRemarks = "Documents seen";
+            Assert.True(_service.AuditEnrollmentRequest(found, (int)BatchAuthOption.Post, Fixture.ServiceHeader));
+            Assert.False(_service.AuditEnrollmentRequest(found, (int)BatchAuthOption.Post, Fixture.ServiceHeader));
+            Assert.Equal((int)BatchStatus.Audited, _service.FindEnrollmentRequest(added.Id, Fixture.ServiceHeader).Status);
+        }
+
+        [Fact]
+        public void RequestWithAnIdentityAlreadyRequestedIsRefused()
+        {
+            _service.AddNewEnrollmentRequest(Request("40000002"), Fixture.ServiceHeader);
+
+            Assert.Throws<InvalidOperationException>(() => _service.AddNewEnrollmentRequest(Request("40000002"), Fixture.ServiceHeader));
+        }
+    }
+}

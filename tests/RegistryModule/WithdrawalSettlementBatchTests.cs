@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Application.MainBoundedContext.AccountsModule.Services;
+using Application.MainBoundedContext.DTO.AccountsModule;
+using Application.MainBoundedContext.DTO.RegistryModule;
+using Application.MainBoundedContext.RegistryModule.Services;
+using Application.MainBoundedContext.Services;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.InvestmentProductAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
+using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
+using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
+using Domain.MainBoundedContext.RegistryModule.Aggregates.WithdrawalNotificationAgg;
+using Domain.MainBoundedContext.RegistryModule.Aggregates.WithdrawalSettlementBatchAgg;
+using Domain.MainBoundedContext.ValueObjects;
+using Domain.Seedwork;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Valrezo.EntityFramework.Interfaces;
+using Xunit;
+
+namespace Tests.RegistryModule
+{
+    public class WithdrawalSettlementBatchTests
+    {
+        private readonly IWithdrawalSettlementBatchAppService _service = Fixture.Resolve<IWithdrawalSettlementBatchAppService>();
+
+        private static WithdrawalNotification Notification(DocumentStatus status)
+        {
+            return Seed.Add(new WithdrawalNotification { CustomerId = Seed.Customer("Withdrawing").Id, BranchId = Guid.NewGuid(), Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Status = (byte)status, Remarks = "Retired" });
+        }
+
+        [Fact]
+        public void NotificationIsBatchedOnlyOnce()
+        {
+            var batch = _service.AddNewWithdrawalSettlementBatch(new WithdrawalSettlementBatchDTO { BranchId = Guid.NewGuid(), Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Reference = "March payouts", Priority = 1 }, Fixture.ServiceHeader);
+            var notification = Notification(DocumentStatus.Verified);
+            var entry = new WithdrawalSettlementBatchEntryDTO { WithdrawalSettlementBatchId = batch.Id, WithdrawalNotificationId = notification.Id, Reference = "Member exit" };
+
+            _service.AddNewWithdrawalSettlementBatchEntry(entry, Fixture.ServiceHeader);
+
+            var added = Assert.Single(_service.FindWithdrawalSettlementBatchEntries(batch.Id, Fixture.ServiceHeader));
+            Assert.Equal(notification.CustomerId, added.WithdrawalNotificationCustomerId);
+            Assert.Equal((int)DocumentStatus.Captured, added.Status);
+            Assert.Equal("Invoice Termination", added.WithdrawalNotificationCategoryDescription);
+            Assert.Throws<InvalidOperationException>(() => _service.AddNewWithdrawalSettlementBatchEntry(entry, Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public void AuditedBatchWithAnUnverifiedNotificationIsNotAuthorized()
+        {
+            var batch = _service.AddNewWithdrawalSettlementBatch(new WithdrawalSettlementBatchDTO { BranchId = Guid.NewGuid(), Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Reference = "April payouts" }, Fixture.ServiceHeader);
+            _service.AddNewWithdrawalSettlementBatchEntry(new WithdrawalSettlementBatchEntryDTO { WithdrawalSettlementBatchId = batch.Id, WithdrawalNotificationId = Notification(DocumentStatus.Captured).Id }, Fixture.ServiceHeader);
+
+            Assert.True(_service.AuditWithdrawalSettlementBatch(batch, (int)BatchAuditOption.Audit, Fixture.ServiceHeader));
+            Assert.Equal((int)BatchStatus.Audited, _service.FindWithdrawalSettlementBatch(batch.Id, Fixture.ServiceHeader).Status);
+
+            Assert.Throws<InvalidOperationException>(() => _service.AuthorizeWithdrawalSettlementBatch(batch, (int)BatchAuthOption.Authorize, Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public void PostedEntryMovesTheConsolidatedBalanceToSavingsAndEndsTheMembership()
+        {
+            var cash = Seed.Add(new ChartOfAccount { AccountName = "Cash", AccountCode = 1100 });
+            var deposits = Seed.Add(new ChartOfAccount { AccountName = "Savings Deposits", AccountCode = 2200 });
+            var shares = Seed.Add(new ChartOfAccount { AccountName = "Share Capital", AccountCode = 3300 });
+            var savingsProduct = Seed.Add(new SavingsProduct { Code = 31, Description = "Withdrawable Savings", ChartOfAccountId = deposits.Id });
+            var investmentProduct = Seed.Add(new InvestmentProduct { Code = 41, Description = "Member Shares", ChartOfAccountId = shares.Id });
+            var postingPeriod = Seed.Add(new PostingPeriod { Description = "This year", Duration = new Duration(DateTime.Today.AddMonths(-1), DateTime.Today.AddMonths(11)), IsActive = true });
+            var mode = Fixture.Resolve<IWithdrawalSettlementModeAppService>().AddNewWithdrawalSettlementMode(new WithdrawalSettlementModeDTO { Description = "To savings", SavingsProductId = savingsProduct.Id, ConsolidationInvestmentProductId = investmentProduct.Id }, Fixture.ServiceHeader);
+            var customer = Seed.Customer("Leaving", branchId: Seed.Add(new Branch { Description = "Main" }).Id);
+            var customerAccounts = Fixture.Resolve<ICustomerAccountAppService>();
+            var shareAccount = customerAccounts.AddNewCustomerAccount(new CustomerAccountDTO { CustomerId = customer.Id, BranchId = customer.BranchId.Value, CustomerAccountTypeProductCode = (int)ProductCode.Investment, CustomerAccountTypeTargetProductId = investmentProduct.Id, CustomerAccountTypeTargetProductCode = 41 }, Fixture.ServiceHeader);
+
+            var journal = JournalFactory.CreateJournal(null, postingPeriod.Id, customer.BranchId.Value, null, 1000m, "Shares", "Purchase", "SH-1", 0, 0, DateTime.Today, Fixture.ServiceHeader);
+            Fixture.Resolve<IJournalEntryPostingService>().PerformDoubleEntry(journal, shares.Id, cash.Id, shareAccount, null);
+            Fixture.Resolve<IJournalEntryPostingService>().BulkSave(Fixture.ServiceHeader, cb => { }, new List<Journal> { journal });
+
+            var notification = Seed.Add(new WithdrawalNotification { CustomerId = customer.Id, BranchId = customer.BranchId.Value, WithdrawalSettlementModeId = mode.Id, Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Status = (byte)DocumentStatus.Verified });
+            var batch = _service.AddNewWithdrawalSettlementBatch(new WithdrawalSettlementBatchDTO { BranchId = customer.BranchId.Value, Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Reference = "May payouts" }, Fixture.ServiceHeader);
+            var entry = _service.AddNewWithdrawalSettlementBatchEntry(new WithdrawalSettlementBatchEntryDTO { WithdrawalSettlementBatchId = batch.Id, WithdrawalNotificationId = notification.Id }, Fixture.ServiceHeader);
+            Authorize(batch.Id);
+
+            Assert.True(_service.PostWithdrawalSettlementBatchEntry(entry.Id, 0, Fixture.ServiceHeader));
+
+            var savingsAccount = customerAccounts.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customer.Id, savingsProduct.Id, Fixture.ServiceHeader).Single();
+            customerAccounts.FetchCustomerAccountBalances(new List<CustomerAccountDTO> { savingsAccount, shareAccount }, Fixture.ServiceHeader);
+            Assert.Equal(1000m, savingsAccount.BookBalance);
+            Assert.Equal(0m, shareAccount.BookBalance);
+            Assert.Equal((int)MembershipStatus.Terminated, Fixture.Resolve<ICustomerAppService>().FindCustomer(customer.Id, Fixture.ServiceHeader).MembershipStatus);
+        }
+
+        private static void Authorize(Guid batchId)
+        {
+            using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
+            {
+                var batch = Fixture.Resolve<IRepository<WithdrawalSettlementBatch>>().Get(batchId, Fixture.ServiceHeader);
+                batch.Status = (byte)BatchStatus.Authorized;
+                batch.AuthorizedBy = "authorizer";
+                scope.SaveChanges(Fixture.ServiceHeader);
+            }
+        }
+    }
+}
