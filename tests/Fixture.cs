@@ -4,6 +4,9 @@ using Host;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
+// The tests share one database and the services start background work of their own: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>

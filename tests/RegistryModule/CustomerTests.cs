@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Tests.RegistryModule
 {
+    [Collection("Edms")]
     public class CustomerTests
     {
         private readonly ICustomerAppService _service = Fixture.Resolve<ICustomerAppService>();

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests.RegistryModule
 {
+    [Collection("Edms")]
     public class EmployerTests
     {
         [Fact]

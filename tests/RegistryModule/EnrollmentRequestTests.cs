@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests.RegistryModule
 {
+    [Collection("Edms")]
     public class EnrollmentRequestTests
     {
         private readonly IEnrollmentRequestAppService _service = Fixture.Resolve<IEnrollmentRequestAppService>();

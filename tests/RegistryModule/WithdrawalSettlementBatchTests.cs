@@ -22,6 +22,7 @@ using Xunit;
 
 namespace Tests.RegistryModule
 {
+    [Collection("Edms")]
     public class WithdrawalSettlementBatchTests
     {
         private readonly IWithdrawalSettlementBatchAppService _service = Fixture.Resolve<IWithdrawalSettlementBatchAppService>();

@@ -122,7 +122,9 @@ namespace Application.MainBoundedContext.Services
 
         public SystemGeneralLedgerAccountMappingSummaryDTO GetCachedSystemGeneralLedgerAccountMappingForSystemGeneralLedgerAccountCode(int systemGeneralLedgerAccountCode, ServiceHeader serviceHeader)
         {
-            return _appCache.GetOrAdd(string.Format("SystemGeneralLedgerAccountMapping_{0}_{1}", serviceHeader.ApplicationDomainName, systemGeneralLedgerAccountCode), () =>
+            var key = string.Format("SystemGeneralLedgerAccountMapping_{0}_{1}", serviceHeader.ApplicationDomainName, systemGeneralLedgerAccountCode);
+
+            var mapping = _appCache.GetOrAdd(key, () =>
             {
                 using (_dbContextScopeFactory.CreateReadOnly())
                 {
@@ -133,6 +135,12 @@ namespace Application.MainBoundedContext.Services
                     return mappings.Count > 0 ? mappings[0].ProjectedAs<SystemGeneralLedgerAccountMappingSummaryDTO>() : null;
                 }
             }, DateTimeOffset.Now.AddMinutes(5));
+
+            // A code not mapped yet is not remembered, so that its mapping counts as soon as it is made.
+            if (mapping == null)
+                _appCache.Remove(key);
+
+            return mapping;
         }
 
         #endregion
