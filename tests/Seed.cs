@@ -8,10 +8,10 @@ using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
 using Valrezo.EntityFramework.Interfaces;
 
-namespace Tests.HumanResourcesModule
+namespace Tests
 {
     /// <summary>
-    /// Rows that the human resources tests stand on: branches, designations and employees.
+    /// Rows that the administration and human resources tests stand on: branches, designations and employees.
     /// </summary>
     internal static class Seed
     {
