@@ -27,6 +27,22 @@ namespace Domain.MainBoundedContext.HumanResourcesModule.Aggregates.EmployeeAgg
             return new DirectSpecification<Employee>(x => employeeIds.Contains(x.Id));
         }
 
+        /// <summary>
+        /// Employees of the given branches and departments; an empty list does not restrict.
+        /// </summary>
+        public static Specification<Employee> EmployeeWithBranchIdsAndDepartmentIds(Guid[] branchIds, Guid[] departmentIds)
+        {
+            Specification<Employee> spec = DefaultSpec();
+
+            if (branchIds.Any())
+                spec &= new DirectSpecification<Employee>(x => branchIds.Contains(x.BranchId));
+
+            if (departmentIds.Any())
+                spec &= new DirectSpecification<Employee>(x => x.DepartmentId.HasValue && departmentIds.Contains(x.DepartmentId.Value));
+
+            return spec;
+        }
+
         public static Specification<Employee> EmployeeWithDepartmentId(Guid departmentId, string text, int employeeFilter)
         {
             return new DirectSpecification<Employee>(x => x.DepartmentId == departmentId) & EmployeeFullText(text, employeeFilter);
