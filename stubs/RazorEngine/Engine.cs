@@ -1,12 +1,9 @@
-// Stand-in for the RazorEngine library (Engine.Razor.RunCompile), which is not served here (no Razor engine for
-// .NET Framework 4.8 was tried under Mono). It renders the field-value templates the callers use: plain text with @Model.Name or @(Model.Name)
-// expressions, filled from the model's members (a dictionary such as an ExpandoObject, or an object's
-// properties); @@ writes a literal @.
+// Stand-in for the RazorEngine library (Engine.Razor.RunCompile), which is not served for .NET Framework 4.8: the
+// members the callers use, handing the compiling and rendering of the template on to RazorLight, which caches the
+// compiled template under its name as RazorEngine does.
 using System;
-using System.Collections.Generic;
-using System.Reflection;
-using System.Text.RegularExpressions;
 using RazorEngine.Templating;
+using RazorLight;
 
 namespace RazorEngine
 {
@@ -30,40 +27,11 @@ namespace RazorEngine.Templating
 
     public class RazorEngineService : IRazorEngineService
     {
-        private static readonly Regex _expression = new Regex(@"@@|@\(\s*Model\.([A-Za-z_][A-Za-z0-9_]*)\s*\)|@Model\.([A-Za-z_][A-Za-z0-9_]*)", RegexOptions.Compiled);
+        private static readonly RazorLightEngine _engine = new RazorLightEngineBuilder().SetOperatingAssembly(typeof(RazorEngineService).Assembly).UseMemoryCachingProvider().Build();
 
         public string RunCompile(string templateSource, string name, Type modelType = null, object model = null)
         {
-            return _expression.Replace(templateSource ?? string.Empty, match =>
-            {
-                if (match.Value == "@@")
-                    return "@";
-
-                var member = match.Groups[1].Success ? match.Groups[1].Value : match.Groups[2].Value;
-
-                return Convert.ToString(ValueOf(model, member));
-            });
-        }
-
-        private static object ValueOf(object model, string member)
-        {
-            if (model == null)
-                throw new InvalidOperationException(string.Format("The template reads Model.{0} but no model was given.", member));
-
-            if (model is IDictionary<string, object> dictionary)
-            {
-                if (!dictionary.TryGetValue(member, out var value))
-                    throw new InvalidOperationException(string.Format("The model has no member '{0}'.", member));
-
-                return value;
-            }
-
-            var property = model.GetType().GetProperty(member, BindingFlags.Public | BindingFlags.Instance);
-
-            if (property == null)
-                throw new InvalidOperationException(string.Format("The model has no member '{0}'.", member));
-
-            return property.GetValue(model, null);
+            return _engine.CompileRenderStringAsync(name, templateSource ?? string.Empty, model).GetAwaiter().GetResult();
         }
     }
 }

@@ -54,7 +54,7 @@ namespace Tests.Shared
             model.Add("PaddedBranchCode", "001");
             model.Add("PaddedSerialNumber", "000042");
 
-            Assert.Equal("LN/001/000042@24", Engine.Razor.RunCompile("LN/@Model.PaddedBranchCode/@(Model.PaddedSerialNumber)@@24", "LoanCase_DocumentReferenceNumber.cshtml", null, model));
+            Assert.Equal("LN/001/000042@24", Engine.Razor.RunCompile("LN/@Model.PaddedBranchCode/@(Model.PaddedSerialNumber)@@24", "StandIn_Reference.cshtml", null, model));
         }
     }
 }
