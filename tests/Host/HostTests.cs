@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using Domain.Seedwork;
+using Autofac;
 using Xunit;
 
 namespace Tests.Host
@@ -11,6 +14,17 @@ namespace Tests.Host
             var exception = Assert.Throws<ArgumentException>(() => Fixture.Execute("INoSuchAppService.Find {}"));
 
             Assert.Contains("INoSuchAppService", exception.Message);
+        }
+
+        [Fact]
+        public void EveryApplicationServiceResolves()
+        {
+            var services = typeof(Entity).Assembly.GetTypes()
+                .Where(t => t.IsInterface && t.Namespace != null && t.Namespace.StartsWith("Application.MainBoundedContext.") && t.Name.EndsWith("Service"))
+                .Where(t => typeof(Entity).Assembly.GetTypes().Any(c => c.IsClass && !c.IsAbstract && t.IsAssignableFrom(c)));
+
+            foreach (var service in services)
+                Assert.NotNull(Fixture.Container.ResolveOptional(service));
         }
     }
 }
