@@ -1,7 +1,9 @@
 using System;
 using Autofac;
+using Domain.Seedwork;
 using Host;
 using Infrastructure.Crosscutting.Framework.Utils;
+using Valrezo.EntityFramework.Interfaces;
 using Xunit;
 
 // The tests share one database and the services start background work of their own: one test at a time.
@@ -34,6 +36,20 @@ namespace Tests
         public static T Resolve<T>()
         {
             return Container.Resolve<T>();
+        }
+
+        /// <summary>
+        /// Saves a row that a test stands on, in a scope of its own.
+        /// </summary>
+        public static T Add<T>(T entity) where T : Entity
+        {
+            using (var scope = Resolve<IDbContextScopeFactory>().Create())
+            {
+                Resolve<IRepository<T>>().Add(entity, ServiceHeader);
+                scope.SaveChanges(ServiceHeader);
+            }
+
+            return entity;
         }
 
         public static object Execute(string command)

@@ -15,27 +15,16 @@ namespace Tests
     /// </summary>
     internal static class Seed
     {
-        public static T Add<T>(T entity) where T : Entity
-        {
-            using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
-            {
-                Fixture.Resolve<IRepository<T>>().Add(entity, Fixture.ServiceHeader);
-                scope.SaveChanges(Fixture.ServiceHeader);
-            }
-
-            return entity;
-        }
-
         public static Branch Branch(string description)
         {
-            return Add(new Branch { Description = description });
+            return Fixture.Add(new Branch { Description = description });
         }
 
         public static EmployeeDTO Employee(string firstName, Guid branchId)
         {
             var individual = new Individual(0, 0, 0, firstName, "Test", null, 0, 0, null, null, 0, 0, null, 0, null, 0, null, 0);
-            var customer = Add(CustomerFactory.CreateCustomer(branchId, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "0700000000"), null, null, null));
-            var designation = Add(new Designation { Description = "Officer" });
+            var customer = Fixture.Add(CustomerFactory.CreateCustomer(branchId, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "0700000000"), null, null, null));
+            var designation = Fixture.Add(new Designation { Description = "Officer" });
 
             return Fixture.Resolve<IEmployeeAppService>().AddNewEmployee(new EmployeeDTO { CustomerId = customer.Id, BranchId = branchId, DesignationId = designation.Id }, Fixture.ServiceHeader);
         }

@@ -24,7 +24,7 @@ namespace Tests.AccountsModule
             var entry = AccruedInterestBatchEntryFactory.CreateAccruedInterestBatchEntry(batchId, customerAccount.Id, 50m);
             entry.Status = (byte)BatchStatus.Pending;
 
-            return Seed.Add(entry);
+            return Fixture.Add(entry);
         }
 
         [Fact]
@@ -47,9 +47,9 @@ namespace Tests.AccountsModule
             var service = Fixture.Resolve<IAccruedInterestBatchAppService>();
             var payable = Seed.ChartOfAccount("Interest payable", 23100);
             var expense = Seed.ChartOfAccount("Interest expense", 62100);
-            var product = Seed.Add(new SavingsProduct { Description = "Ordinary savings", ChartOfAccountId = Seed.ChartOfAccount("Savings", 20200).Id, InterestPayableChartOfAccountId = payable.Id, InterestExpenseChartOfAccountId = expense.Id, AnnualPercentageYield = 6m });
+            var product = Fixture.Add(new SavingsProduct { Description = "Ordinary savings", ChartOfAccountId = Seed.ChartOfAccount("Savings", 20200).Id, InterestPayableChartOfAccountId = payable.Id, InterestExpenseChartOfAccountId = expense.Id, AnnualPercentageYield = 6m });
             var holder = Seed.CustomerAccount("Saver");
-            var customerAccount = Seed.Add(CustomerAccountFactory.CreateCustomerAccount(holder.CustomerId, holder.BranchId, null, (int)ProductCode.Savings, product.Id, 1, 1, null));
+            var customerAccount = Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(holder.CustomerId, holder.BranchId, null, (int)ProductCode.Savings, product.Id, 1, 1, null));
             var entry = AddEntry(AddBatch().Id, customerAccount);
 
             Assert.True(service.PostAccruedInterestBatchEntry(entry.Id, 0, Fixture.ServiceHeader));

@@ -47,7 +47,7 @@ namespace Tests.AccountsModule
             var spool = service.AddNewCustomerAccountBalanceSpool(new CustomerAccountBalanceSpoolDTO { PostingPeriodId = Seed.PostingPeriod("Spooling").Id, Statistic = (int)CustomerAccountBalanceStatistic.MaxDayBalance, DurationStartDate = firstOfMonth, DurationEndDate = DateTime.Today.AddDays(1), Reference = "Max" }, Fixture.ServiceHeader);
             var entry = CustomerAccountBalanceSpoolEntryFactory.CreateCustomerAccountBalanceSpoolEntry(spool.Id, customerAccount.Id);
             entry.Status = (byte)CustomerAccountBalanceSpoolEntryStatus.Pending;
-            Seed.Add(entry);
+            Fixture.Add(entry);
 
             Assert.True(service.PostCustomerAccountBalanceSpoolEntry(entry.Id, Fixture.ServiceHeader));
             Assert.False(service.PostCustomerAccountBalanceSpoolEntry(entry.Id, Fixture.ServiceHeader));

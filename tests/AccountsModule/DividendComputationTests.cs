@@ -16,7 +16,7 @@ namespace Tests.AccountsModule
             var name = "Dividend" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var customer = Seed.Customer(name, Seed.Branch("Meru").Id);
 
-            Seed.Add(new DividendComputation { CustomerId = customer.Id, PostingPeriodId = Guid.NewGuid(), Amount = 1234.50m });
+            Fixture.Add(new DividendComputation { CustomerId = customer.Id, PostingPeriodId = Guid.NewGuid(), Amount = 1234.50m });
 
             Assert.Equal(1234.50m, (await service.FindDividendsComputationsAsync(customer.Id, Fixture.ServiceHeader)).Single().Amount);
             Assert.Equal(customer.Id, (await service.FindDividendsComputationsAsync(name.ToUpper(), 0, 0, 10, Fixture.ServiceHeader)).PageCollection.Single().CustomerId);

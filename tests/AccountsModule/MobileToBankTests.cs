@@ -12,7 +12,7 @@ namespace Tests.AccountsModule
         private static MobileToBankTerminalDTO AddTerminal(string shortCode)
         {
             var glAccount = Seed.ChartOfAccount("Mobile collections", 40100);
-            var commission = Seed.Add(new Commission { Description = "Paybill fee", ChargeFixedAmount = 30m });
+            var commission = Fixture.Add(new Commission { Description = "Paybill fee", ChargeFixedAmount = 30m });
 
             var terminal = new MobileToBankTerminalDTO { ChartOfAccountId = glAccount.Id, Description = "Paybill " + shortCode, BusinessShortCode = shortCode };
 

@@ -18,7 +18,7 @@ namespace Tests.AccountsModule
         {
             var settlement = Seed.ChartOfAccount("FOSA settlement", 13100);
 
-            return Seed.Add(new SystemGeneralLedgerAccountMapping { SystemGeneralLedgerAccountCode = (int)SystemGeneralLedgerAccountCode.FosaSettlementAccount, ChartOfAccountId = settlement.Id }).ChartOfAccountId;
+            return Fixture.Add(new SystemGeneralLedgerAccountMapping { SystemGeneralLedgerAccountCode = (int)SystemGeneralLedgerAccountCode.FosaSettlementAccount, ChartOfAccountId = settlement.Id }).ChartOfAccountId;
         });
 
         private static Guid SettlementAccountId()
@@ -54,8 +54,8 @@ namespace Tests.AccountsModule
         public async Task EventOfABranchWhoseCompanyDoesNotEnforceVerificationIsVerifiedOnEntry()
         {
             var settlementId = SettlementAccountId();
-            var company = Seed.Add(new Company { Description = "Society" });
-            var branch = Seed.Add(new Branch { Description = "Town", CompanyId = company.Id });
+            var company = Fixture.Add(new Company { Description = "Society" });
+            var branch = Fixture.Add(new Branch { Description = "Town", CompanyId = company.Id });
             var payToFosaEvent = NewEvent();
             payToFosaEvent.BranchId = branch.Id;
 

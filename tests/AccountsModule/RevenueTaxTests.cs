@@ -15,9 +15,9 @@ namespace Tests.AccountsModule
             var service = Fixture.Resolve<IRevenueTaxAppService>();
             var exciseDuty = Seed.ChartOfAccount("Excise duty payable", 21010);
             var stampDuty = Seed.ChartOfAccount("Stamp duty payable", 21020);
-            var levy = Seed.Add(new Levy { Description = "Excise", ChargePercentage = 10 });
-            Seed.Add(new LevySplit { LevyId = levy.Id, Description = "Excise share", ChartOfAccountId = exciseDuty.Id, Percentage = 60m });
-            Seed.Add(new LevySplit { LevyId = levy.Id, Description = "Stamp share", ChartOfAccountId = stampDuty.Id, Percentage = 40m });
+            var levy = Fixture.Add(new Levy { Description = "Excise", ChargePercentage = 10 });
+            Fixture.Add(new LevySplit { LevyId = levy.Id, Description = "Excise share", ChartOfAccountId = exciseDuty.Id, Percentage = 60m });
+            Fixture.Add(new LevySplit { LevyId = levy.Id, Description = "Stamp share", ChartOfAccountId = stampDuty.Id, Percentage = 40m });
 
             var revenueTax = service.AddNewRevenueTax(new RevenueTaxDTO { Description = "VAT", TaxRate = 16 }, new List<LevyDTO> { new LevyDTO { Id = levy.Id } }, Fixture.ServiceHeader);
 

@@ -17,30 +17,19 @@ namespace Tests.AccountsModule
     /// </summary>
     internal static class Seed
     {
-        public static T Add<T>(T entity) where T : Entity
-        {
-            using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
-            {
-                Fixture.Resolve<IRepository<T>>().Add(entity, Fixture.ServiceHeader);
-                scope.SaveChanges(Fixture.ServiceHeader);
-            }
-
-            return entity;
-        }
-
         public static Branch Branch(string description)
         {
-            return Add(new Branch { Description = description });
+            return Fixture.Add(new Branch { Description = description });
         }
 
         public static ChartOfAccount ChartOfAccount(string accountName, int accountCode)
         {
-            return Add(new ChartOfAccount { AccountName = accountName, AccountCode = accountCode, AccountCategory = 1 });
+            return Fixture.Add(new ChartOfAccount { AccountName = accountName, AccountCode = accountCode, AccountCategory = 1 });
         }
 
         public static PostingPeriod PostingPeriod(string description)
         {
-            return Add(new PostingPeriod { Description = description, Duration = new Duration(new DateTime(DateTime.Today.Year, 1, 1), new DateTime(DateTime.Today.Year, 12, 31)) });
+            return Fixture.Add(new PostingPeriod { Description = description, Duration = new Duration(new DateTime(DateTime.Today.Year, 1, 1), new DateTime(DateTime.Today.Year, 12, 31)) });
         }
 
         /// <summary>
@@ -49,7 +38,7 @@ namespace Tests.AccountsModule
         public static void CurrentPostingPeriod()
         {
             if (Fixture.Resolve<IPostingPeriodAppService>().FindCurrentPostingPeriod(Fixture.ServiceHeader) == null)
-                Add(new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true });
+                Fixture.Add(new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true });
 
             Fixture.Resolve<IAppCache>().Remove("CurrentPostingPeriod_" + Fixture.ServiceHeader.ApplicationDomainName);
         }
@@ -58,7 +47,7 @@ namespace Tests.AccountsModule
         {
             var individual = new Individual(0, 0, 0, firstName, "Member", null, 0, 0, null, null, 0, 0, null, 0, null, 0, null, 0);
 
-            return Add(CustomerFactory.CreateCustomer(branchId, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "0700000000"), null, null, null));
+            return Fixture.Add(CustomerFactory.CreateCustomer(branchId, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "0700000000"), null, null, null));
         }
 
         public static CustomerAccount CustomerAccount(string firstName, int productCode = 1)
@@ -66,7 +55,7 @@ namespace Tests.AccountsModule
             var branch = Branch("Branch of " + firstName);
             var customer = Customer(firstName, branch.Id);
 
-            return Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, branch.Id, null, productCode, Guid.NewGuid(), 1, 1, null));
+            return Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, branch.Id, null, productCode, Guid.NewGuid(), 1, 1, null));
         }
     }
 }

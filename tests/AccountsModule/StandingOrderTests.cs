@@ -59,7 +59,7 @@ namespace Tests.AccountsModule
             var service = Fixture.Resolve<IStandingOrderAppService>();
             var added = service.AddNewStandingOrder(NewOrder((int)StandingOrderTrigger.Immediate), Fixture.ServiceHeader);
             var transactionOriginIdentifier = Guid.NewGuid();
-            Seed.Add(new StandingOrderHistory { StandingOrderId = added.Id, TransactionOriginIdentifier = transactionOriginIdentifier, Principal = 900m, BenefactorCustomerAccountId = added.BenefactorCustomerAccountId });
+            Fixture.Add(new StandingOrderHistory { StandingOrderId = added.Id, TransactionOriginIdentifier = transactionOriginIdentifier, Principal = 900m, BenefactorCustomerAccountId = added.BenefactorCustomerAccountId });
 
             Assert.True(service.DisregardStandingOrderHistory(transactionOriginIdentifier, Fixture.ServiceHeader));
 

@@ -19,22 +19,11 @@ namespace Tests.AlternateChannelsModule
 {
     public class AlternateChannelsTests
     {
-        internal static T Save<T>(T entity) where T : Entity
-        {
-            using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
-            {
-                Fixture.Resolve<IRepository<T>>().Add(entity, Fixture.ServiceHeader);
-                scope.SaveChanges(Fixture.ServiceHeader);
-            }
-
-            return entity;
-        }
-
         internal static Customer NewCustomer(string firstName)
         {
             var individual = new Individual(0, 0, 0, firstName, "Otieno", null, 0, 0, "ID" + firstName, null, 0, 0, null, 0, null, 0, null, 0);
 
-            return Save(CustomerFactory.CreateCustomer(null, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "254711000000"), null, null, null));
+            return Fixture.Add(CustomerFactory.CreateCustomer(null, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "254711000000"), null, null, null));
         }
 
         private static short NewChannelType()
@@ -102,8 +91,8 @@ namespace Tests.AlternateChannelsModule
         [Fact]
         public void AddedMobileLoansAreNumberedInTurnAndFoundByCode()
         {
-            var glAccount = Save(new ChartOfAccount { AccountCode = 4100, AccountName = "Mobile loans" });
-            var loanProduct = Save(new LoanProduct { Description = "Salary advance", ChartOfAccountId = glAccount.Id, InterestReceivableChartOfAccountId = glAccount.Id, InterestReceivedChartOfAccountId = glAccount.Id, InterestChargedChartOfAccountId = glAccount.Id });
+            var glAccount = Fixture.Add(new ChartOfAccount { AccountCode = 4100, AccountName = "Mobile loans" });
+            var loanProduct = Fixture.Add(new LoanProduct { Description = "Salary advance", ChartOfAccountId = glAccount.Id, InterestReceivableChartOfAccountId = glAccount.Id, InterestReceivedChartOfAccountId = glAccount.Id, InterestChargedChartOfAccountId = glAccount.Id });
             var service = Fixture.Resolve<IMobileLoanAppService>();
 
             var first = service.AddNewMobileLoan(new MobileLoanDTO { LoanProductId = loanProduct.Id, Description = "Okoa", TermInMonths = 1, AnnualPercentageRate = 12m }, Fixture.ServiceHeader);

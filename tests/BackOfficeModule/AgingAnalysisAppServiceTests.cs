@@ -38,7 +38,7 @@ namespace Tests.BackOfficeModule
             loanCase.LoanInterestCalculationMode = (int)InterestCalculationMode.StraightLine;
             loanCase.DisbursedDate = DateTime.Today.AddMonths(-3).AddDays(-5);
             loanCase.Status = (int)LoanCaseStatus.Active;
-            BackOfficeTestData.Add(loanCase);
+            Fixture.Add(loanCase);
 
             var customerAccountDTO = new CustomerAccountDTO { Id = Guid.NewGuid(), LoanCaseId = loanCase.Id, PrincipalBalance = -6000m };
 

@@ -33,26 +33,14 @@ namespace Tests.BackOfficeModule
             return (T)Fixture.Execute(target + " " + JsonConvert.SerializeObject(arguments));
         }
 
-        public static T Add<T>(T entity) where T : Entity
-        {
-            using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
-            {
-                Fixture.Resolve<IRepository<T>>().Add(entity, Fixture.ServiceHeader);
-
-                scope.SaveChanges(Fixture.ServiceHeader);
-            }
-
-            return entity;
-        }
-
         public static ChartOfAccount AddChartOfAccount(string accountName)
         {
-            return Add(new ChartOfAccount { AccountCode = _random.Next(10000, 99999), AccountName = accountName });
+            return Fixture.Add(new ChartOfAccount { AccountCode = _random.Next(10000, 99999), AccountName = accountName });
         }
 
         public static LoanProduct AddLoanProduct(string description)
         {
-            return Add(new LoanProduct
+            return Fixture.Add(new LoanProduct
             {
                 Code = _random.Next(100, 999),
                 Description = description,
@@ -70,14 +58,14 @@ namespace Tests.BackOfficeModule
 
         public static Customer AddCustomer(string firstName, string lastName, CustomerMembershipStatus membershipStatus = CustomerMembershipStatus.FullyActive)
         {
-            return Add(new Customer { Individual = new Individual(1, 1, 1, firstName, lastName, new DateTime(1980, 1, 1), 1, 1, Guid.NewGuid().ToString("N").Substring(0, 8), null, 1, 1, null, 1, null, 0, null, 60), MembershipStatus = (int)membershipStatus });
+            return Fixture.Add(new Customer { Individual = new Individual(1, 1, 1, firstName, lastName, new DateTime(1980, 1, 1), 1, 1, Guid.NewGuid().ToString("N").Substring(0, 8), null, 1, 1, null, 1, null, 0, null, 60), MembershipStatus = (int)membershipStatus });
         }
 
         public static CustomerAccount AddLoanAccount(Customer customer, LoanProduct loanProduct, Guid? loanCaseId)
         {
-            var branch = Add(new Branch { Code = _random.Next(100, 999), Description = "Head office" });
+            var branch = Fixture.Add(new Branch { Code = _random.Next(100, 999), Description = "Head office" });
 
-            return Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, branch.Id, loanCaseId, (int)ProductCode.Loan, loanProduct.Id, loanProduct.Code, 1, null));
+            return Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, branch.Id, loanCaseId, (int)ProductCode.Loan, loanProduct.Id, loanProduct.Code, 1, null));
         }
 
         /// <summary>
@@ -100,7 +88,7 @@ namespace Tests.BackOfficeModule
 
         public static PostingPeriod AddPostingPeriod()
         {
-            return Add(new PostingPeriod { Description = "FY " + DateTime.Today.Year, Duration = new Duration(new DateTime(DateTime.Today.Year, 1, 1), new DateTime(DateTime.Today.Year, 12, 31)), IsActive = true });
+            return Fixture.Add(new PostingPeriod { Description = "FY " + DateTime.Today.Year, Duration = new Duration(new DateTime(DateTime.Today.Year, 1, 1), new DateTime(DateTime.Today.Year, 12, 31)), IsActive = true });
         }
     }
 }

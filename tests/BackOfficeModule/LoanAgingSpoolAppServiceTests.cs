@@ -51,7 +51,7 @@ namespace Tests.BackOfficeModule
             var entry = LoanAgingSpoolEntryFactory.CreateLoanAgingSpoolEntry(spool.Id, loanAccount.Id);
             entry.Status = (byte)LoanAgingSpoolEntryStatus.Posted;
             entry.PrincipalBalance = -5000m;
-            BackOfficeTestData.Add(entry);
+            Fixture.Add(entry);
 
             Assert.True(_service.UnPostLoanAgingSpoolEntry(entry.Id, Fixture.ServiceHeader));
 

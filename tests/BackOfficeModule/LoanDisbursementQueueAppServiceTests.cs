@@ -18,7 +18,7 @@ namespace Tests.BackOfficeModule
             var loanProduct = BackOfficeTestData.AddLoanProduct("Asset loan");
             var customer = BackOfficeTestData.AddCustomer("Peter", "Mwangi");
             var disbursementAccount = BackOfficeTestData.AddChartOfAccount("Disbursement clearing");
-            var loanCase = BackOfficeTestData.Add(LoanCaseFactory.CreateLoanCase(Guid.NewGuid(), customer.Id, loanProduct.Id, 75000m, "Car", "Queue test " + Guid.NewGuid().ToString("N")));
+            var loanCase = Fixture.Add(LoanCaseFactory.CreateLoanCase(Guid.NewGuid(), customer.Id, loanProduct.Id, 75000m, "Car", "Queue test " + Guid.NewGuid().ToString("N")));
 
             Assert.True(BackOfficeTestData.Command<bool>("ILoanDisbursementQueueAppService.CreateLoanDisbursementQueue", new { loanCaseId = loanCase.Id, loanDisbursementModeDTO = new LoanDisbursementModeDTO { ChartOfAccountId = disbursementAccount.Id, Description = "To supplier" } }));
 

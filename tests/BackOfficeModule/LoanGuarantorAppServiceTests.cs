@@ -38,7 +38,7 @@ namespace Tests.BackOfficeModule
         {
             var loanProduct = BackOfficeTestData.AddLoanProduct("Emergency loan");
 
-            BackOfficeTestData.Add(new LoanProductAuxiliaryGuarantorFactor { LoanProductId = loanProduct.Id, AmountAppliedLowerLimit = 100000m, AmountAppliedUpperLimit = 500000m, MinimumGuarantors = 4 });
+            Fixture.Add(new LoanProductAuxiliaryGuarantorFactor { LoanProductId = loanProduct.Id, AmountAppliedLowerLimit = 100000m, AmountAppliedUpperLimit = 500000m, MinimumGuarantors = 4 });
 
             Assert.Equal(4, _service.EvaluateLoanApplicationMinimums(loanProduct.Id, 200000m, null, Fixture.ServiceHeader).MinimumGuarantors);
             Assert.Equal(2, _service.EvaluateLoanApplicationMinimums(loanProduct.Id, 50000m, null, Fixture.ServiceHeader).MinimumGuarantors);

@@ -32,12 +32,12 @@ namespace Tests.BackOfficeModule
             loanCase.LoanRegistrationTermInMonths = 12;
             loanCase.LoanRegistrationPaymentFrequencyPerYear = 12;
             loanCase.Status = (int)LoanCaseStatus.Active;
-            BackOfficeTestData.Add(loanCase);
+            Fixture.Add(loanCase);
 
             var dormant = BackOfficeTestData.AddCustomer("Tom", "Odhiambo", CustomerMembershipStatus.Dormant);
 
             foreach (var guarantor in new[] { BackOfficeTestData.AddCustomer("Jane", "Wanjiru"), BackOfficeTestData.AddCustomer("Ali", "Hassan"), dormant })
-                BackOfficeTestData.Add(LoanGuarantorFactory.CreateLoanGuarantor(guarantor.Id, defaulter.Id, loanProduct.Id, loanCase.Id, 0m, 0m, 6000m, 0m, 0d, 1));
+                Fixture.Add(LoanGuarantorFactory.CreateLoanGuarantor(guarantor.Id, defaulter.Id, loanProduct.Id, loanCase.Id, 0m, 0m, 6000m, 0m, 0d, 1));
 
             var loanAccount = BackOfficeTestData.AddLoanAccount(defaulter, loanProduct, loanCase.Id);
             BackOfficeTestData.Debit(loanAccount, 9000m, postingPeriod.Id);

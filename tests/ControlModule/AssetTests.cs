@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Application.MainBoundedContext.ControlModule.Services;
 using Application.MainBoundedContext.DTO.ControlModule;
-using Infrastructure.Crosscutting.Framework.Configuration;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
@@ -93,7 +90,6 @@ namespace Tests.ControlModule
         [Fact]
         public void FinanceOrderGetsItsReferenceNumberFromTheTemplate()
         {
-            ShipTemplate("AssetFinanceOrder_DocumentReferenceNumber.cshtml");
             var service = Seed.Resolve<IAssetFinanceOrderAppService>();
 
             var order = service.AddNewAssetFinanceOrder(new AssetFinanceOrderDTO { SupplierId = Guid.NewGuid(), Description = "Motorcycle" }, new List<AssetFinanceOrderEntryDTO> { new AssetFinanceOrderEntryDTO { Description = "Motorcycle", Quantity = 1, UnitCost = 150000 }, new AssetFinanceOrderEntryDTO { Description = "Helmet", Quantity = 2, UnitCost = 2500 } }, Seed.Header);
@@ -102,11 +98,5 @@ namespace Tests.ControlModule
             Assert.Equal(2, service.FindAssetFinanceOrderEntriesAsync(order.Id, Seed.Header).Result.Count);
         }
 
-        private static void ShipTemplate(string name, [CallerFilePath] string testFile = null)
-        {
-            var directory = Seed.Resolve<IServiceBrokerConfigOptions>().GetServiceBrokerSettings(Seed.Header).FieldValueTemplatesPath;
-            Directory.CreateDirectory(directory);
-            File.Copy(Path.Combine(Path.GetDirectoryName(testFile), "..", "..", "src", "Application", "MainBoundedContext", "FieldValueTemplates", name), Path.Combine(directory, name), true);
-        }
     }
 }

@@ -37,10 +37,10 @@ namespace Tests.ControlModule
         {
             var item = Seed.InventoryItem("IR-102");
             var exciseAccount = Seed.GLAccount("Excise Duty");
-            var levy = Seed.Save(new Levy { Description = "Excise", ChargePercentage = 2.5 });
-            Seed.Save(new LevySplit { LevyId = levy.Id, Description = "Excise Part A", ChartOfAccountId = exciseAccount.Id, Percentage = 50m });
-            Seed.Save(new LevySplit { LevyId = levy.Id, Description = "Excise Part B", ChartOfAccountId = exciseAccount.Id, Percentage = 50m });
-            var locked = Seed.Save(new Levy { Description = "Suspended", ChargeFixedAmount = 100m, IsLocked = true });
+            var levy = Fixture.Add(new Levy { Description = "Excise", ChargePercentage = 2.5 });
+            Fixture.Add(new LevySplit { LevyId = levy.Id, Description = "Excise Part A", ChartOfAccountId = exciseAccount.Id, Percentage = 50m });
+            Fixture.Add(new LevySplit { LevyId = levy.Id, Description = "Excise Part B", ChartOfAccountId = exciseAccount.Id, Percentage = 50m });
+            var locked = Fixture.Add(new Levy { Description = "Suspended", ChargeFixedAmount = 100m, IsLocked = true });
             var service = Seed.Resolve<IItemRegisterAppService>();
             Assert.True(service.UpdateItemRegisterLeviesAsync(item.Id, new List<LevyDTO> { new LevyDTO { Id = levy.Id }, new LevyDTO { Id = locked.Id } }, Seed.Header).Result);
 

@@ -40,17 +40,6 @@ namespace Tests.ControlModule
             return Fixture.Resolve<T>();
         }
 
-        public static T Save<T>(T entity) where T : Entity
-        {
-            using (var scope = Resolve<IDbContextScopeFactory>().Create())
-            {
-                Resolve<IRepository<T>>().Add(entity, Header);
-                scope.SaveChanges(Header);
-            }
-
-            return entity;
-        }
-
         public static void Sql(string command, params object[] parameters)
         {
             using (var scope = Resolve<IDbContextScopeFactory>().Create())
@@ -69,12 +58,12 @@ namespace Tests.ControlModule
 
         public static Branch Branch()
         {
-            return Save(new Branch { Code = _random.Next(100, 999), Description = "Stores" });
+            return Fixture.Add(new Branch { Code = _random.Next(100, 999), Description = "Stores" });
         }
 
         public static ChartOfAccount GLAccount(string accountName)
         {
-            return Save(new ChartOfAccount { AccountCode = _random.Next(10000, 99999), AccountName = accountName });
+            return Fixture.Add(new ChartOfAccount { AccountCode = _random.Next(10000, 99999), AccountName = accountName });
         }
 
         public static PostingPeriodDTO CurrentPostingPeriod()
@@ -82,7 +71,7 @@ namespace Tests.ControlModule
             var postingPeriodDTO = Resolve<IPostingPeriodAppService>().FindCurrentPostingPeriod(Header);
             if (postingPeriodDTO == null)
             {
-                Save(new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true });
+                Fixture.Add(new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true });
 
                 postingPeriodDTO = Resolve<IPostingPeriodAppService>().FindCurrentPostingPeriod(Header);
             }
@@ -92,7 +81,7 @@ namespace Tests.ControlModule
 
         public static SupplierType SupplierType()
         {
-            return Save(new SupplierType { Description = "Trade", ChartOfAccountId = GLAccount("Accounts Payable").Id, GoodsReceivedNotInvoicedChartOfAccountId = GLAccount("Goods Received Not Invoiced").Id });
+            return Fixture.Add(new SupplierType { Description = "Trade", ChartOfAccountId = GLAccount("Accounts Payable").Id, GoodsReceivedNotInvoicedChartOfAccountId = GLAccount("Goods Received Not Invoiced").Id });
         }
 
         public static SupplierDTO Supplier(string description, SupplierType supplierType = null)
@@ -111,7 +100,7 @@ namespace Tests.ControlModule
 
         public static ItemRegisterDTO AssetItem(string code)
         {
-            var assetType = Save(new AssetType { Description = "Computers", ChartOfAccountId = GLAccount("Computer Equipment").Id, AccumulatedDepreciationAccountId = GLAccount("Accumulated Depreciation").Id, DepreciationExpenseAccountId = GLAccount("Depreciation Expense").Id, GainLossAccountId = GLAccount("Disposal Gain/Loss").Id, DepreciationMethod = (int)DepreciationMethod.StraightLine, UsefulLife = 5 });
+            var assetType = Fixture.Add(new AssetType { Description = "Computers", ChartOfAccountId = GLAccount("Computer Equipment").Id, AccumulatedDepreciationAccountId = GLAccount("Accumulated Depreciation").Id, DepreciationExpenseAccountId = GLAccount("Depreciation Expense").Id, GainLossAccountId = GLAccount("Disposal Gain/Loss").Id, DepreciationMethod = (int)DepreciationMethod.StraightLine, UsefulLife = 5 });
 
             return Resolve<IItemRegisterAppService>().AddNewItemRegisterAsync(new ItemRegisterDTO { ItemType = ItemTypeEnum.PPE, Code = code, Description = "Laptop " + code, AssetTypeId = assetType.Id }, Header).Result;
         }
@@ -119,8 +108,8 @@ namespace Tests.ControlModule
         public static Guid Employee(Guid branchId)
         {
             var individual = new Individual(0, 0, 0, "Jane", "Storekeeper", null, 0, 0, null, null, 0, 0, null, 0, null, 0, null, 0);
-            var customer = Save(CustomerFactory.CreateCustomer(branchId, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "0700000000"), null, null, null));
-            var designation = Save(new Designation { Description = "Storekeeper" });
+            var customer = Fixture.Add(CustomerFactory.CreateCustomer(branchId, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "0700000000"), null, null, null));
+            var designation = Fixture.Add(new Designation { Description = "Storekeeper" });
 
             return Resolve<IEmployeeAppService>().AddNewEmployee(new EmployeeDTO { CustomerId = customer.Id, BranchId = branchId, DesignationId = designation.Id }, Header).Id;
         }

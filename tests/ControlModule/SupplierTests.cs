@@ -15,8 +15,8 @@ namespace Tests.ControlModule
         public void AddedSupplierServesTheSupplyCategoriesGivenLast()
         {
             var added = (SupplierDTO)Fixture.Execute("ISupplierAppService.AddNewSupplierAsync {\"supplierDTO\": {\"SupplierTypeId\": \"" + Seed.SupplierType().Id + "\", \"Description\": \"Kilimo Traders\", \"AddressCity\": \"Nakuru\"}}");
-            var furniture = Seed.Save(new SupplyCategory { Description = "Furniture" });
-            var fuel = Seed.Save(new SupplyCategory { Description = "Fuel" });
+            var furniture = Fixture.Add(new SupplyCategory { Description = "Furniture" });
+            var fuel = Fixture.Add(new SupplyCategory { Description = "Fuel" });
             var service = Seed.Resolve<ISupplierAppService>();
 
             Assert.True(service.UpdateSupplyCategoriesAsync(added.Id, new List<SupplyCategoryDTO> { new SupplyCategoryDTO { Id = furniture.Id }, new SupplyCategoryDTO { Id = fuel.Id } }, Seed.Header).Result);

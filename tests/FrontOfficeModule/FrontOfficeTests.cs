@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.FrontOfficeModule;
@@ -19,7 +17,6 @@ using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
-using Infrastructure.Crosscutting.Framework.Configuration;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Valrezo.EntityFramework.Interfaces;
 using Xunit;
@@ -30,40 +27,23 @@ namespace Tests.FrontOfficeModule
     {
         private static readonly Random _random = new Random();
 
-        private static T Save<T>(T entity) where T : Entity
-        {
-            using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
-            {
-                Fixture.Resolve<IRepository<T>>().Add(entity, Fixture.ServiceHeader);
-                scope.SaveChanges(Fixture.ServiceHeader);
-            }
-
-            return entity;
-        }
-
         private static Branch NewBranch()
         {
-            return Save(new Branch { Code = _random.Next(1, 999), Description = "Branch " + Guid.NewGuid().ToString("N").Substring(0, 6) });
+            return Fixture.Add(new Branch { Code = _random.Next(1, 999), Description = "Branch " + Guid.NewGuid().ToString("N").Substring(0, 6) });
         }
 
         private static ChartOfAccount NewGLAccount(string accountName)
         {
-            return Save(new ChartOfAccount { AccountCode = _random.Next(1000, 9999), AccountName = accountName });
+            return Fixture.Add(new ChartOfAccount { AccountCode = _random.Next(1000, 9999), AccountName = accountName });
         }
 
         private static PostingPeriod CurrentPostingPeriod()
         {
             var postingPeriodDTO = Fixture.Resolve<Application.MainBoundedContext.AdministrationModule.Services.IPostingPeriodAppService>().FindCurrentPostingPeriod(Fixture.ServiceHeader);
 
-            return postingPeriodDTO != null ? new PostingPeriod { Id = postingPeriodDTO.Id } : Save(new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true });
+            return postingPeriodDTO != null ? new PostingPeriod { Id = postingPeriodDTO.Id } : Fixture.Add(new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true });
         }
 
-        private static void ShipTemplate(string name, [CallerFilePath] string testFile = null)
-        {
-            var directory = Fixture.Resolve<IServiceBrokerConfigOptions>().GetServiceBrokerSettings(Fixture.ServiceHeader).FieldValueTemplatesPath;
-            Directory.CreateDirectory(directory);
-            File.Copy(Path.Combine(Path.GetDirectoryName(testFile), "..", "..", "src", "Application", "MainBoundedContext", "FieldValueTemplates", name), Path.Combine(directory, name), true);
-        }
 
         private static TransactionModel CashPayment(Guid branchId, decimal amount)
         {
@@ -113,7 +93,7 @@ namespace Tests.FrontOfficeModule
         [Fact]
         public void EmolumentTypeKeepsItsSavingsProductsAndOnlyOneTypeIsActive()
         {
-            var savingsProduct = Save(new SavingsProduct { Code = _random.Next(100, 999), Description = "Holiday savings", ChartOfAccountId = NewGLAccount("Holiday savings").Id });
+            var savingsProduct = Fixture.Add(new SavingsProduct { Code = _random.Next(100, 999), Description = "Holiday savings", ChartOfAccountId = NewGLAccount("Holiday savings").Id });
             var service = Fixture.Resolve<IEmolumentTypeAppService>();
             var first = service.AddNewEmolumentType(new EmolumentTypeDTO { ChartOfAccountId = NewGLAccount("Sitting allowance").Id, Description = "Sitting allowance", Amount = 2000m }, null, new List<SavingsProductDTO> { new SavingsProductDTO { Id = savingsProduct.Id } }, Fixture.ServiceHeader);
             var second = service.AddNewEmolumentType(new EmolumentTypeDTO { ChartOfAccountId = first.ChartOfAccountId, Description = "Mileage", Amount = 500m }, Fixture.ServiceHeader);
@@ -130,7 +110,7 @@ namespace Tests.FrontOfficeModule
 
         private static BankersChequeBookDTO NewChequeBook(int initialLeafNumber, int numberOfLeaves)
         {
-            var bankLinkage = Save(new BankLinkage { BranchId = NewBranch().Id, ChartOfAccountId = NewGLAccount("Bank").Id, Description = "Current account" });
+            var bankLinkage = Fixture.Add(new BankLinkage { BranchId = NewBranch().Id, ChartOfAccountId = NewGLAccount("Bank").Id, Description = "Current account" });
 
             return Fixture.Resolve<IBankersChequeBookAppService>().AddNewBankersChequeBook(new BankersChequeBookDTO { BankLinkageId = bankLinkage.Id, InitialLeafNumber = initialLeafNumber, NumberOfLeaves = numberOfLeaves }, Fixture.ServiceHeader);
         }
@@ -171,7 +151,6 @@ namespace Tests.FrontOfficeModule
         [Fact]
         public void PettyCashRequestTakesItsTemplateReferenceAndIsPaidOnlyOnceAuthorized()
         {
-            ShipTemplate("PettyCashRequest_DocumentReferenceNumber.cshtml");
             var branch = NewBranch();
             var service = Fixture.Resolve<IPettyCashRequestAppService>();
 
@@ -203,9 +182,8 @@ namespace Tests.FrontOfficeModule
         [Fact]
         public void TellerCashRequisitionIsPostedOnlyOnceAuthorized()
         {
-            ShipTemplate("TellerCashRequisition_DocumentReferenceNumber.cshtml");
             var branch = NewBranch();
-            var teller = Save(new Teller { Code = 4, Description = "Counter 4", Type = (int)TellerType.Cashier });
+            var teller = Fixture.Add(new Teller { Code = 4, Description = "Counter 4", Type = (int)TellerType.Cashier });
             var service = Fixture.Resolve<ITellerCashRequisitionAppService>();
 
             var requisition = service.AddNewTellerCashRequisition(new TellerCashRequisitionDTO { BranchId = branch.Id, TellerId = teller.Id, TreasuryId = Guid.NewGuid(), PrimaryDescription = "Opening float", DenominationOneThousandValue = 20000m }, Fixture.ServiceHeader);
@@ -221,9 +199,9 @@ namespace Tests.FrontOfficeModule
         public void PostedEmolumentEntryChargesTheEmolumentAndADeclinedBatchTakesNoEntries()
         {
             var branch = NewBranch();
-            var savingsProduct = Save(new SavingsProduct { Code = _random.Next(100, 999), Description = "Ordinary savings", ChartOfAccountId = NewGLAccount("Savings control").Id });
+            var savingsProduct = Fixture.Add(new SavingsProduct { Code = _random.Next(100, 999), Description = "Ordinary savings", ChartOfAccountId = NewGLAccount("Savings control").Id });
             var individual = new Individual(0, 0, 0, "Amina", "Hassan", null, 0, 0, null, null, 0, 0, null, 0, null, 0, null, 0);
-            var customer = Save(CustomerFactory.CreateCustomer(branch.Id, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "254722000000"), null, null, null));
+            var customer = Fixture.Add(CustomerFactory.CreateCustomer(branch.Id, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "254722000000"), null, null, null));
             var customerAccount = Fixture.Resolve<ICustomerAccountAppService>().AddNewCustomerAccount(new CustomerAccountDTO { CustomerId = customer.Id, BranchId = branch.Id, CustomerAccountTypeProductCode = (int)ProductCode.Savings, CustomerAccountTypeTargetProductId = savingsProduct.Id }, Fixture.ServiceHeader);
             var emolumentType = Fixture.Resolve<IEmolumentTypeAppService>().AddNewEmolumentType(new EmolumentTypeDTO { ChartOfAccountId = NewGLAccount("Allowances").Id, Description = "Per diem", Amount = 1200m, TransactionOwnership = (int)TransactionOwnership.Customer }, Fixture.ServiceHeader);
             var service = Fixture.Resolve<IEmolumentBatchAppService>();
@@ -241,8 +219,8 @@ namespace Tests.FrontOfficeModule
         public void ApprovedTreasuryTransferIsPostedWithAFiscalCountOnEachSide()
         {
             var branch = NewBranch();
-            var source = Save(new Treasury { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Main vault").Id, Description = "Main vault" });
-            var destination = Save(new Treasury { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Branch vault").Id, Description = "Branch vault" });
+            var source = Fixture.Add(new Treasury { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Main vault").Id, Description = "Main vault" });
+            var destination = Fixture.Add(new Treasury { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Branch vault").Id, Description = "Branch vault" });
             var service = Fixture.Resolve<ITreasuryManagementRequestAppService>();
             var request = service.AddNewTreasuryManagementRequest(new TreasuryManagementRequestDTO { BranchId = branch.Id, PostingPeriodId = CurrentPostingPeriod().Id, TreasuryTrailType = (int)TreasuryTrailType.TreasuryInventoryTransfer, TreasuryTrailSourceId = source.Id, TreasuryTrailDestinationId = destination.Id, DenominationOneThousandValue = 50000m, DenominationFiftyValue = 250m, PrimaryDescription = "Vault transfer" }, Fixture.ServiceHeader);
 
@@ -263,7 +241,7 @@ namespace Tests.FrontOfficeModule
         [Fact]
         public void CheckOutToACashierIsApprovedOnSubmission()
         {
-            var teller = Save(new Teller { Code = 9, Description = "Counter 9", Type = (int)TellerType.Cashier });
+            var teller = Fixture.Add(new Teller { Code = 9, Description = "Counter 9", Type = (int)TellerType.Cashier });
 
             var request = Fixture.Resolve<ITreasuryManagementRequestAppService>().AddNewTreasuryManagementRequest(new TreasuryManagementRequestDTO { BranchId = NewBranch().Id, PostingPeriodId = CurrentPostingPeriod().Id, TreasuryTrailType = (int)TreasuryTrailType.CheckOutToTeller, TreasuryTrailSourceId = Guid.NewGuid(), TreasuryTrailDestinationId = teller.Id, DenominationOneHundredValue = 900m }, Fixture.ServiceHeader);
 

@@ -31,8 +31,8 @@ namespace Tests.HumanResourcesModule
         [Fact]
         public void LeaveEndsAfterItsWorkingDaysSkippingWeekendsAndHolidaysAndIsDeductedWhenAuthorized()
         {
-            var leaveType = Seed.Add(new LeaveType { Description = "Annual", DaysCategory = (int)LeaveDaysCategory.Working, IsDeductible = true });
-            Seed.Add(new Holiday { Description = "Holiday", Duration = new Duration(Monday.AddDays(1), Monday.AddDays(1)) });
+            var leaveType = Fixture.Add(new LeaveType { Description = "Annual", DaysCategory = (int)LeaveDaysCategory.Working, IsDeductible = true });
+            Fixture.Add(new Holiday { Description = "Holiday", Duration = new Duration(Monday.AddDays(1), Monday.AddDays(1)) });
             var employee = EmployeeWithLeave(leaveType, 10);
             var service = Fixture.Resolve<ILeaveApplicationAppService>();
 
@@ -47,7 +47,7 @@ namespace Tests.HumanResourcesModule
         [Fact]
         public void LeaveBeyondTheBalanceIsRefused()
         {
-            var leaveType = Seed.Add(new LeaveType { Description = "Annual", DaysCategory = (int)LeaveDaysCategory.Calendar, IsDeductible = true });
+            var leaveType = Fixture.Add(new LeaveType { Description = "Annual", DaysCategory = (int)LeaveDaysCategory.Calendar, IsDeductible = true });
             var employee = EmployeeWithLeave(leaveType, 3);
 
             var exception = Assert.Throws<InvalidOperationException>(() => Fixture.Resolve<ILeaveApplicationAppService>().AddNewLeaveApplication(Application(employee, leaveType, 4), Fixture.ServiceHeader));
@@ -58,7 +58,7 @@ namespace Tests.HumanResourcesModule
         [Fact]
         public void SecondApplicationWhileOneIsInProcessIsRefused()
         {
-            var leaveType = Seed.Add(new LeaveType { Description = "Study", DaysCategory = (int)LeaveDaysCategory.Calendar, IsDeductible = true });
+            var leaveType = Fixture.Add(new LeaveType { Description = "Study", DaysCategory = (int)LeaveDaysCategory.Calendar, IsDeductible = true });
             var employee = EmployeeWithLeave(leaveType, 10);
             var service = Fixture.Resolve<ILeaveApplicationAppService>();
 

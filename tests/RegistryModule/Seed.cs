@@ -11,17 +11,6 @@ namespace Tests.RegistryModule
     /// </summary>
     internal static class Seed
     {
-        public static T Add<T>(T entity) where T : Entity
-        {
-            using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
-            {
-                Fixture.Resolve<IRepository<T>>().Add(entity, Fixture.ServiceHeader);
-                scope.SaveChanges(Fixture.ServiceHeader);
-            }
-
-            return entity;
-        }
-
         public static Customer Customer(string firstName, string identityCardNumber = null, Guid? membershipClassId = null, int serialNumber = 0, int memberNumber = 0, Guid? branchId = null)
         {
             var individual = new Individual(0, 0, 0, firstName, "Member", null, 0, 0, identityCardNumber, null, 0, 0, null, 0, null, 0, null, 0);
@@ -30,7 +19,7 @@ namespace Tests.RegistryModule
             customer.SerialNumber = serialNumber;
             customer.MemberNumber = memberNumber;
 
-            return Add(customer);
+            return Fixture.Add(customer);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Tests.RegistryModule
 
         private static WithdrawalNotification Notification(DocumentStatus status)
         {
-            return Seed.Add(new WithdrawalNotification { CustomerId = Seed.Customer("Withdrawing").Id, BranchId = Guid.NewGuid(), Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Status = (byte)status, Remarks = "Retired" });
+            return Fixture.Add(new WithdrawalNotification { CustomerId = Seed.Customer("Withdrawing").Id, BranchId = Guid.NewGuid(), Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Status = (byte)status, Remarks = "Retired" });
         }
 
         [Fact]
@@ -63,14 +63,14 @@ namespace Tests.RegistryModule
         [Fact]
         public void PostedEntryMovesTheConsolidatedBalanceToSavingsAndEndsTheMembership()
         {
-            var cash = Seed.Add(new ChartOfAccount { AccountName = "Cash", AccountCode = 1100 });
-            var deposits = Seed.Add(new ChartOfAccount { AccountName = "Savings Deposits", AccountCode = 2200 });
-            var shares = Seed.Add(new ChartOfAccount { AccountName = "Share Capital", AccountCode = 3300 });
-            var savingsProduct = Seed.Add(new SavingsProduct { Code = 31, Description = "Withdrawable Savings", ChartOfAccountId = deposits.Id });
-            var investmentProduct = Seed.Add(new InvestmentProduct { Code = 41, Description = "Member Shares", ChartOfAccountId = shares.Id });
-            var postingPeriod = Seed.Add(new PostingPeriod { Description = "This year", Duration = new Duration(DateTime.Today.AddMonths(-1), DateTime.Today.AddMonths(11)), IsActive = true });
+            var cash = Fixture.Add(new ChartOfAccount { AccountName = "Cash", AccountCode = 1100 });
+            var deposits = Fixture.Add(new ChartOfAccount { AccountName = "Savings Deposits", AccountCode = 2200 });
+            var shares = Fixture.Add(new ChartOfAccount { AccountName = "Share Capital", AccountCode = 3300 });
+            var savingsProduct = Fixture.Add(new SavingsProduct { Code = 31, Description = "Withdrawable Savings", ChartOfAccountId = deposits.Id });
+            var investmentProduct = Fixture.Add(new InvestmentProduct { Code = 41, Description = "Member Shares", ChartOfAccountId = shares.Id });
+            var postingPeriod = Fixture.Add(new PostingPeriod { Description = "This year", Duration = new Duration(DateTime.Today.AddMonths(-1), DateTime.Today.AddMonths(11)), IsActive = true });
             var mode = Fixture.Resolve<IWithdrawalSettlementModeAppService>().AddNewWithdrawalSettlementMode(new WithdrawalSettlementModeDTO { Description = "To savings", SavingsProductId = savingsProduct.Id, ConsolidationInvestmentProductId = investmentProduct.Id }, Fixture.ServiceHeader);
-            var customer = Seed.Customer("Leaving", branchId: Seed.Add(new Branch { Description = "Main" }).Id);
+            var customer = Seed.Customer("Leaving", branchId: Fixture.Add(new Branch { Description = "Main" }).Id);
             var customerAccounts = Fixture.Resolve<ICustomerAccountAppService>();
             var shareAccount = customerAccounts.AddNewCustomerAccount(new CustomerAccountDTO { CustomerId = customer.Id, BranchId = customer.BranchId.Value, CustomerAccountTypeProductCode = (int)ProductCode.Investment, CustomerAccountTypeTargetProductId = investmentProduct.Id, CustomerAccountTypeTargetProductCode = 41 }, Fixture.ServiceHeader);
 
@@ -78,7 +78,7 @@ namespace Tests.RegistryModule
             Fixture.Resolve<IJournalEntryPostingService>().PerformDoubleEntry(journal, shares.Id, cash.Id, shareAccount, null);
             Fixture.Resolve<IJournalEntryPostingService>().BulkSave(Fixture.ServiceHeader, cb => { }, new List<Journal> { journal });
 
-            var notification = Seed.Add(new WithdrawalNotification { CustomerId = customer.Id, BranchId = customer.BranchId.Value, WithdrawalSettlementModeId = mode.Id, Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Status = (byte)DocumentStatus.Verified });
+            var notification = Fixture.Add(new WithdrawalNotification { CustomerId = customer.Id, BranchId = customer.BranchId.Value, WithdrawalSettlementModeId = mode.Id, Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Status = (byte)DocumentStatus.Verified });
             var batch = _service.AddNewWithdrawalSettlementBatch(new WithdrawalSettlementBatchDTO { BranchId = customer.BranchId.Value, Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Reference = "May payouts" }, Fixture.ServiceHeader);
             var entry = _service.AddNewWithdrawalSettlementBatchEntry(new WithdrawalSettlementBatchEntryDTO { WithdrawalSettlementBatchId = batch.Id, WithdrawalNotificationId = notification.Id }, Fixture.ServiceHeader);
             Authorize(batch.Id);

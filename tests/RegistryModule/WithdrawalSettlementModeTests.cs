@@ -14,9 +14,9 @@ namespace Tests.RegistryModule
         public void ModeMadeDefaultIsFoundAsTheDefaultWithItsProducts()
         {
             var service = Fixture.Resolve<IWithdrawalSettlementModeAppService>();
-            var chartOfAccount = Seed.Add(new ChartOfAccount { AccountName = "Member Deposits", AccountCode = 2100 });
-            var savingsProduct = Seed.Add(new SavingsProduct { Code = 11, Description = "Savings", ChartOfAccountId = chartOfAccount.Id, PermitMultipleCustomerAccounts = true });
-            var investmentProduct = Seed.Add(new InvestmentProduct { Code = 21, Description = "Shares", ChartOfAccountId = chartOfAccount.Id });
+            var chartOfAccount = Fixture.Add(new ChartOfAccount { AccountName = "Member Deposits", AccountCode = 2100 });
+            var savingsProduct = Fixture.Add(new SavingsProduct { Code = 11, Description = "Savings", ChartOfAccountId = chartOfAccount.Id, PermitMultipleCustomerAccounts = true });
+            var investmentProduct = Fixture.Add(new InvestmentProduct { Code = 21, Description = "Shares", ChartOfAccountId = chartOfAccount.Id });
 
             var mode = service.AddNewWithdrawalSettlementMode(new WithdrawalSettlementModeDTO { Description = "Transfer to savings", SavingsProductId = savingsProduct.Id, ConsolidationInvestmentProductId = investmentProduct.Id, SuppressNettingOff = true }, Fixture.ServiceHeader);
             mode.IsDefault = true;

@@ -18,7 +18,7 @@ namespace Tests.Shared
             foreach (var split in splits)
                 commission.CommissionSplits.Add(new CommissionSplit { CommissionId = commission.Id, ChartOfAccountId = split.Item1, Description = "Share", Percentage = split.Item2 });
 
-            PostingTests.Save(commission);
+            Fixture.Add(commission);
 
             return commission;
         }

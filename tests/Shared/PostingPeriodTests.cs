@@ -12,7 +12,7 @@ namespace Tests.Shared
         {
             var postingPeriod = new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true };
 
-            PostingTests.Save(postingPeriod);
+            Fixture.Add(postingPeriod);
 
             return postingPeriod;
         });

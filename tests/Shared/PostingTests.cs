@@ -25,18 +25,9 @@ namespace Tests.Shared
         {
             var chartOfAccount = new ChartOfAccount { AccountCode = accountCode, AccountName = accountName };
 
-            Save(chartOfAccount);
+            Fixture.Add(chartOfAccount);
 
             return chartOfAccount;
-        }
-
-        internal static void Save<T>(T entity) where T : Entity
-        {
-            using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
-            {
-                Fixture.Resolve<IRepository<T>>().Add(entity, Fixture.ServiceHeader);
-                scope.SaveChanges(Fixture.ServiceHeader);
-            }
         }
 
         private static Journal NewJournal(decimal amount)
@@ -47,12 +38,12 @@ namespace Tests.Shared
         private static CustomerAccountDTO NewSavingsAccount(Guid savingsGLAccountId)
         {
             var savingsProduct = new SavingsProduct { Code = 9001, Description = "Ordinary Savings", ChartOfAccountId = savingsGLAccountId };
-            Save(savingsProduct);
+            Fixture.Add(savingsProduct);
 
             var branch = new Branch { Code = 1, Description = "Head Office" };
-            Save(branch);
+            Fixture.Add(branch);
             var customer = CustomerFactory.CreateCustomer(branch.Id, null, null, null, null, null, null, null, null, null, null, null, new Individual(0, 0, 0, "Jane", "Doe", null, 0, 0, "12345678", null, 0, 0, null, 0, null, 0, null, 0), null, null, DateTime.Today, null, null);
-            Save(customer);
+            Fixture.Add(customer);
 
             return Fixture.Resolve<ICustomerAccountAppService>().AddNewCustomerAccount(new CustomerAccountDTO
             {

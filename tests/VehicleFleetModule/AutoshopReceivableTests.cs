@@ -26,35 +26,24 @@ namespace Tests.VehicleFleetModule
 {
     public class AutoshopReceivableTests
     {
-        private static T Add<T>(T entity) where T : Entity
-        {
-            using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
-            {
-                Fixture.Resolve<IRepository<T>>().Add(entity, Fixture.ServiceHeader);
-                scope.SaveChanges(Fixture.ServiceHeader);
-            }
-
-            return entity;
-        }
-
         private static PostingPeriod PostingPeriod(DateTime start, DateTime end)
         {
-            return Add(new PostingPeriod { Description = "Period", Duration = new Duration(start, end) });
+            return Fixture.Add(new PostingPeriod { Description = "Period", Duration = new Duration(start, end) });
         }
 
         [Fact]
         public void ReceivablePostsItsEntriesAndTakesTheItemsOutOfStockUntilReversed()
         {
             var reference = "Job " + Guid.NewGuid().ToString("N");
-            var stockAccount = Add(new ChartOfAccount { AccountName = "Autoshop stock" });
-            var savingsAccount = Add(new ChartOfAccount { AccountName = "Savings" });
-            var savingsProduct = Add(new SavingsProduct { Description = "Savings", ChartOfAccountId = savingsAccount.Id });
-            var branch = Add(new Branch { Description = "Autoshop" });
-            var customer = Add(CustomerFactory.CreateCustomer(branch.Id, null, null, null, null, null, null, null, null, null, null, null, new Individual(0, 0, 0, "Matatu", "Owner", null, 0, 0, null, null, 0, 0, null, 0, null, 0, null, 0), null, new Address(null, null, null, null, null, null, null, null), null, null, null));
-            var customerAccount = Add(new CustomerAccount { CustomerId = customer.Id, BranchId = branch.Id, CustomerAccountTypeProductCode = (int)ProductCode.Savings, CustomerAccountTypeTargetProductId = savingsProduct.Id });
-            var category = Add(new InventoryCategory { Description = "Spares", ChartOfAccountId = stockAccount.Id });
-            var item = Add(new ItemRegister { Description = "Tyre", InventoryCategoryId = category.Id });
-            var inventory = Add(new Inventory { ItemRegisterId = item.Id, Quantity = 10 });
+            var stockAccount = Fixture.Add(new ChartOfAccount { AccountName = "Autoshop stock" });
+            var savingsAccount = Fixture.Add(new ChartOfAccount { AccountName = "Savings" });
+            var savingsProduct = Fixture.Add(new SavingsProduct { Description = "Savings", ChartOfAccountId = savingsAccount.Id });
+            var branch = Fixture.Add(new Branch { Description = "Autoshop" });
+            var customer = Fixture.Add(CustomerFactory.CreateCustomer(branch.Id, null, null, null, null, null, null, null, null, null, null, null, new Individual(0, 0, 0, "Matatu", "Owner", null, 0, 0, null, null, 0, 0, null, 0, null, 0, null, 0), null, new Address(null, null, null, null, null, null, null, null), null, null, null));
+            var customerAccount = Fixture.Add(new CustomerAccount { CustomerId = customer.Id, BranchId = branch.Id, CustomerAccountTypeProductCode = (int)ProductCode.Savings, CustomerAccountTypeTargetProductId = savingsProduct.Id });
+            var category = Fixture.Add(new InventoryCategory { Description = "Spares", ChartOfAccountId = stockAccount.Id });
+            var item = Fixture.Add(new ItemRegister { Description = "Tyre", InventoryCategoryId = category.Id });
+            var inventory = Fixture.Add(new Inventory { ItemRegisterId = item.Id, Quantity = 10 });
             var postingPeriod = PostingPeriod(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30));
             var service = Fixture.Resolve<IAutoshopReceivableAppService>();
 
