@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountCarryForwardAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.SystemGeneralLedgerAccountMappingAgg;
 using Domain.MainBoundedContext.MessagingModule.Aggregates.EmailAlertAgg;
 using Domain.MainBoundedContext.MessagingModule.Aggregates.TextAlertAgg;
 using Domain.Seedwork;
 using Infrastructure.Crosscutting.Framework.Extensions;
 using Infrastructure.Crosscutting.Framework.Utils;
-using LazyCache;
 using Valrezo.EntityFramework.Interfaces;
 
 namespace Application.MainBoundedContext.Services
@@ -18,22 +15,6 @@ namespace Application.MainBoundedContext.Services
     /// </summary>
     public partial class JournalEntryPostingService
     {
-        private readonly IRepository<TextAlert> _textAlertRepository;
-        private readonly IRepository<EmailAlert> _emailAlertRepository;
-
-        public JournalEntryPostingService(IDbContextScopeFactory dbContextScopeFactory, IRepository<Journal> journalRepository, IRepository<CustomerAccountCarryForward> customerAccountCarryForwardRepository,
-            IRepository<SystemGeneralLedgerAccountMapping> systemGeneralLedgerAccountMappingRepository, IAppCache appCache, IRepository<TextAlert> textAlertRepository, IRepository<EmailAlert> emailAlertRepository)
-            : this(dbContextScopeFactory, journalRepository, customerAccountCarryForwardRepository, systemGeneralLedgerAccountMappingRepository, appCache)
-        {
-            if (textAlertRepository == null)
-                throw new ArgumentNullException("textAlertRepository");
-            if (emailAlertRepository == null)
-                throw new ArgumentNullException("emailAlertRepository");
-
-            _textAlertRepository = textAlertRepository;
-            _emailAlertRepository = emailAlertRepository;
-        }
-
         public void BulkSave(ServiceHeader serviceHeader, Action<BulkCopyWrapper> callback, List<Journal> journals, List<TextAlert> textAlerts, List<EmailAlert> emailAlerts)
         {
             var result = new BulkCopyWrapper();

@@ -5,7 +5,6 @@ using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountCarryFo
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
 using Domain.MainBoundedContext.FrontOfficeModule.Aggregates.FiscalCountAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
-using Infrastructure.Data.MainBoundedContext.Repositories;
 using Valrezo.EntityFramework.Interfaces;
 
 namespace Application.MainBoundedContext.Services
@@ -15,8 +14,6 @@ namespace Application.MainBoundedContext.Services
     /// </summary>
     public partial class JournalEntryPostingService
     {
-        private static readonly Repository<FiscalCount> _fiscalCountRepository = new Repository<FiscalCount>();
-
         public void BulkSave(ServiceHeader serviceHeader, Action<BulkCopyWrapper> callback, List<Journal> journals, List<CustomerAccountCarryForward> customerAccountCarryForwards, params List<FiscalCount>[] fiscalCounts)
         {
             BulkSave(serviceHeader, result =>

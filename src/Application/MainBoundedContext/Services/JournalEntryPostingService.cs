@@ -6,6 +6,9 @@ using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountCarryFo
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalEntryAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.SystemGeneralLedgerAccountMappingAgg;
+using Domain.MainBoundedContext.FrontOfficeModule.Aggregates.FiscalCountAgg;
+using Domain.MainBoundedContext.MessagingModule.Aggregates.EmailAlertAgg;
+using Domain.MainBoundedContext.MessagingModule.Aggregates.TextAlertAgg;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
 using Infrastructure.Crosscutting.Framework.Extensions;
@@ -22,8 +25,12 @@ namespace Application.MainBoundedContext.Services
         private readonly IRepository<CustomerAccountCarryForward> _customerAccountCarryForwardRepository;
         private readonly IRepository<SystemGeneralLedgerAccountMapping> _systemGeneralLedgerAccountMappingRepository;
         private readonly IAppCache _appCache;
+        private readonly IRepository<TextAlert> _textAlertRepository;
+        private readonly IRepository<EmailAlert> _emailAlertRepository;
+        private readonly IRepository<FiscalCount> _fiscalCountRepository;
 
-        public JournalEntryPostingService(IDbContextScopeFactory dbContextScopeFactory, IRepository<Journal> journalRepository, IRepository<CustomerAccountCarryForward> customerAccountCarryForwardRepository, IRepository<SystemGeneralLedgerAccountMapping> systemGeneralLedgerAccountMappingRepository, IAppCache appCache)
+        public JournalEntryPostingService(IDbContextScopeFactory dbContextScopeFactory, IRepository<Journal> journalRepository, IRepository<CustomerAccountCarryForward> customerAccountCarryForwardRepository, IRepository<SystemGeneralLedgerAccountMapping> systemGeneralLedgerAccountMappingRepository, IAppCache appCache,
+            IRepository<TextAlert> textAlertRepository, IRepository<EmailAlert> emailAlertRepository, IRepository<FiscalCount> fiscalCountRepository)
         {
             if (dbContextScopeFactory == null)
                 throw new ArgumentNullException("dbContextScopeFactory");
@@ -35,12 +42,21 @@ namespace Application.MainBoundedContext.Services
                 throw new ArgumentNullException("systemGeneralLedgerAccountMappingRepository");
             if (appCache == null)
                 throw new ArgumentNullException("appCache");
+            if (textAlertRepository == null)
+                throw new ArgumentNullException("textAlertRepository");
+            if (emailAlertRepository == null)
+                throw new ArgumentNullException("emailAlertRepository");
+            if (fiscalCountRepository == null)
+                throw new ArgumentNullException("fiscalCountRepository");
 
             _dbContextScopeFactory = dbContextScopeFactory;
             _journalRepository = journalRepository;
             _customerAccountCarryForwardRepository = customerAccountCarryForwardRepository;
             _systemGeneralLedgerAccountMappingRepository = systemGeneralLedgerAccountMappingRepository;
             _appCache = appCache;
+            _textAlertRepository = textAlertRepository;
+            _emailAlertRepository = emailAlertRepository;
+            _fiscalCountRepository = fiscalCountRepository;
         }
 
         #region IJournalEntryPostingService Members
