@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Reflection;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.DTO.Extensions;
 using Dapper;
@@ -30,6 +31,11 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
         private static readonly string[] _unmergedProperties = { nameof(Entity.Id), nameof(Entity.SequentialId), nameof(Entity.CreatedBy), nameof(Entity.CreatedDate) };
 
         private static readonly Random _random = new Random();
+
+        private static readonly MethodInfo _memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        private static readonly PropertyInfo[] _valueObjectProperties = typeof(TEntity).GetProperties(BindingFlags.Public | BindingFlags.Instance)
+            .Where(p => p.CanWrite && MainBoundedContextUnitOfWork.IsValueObject(p.PropertyType)).ToArray();
 
         private DbContext Context
         {
@@ -136,6 +142,15 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
             item.GenerateNewIdentity();
             item.CreatedBy = serviceHeader == null ? null : serviceHeader.ApplicationUserName;
             item.CreatedDate = DateTime.Now;
+
+            // EF keeps an owned value object with one owner only, so an entity added with a value object that another
+            // entity holds too takes its own copy.
+            foreach (var property in _valueObjectProperties)
+            {
+                var value = property.GetValue(item);
+                if (value != null)
+                    property.SetValue(item, _memberwiseClone.Invoke(value, null));
+            }
 
             Context.Set<TEntity>().Add(item);
         }

@@ -71,7 +71,7 @@ namespace Infrastructure.Data.MainBoundedContext.UnitOfWork
             return collection.Length == 1 && typeof(Entity).IsAssignableFrom(collection[0]) && typeof(IEnumerable<>).MakeGenericType(collection[0]).IsAssignableFrom(type);
         }
 
-        private static bool IsValueObject(Type type)
+        internal static bool IsValueObject(Type type)
         {
             for (var baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
                 if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(ValueObject<>))

@@ -3,9 +3,6 @@ using Domain.MainBoundedContext.ValueObjects;
 
 namespace Domain.MainBoundedContext.FrontOfficeModule.Aggregates.FiscalCountAgg
 {
-    /// <summary>
-    /// Each fiscal count keeps its own copy of the trail and denomination, since one movement is counted at both of its ends.
-    /// </summary>
     public static class FiscalCountFactory
     {
         public static FiscalCount CreateFiscalCount(Guid branchId, Guid postingPeriodId, Guid chartOfAccountId, string primaryDescription, string secondaryDescription,
@@ -19,9 +16,8 @@ namespace Domain.MainBoundedContext.FrontOfficeModule.Aggregates.FiscalCountAgg
                 PrimaryDescription = primaryDescription,
                 SecondaryDescription = secondaryDescription,
                 Reference = reference,
-                TreasuryTrail = new TreasuryTrail(treasuryTrail.Type, treasuryTrail.SourceId, treasuryTrail.SourceDescription, treasuryTrail.DestinationId, treasuryTrail.DestinationDescription),
-                Denomination = new Denomination(denomination.OneThousandValue, denomination.FiveHundredValue, denomination.TwoHundredValue, denomination.OneHundredValue, denomination.FiftyValue,
-                    denomination.FourtyValue, denomination.TwentyValue, denomination.TenValue, denomination.FiveValue, denomination.OneValue, denomination.FiftyCentValue),
+                TreasuryTrail = treasuryTrail,
+                Denomination = denomination,
                 TransactionCode = transactionCode
             };
 
