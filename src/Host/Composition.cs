@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.IO;
 using System.Linq;
 using Application.MainBoundedContext.DTO;
 using Autofac;
@@ -52,8 +53,9 @@ namespace Host
         }
 
         /// <summary>
-        /// Creates the schema from the model where the database lacks it, and the isnull function that the
-        /// hand-written SQL calls. With recreate, an existing database is dropped first.
+        /// Creates the schema from the model where the database lacks it, loading the seed data into a new schema,
+        /// then the isnull function that the hand-written SQL calls and the stored procedures. With recreate, an
+        /// existing database is dropped first.
         /// </summary>
         public static void EnsureDatabase(string connectionString, bool recreate = false)
         {
@@ -62,8 +64,30 @@ namespace Host
                 if (recreate)
                     context.Database.EnsureDeleted();
 
-                context.Database.EnsureCreated();
+                var created = context.Database.EnsureCreated();
                 context.Database.ExecuteSqlRaw("CREATE OR REPLACE FUNCTION isnull(anycompatible, anycompatible) RETURNS anycompatible AS 'SELECT COALESCE($1, $2)' LANGUAGE sql IMMUTABLE");
+
+                if (created)
+                    ExecuteScript(context, "Seed.sql");
+
+                ExecuteScript(context, "StoredProcedures.sql");
+            }
+        }
+
+        private static void ExecuteScript(DbContext context, string name)
+        {
+            using (var reader = new StreamReader(typeof(Entity).Assembly.GetManifestResourceStream(name)))
+            {
+                var connection = context.Database.GetDbConnection();
+                connection.Open();
+
+                using (var command = connection.CreateCommand())
+                {
+                    command.CommandText = reader.ReadToEnd();
+                    command.ExecuteNonQuery();
+                }
+
+                connection.Close();
             }
         }
 
