@@ -9,5 +9,9 @@ namespace Application.MainBoundedContext.DTO.ControlModule
 
         [Required]
         public string Description { get; set; }
+
+        public Guid? ChartOfAccountId { get; set; }
+
+        public Guid? GoodsReceivedNotInvoicedChartOfAccountId { get; set; }
     }
 }

@@ -1,0 +1,9 @@
+using Domain.Seedwork;
+
+namespace Domain.MainBoundedContext.BancassuranceModule.Aggregates.InsuranceCompanyAgg
+{
+    public class InsuranceCompany : Entity
+    {
+        public string Description { get; set; }
+    }
+}
