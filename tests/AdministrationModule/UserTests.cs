@@ -65,5 +65,24 @@ namespace Tests.AdministrationModule
             accessControlService.UpdateTemporaryAccessControlSuppressedPermissions(accessControl.Id, new System.Collections.Generic.List<TemporaryAccessControlSuppressedPermissionDTO> { new TemporaryAccessControlSuppressedPermissionDTO { SystemPermissionType = permission } }, Fixture.ServiceHeader);
             Assert.False(await isAuthorized());
         }
+
+        [Fact]
+        public async Task TargetBranchMustBeOneTheEmployeeIsAuthorizedAt()
+        {
+            var branch = Seed.Branch("Othaya");
+            var employee = Seed.Employee("Njeri", branch.Id);
+            var role = await Fixture.Resolve<IRoleAppService>().AddNewRoleAsync(new RoleDTO { Description = "Cashier" }, Fixture.ServiceHeader);
+            var userName = "njeri" + Guid.NewGuid().ToString("N");
+            var service = Fixture.Resolve<IUserAppService>();
+            var user = await service.AddNewUserAsync(new UserDTO { Description = userName, EmployeeId = employee.Id, RoleId = role.Id }, Fixture.ServiceHeader);
+            user.ThirdPartyReference = userName;
+            await service.UpdateUserAsync(user, Fixture.ServiceHeader);
+            var permission = new Random().Next(100000, int.MaxValue);
+            await Fixture.Resolve<ISystemPermissionTypeInRoleAppService>().AddSystemPermissionTypeInRoleAsync(permission, role.Id, Fixture.ServiceHeader);
+            await Fixture.Resolve<ISystemPermissionTypeInBranchAppService>().AddSystemPermissionTypeInBranchAsync(permission, branch.Id, Fixture.ServiceHeader);
+
+            Assert.True(await service.IsUserAuthorizedToAccessSystemPermissionTypeAsync(userName, userName, permission, branch.Id, Fixture.ServiceHeader));
+            Assert.False(await service.IsUserAuthorizedToAccessSystemPermissionTypeAsync(userName, userName, permission, Seed.Branch("Mukurweini").Id, Fixture.ServiceHeader));
+        }
     }
 }

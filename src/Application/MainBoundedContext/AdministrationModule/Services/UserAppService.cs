@@ -573,7 +573,10 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
                 var users = await this._userRepository.AllMatchingAsync(spec, serviceHeader);
                 if (users != null && users.Any())
                 {
-                    return users.Select(x => x.Employee).FirstOrDefault().ProjectedAs<EmployeeDTO>();
+                    var employeeDTO = users.Select(x => x.Employee).FirstOrDefault().ProjectedAs<EmployeeDTO>();
+                    if (employeeDTO != null)
+                        employeeDTO.AuthorizedBranches = this._authorizationAppService.GetBranchesForEmployee(employeeDTO.Id, serviceHeader);
+                    return employeeDTO;
                 }
                 return null;
             }
