@@ -140,11 +140,12 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
 
                     var spec = CurrencySpecifications.CurrencyISONumber((int)temp.ISONumber);
                     var list = _currencyRepository.AllMatching(spec, serviceHeader);
-                    // Currencies that the comparer treats as equal to the new values are dropped
-                    // from the matches. Any match left over means the ISO number already belongs
-                    // to another currency, and an exception is thrown instead of returning false.
+                    // The currency being edited, and currencies that the comparer treats as equal
+                    // to the new values, are dropped from the matches. Any match left over means
+                    // the ISO number already belongs to another currency, and an exception is
+                    // thrown instead of returning false.
                     if (list != null)
-                        if (list.Except(new List<Currency> { temp }, new CurrencyEqualityComparer()).Any())
+                        if (list.Except(new List<Currency> { currency, temp }, new CurrencyEqualityComparer()).Any())
                             throw new InvalidOperationException(
                                 String.Format("Sorry, but currency number '{0}' has already been assigned to {1}!",
                                               temp.ISONumber, String.Join(",", list.Select(x => x.Description))));
