@@ -65,8 +65,8 @@ namespace Application.MainBoundedContext.Services
             double Pmt,
             int roundingType)
         {
-            // PV may come back negative under the Financial sign convention. It is negated here,
-            // and the schedule builders take the positive form of any balance anyway.
+            // PV is positive in every mode. It is negated here, and the schedule builders take
+            // the positive form of any balance anyway.
             var res = this.PV(interestCalculationMode, termInMonths, paymentFrequencyPerYear, APR, Pmt, roundingType);
             var schedule = this.RepaymentSchedule(
                 termInMonths,
@@ -163,9 +163,9 @@ namespace Application.MainBoundedContext.Services
                     var newRate = APR / 100 / paymentFrequencyPerYear;
                     var newNper = (termInMonths / 12.0) * paymentFrequencyPerYear;
 
-                    // Annuity present value with end-of-period payments. For a positive Pmt the
-                    // sign is negative.
-                    result = Financial.PV(newRate, newNper, Pmt, Due: DueDate.EndOfPeriod);
+                    // Annuity present value with end-of-period payments, the payments taken as
+                    // paid out so that the principal is positive, rounded as the schedules are.
+                    result = Financial.PV(newRate, newNper, -Pmt, Due: DueDate.EndOfPeriod).ApplyRounding(roundingType);
                     break;
                 case InterestCalculationMode.FixedInterest:
                      schedule = this.FixedInterestScheduleGivenPmt(

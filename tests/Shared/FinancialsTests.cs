@@ -1,0 +1,17 @@
+using Application.MainBoundedContext.Services;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Xunit;
+
+namespace Tests.Shared
+{
+    public class FinancialsTests
+    {
+        [Fact]
+        public void QualifiedPrincipalOfAnAmortizationModeIsPositiveAndRounded()
+        {
+            var qualification = Fixture.Resolve<IFinancialsService>().EvaluateQualification((int)InterestCalculationMode.DiminishingBalanceAmortization, 24, 12, 12d, 5300d, (int)RoundingType.AwayFromZero);
+
+            Assert.Equal(112589.95m, qualification.LoanPrincipal);
+        }
+    }
+}
