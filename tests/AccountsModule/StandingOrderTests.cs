@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.StandingOrderHistoryAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
@@ -66,6 +68,20 @@ namespace Tests.AccountsModule
             var history = service.FindStandingOrderHistory(added.Id, 0, 10, Fixture.ServiceHeader).PageCollection.Single();
             Assert.True(history.Disregard);
             Assert.Equal(Fixture.ServiceHeader.ApplicationUserName, history.DisregardedBy);
+        }
+
+        [Fact]
+        public void FoundOrderShowsItsBeneficiaryProduct()
+        {
+            var branch = Seed.Branch("Kiambu");
+            var product = Fixture.Add(new SavingsProduct { Code = 12, Description = "Holiday Savings", ChartOfAccountId = Seed.ChartOfAccount("Holiday Savings", 2012).Id });
+            var order = NewOrder((int)StandingOrderTrigger.Immediate);
+            order.BeneficiaryCustomerAccountId = Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(Seed.Customer("Achieng", branch.Id).Id, branch.Id, null, (int)ProductCode.Savings, product.Id, 12, 1, null)).Id;
+            var service = Fixture.Resolve<IStandingOrderAppService>();
+
+            var added = service.AddNewStandingOrder(order, Fixture.ServiceHeader);
+
+            Assert.Equal("Holiday Savings", service.FindStandingOrder(added.Id, Fixture.ServiceHeader, true).BeneficiaryProductDescription);
         }
     }
 }

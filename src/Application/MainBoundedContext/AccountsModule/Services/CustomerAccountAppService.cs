@@ -184,6 +184,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 standingOrderDTO.BeneficiaryCustomerAccountLoanCaseId = beneficiaryCustomerAccountDTO.LoanCaseId;
                 standingOrderDTO.BeneficiaryFullAccountNumber = beneficiaryCustomerAccountDTO.FullAccountNumber;
                 standingOrderDTO.BeneficiaryProductProductCode = beneficiaryCustomerAccountDTO.CustomerAccountTypeProductCode;
+                standingOrderDTO.BeneficiaryProductDescription = beneficiaryCustomerAccountDTO.CustomerAccountTypeTargetProductDescription;
                 standingOrderDTO.BeneficiaryProductRoundingType = beneficiaryCustomerAccountDTO.CustomerAccountTypeTargetProductRoundingType;
             }
         }
