@@ -5,6 +5,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
 using Infrastructure.Crosscutting.Framework.Configuration;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
@@ -51,6 +53,24 @@ namespace Tests.AccountsModule
             var entries = new List<BankToBankRequestEntryDTO> { new BankToBankRequestEntryDTO { ApportionTo = (int)ApportionTo.InstitutionalGeneralLedgerAccount, ApportionedAmount = 60m } };
 
             await Assert.ThrowsAsync<InvalidOperationException>(() => Fixture.Resolve<IBankToBankRequestAppService>().AddNewBankToBankRequestAsync(new BankToBankRequestDTO { PaymentAmount = 100m }, entries, false, Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public async Task PostingCreditsTheSavingsAccountOnItsProductsGLAccount()
+        {
+            Seed.CurrentPostingPeriod();
+            var branch = Seed.Branch("Murang'a");
+            var product = Fixture.Add(new SavingsProduct { Code = 13, Description = "Ordinary Savings", ChartOfAccountId = Seed.ChartOfAccount("Savings Control", 2013).Id });
+            var account = Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(Seed.Customer("Mwangi", branch.Id).Id, branch.Id, null, (int)ProductCode.Savings, product.Id, 13, 1, null));
+            var entries = new List<BankToBankRequestEntryDTO> { new BankToBankRequestEntryDTO { ApportionTo = (int)ApportionTo.CustomerAccount, CustomerAccountId = account.Id, ApportionedAmount = 2500m } };
+            var service = Fixture.Resolve<IBankToBankRequestAppService>();
+            var request = await service.AddNewBankToBankRequestAsync(new BankToBankRequestDTO { DocumentReferenceNumber = "FT-77", PaymentAmount = 2500m, TotalAmount = 2500m, ChartOfAccountId = Seed.ChartOfAccount("Bank", 1013).Id, BranchId = branch.Id, ValueDate = DateTime.Today }, entries, false, Fixture.ServiceHeader);
+
+            Assert.True(await service.PostBankToBankRequestAsync(request.Id, 0, Fixture.ServiceHeader));
+
+            var accountDTO = Fixture.Resolve<ICustomerAccountAppService>().FindCustomerAccountDTO(account.Id, Fixture.ServiceHeader);
+            Fixture.Resolve<ICustomerAccountAppService>().FetchCustomerAccountBalances(new List<CustomerAccountDTO> { accountDTO }, Fixture.ServiceHeader);
+            Assert.Equal(2500m, accountDTO.PrincipalBalance);
         }
     }
 }

@@ -14,10 +14,10 @@ namespace Infrastructure.Crosscutting.Framework.Utils
         Investment = 3,
 
         [Description("FOSA Account")]
-        FosaAccount = 4,
+        FosaAccount = Savings,
 
         [Description("Clearing Account")]
-        ClearingAccount = 5,
+        ClearingAccount = Investment,
 
         [Description("Capital")]
         Capital = 6,
