@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CommissionAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.DebitTypeAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.DebitTypeCommissionAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
@@ -49,6 +51,18 @@ namespace Tests.Shared
             var tariffs = Fixture.Resolve<ICommissionAppService>().ComputeTariffsByCommissions(new List<CommissionDTO> { new CommissionDTO { Id = commission.Id } }, 10000m, Guid.NewGuid(), 0, null, Fixture.ServiceHeader);
 
             Assert.Equal(50m, Assert.Single(tariffs).Amount);
+        }
+
+        [Fact]
+        public void DebitTypeTariffChargesItsLinkedCommissionTimesTheMultiplier()
+        {
+            var commission = NewCommission(2m, 0m, Tuple.Create(PostingTests.NewChartOfAccount(4004, "Ledger Fee Income").Id, 100m));
+            var debitType = Fixture.Add(new DebitType { Description = "Ledger Fee" });
+            Fixture.Add(new DebitTypeCommission { DebitTypeId = debitType.Id, CommissionId = commission.Id });
+
+            var tariffs = Fixture.Resolve<ICommissionAppService>().ComputeTariffsByDebitType(debitType.Id, 1000m, 2d, new CustomerAccountDTO { CustomerAccountTypeTargetProductChartOfAccountId = Guid.NewGuid() }, Fixture.ServiceHeader);
+
+            Assert.Equal(40m, Assert.Single(tariffs).Amount);
         }
     }
 }
