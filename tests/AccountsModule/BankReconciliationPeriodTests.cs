@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalEntryAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
@@ -41,6 +43,22 @@ namespace Tests.AccountsModule
 
             Assert.Equal(50m, statement.PageCollection.Single().Amount);
             Assert.Null(service.FindUnreconciledBankReconciliationEntries(period.Id, Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public void StatementForBankReconciliationLeavesOutReconciledEntries()
+        {
+            var bank = Seed.ChartOfAccount("Bank - call", 10140);
+            var charges = Seed.ChartOfAccount("Call charges", 60120);
+            var period = AddPeriod(bank.Id);
+            var deposit = JournalFactory.CreateJournal(null, Guid.NewGuid(), Guid.NewGuid(), null, 700m, "Cheque deposit", null, "CHQ-7", 0, 0, null, Fixture.ServiceHeader);
+            Fixture.Add(JournalEntryFactory.CreateJournalEntry(deposit, bank.Id, charges.Id, null, 700m));
+            Fixture.Resolve<IBankReconciliationPeriodAppService>().AddNewBankReconciliationEntry(new BankReconciliationEntryDTO { BankReconciliationPeriodId = period.Id, JournalEntryJournalPostingPeriodId = Guid.NewGuid(), JournalEntryJournalBranchId = Guid.NewGuid(), JournalEntryChartOfAccountId = charges.Id, JournalEntryAmount = 50m, AdjustmentType = (int)BankReconciliationAdjustmentType.Charge }, Fixture.ServiceHeader);
+
+            var statement = Fixture.Resolve<IJournalEntryAppService>().FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(bank.Id, period.DurationStartDate, period.DurationEndDate, null, (int)GeneralLedgerTransactionFilter.WithinDurationPeriodFrom, (int)GeneralLedgerTransactionStatus.ForBankReconciliation, false, Fixture.ServiceHeader);
+
+            Assert.Equal(700m, statement.PageCollection.Single().Amount);
+            Assert.Equal(750m, statement.BalanceCarriedForward);
         }
 
         [Fact]

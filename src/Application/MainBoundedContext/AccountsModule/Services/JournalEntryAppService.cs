@@ -50,11 +50,14 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 
         /// <summary>
         /// The G/L account's statement from startDate to endDate (whole days, by journal date); see FindGeneralLedgerTransactions.
-        /// The filter and status arguments are accepted for the callers' sake.
+        /// Filtered WithinDurationPeriodFrom with status ForBankReconciliation, it lists only the entries that no bank
+        /// reconciliation entry has reconciled yet; DisplayAll lists them all.
         /// </summary>
         public PageCollectionInfo<GeneralLedgerTransaction> FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(Guid chartOfAccountId, DateTime startDate, DateTime endDate, string text, int generalLedgerTransactionFilter, int generalLedgerTransactionStatus, bool tallyDebitsCredits, ServiceHeader serviceHeader)
         {
-            return FindGeneralLedgerTransactions(new DirectSpecification<JournalEntry>(e => e.ChartOfAccountId == chartOfAccountId), startDate, endDate, text, false, tallyDebitsCredits, serviceHeader);
+            var unreconciledOnly = generalLedgerTransactionFilter == (int)GeneralLedgerTransactionFilter.WithinDurationPeriodFrom && generalLedgerTransactionStatus == (int)GeneralLedgerTransactionStatus.ForBankReconciliation;
+
+            return FindGeneralLedgerTransactions(new DirectSpecification<JournalEntry>(e => e.ChartOfAccountId == chartOfAccountId), startDate, endDate, text, false, unreconciledOnly, tallyDebitsCredits, serviceHeader);
         }
 
         /// <summary>
@@ -68,7 +71,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 
             var customerAccountId = customerAccountDTO.Id;
 
-            return FindGeneralLedgerTransactions(new DirectSpecification<JournalEntry>(e => e.CustomerAccountId == customerAccountId), startDate, endDate, text, postingType == (int)PostingType.Credit, tallyDebitsCredits, serviceHeader);
+            return FindGeneralLedgerTransactions(new DirectSpecification<JournalEntry>(e => e.CustomerAccountId == customerAccountId), startDate, endDate, text, postingType == (int)PostingType.Credit, false, tallyDebitsCredits, serviceHeader);
         }
 
         #endregion
@@ -77,14 +80,18 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         /// The account's entries of the period whose journal descriptions or reference hold the text, oldest first, each with
         /// the balance after it; the page carries the balance brought forward (all entries before the period), the balance
         /// carried forward, and, when tallied, the total credits and debits (as positive values) of the entries found.
+        /// When unreconciledOnly, entries that a bank reconciliation entry has reconciled are left out of the list, not of the balances.
         /// </summary>
-        private PageCollectionInfo<GeneralLedgerTransaction> FindGeneralLedgerTransactions(Specification<JournalEntry> accountSpecification, DateTime startDate, DateTime endDate, string text, bool creditsOnly, bool tallyDebitsCredits, ServiceHeader serviceHeader)
+        private PageCollectionInfo<GeneralLedgerTransaction> FindGeneralLedgerTransactions(Specification<JournalEntry> accountSpecification, DateTime startDate, DateTime endDate, string text, bool creditsOnly, bool unreconciledOnly, bool tallyDebitsCredits, ServiceHeader serviceHeader)
         {
             var from = startDate.Date;
             var to = endDate.Date.AddDays(1);
 
             using (_dbContextScopeFactory.CreateReadOnly())
             {
+                var reconciled = new HashSet<Guid>(unreconciledOnly ? _journalEntryRepository.DatabaseSqlQuery<Guid>(string.Format("SELECT journalentryid FROM {0}{1} WHERE status = @Status",
+                    DefaultSettings.Instance.TablePrefix, Pluralizer.Pluralize("BankReconciliationEntry").ToLowerInvariant()), serviceHeader, new { Status = (int)BankReconciliationEntryStatus.Reconciled }) : new Guid[0]);
+
                 var entries = _journalEntryRepository.AllMatching(accountSpecification & new DirectSpecification<JournalEntry>(e => e.Journal.CreatedDate < to), serviceHeader)
                     .OrderBy(e => e.Journal.CreatedDate).ThenBy(e => e.SequentialId).ToList();
 
@@ -96,7 +103,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 {
                     balance += entry.Amount;
 
-                    if ((creditsOnly && entry.Amount <= 0m) || !(string.IsNullOrWhiteSpace(text) || (entry.Journal.PrimaryDescription + " " + entry.Journal.SecondaryDescription + " " + entry.Journal.Reference).IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0))
+                    if ((creditsOnly && entry.Amount <= 0m) || reconciled.Contains(entry.Id) || !(string.IsNullOrWhiteSpace(text) || (entry.Journal.PrimaryDescription + " " + entry.Journal.SecondaryDescription + " " + entry.Journal.Reference).IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0))
                         continue;
 
                     var transaction = entry.ProjectedAs<GeneralLedgerTransaction>();
