@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Application.MainBoundedContext.DTO.RegistryModule;
 using Application.MainBoundedContext.RegistryModule.Services;
 using Xunit;
@@ -27,6 +28,16 @@ namespace Tests.RegistryModule
             _service.AddNewFingerprintBiometricRegister(new FingerprintBiometricRegisterDTO { CustomerId = customer.Id, PreferredFingerDigit = 1 }, Fixture.ServiceHeader);
 
             Assert.Throws<InvalidOperationException>(() => _service.AddNewFingerprintBiometricRegister(new FingerprintBiometricRegisterDTO { CustomerId = customer.Id, PreferredFingerDigit = 2 }, Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public void AcquisitionHistoryComesNewestFirst()
+        {
+            var register = _service.AddNewFingerprintBiometricRegister(new FingerprintBiometricRegisterDTO { CustomerId = Seed.Customer("Reacquired").Id, PreferredFingerDigit = 1 }, Fixture.ServiceHeader);
+            _service.AddNewFingerprintAcquisitionHistory(new FingerprintAcquisitionHistoryDTO { FingerprintBiometricRegisterId = register.Id, Remarks = "First" }, Fixture.ServiceHeader);
+            _service.AddNewFingerprintAcquisitionHistory(new FingerprintAcquisitionHistoryDTO { FingerprintBiometricRegisterId = register.Id, Remarks = "Second" }, Fixture.ServiceHeader);
+
+            Assert.Equal("Second", _service.FindFingerprintAcquisitionHistory(register.Id, 0, 10, Fixture.ServiceHeader).PageCollection.First().Remarks);
         }
     }
 }

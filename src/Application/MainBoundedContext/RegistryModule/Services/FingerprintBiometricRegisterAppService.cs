@@ -235,7 +235,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 List<string> sortFieldList = new List<string>() { "SequentialId" };
                 PageCollectionInfo<FingerprintBiometricRegister> pageCollectionInfo = 
                     this._fingerprintBiometricRegisterRepository.AllMatchingPaged(fingerprintBiometricRegisterSpec, pageIndex: pageIndex, pageSize: pageSize, 
-                                                                                    sequentialOrders: sortFieldList, orderByDirection: true, serviceHeader: serviceHeader);
+                                                                                    sequentialOrders: sortFieldList, orderByDirection: false, serviceHeader: serviceHeader);
 
                 // A null page from the repository is passed on as null. Otherwise only the page
                 // items are projected, while ItemsCount keeps the total count used for paging.
@@ -276,7 +276,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 List<string> sortFieldList = new List<string>() { "SequentialId" };
                 PageCollectionInfo<FingerprintBiometricRegister> pageCollectionInfo = 
                     this._fingerprintBiometricRegisterRepository.AllMatchingPaged(fingerprintBiometricRegisterFullTextSearchSpec, pageIndex: pageIndex, pageSize: pageSize,
-                                                                                    sequentialOrders: sortFieldList, orderByDirection: true, serviceHeader: serviceHeader);
+                                                                                    sequentialOrders: sortFieldList, orderByDirection: false, serviceHeader: serviceHeader);
 
                 if (pageCollectionInfo != null)
                 {
@@ -497,7 +497,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 // mapping happens here.
                 return this._fingerprintAcquisitionHistoryRepository.AllMatchingPaged<FingerprintAcquisitionHistoryDTO>(fingerprintAcquisitionHistoryWithParentIdSpec, 
                                                                                                                     pageIndex: pageIndex, pageSize: pageSize,
-                                                                                                                    sequentialOrders: sortFieldList, orderByDirection: true, 
+                                                                                                                    sequentialOrders: sortFieldList, orderByDirection: false, 
                                                                                                                     serviceHeader: serviceHeader);
             }
         }
