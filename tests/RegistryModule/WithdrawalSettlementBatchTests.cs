@@ -33,6 +33,15 @@ namespace Tests.RegistryModule
         }
 
         [Fact]
+        public void BatchesAreNumberedInTurn()
+        {
+            var first = _service.AddNewWithdrawalSettlementBatch(new WithdrawalSettlementBatchDTO { BranchId = Guid.NewGuid(), Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Reference = "June payouts" }, Fixture.ServiceHeader);
+            var second = _service.AddNewWithdrawalSettlementBatch(new WithdrawalSettlementBatchDTO { BranchId = Guid.NewGuid(), Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Reference = "July payouts" }, Fixture.ServiceHeader);
+
+            Assert.InRange(first.BatchNumber, 1, second.BatchNumber - 1);
+        }
+
+        [Fact]
         public void NotificationIsBatchedOnlyOnce()
         {
             var batch = _service.AddNewWithdrawalSettlementBatch(new WithdrawalSettlementBatchDTO { BranchId = Guid.NewGuid(), Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Reference = "March payouts", Priority = 1 }, Fixture.ServiceHeader);

@@ -15,6 +15,13 @@ namespace Infrastructure.Data.MainBoundedContext.UnitOfWork
     /// </summary>
     public class MainBoundedContextUnitOfWork : DbContext
     {
+        /// <summary>
+        /// Numbers that no code assigns and that the program reads or shows: the database generates them, as it does
+        /// SequentialId.
+        /// </summary>
+        private static readonly string[] GeneratedNumbers = { "Customer.SerialNumber", "LoanCase.SerialNumber", "LoanGuarantor.SerialNumber", "RefundBatch.BatchNumber",
+            "RefundNotification.SerialNumber", "Vehicle.SerialNumber", "VehiclePersonnel.SerialNumber", "WithdrawalNotification.SerialNumber", "WithdrawalSettlementBatch.BatchNumber" };
+
         private readonly string _tablePrefix;
 
         public MainBoundedContextUnitOfWork(DbContextOptions options, string tablePrefix)
@@ -44,9 +51,12 @@ namespace Infrastructure.Data.MainBoundedContext.UnitOfWork
                 {
                     entityType.SetTableName((_tablePrefix + Pluralizer.Pluralize(entityType.ClrType.Name)).ToLowerInvariant());
 
-                    var sequentialId = modelBuilder.Entity(entityType.ClrType).Property(nameof(Entity.SequentialId));
-                    sequentialId.UseIdentityByDefaultColumn();
-                    sequentialId.Metadata.SetAfterSaveBehavior(PropertySaveBehavior.Ignore);
+                    foreach (var name in GeneratedNumbers.Where(n => n.StartsWith(entityType.ClrType.Name + ".")).Select(n => n.Split('.')[1]).Concat(new[] { nameof(Entity.SequentialId) }))
+                    {
+                        var generated = modelBuilder.Entity(entityType.ClrType).Property(name);
+                        generated.UseIdentityByDefaultColumn();
+                        generated.Metadata.SetAfterSaveBehavior(PropertySaveBehavior.Ignore);
+                    }
                 }
 
                 foreach (var property in entityType.GetDeclaredProperties())
