@@ -34,6 +34,7 @@ namespace Tests.RegistryModule
 
             Assert.Equal(5000m, channel.DailyLimit);
             Assert.True(channel.AutoLock);
+            Assert.Null(channel.MembershipClassPrincipalSavingsProductId);
             Assert.Equal(2, _service.FindMembershipClassAlternateChannels(membershipClass.Id, Fixture.ServiceHeader).Count);
         }
     }

@@ -22,7 +22,7 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public int MembershipClassPrincipalSavingsProductCode { get; set; }
 
-        public Guid MembershipClassPrincipalSavingsProductId { get; set; }
+        public Guid? MembershipClassPrincipalSavingsProductId { get; set; }
 
         public bool MembershipClassPrincipalSavingsProductPermitMultipleCustomerAccounts { get; set; }
 

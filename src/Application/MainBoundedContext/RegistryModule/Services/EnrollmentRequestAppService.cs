@@ -1528,7 +1528,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     {
                         // The first account of the principal savings product is used as both the
                         // debit and credit customer account in the double entry.
-                        var customerAccountDTOs = _customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customerId, membershipClassAlternateChannelDTO.MembershipClassPrincipalSavingsProductId, serviceHeader);
+                        var customerAccountDTOs = _customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customerId, membershipClassAlternateChannelDTO.MembershipClassPrincipalSavingsProductId.Value, serviceHeader);
                         if (customerAccountDTOs != null && customerAccountDTOs.Any())
                         {
                             var customerAccountDTO = customerAccountDTOs.FirstOrDefault();
