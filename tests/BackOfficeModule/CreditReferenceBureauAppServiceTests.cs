@@ -46,5 +46,15 @@ namespace Tests.BackOfficeModule
 
             Assert.IsType<InvalidOperationException>(exception.InnerException);
         }
+
+        [Fact]
+        public void SubmissionHistoriesAreFoundByDatesAndText()
+        {
+            var submission = _service.AddNewCreditReferenceBureauDataSubmissionAsync(new CreditReferenceBureauDataSubmissionDTO { DataReference = (byte)CreditReferenceBureauDataReferenceType.BouncedCheckInformation }, Fixture.ServiceHeader).Result;
+            var history = _service.AddNewCreditReferenceBureauDataSubmissionHistoryAsync(new CreditReferenceBureauDataSubmissionHistoryDTO { CreditReferenceBureauDataSubmissionId = submission.Id }, Fixture.ServiceHeader).Result;
+
+            Assert.Equal(history.Id, _service.FindCreditReferenceBureauDataSubmissionHistoriesAsync(DateTime.Today, DateTime.Today.AddDays(1), submission.Id.ToString().ToUpper(), 0, 10, Fixture.ServiceHeader).Result.PageCollection.Single().Id);
+            Assert.Empty(_service.FindCreditReferenceBureauDataSubmissionHistoriesAsync(DateTime.Today.AddDays(-2), DateTime.Today.AddDays(-1), null, 0, 10, Fixture.ServiceHeader).Result.PageCollection);
+        }
     }
 }

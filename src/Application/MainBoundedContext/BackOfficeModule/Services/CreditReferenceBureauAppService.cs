@@ -2042,9 +2042,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
         {
             using (_dbContextScopeFactory.CreateReadOnly())
             {
-                // Only paging applies here. The date range and text arguments are not passed to
-                // the specification.
-                var specification = CreditReferenceBureauDataSubmissionHistorySpecifications.DefaultSpec();
+                var specification = CreditReferenceBureauDataSubmissionHistorySpecifications.FullText(startDate, endDate, text);
 
                 var orderBy = new List<string> { "SequentialId" };
                 var pagedResult = await _creditReferenceBureauDataSubmissionHistoryRepository.AllMatchingPagedAsync(specification, pageIndex, pageSize, orderBy, false, serviceHeader);

@@ -27,7 +27,12 @@ namespace Domain.MainBoundedContext.BackOfficeModule.Aggregates.CreditReferenceB
 
         public static Specification<CreditReferenceBureauDataSubmissionHistory> FullText(Guid creditReferenceBureauDataSubmissionId, DateTime startDate, DateTime endDate, string text)
         {
-            Specification<CreditReferenceBureauDataSubmissionHistory> specification = WithCreditReferenceBureauDataSubmissionId(creditReferenceBureauDataSubmissionId) & new DirectSpecification<CreditReferenceBureauDataSubmissionHistory>(c => c.CreatedDate >= startDate && c.CreatedDate <= endDate);
+            return WithCreditReferenceBureauDataSubmissionId(creditReferenceBureauDataSubmissionId) & FullText(startDate, endDate, text);
+        }
+
+        public static Specification<CreditReferenceBureauDataSubmissionHistory> FullText(DateTime startDate, DateTime endDate, string text)
+        {
+            Specification<CreditReferenceBureauDataSubmissionHistory> specification = new DirectSpecification<CreditReferenceBureauDataSubmissionHistory>(c => c.CreatedDate >= startDate && c.CreatedDate <= endDate);
 
             if (string.IsNullOrWhiteSpace(text))
                 return specification;
