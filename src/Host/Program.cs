@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
 using Autofac;
 using Domain.Seedwork;
@@ -75,7 +76,7 @@ namespace Host
             var values = arguments.Properties().ToDictionary(p => p.Name, p => p.Value, StringComparer.OrdinalIgnoreCase);
 
             var method = serviceType.GetMethods()
-                .Where(m => m.Name == methodName && m.GetParameters().All(p => values.ContainsKey(p.Name) || p.ParameterType == typeof(ServiceHeader) || p.IsOptional))
+                .Where(m => m.Name == methodName && m.GetParameters().All(p => values.ContainsKey(p.Name) || p.ParameterType == typeof(ServiceHeader) || p.IsOptional || p.IsOut))
                 .Where(m => values.Keys.All(k => m.GetParameters().Any(p => string.Equals(p.Name, k, StringComparison.OrdinalIgnoreCase))))
                 .OrderByDescending(m => m.GetParameters().Length)
                 .FirstOrDefault();
@@ -87,12 +88,24 @@ namespace Host
             {
                 JToken value;
                 if (values.TryGetValue(p.Name, out value))
-                    return value.ToObject(p.ParameterType);
+                    return value.ToObject(p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType);
 
-                return p.ParameterType == typeof(ServiceHeader) ? Composition.DefaultServiceHeader : p.DefaultValue;
+                return p.ParameterType == typeof(ServiceHeader) ? Composition.DefaultServiceHeader : p.IsOut ? null : p.DefaultValue;
             }).ToArray();
 
             var result = method.Invoke(container.Resolve(serviceType), parameters);
+
+            // A method that returns nothing, or gives results back through out or ref parameters, prints its return
+            // value (if any) as "return" beside the arguments that the command named and its out and ref arguments,
+            // as the call left them (a StringBuilder as its text).
+            if (method.ReturnType == typeof(void) || method.GetParameters().Any(p => p.ParameterType.IsByRef))
+            {
+                var printed = method.ReturnType == typeof(void) ? new Dictionary<string, object>() : new Dictionary<string, object> { { "return", result } };
+                foreach (var p in method.GetParameters().Where(p => p.ParameterType.IsByRef || values.ContainsKey(p.Name)))
+                    printed[p.Name] = parameters[p.Position] is StringBuilder ? parameters[p.Position].ToString() : parameters[p.Position];
+
+                return printed;
+            }
 
             var task = result as Task;
             if (task == null)

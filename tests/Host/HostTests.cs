@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Domain.Seedwork;
 using Autofac;
@@ -14,6 +15,14 @@ namespace Tests.Host
             var exception = Assert.Throws<ArgumentException>(() => Fixture.Execute("INoSuchAppService.Find {}"));
 
             Assert.Contains("INoSuchAppService", exception.Message);
+        }
+
+        [Fact]
+        public void OutParameterIsPrintedByItsName()
+        {
+            var printed = (IDictionary<string, object>)Fixture.Execute("IReceiptGeneratorAppService.GenerateReceiptText {\"mobileToBankRequest\": {\"TariffsTotalAmount\": 500, \"ExpensesAmount\": 20, \"Expenses\": []}, \"systemSettings\": {}, \"company\": {}}");
+
+            Assert.Contains("Grand Total: 480.00", (string)printed["messageOutput"]);
         }
 
         [Fact]
