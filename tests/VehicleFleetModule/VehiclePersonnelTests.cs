@@ -38,7 +38,9 @@ namespace Tests.VehicleFleetModule
             var added = await service.AddNewVehiclePersonnelAsync(personnel, Fixture.ServiceHeader);
 
             Assert.NotNull(added.BadgeImageId);
-            Assert.Equal(added.Id, (await service.FindVehiclePersonnelsAsync(lastName, 0, 10, Fixture.ServiceHeader)).PageCollection.Single().Id);
+            var found = (await service.FindVehiclePersonnelsAsync(lastName, 0, 10, Fixture.ServiceHeader)).PageCollection.Single();
+            Assert.Equal(added.Id, found.Id);
+            Assert.Equal("Driver " + lastName, found.FullName);
             await Assert.ThrowsAsync<ArgumentException>(() => service.AddNewVehiclePersonnelAsync(personnel, Fixture.ServiceHeader));
         }
 

@@ -11,6 +11,11 @@ namespace Domain.MainBoundedContext.VehicleFleetModule.Aggregates.VehiclePersonn
 
         public virtual Customer Customer { get; set; }
 
+        public string FullName
+        {
+            get { return Customer == null ? null : Customer.FullName; }
+        }
+
         public Guid? VehicleId { get; set; }
 
         public virtual Vehicle Vehicle { get; set; }
