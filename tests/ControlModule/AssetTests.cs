@@ -94,8 +94,10 @@ namespace Tests.ControlModule
 
             var order = service.AddNewAssetFinanceOrder(new AssetFinanceOrderDTO { SupplierId = Guid.NewGuid(), Description = "Motorcycle" }, new List<AssetFinanceOrderEntryDTO> { new AssetFinanceOrderEntryDTO { Description = "Motorcycle", Quantity = 1, UnitCost = 150000 }, new AssetFinanceOrderEntryDTO { Description = "Helmet", Quantity = 2, UnitCost = 2500 } }, Seed.Header);
 
-            Assert.Equal(string.Format("AFO/{0}/{1:MM}/{1:yy}", order.PaddedSerialNumber, order.CreatedDate), service.FindAssetFinanceOrder(order.Id, Seed.Header).DocumentReferenceNumber);
-            Assert.Equal(2, service.FindAssetFinanceOrderEntriesAsync(order.Id, Seed.Header).Result.Count);
+            Assert.Equal(string.Format("AFO/{0:D6}/{1:MM}/{1:yy}", order.SequentialId, order.CreatedDate), service.FindAssetFinanceOrder(order.Id, Seed.Header).DocumentReferenceNumber);
+            var entries = service.FindAssetFinanceOrderEntriesAsync(order.Id, Seed.Header).Result;
+            Assert.Equal(2, entries.Count);
+            Assert.Equal(155000m, entries.Sum(x => x.TotalCost));
         }
 
     }

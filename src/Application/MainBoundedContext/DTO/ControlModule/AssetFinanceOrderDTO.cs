@@ -12,7 +12,12 @@ namespace Application.MainBoundedContext.DTO.ControlModule
 
         public string DocumentReferenceNumber { get; set; }
 
-        public string PaddedSerialNumber { get; set; }
+        public int SequentialId { get; set; }
+
+        public string PaddedSerialNumber
+        {
+            get { return SequentialId.ToString("D6"); }
+        }
 
         public Guid SupplierId { get; set; }
 

@@ -14,7 +14,10 @@ namespace Application.MainBoundedContext.DTO.ControlModule
 
         public decimal UnitCost { get; set; }
 
-        public decimal TotalCost { get; set; }
+        public decimal TotalCost
+        {
+            get { return Quantity * UnitCost; }
+        }
 
         public string CreatedBy { get; set; }
 
