@@ -63,6 +63,7 @@ namespace Tests.MorgueModule
             {
                 var alert = Fixture.Resolve<IRepository<TextAlert>>().AllMatching(new DirectSpecification<TextAlert>(x => x.TextMessage.Recipient == mobileLine), Fixture.ServiceHeader).Single();
                 Assert.Equal("Hello Grace Kamau, the following funeral home service(s) has been added for John Kamau: Cold storage.", alert.TextMessage.Body);
+                Assert.Equal((int)System.Messaging.MessagePriority.Normal, alert.TextMessage.Priority);
             }
         }
 
