@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Application.MainBoundedContext.AdministrationModule.Services;
+using Application.MainBoundedContext.DTO.AdministrationModule;
 using Application.MainBoundedContext.DTO.MessagingModule;
 using Application.MainBoundedContext.MessagingModule.Services;
 using Infrastructure.Crosscutting.Framework.Utils;
@@ -25,6 +27,20 @@ namespace Tests.MessagingModule
 
             var groupId = service.FindMessageGroups(name, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id;
             Assert.Equal(member.Id, service.FindCustomersByMessageGroupId(groupId, null, (int)CustomerFilter.All, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id);
+        }
+
+        [Fact]
+        public async Task MessageGroupOfARoleReachesTheCustomersOfItsUsers()
+        {
+            var role = await Fixture.Resolve<IRoleAppService>().AddNewRoleAsync(new RoleDTO { Description = "Cashiers " + Guid.NewGuid().ToString("N") }, Fixture.ServiceHeader);
+            var cashier = Seed.Employee("Njeri", Seed.Branch("Nyeri").Id);
+            await Fixture.Resolve<IUserAppService>().AddNewUserAsync(new UserDTO { Description = "njeri" + Guid.NewGuid().ToString("N"), EmployeeId = cashier.Id, RoleId = role.Id }, Fixture.ServiceHeader);
+            var service = Fixture.Resolve<IMessageGroupAppService>();
+
+            Assert.True(service.AddNewMessageGroup(new MessageGroupDTO { Description = role.Description, Target = (int)MessageTarget.Role }, new List<MessageGroupTargetDTO> { new MessageGroupTargetDTO { TargetIdentifier = role.Description } }, true, Fixture.ServiceHeader));
+
+            var groupId = service.FindMessageGroups(role.Description, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id;
+            Assert.Equal(cashier.CustomerId, service.FindCustomersByMessageGroupId(groupId, null, (int)CustomerFilter.All, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id);
         }
 
         [Fact]
