@@ -1,2 +1,117 @@
 -- Reference rows that the jobs read and that no service here writes, loaded once when the schema is created.
-SELECT 1;
+-- Ids are fixed: 00000000-0000-0000-0000-0000000000nn by kind, and for a G/L account its account code in the last
+-- digits (account 2010 is 00000000-0000-0000-0000-000000002010). README.md lists them.
+
+INSERT INTO vfin_companies (id, createdby, createddate, description, iswithholdingtaxagent, enforcebanktobankreconciliationverification)
+VALUES ('00000000-0000-0000-0000-000000000001', 'seed', localtimestamp, 'Sacco', false, false);
+
+INSERT INTO vfin_branches (id, createdby, createddate, code, description, companyid, islocked)
+VALUES ('00000000-0000-0000-0000-000000000002', 'seed', localtimestamp, 1, 'Head Office', '00000000-0000-0000-0000-000000000001', false);
+
+-- The current posting period: this calendar year, active and open.
+INSERT INTO vfin_postingperiods (id, createdby, createddate, description, duration_startdate, duration_enddate, isactive, isclosed, islocked)
+VALUES ('00000000-0000-0000-0000-000000000003', 'seed', localtimestamp, 'FY ' || extract(year FROM localtimestamp), date_trunc('year', localtimestamp), date_trunc('year', localtimestamp) + interval '1 year' - interval '1 day', true, false, false);
+
+-- Chart of accounts: posting leaves (category 1); account type 1 asset, 2 liability, 3 equity, 4 income, 5 expense.
+INSERT INTO vfin_chartofaccounts (id, createdby, createddate, accounttype, accountcategory, accountcode, accountname, depth, islocked) VALUES
+('00000000-0000-0000-0000-000000001010', 'seed', localtimestamp, 1, 1, 1010, 'Cash at Bank', 0, false),
+('00000000-0000-0000-0000-000000001020', 'seed', localtimestamp, 1, 1, 1020, 'Teller Cash', 0, false),
+('00000000-0000-0000-0000-000000001030', 'seed', localtimestamp, 1, 1, 1030, 'Treasury Cash', 0, false),
+('00000000-0000-0000-0000-000000001100', 'seed', localtimestamp, 1, 1, 1100, 'Loans', 0, false),
+('00000000-0000-0000-0000-000000001110', 'seed', localtimestamp, 1, 1, 1110, 'Loan Interest Receivable', 0, false),
+('00000000-0000-0000-0000-000000001200', 'seed', localtimestamp, 1, 1, 1200, 'Property, Plant and Equipment', 0, false),
+('00000000-0000-0000-0000-000000001210', 'seed', localtimestamp, 1, 1, 1210, 'Accumulated Depreciation', 0, false),
+('00000000-0000-0000-0000-000000002010', 'seed', localtimestamp, 2, 1, 2010, 'Savings Deposits', 0, false),
+('00000000-0000-0000-0000-000000002020', 'seed', localtimestamp, 2, 1, 2020, 'FOSA Settlement', 0, false),
+('00000000-0000-0000-0000-000000002030', 'seed', localtimestamp, 2, 1, 2030, 'Bank Deposits Control', 0, false),
+('00000000-0000-0000-0000-000000002040', 'seed', localtimestamp, 2, 1, 2040, 'Excise Duty Payable', 0, false),
+('00000000-0000-0000-0000-000000003010', 'seed', localtimestamp, 3, 1, 3010, 'Share Capital', 0, false),
+('00000000-0000-0000-0000-000000004010', 'seed', localtimestamp, 4, 1, 4010, 'Loan Interest Income', 0, false),
+('00000000-0000-0000-0000-000000004020', 'seed', localtimestamp, 4, 1, 4020, 'Loan Interest Charged', 0, false),
+('00000000-0000-0000-0000-000000004030', 'seed', localtimestamp, 4, 1, 4030, 'Commission Income', 0, false),
+('00000000-0000-0000-0000-000000004040', 'seed', localtimestamp, 4, 1, 4040, 'Teller Excess', 0, false),
+('00000000-0000-0000-0000-000000004050', 'seed', localtimestamp, 4, 1, 4050, 'Gain or Loss on Disposal', 0, false),
+('00000000-0000-0000-0000-000000005010', 'seed', localtimestamp, 5, 1, 5010, 'Teller Shortage', 0, false),
+('00000000-0000-0000-0000-000000005020', 'seed', localtimestamp, 5, 1, 5020, 'Depreciation Expense', 0, false);
+
+-- Every system G/L account code that the posting code looks up.
+INSERT INTO vfin_systemgeneralledgeraccountmappings (id, createdby, createddate, systemgeneralledgeraccountcode, chartofaccountid) VALUES
+('00000000-0000-0000-0000-000000000011', 'seed', localtimestamp, 1, '00000000-0000-0000-0000-000000002020'),
+('00000000-0000-0000-0000-000000000012', 'seed', localtimestamp, 2, '00000000-0000-0000-0000-000000002030');
+
+INSERT INTO vfin_savingsproducts (id, createdby, createddate, code, description, chartofaccountid, operatingbalance, minimumbalance, maximumbalance, annualpercentageyield, isdefault, permitmultiplecustomeraccounts, islocked)
+VALUES ('00000000-0000-0000-0000-000000000021', 'seed', localtimestamp, 1, 'Savings', '00000000-0000-0000-0000-000000002010', 0, 0, 0, 0, true, false, false);
+
+INSERT INTO vfin_investmentproducts (id, createdby, createddate, code, description, chartofaccountid, minimumbalance, maximumbalance, annualpercentageyield, islocked, isrefundable)
+VALUES ('00000000-0000-0000-0000-000000000022', 'seed', localtimestamp, 1, 'Share Capital', '00000000-0000-0000-0000-000000003010', 0, 0, 0, false, false);
+
+-- A loan product: 12% a year, 12 monthly payments.
+INSERT INTO vfin_loanproducts (id, createdby, createddate, code, description, chartofaccountid, interestreceivablechartofaccountid, interestreceivedchartofaccountid, interestchargedchartofaccountid,
+    loaninterestannualpercentagerate, loaninterestcalculationmode, loanregistrationterminmonths, loanregistrationgraceperiod, loanregistrationminimuminterestamount, loanregistrationpaymentfrequencyperyear,
+    loanregistrationrebasepaymentduedate, loanregistrationroundingtype, loanregistrationrejectifmemberhasbalance, loanregistrationinvestmentsmultiplier, loanregistrationloanproductsection,
+    loanregistrationmaximumguarantees, loanregistrationmicrocredit, loanregistrationminimumguarantors, loanregistrationstandingordertrigger, enableinteractiveguarantoralert, islocked)
+VALUES ('00000000-0000-0000-0000-000000000023', 'seed', localtimestamp, 1, 'Development Loan', '00000000-0000-0000-0000-000000001100', '00000000-0000-0000-0000-000000001110', '00000000-0000-0000-0000-000000004010', '00000000-0000-0000-0000-000000004020',
+    12, 0, 12, 0, 0, 12, false, 0, false, 0, 0, 0, false, 0, 0, false, false);
+
+-- A commission of a fixed 50.00 and a levy of 20%, each to one G/L account.
+INSERT INTO vfin_commissions (id, createdby, createddate, description, chargetype, chargepercentage, chargefixedamount, maximumcharge, roundingtype, islocked)
+VALUES ('00000000-0000-0000-0000-000000000031', 'seed', localtimestamp, 'Service Fee', 2, 0, 50, 0, 1, false);
+
+INSERT INTO vfin_commissionsplits (id, createdby, createddate, commissionid, chartofaccountid, description, percentage)
+VALUES ('00000000-0000-0000-0000-000000000032', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000031', '00000000-0000-0000-0000-000000004030', 'Service Fee', 100);
+
+INSERT INTO vfin_levies (id, createdby, createddate, description, chargetype, chargepercentage, chargefixedamount, islocked)
+VALUES ('00000000-0000-0000-0000-000000000033', 'seed', localtimestamp, 'Excise Duty', 1, 20, 0, false);
+
+INSERT INTO vfin_levysplits (id, createdby, createddate, levyid, description, chartofaccountid, percentage)
+VALUES ('00000000-0000-0000-0000-000000000034', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000033', 'Excise Duty', '00000000-0000-0000-0000-000000002040', 100);
+
+-- A cashier, the treasury and a bank linkage on the branch.
+INSERT INTO vfin_tellers (id, createdby, createddate, type, code, description, chartofaccountid, shortagechartofaccountid, excesschartofaccountid)
+VALUES ('00000000-0000-0000-0000-000000000041', 'seed', localtimestamp, 1, 1, 'Teller 1', '00000000-0000-0000-0000-000000001020', '00000000-0000-0000-0000-000000005010', '00000000-0000-0000-0000-000000004040');
+
+INSERT INTO vfin_treasuries (id, createdby, createddate, branchid, chartofaccountid, description)
+VALUES ('00000000-0000-0000-0000-000000000042', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000001030', 'Head Office Treasury');
+
+INSERT INTO vfin_banklinkages (id, createdby, createddate, branchid, chartofaccountid, description)
+VALUES ('00000000-0000-0000-0000-000000000043', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000001010', 'Head Office Bank Account');
+
+INSERT INTO vfin_designations (id, createdby, createddate, description)
+VALUES ('00000000-0000-0000-0000-000000000051', 'seed', localtimestamp, 'Officer');
+
+-- Annual leave, counted in working days and deducted from the balance.
+INSERT INTO vfin_leavetypes (id, createdby, createddate, description, dayscategory, isdeductible)
+VALUES ('00000000-0000-0000-0000-000000000052', 'seed', localtimestamp, 'Annual Leave', 0, true);
+
+-- Computers, written off straight-line over five years.
+INSERT INTO vfin_assettypes (id, createdby, createddate, description, chartofaccountid, accumulateddepreciationaccountid, depreciationexpenseaccountid, gainlossaccountid, depreciationmethod, usefullife, factor)
+VALUES ('00000000-0000-0000-0000-000000000053', 'seed', localtimestamp, 'Computers', '00000000-0000-0000-0000-000000001200', '00000000-0000-0000-0000-000000001210', '00000000-0000-0000-0000-000000005020', '00000000-0000-0000-0000-000000004050', 1, 5, 0);
+
+INSERT INTO vfin_debittypes (id, createdby, createddate, description, customeraccounttype_productcode, customeraccounttype_targetproductid, customeraccounttype_targetproductcode, customeraccounttype_linkingstatus)
+VALUES ('00000000-0000-0000-0000-000000000054', 'seed', localtimestamp, 'Savings Deduction', 1, '00000000-0000-0000-0000-000000000021', 1, 0);
+
+INSERT INTO vfin_credittypes (id, createdby, createddate, description)
+VALUES ('00000000-0000-0000-0000-000000000055', 'seed', localtimestamp, 'Salary');
+
+-- One member with one savings account, for the per-customer rows that no service writes: a card, a delegate, a
+-- director and a verified withdrawal notification.
+INSERT INTO vfin_customers (id, createdby, createddate, branchid, serialnumber, membernumber, individual_type, individual_gender, individual_salutation, individual_firstname, individual_lastname,
+    individual_nationality, individual_identitycardtype, individual_identitycardnumber, individual_maritalstatus, individual_educationlevel, individual_employmenttermsofservice, individual_disabilitytype,
+    individual_retirementage, address_mobileline, registrationdate, recordstatus, membershipstatus, origin, monthlycontribution, istaxexempt, islocked, isguaranteeinglocked)
+VALUES ('00000000-0000-0000-0000-000000000061', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000002', 1, 1, 0, 0, 0, 'Jane', 'Member',
+    0, 0, '10000001', 0, 0, 0, 0, 0, '0700000001', date_trunc('year', localtimestamp), 4, 1, 0, 0, false, false, false);
+
+INSERT INTO vfin_customeraccounts (id, createdby, createddate, customerid, branchid, customeraccounttypeproductcode, customeraccounttypetargetproductid, customeraccounttypetargetproductcode, customeraccounttypesequencenumber, status, recordstatus, islocked)
+VALUES ('00000000-0000-0000-0000-000000000062', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061', '00000000-0000-0000-0000-000000000002', 1, '00000000-0000-0000-0000-000000000021', 1, 1, 1, 4, false);
+
+INSERT INTO vfin_alternatechannels (id, createdby, createddate, customeraccountid, type, cardnumber, validfrom, expires, dailylimit, overrideglobalconfigurationdailylimit, recordstatus, islocked)
+VALUES ('00000000-0000-0000-0000-000000000063', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000062', 1, '5000000000000001', date_trunc('year', localtimestamp), date_trunc('year', localtimestamp) + interval '5 years', 10000, false, 4, false);
+
+INSERT INTO vfin_delegates (id, createdby, createddate, customerid)
+VALUES ('00000000-0000-0000-0000-000000000064', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061');
+
+INSERT INTO vfin_directors (id, createdby, createddate, customerid)
+VALUES ('00000000-0000-0000-0000-000000000065', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061');
+
+INSERT INTO vfin_withdrawalnotifications (id, createdby, createddate, customerid, branchid, serialnumber, category, status, remarks, isbatched, batchnumber)
+VALUES ('00000000-0000-0000-0000-000000000066', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061', '00000000-0000-0000-0000-000000000002', 1, 1, 2, 'Retirement', false, 0);
