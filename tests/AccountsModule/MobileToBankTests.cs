@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CommissionAgg;
 using Xunit;
 
 namespace Tests.AccountsModule
@@ -12,11 +11,10 @@ namespace Tests.AccountsModule
         private static MobileToBankTerminalDTO AddTerminal(string shortCode)
         {
             var glAccount = Seed.ChartOfAccount("Mobile collections", 40100);
-            var commission = Fixture.Add(new Commission { Description = "Paybill fee", ChargeFixedAmount = 30m });
 
             var terminal = new MobileToBankTerminalDTO { ChartOfAccountId = glAccount.Id, Description = "Paybill " + shortCode, BusinessShortCode = shortCode };
 
-            Assert.True(Fixture.Resolve<IMobileToBankTerminalAppService>().AddNewMobileToBankTerminal(terminal, new[] { new CommissionDTO { Id = commission.Id } }.ToList(), Fixture.ServiceHeader));
+            Assert.True(Fixture.Resolve<IMobileToBankTerminalAppService>().AddNewMobileToBankTerminal(terminal, new[] { new CommissionDTO { Id = Seeded.CommissionId } }.ToList(), Fixture.ServiceHeader));
 
             return Fixture.Resolve<IMobileToBankTerminalAppService>().FindMobileToBankTerminal(shortCode, Fixture.ServiceHeader);
         }
@@ -29,7 +27,7 @@ namespace Tests.AccountsModule
             var terminal = AddTerminal(shortCode);
 
             Assert.Equal("Paybill " + shortCode, terminal.Description);
-            Assert.Equal(30m, Fixture.Resolve<IMobileToBankTerminalAppService>().FindCommissions(terminal.Id, Fixture.ServiceHeader).Single().ChargeFixedAmount);
+            Assert.Equal(50m, Fixture.Resolve<IMobileToBankTerminalAppService>().FindCommissions(terminal.Id, Fixture.ServiceHeader).Single().ChargeFixedAmount);
         }
 
         [Fact]

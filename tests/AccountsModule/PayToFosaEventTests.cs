@@ -4,9 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.SystemGeneralLedgerAccountMappingAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
-using Domain.MainBoundedContext.AggregatesModel.CompanyAggregate;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
@@ -14,17 +11,8 @@ namespace Tests.AccountsModule
 {
     public class PayToFosaEventTests
     {
-        private static readonly Lazy<Guid> _settlementAccountId = new Lazy<Guid>(() =>
-        {
-            var settlement = Seed.ChartOfAccount("FOSA settlement", 13100);
-
-            return Fixture.Add(new SystemGeneralLedgerAccountMapping { SystemGeneralLedgerAccountCode = (int)SystemGeneralLedgerAccountCode.FosaSettlementAccount, ChartOfAccountId = settlement.Id }).ChartOfAccountId;
-        });
-
-        private static Guid SettlementAccountId()
-        {
-            return _settlementAccountId.Value;
-        }
+        // The seeded FOSA settlement account, which the seeded system G/L account mapping names.
+        private static readonly Guid SettlementAccountId = Seeded.Id(2020);
 
         private static PayToFosaEventDTO NewEvent()
         {
@@ -35,16 +23,15 @@ namespace Tests.AccountsModule
         public async Task ReconciledEventTakesTheSettlementAccountAndKeepsItsEntries()
         {
             var service = Fixture.Resolve<IPayToFosaEventAppService>();
-            var settlementId = SettlementAccountId();
 
             var added = await service.AddNewPayToFosaEventAsync(NewEvent(), Fixture.ServiceHeader);
-            await service.AddNewPayToFosaEventEntryAsync(new PayToFosaEventEntryDTO { PayToFosaEventId = added.Id, Apportion = (int)ApportionTo.InternalAccount, ChartOfAccountId = settlementId, CustomerAccountId = Guid.NewGuid(), ApportionedAmount = 1000m }, Fixture.ServiceHeader);
+            await service.AddNewPayToFosaEventEntryAsync(new PayToFosaEventEntryDTO { PayToFosaEventId = added.Id, Apportion = (int)ApportionTo.InternalAccount, ChartOfAccountId = SettlementAccountId, CustomerAccountId = Guid.NewGuid(), ApportionedAmount = 1000m }, Fixture.ServiceHeader);
 
             Assert.True(await service.ReconcilePayToFosaEventAsync(added, Fixture.ServiceHeader));
 
             var reconciled = await service.FindPayToFosaEventAsync(added.Id, Fixture.ServiceHeader);
             Assert.Equal((int)PayToFosaEventStatus.Reconciled, reconciled.Status);
-            Assert.Equal(settlementId, reconciled.ChartOfAccountId);
+            Assert.Equal(SettlementAccountId, reconciled.ChartOfAccountId);
             Assert.Null((await service.FindPayToFosaEventEntriesByPayToFosaEventIdAsync(added.Id, Fixture.ServiceHeader)).Single().CustomerAccountId);
 
             await Assert.ThrowsAsync<InvalidOperationException>(() => service.UpdatePayToFosaEventEntryCollectionAsync(added.Id, new List<PayToFosaEventEntryDTO>(), Fixture.ServiceHeader));
@@ -53,13 +40,10 @@ namespace Tests.AccountsModule
         [Fact]
         public async Task EventOfABranchWhoseCompanyDoesNotEnforceVerificationIsVerifiedOnEntry()
         {
-            var settlementId = SettlementAccountId();
-            var company = Fixture.Add(new Company { Description = "Society" });
-            var branch = Fixture.Add(new Branch { Description = "Town", CompanyId = company.Id });
             var payToFosaEvent = NewEvent();
-            payToFosaEvent.BranchId = branch.Id;
+            payToFosaEvent.BranchId = Seeded.BranchId;
 
-            var added = await Fixture.Resolve<IPayToFosaEventAppService>().AddNewPayToFosaEventAsync(payToFosaEvent, new List<PayToFosaEventEntryDTO> { new PayToFosaEventEntryDTO { Apportion = (int)ApportionTo.InternalAccount, ChartOfAccountId = settlementId, ApportionedAmount = 600m }, new PayToFosaEventEntryDTO { Apportion = (int)ApportionTo.InternalAccount, ChartOfAccountId = settlementId, ApportionedAmount = 400m } }, Fixture.ServiceHeader);
+            var added = await Fixture.Resolve<IPayToFosaEventAppService>().AddNewPayToFosaEventAsync(payToFosaEvent, new List<PayToFosaEventEntryDTO> { new PayToFosaEventEntryDTO { Apportion = (int)ApportionTo.InternalAccount, ChartOfAccountId = SettlementAccountId, ApportionedAmount = 600m }, new PayToFosaEventEntryDTO { Apportion = (int)ApportionTo.InternalAccount, ChartOfAccountId = SettlementAccountId, ApportionedAmount = 400m } }, Fixture.ServiceHeader);
 
             var verified = await Fixture.Resolve<IPayToFosaEventAppService>().FindPayToFosaEventAsync(added.Id, Fixture.ServiceHeader);
             Assert.Equal((int)PayToFosaEventRecordStatus.Verified, verified.RecordStatus);
@@ -70,11 +54,9 @@ namespace Tests.AccountsModule
         public async Task PostedEventMovesTheAmountFromSettlementToTheApportionedAccountOnce()
         {
             var service = Fixture.Resolve<IPayToFosaEventAppService>();
-            var settlementId = SettlementAccountId();
             var commissions = Seed.ChartOfAccount("Commissions received", 41100);
             var payToFosaEvent = NewEvent();
-            payToFosaEvent.BranchId = Seed.Branch("Posting").Id;
-            Seed.CurrentPostingPeriod();
+            payToFosaEvent.BranchId = Seeded.BranchId;
 
             var added = await service.AddNewPayToFosaEventAsync(payToFosaEvent, Fixture.ServiceHeader);
             await service.AddNewPayToFosaEventEntryAsync(new PayToFosaEventEntryDTO { PayToFosaEventId = added.Id, Apportion = (int)ApportionTo.InternalAccount, ChartOfAccountId = commissions.Id, ApportionedAmount = 1000m }, Fixture.ServiceHeader);

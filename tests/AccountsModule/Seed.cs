@@ -1,5 +1,4 @@
 using System;
-using Application.MainBoundedContext.AdministrationModule.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
@@ -7,7 +6,6 @@ using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
-using LazyCache;
 using Valrezo.EntityFramework.Interfaces;
 
 namespace Tests.AccountsModule
@@ -30,17 +28,6 @@ namespace Tests.AccountsModule
         public static PostingPeriod PostingPeriod(string description)
         {
             return Fixture.Add(new PostingPeriod { Description = description, Duration = new Duration(new DateTime(DateTime.Today.Year, 1, 1), new DateTime(DateTime.Today.Year, 12, 31)) });
-        }
-
-        /// <summary>
-        /// An active posting period over today, made when there is none; the cached one is dropped so that services see it.
-        /// </summary>
-        public static void CurrentPostingPeriod()
-        {
-            if (Fixture.Resolve<IPostingPeriodAppService>().FindCurrentPostingPeriod(Fixture.ServiceHeader) == null)
-                Fixture.Add(new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true });
-
-            Fixture.Resolve<IAppCache>().Remove("CurrentPostingPeriod_" + Fixture.ServiceHeader.ApplicationDomainName);
         }
 
         public static Customer Customer(string firstName, Guid branchId)

@@ -6,8 +6,6 @@ using Application.MainBoundedContext.AlternateChannelsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.AlternateChannelsModule;
 using Application.MainBoundedContext.DTO.FrontOfficeModule;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.LoanProductAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
@@ -91,17 +89,15 @@ namespace Tests.AlternateChannelsModule
         [Fact]
         public void AddedMobileLoansAreNumberedInTurnAndFoundByCode()
         {
-            var glAccount = Fixture.Add(new ChartOfAccount { AccountCode = 4100, AccountName = "Mobile loans" });
-            var loanProduct = Fixture.Add(new LoanProduct { Description = "Salary advance", ChartOfAccountId = glAccount.Id, InterestReceivableChartOfAccountId = glAccount.Id, InterestReceivedChartOfAccountId = glAccount.Id, InterestChargedChartOfAccountId = glAccount.Id });
             var service = Fixture.Resolve<IMobileLoanAppService>();
 
-            var first = service.AddNewMobileLoan(new MobileLoanDTO { LoanProductId = loanProduct.Id, Description = "Okoa", TermInMonths = 1, AnnualPercentageRate = 12m }, Fixture.ServiceHeader);
-            var second = service.AddNewMobileLoan(new MobileLoanDTO { LoanProductId = loanProduct.Id, Description = "Jijenge", TermInMonths = 3, AnnualPercentageRate = 14m }, Fixture.ServiceHeader);
+            var first = service.AddNewMobileLoan(new MobileLoanDTO { LoanProductId = Seeded.LoanProductId, Description = "Okoa", TermInMonths = 1, AnnualPercentageRate = 12m }, Fixture.ServiceHeader);
+            var second = service.AddNewMobileLoan(new MobileLoanDTO { LoanProductId = Seeded.LoanProductId, Description = "Jijenge", TermInMonths = 3, AnnualPercentageRate = 14m }, Fixture.ServiceHeader);
 
             Assert.Equal(first.Code + 1, second.Code);
             var found = service.FindMobileLoan(second.Code, Fixture.ServiceHeader);
             Assert.Equal(second.Id, found.Id);
-            Assert.Equal("Salary advance", found.LoanProductDescription);
+            Assert.Equal("Development Loan", found.LoanProductDescription);
         }
     }
 }

@@ -6,9 +6,7 @@ using Application.MainBoundedContext.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.LoanProductAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
@@ -63,9 +61,7 @@ namespace Tests.BackOfficeModule
 
         public static CustomerAccount AddLoanAccount(Customer customer, LoanProduct loanProduct, Guid? loanCaseId)
         {
-            var branch = Fixture.Add(new Branch { Code = _random.Next(100, 999), Description = "Head office" });
-
-            return Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, branch.Id, loanCaseId, (int)ProductCode.Loan, loanProduct.Id, loanProduct.Code, 1, null));
+            return Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, Seeded.BranchId, loanCaseId, (int)ProductCode.Loan, loanProduct.Id, loanProduct.Code, 1, null));
         }
 
         /// <summary>
@@ -84,11 +80,6 @@ namespace Tests.BackOfficeModule
             journalEntryPostingService.PerformDoubleEntry(journal, AddChartOfAccount("Cash").Id, customerAccountDTO.CustomerAccountTypeTargetProductChartOfAccountId, null, customerAccountDTO);
 
             journalEntryPostingService.BulkSave(Fixture.ServiceHeader, null, new List<Journal> { journal });
-        }
-
-        public static PostingPeriod AddPostingPeriod()
-        {
-            return Fixture.Add(new PostingPeriod { Description = "FY " + DateTime.Today.Year, Duration = new Duration(new DateTime(DateTime.Today.Year, 1, 1), new DateTime(DateTime.Today.Year, 12, 31)), IsActive = true });
         }
     }
 }

@@ -24,7 +24,6 @@ namespace Tests.BackOfficeModule
         /// </summary>
         private CustomerAccountDTO AddDefaultedLoan(string lastName)
         {
-            var postingPeriod = BackOfficeTestData.AddPostingPeriod();
             var loanProduct = BackOfficeTestData.AddLoanProduct("Defaulted loan");
             var defaulter = BackOfficeTestData.AddCustomer("Peter", lastName);
 
@@ -40,7 +39,7 @@ namespace Tests.BackOfficeModule
                 Fixture.Add(LoanGuarantorFactory.CreateLoanGuarantor(guarantor.Id, defaulter.Id, loanProduct.Id, loanCase.Id, 0m, 0m, 6000m, 0m, 0d, 1));
 
             var loanAccount = BackOfficeTestData.AddLoanAccount(defaulter, loanProduct, loanCase.Id);
-            BackOfficeTestData.Debit(loanAccount, 9000m, postingPeriod.Id);
+            BackOfficeTestData.Debit(loanAccount, 9000m, Seeded.PostingPeriodId);
 
             return _customerAccountAppService.FindCustomerAccountDTO(loanAccount.Id, Fixture.ServiceHeader);
         }

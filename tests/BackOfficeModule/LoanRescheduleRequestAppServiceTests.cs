@@ -14,16 +14,15 @@ namespace Tests.BackOfficeModule
         {
             var loanProduct = BackOfficeTestData.AddLoanProduct("Rescheduled loan");
             var customer = BackOfficeTestData.AddCustomer("Esther", "Achieng");
-            var postingPeriod = BackOfficeTestData.AddPostingPeriod();
             var loanAccount = BackOfficeTestData.AddLoanAccount(customer, loanProduct, null);
 
             if (disbursed > 0m)
-                BackOfficeTestData.Debit(loanAccount, disbursed, postingPeriod.Id);
+                BackOfficeTestData.Debit(loanAccount, disbursed, Seeded.PostingPeriodId);
 
             return new LoanRescheduleRequestDTO
             {
                 BranchId = loanAccount.BranchId,
-                PostingPeriodId = postingPeriod.Id,
+                PostingPeriodId = Seeded.PostingPeriodId,
                 CustomerAccountId = loanAccount.Id,
                 CustomerAccountCustomerId = customer.Id,
                 CustomerAccountCustomerAccountTypeTargetProductId = loanProduct.Id,

@@ -12,9 +12,7 @@ namespace Tests.BackOfficeModule
 
         private RefundBatchDTO AddBatch()
         {
-            var postingPeriod = BackOfficeTestData.AddPostingPeriod();
-
-            return BackOfficeTestData.Command<RefundBatchDTO>("IRefundBatchAppService.AddNewRefundBatch", new { refundBatchDTO = new RefundBatchDTO { BranchId = Guid.NewGuid(), PostingPeriodId = postingPeriod.Id, Reference = "March refunds", Month = 3, Priority = 1 } });
+            return BackOfficeTestData.Command<RefundBatchDTO>("IRefundBatchAppService.AddNewRefundBatch", new { refundBatchDTO = new RefundBatchDTO { BranchId = Seeded.BranchId, PostingPeriodId = Seeded.PostingPeriodId, Reference = "March refunds", Month = 3, Priority = 1 } });
         }
 
         private RefundBatchEntryDTO SweepEntry(RefundBatchDTO batch)

@@ -53,7 +53,6 @@ namespace Tests.ControlModule
         [Fact]
         public void AuditedDisposalIsAuthorizedOnceAndPostsTheAssetOut()
         {
-            Seed.CurrentPostingPeriod();
             var service = Seed.Resolve<IAssetAppService>();
             var asset = NewAsset(Seed.AssetItem("AS-103"), 4000, 0);
             var stored = service.FindAssetAsync(asset.Id, Seed.Header).Result;
@@ -73,7 +72,6 @@ namespace Tests.ControlModule
         [Fact]
         public void YearlyDepreciationChargesStraightLineOnAssetsBoughtInEarlierYears()
         {
-            Seed.CurrentPostingPeriod();
             var service = Seed.Resolve<IAssetAppService>();
             var asset = NewAsset(Seed.AssetItem("AS-104"), 10000, 1000);
             Seed.Sql("UPDATE " + DefaultSettings.Instance.TablePrefix + "assets SET createddate = @createdDate WHERE id = @id", new { createdDate = DateTime.Today.AddYears(-1), id = asset.Id });

@@ -83,7 +83,6 @@ namespace Tests.ControlModule
         [Fact]
         public void AuthorizedInvoicePostsEachLineAndPaysTheGoodsReceived()
         {
-            Seed.CurrentPostingPeriod();
             var supplierType = Seed.SupplierType();
             var supplier = Seed.Supplier("Invoicing Supplier", supplierType);
             var branchId = Seed.Branch().Id;
@@ -108,7 +107,6 @@ namespace Tests.ControlModule
         [Fact]
         public void InvoiceWhoseLinesDoNotAddUpIsNotAuthorized()
         {
-            Seed.CurrentPostingPeriod();
             var service = Seed.Resolve<IInvoiceAppService>();
             var invoice = service.AddNewInvoiceAsync(new InvoiceDTO { SupplierId = Seed.Supplier("Short Supplier").Id, BranchId = Seed.Branch().Id, InvoiceNumber = "INV-2", InvoiceDate = DateTime.Today, DueDate = DateTime.Today, TotalValue = 90, RecordStatus = (byte)WorkflowRecordStatus.Pending }, Seed.Header).Result;
             service.UpdateInvoiceItemsAsync(invoice.Id, new List<InvoiceItemDTO> { new InvoiceItemDTO { ItemRegisterId = Seed.InventoryItem("INV-101").Id, Quantity = 1, UnitCost = 80, TotalCost = 80 } }, Seed.Header).Wait();

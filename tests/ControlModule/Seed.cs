@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Application.MainBoundedContext.AdministrationModule.Services;
 using Application.MainBoundedContext.ControlModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.ControlModule;
@@ -10,10 +9,8 @@ using Application.MainBoundedContext.HumanResourcesModule.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalEntryAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.AssetTypeAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.SupplierTypeAgg;
-using Domain.MainBoundedContext.HumanResourcesModule.Aggregates.DesignationAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
@@ -66,19 +63,6 @@ namespace Tests.ControlModule
             return Fixture.Add(new ChartOfAccount { AccountCode = _random.Next(10000, 99999), AccountName = accountName });
         }
 
-        public static PostingPeriodDTO CurrentPostingPeriod()
-        {
-            var postingPeriodDTO = Resolve<IPostingPeriodAppService>().FindCurrentPostingPeriod(Header);
-            if (postingPeriodDTO == null)
-            {
-                Fixture.Add(new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true });
-
-                postingPeriodDTO = Resolve<IPostingPeriodAppService>().FindCurrentPostingPeriod(Header);
-            }
-
-            return postingPeriodDTO;
-        }
-
         public static SupplierType SupplierType()
         {
             return Fixture.Add(new SupplierType { Description = "Trade", ChartOfAccountId = GLAccount("Accounts Payable").Id, GoodsReceivedNotInvoicedChartOfAccountId = GLAccount("Goods Received Not Invoiced").Id });
@@ -109,9 +93,8 @@ namespace Tests.ControlModule
         {
             var individual = new Individual(0, 0, 0, "Jane", "Storekeeper", null, 0, 0, null, null, 0, 0, null, 0, null, 0, null, 0);
             var customer = Fixture.Add(CustomerFactory.CreateCustomer(branchId, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "0700000000"), null, null, null));
-            var designation = Fixture.Add(new Designation { Description = "Storekeeper" });
 
-            return Resolve<IEmployeeAppService>().AddNewEmployee(new EmployeeDTO { CustomerId = customer.Id, BranchId = branchId, DesignationId = designation.Id }, Header).Id;
+            return Resolve<IEmployeeAppService>().AddNewEmployee(new EmployeeDTO { CustomerId = customer.Id, BranchId = branchId, DesignationId = Seeded.DesignationId }, Header).Id;
         }
     }
 }

@@ -38,7 +38,6 @@ namespace Tests.ControlModule
         [Fact]
         public void DispatchIssuesStockClosesTheRequisitionAndPostsItsValue()
         {
-            Seed.CurrentPostingPeriod();
             var item = Seed.InventoryItem("GDN-100");
             var inventory = Seed.Resolve<IInventoryAppService>().AddNewInventoryAsync(new InventoryDTO { ItemRegisterId = item.Id, Quantity = 10 }, Seed.Header).Result;
             var requisition = Requisition(item.Id, 4);

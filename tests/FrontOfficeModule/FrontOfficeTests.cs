@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.FrontOfficeModule;
 using Application.MainBoundedContext.FrontOfficeModule.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
-using Domain.MainBoundedContext.FrontOfficeModule.Aggregates.BankLinkageAgg;
 using Domain.MainBoundedContext.FrontOfficeModule.Aggregates.FiscalCountAgg;
 using Domain.MainBoundedContext.FrontOfficeModule.Aggregates.TellerAgg;
 using Domain.MainBoundedContext.FrontOfficeModule.Aggregates.TreasuryAgg;
-using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
-using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
 using Infrastructure.Crosscutting.Framework.Utils;
@@ -37,17 +31,9 @@ namespace Tests.FrontOfficeModule
             return Fixture.Add(new ChartOfAccount { AccountCode = _random.Next(1000, 9999), AccountName = accountName });
         }
 
-        private static PostingPeriod CurrentPostingPeriod()
-        {
-            var postingPeriodDTO = Fixture.Resolve<Application.MainBoundedContext.AdministrationModule.Services.IPostingPeriodAppService>().FindCurrentPostingPeriod(Fixture.ServiceHeader);
-
-            return postingPeriodDTO != null ? new PostingPeriod { Id = postingPeriodDTO.Id } : Fixture.Add(new PostingPeriod { Description = "Current", Duration = new Duration(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30)), IsActive = true });
-        }
-
-
         private static TransactionModel CashPayment(Guid branchId, decimal amount)
         {
-            return new TransactionModel { PostingPeriodId = CurrentPostingPeriod().Id, BranchId = branchId, TotalValue = amount, PrimaryDescription = "Petty cash", Reference = "PC", CreditChartOfAccountId = NewGLAccount("Cash").Id, DebitChartOfAccountId = NewGLAccount("Stationery").Id };
+            return new TransactionModel { PostingPeriodId = Seeded.PostingPeriodId, BranchId = branchId, TotalValue = amount, PrimaryDescription = "Petty cash", Reference = "PC", CreditChartOfAccountId = NewGLAccount("Cash").Id, DebitChartOfAccountId = NewGLAccount("Stationery").Id };
         }
 
         [Fact]
@@ -93,12 +79,11 @@ namespace Tests.FrontOfficeModule
         [Fact]
         public void EmolumentTypeKeepsItsSavingsProductsAndOnlyOneTypeIsActive()
         {
-            var savingsProduct = Fixture.Add(new SavingsProduct { Code = _random.Next(100, 999), Description = "Holiday savings", ChartOfAccountId = NewGLAccount("Holiday savings").Id });
             var service = Fixture.Resolve<IEmolumentTypeAppService>();
-            var first = service.AddNewEmolumentType(new EmolumentTypeDTO { ChartOfAccountId = NewGLAccount("Sitting allowance").Id, Description = "Sitting allowance", Amount = 2000m }, null, new List<SavingsProductDTO> { new SavingsProductDTO { Id = savingsProduct.Id } }, Fixture.ServiceHeader);
+            var first = service.AddNewEmolumentType(new EmolumentTypeDTO { ChartOfAccountId = NewGLAccount("Sitting allowance").Id, Description = "Sitting allowance", Amount = 2000m }, null, new List<SavingsProductDTO> { new SavingsProductDTO { Id = Seeded.SavingsProductId } }, Fixture.ServiceHeader);
             var second = service.AddNewEmolumentType(new EmolumentTypeDTO { ChartOfAccountId = first.ChartOfAccountId, Description = "Mileage", Amount = 500m }, Fixture.ServiceHeader);
 
-            Assert.Equal("Holiday savings", service.FindSavingsProducts(first.Id, Fixture.ServiceHeader).Single().Description);
+            Assert.Equal("Savings", service.FindSavingsProducts(first.Id, Fixture.ServiceHeader).Single().Description);
 
             first.IsActive = second.IsActive = true;
             service.UpdateEmolumentType(first, Fixture.ServiceHeader);
@@ -110,9 +95,7 @@ namespace Tests.FrontOfficeModule
 
         private static BankersChequeBookDTO NewChequeBook(int initialLeafNumber, int numberOfLeaves)
         {
-            var bankLinkage = Fixture.Add(new BankLinkage { BranchId = NewBranch().Id, ChartOfAccountId = NewGLAccount("Bank").Id, Description = "Current account" });
-
-            return Fixture.Resolve<IBankersChequeBookAppService>().AddNewBankersChequeBook(new BankersChequeBookDTO { BankLinkageId = bankLinkage.Id, InitialLeafNumber = initialLeafNumber, NumberOfLeaves = numberOfLeaves }, Fixture.ServiceHeader);
+            return Fixture.Resolve<IBankersChequeBookAppService>().AddNewBankersChequeBook(new BankersChequeBookDTO { BankLinkageId = Seeded.BankLinkageId, InitialLeafNumber = initialLeafNumber, NumberOfLeaves = numberOfLeaves }, Fixture.ServiceHeader);
         }
 
         [Fact]
@@ -134,7 +117,6 @@ namespace Tests.FrontOfficeModule
         [Fact]
         public void CashFundedChequeIsPostedAndPrintedOnce()
         {
-            CurrentPostingPeriod();
             var book = NewChequeBook(1, 1);
             var leaf = Fixture.Resolve<IBankersChequeBookAppService>().FindBankersChequeLeaves(book.Id, Fixture.ServiceHeader).Single();
             var branch = NewBranch();
@@ -198,21 +180,16 @@ namespace Tests.FrontOfficeModule
         [Fact]
         public void PostedEmolumentEntryChargesTheEmolumentAndADeclinedBatchTakesNoEntries()
         {
-            var branch = NewBranch();
-            var savingsProduct = Fixture.Add(new SavingsProduct { Code = _random.Next(100, 999), Description = "Ordinary savings", ChartOfAccountId = NewGLAccount("Savings control").Id });
-            var individual = new Individual(0, 0, 0, "Amina", "Hassan", null, 0, 0, null, null, 0, 0, null, 0, null, 0, null, 0);
-            var customer = Fixture.Add(CustomerFactory.CreateCustomer(branch.Id, null, null, null, null, null, null, null, null, null, null, null, individual, null, new Address(null, null, null, null, null, null, null, "254722000000"), null, null, null));
-            var customerAccount = Fixture.Resolve<ICustomerAccountAppService>().AddNewCustomerAccount(new CustomerAccountDTO { CustomerId = customer.Id, BranchId = branch.Id, CustomerAccountTypeProductCode = (int)ProductCode.Savings, CustomerAccountTypeTargetProductId = savingsProduct.Id }, Fixture.ServiceHeader);
             var emolumentType = Fixture.Resolve<IEmolumentTypeAppService>().AddNewEmolumentType(new EmolumentTypeDTO { ChartOfAccountId = NewGLAccount("Allowances").Id, Description = "Per diem", Amount = 1200m, TransactionOwnership = (int)TransactionOwnership.Customer }, Fixture.ServiceHeader);
             var service = Fixture.Resolve<IEmolumentBatchAppService>();
-            var batch = service.AddNewEmolumentBatch(new EmolumentBatchDTO { EmolumentTypeId = emolumentType.Id, BranchId = branch.Id, PostingPeriodId = CurrentPostingPeriod().Id, ChartOfAccountId = emolumentType.ChartOfAccountId, Reference = "March" }, Fixture.ServiceHeader);
+            var batch = service.AddNewEmolumentBatch(new EmolumentBatchDTO { EmolumentTypeId = emolumentType.Id, BranchId = Seeded.BranchId, PostingPeriodId = Seeded.PostingPeriodId, ChartOfAccountId = emolumentType.ChartOfAccountId, Reference = "March" }, Fixture.ServiceHeader);
 
-            var entry = service.AddNewEmolumentBatchEntry(new EmolumentBatchEntryDTO { EmolumentBatchId = batch.Id, CustomerAccountId = customerAccount.Id, Beneficiary = "Amina" }, Fixture.ServiceHeader);
+            var entry = service.AddNewEmolumentBatchEntry(new EmolumentBatchEntryDTO { EmolumentBatchId = batch.Id, CustomerAccountId = Seeded.CustomerAccountId, Beneficiary = "Amina" }, Fixture.ServiceHeader);
 
             Assert.True(service.PostEmolumentBatchEntry(entry.Id, 0, Fixture.ServiceHeader));
             Assert.Equal((int)BatchEntryStatus.Posted, service.FindEmolumentBatchEntry(entry.Id, Fixture.ServiceHeader).Status);
             Assert.True(service.AuditEmolumentBatch(batch, (int)BatchAuthOption.Declined, Fixture.ServiceHeader));
-            Assert.Throws<InvalidOperationException>(() => service.AddNewEmolumentBatchEntry(new EmolumentBatchEntryDTO { EmolumentBatchId = batch.Id, CustomerAccountId = customerAccount.Id }, Fixture.ServiceHeader));
+            Assert.Throws<InvalidOperationException>(() => service.AddNewEmolumentBatchEntry(new EmolumentBatchEntryDTO { EmolumentBatchId = batch.Id, CustomerAccountId = Seeded.CustomerAccountId }, Fixture.ServiceHeader));
         }
 
         [Fact]
@@ -222,7 +199,7 @@ namespace Tests.FrontOfficeModule
             var source = Fixture.Add(new Treasury { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Main vault").Id, Description = "Main vault" });
             var destination = Fixture.Add(new Treasury { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Branch vault").Id, Description = "Branch vault" });
             var service = Fixture.Resolve<ITreasuryManagementRequestAppService>();
-            var request = service.AddNewTreasuryManagementRequest(new TreasuryManagementRequestDTO { BranchId = branch.Id, PostingPeriodId = CurrentPostingPeriod().Id, TreasuryTrailType = (int)TreasuryTrailType.TreasuryInventoryTransfer, TreasuryTrailSourceId = source.Id, TreasuryTrailDestinationId = destination.Id, DenominationOneThousandValue = 50000m, DenominationFiftyValue = 250m, PrimaryDescription = "Vault transfer" }, Fixture.ServiceHeader);
+            var request = service.AddNewTreasuryManagementRequest(new TreasuryManagementRequestDTO { BranchId = branch.Id, PostingPeriodId = Seeded.PostingPeriodId, TreasuryTrailType = (int)TreasuryTrailType.TreasuryInventoryTransfer, TreasuryTrailSourceId = source.Id, TreasuryTrailDestinationId = destination.Id, DenominationOneThousandValue = 50000m, DenominationFiftyValue = 250m, PrimaryDescription = "Vault transfer" }, Fixture.ServiceHeader);
 
             Assert.Null(service.PostTreasuryManagementRequest(request, 0, Fixture.ServiceHeader));
             Assert.True(service.AuthorizeTreasuryManagementRequest(request, (int)TreasuryManagementRequestAuthOption.Approve, Fixture.ServiceHeader));
@@ -241,9 +218,7 @@ namespace Tests.FrontOfficeModule
         [Fact]
         public void CheckOutToACashierIsApprovedOnSubmission()
         {
-            var teller = Fixture.Add(new Teller { Code = 9, Description = "Counter 9", Type = (int)TellerType.Cashier });
-
-            var request = Fixture.Resolve<ITreasuryManagementRequestAppService>().AddNewTreasuryManagementRequest(new TreasuryManagementRequestDTO { BranchId = NewBranch().Id, PostingPeriodId = CurrentPostingPeriod().Id, TreasuryTrailType = (int)TreasuryTrailType.CheckOutToTeller, TreasuryTrailSourceId = Guid.NewGuid(), TreasuryTrailDestinationId = teller.Id, DenominationOneHundredValue = 900m }, Fixture.ServiceHeader);
+            var request = Fixture.Resolve<ITreasuryManagementRequestAppService>().AddNewTreasuryManagementRequest(new TreasuryManagementRequestDTO { BranchId = Seeded.BranchId, PostingPeriodId = Seeded.PostingPeriodId, TreasuryTrailType = (int)TreasuryTrailType.CheckOutToTeller, TreasuryTrailSourceId = Seeded.TreasuryId, TreasuryTrailDestinationId = Seeded.TellerId, DenominationOneHundredValue = 900m }, Fixture.ServiceHeader);
 
             Assert.Equal((int)TreasuryManagementRequestStatus.Approved, request.Status);
         }

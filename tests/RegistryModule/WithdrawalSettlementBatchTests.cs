@@ -6,15 +6,9 @@ using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.RegistryModule;
 using Application.MainBoundedContext.RegistryModule.Services;
 using Application.MainBoundedContext.Services;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.InvestmentProductAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.WithdrawalNotificationAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.WithdrawalSettlementBatchAgg;
-using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Valrezo.EntityFramework.Interfaces;
@@ -63,19 +57,13 @@ namespace Tests.RegistryModule
         [Fact]
         public void PostedEntryMovesTheConsolidatedBalanceToSavingsAndEndsTheMembership()
         {
-            var cash = Fixture.Add(new ChartOfAccount { AccountName = "Cash", AccountCode = 1100 });
-            var deposits = Fixture.Add(new ChartOfAccount { AccountName = "Savings Deposits", AccountCode = 2200 });
-            var shares = Fixture.Add(new ChartOfAccount { AccountName = "Share Capital", AccountCode = 3300 });
-            var savingsProduct = Fixture.Add(new SavingsProduct { Code = 31, Description = "Withdrawable Savings", ChartOfAccountId = deposits.Id });
-            var investmentProduct = Fixture.Add(new InvestmentProduct { Code = 41, Description = "Member Shares", ChartOfAccountId = shares.Id });
-            var postingPeriod = Fixture.Add(new PostingPeriod { Description = "This year", Duration = new Duration(DateTime.Today.AddMonths(-1), DateTime.Today.AddMonths(11)), IsActive = true });
-            var mode = Fixture.Resolve<IWithdrawalSettlementModeAppService>().AddNewWithdrawalSettlementMode(new WithdrawalSettlementModeDTO { Description = "To savings", SavingsProductId = savingsProduct.Id, ConsolidationInvestmentProductId = investmentProduct.Id }, Fixture.ServiceHeader);
-            var customer = Seed.Customer("Leaving", branchId: Fixture.Add(new Branch { Description = "Main" }).Id);
+            var mode = Fixture.Resolve<IWithdrawalSettlementModeAppService>().AddNewWithdrawalSettlementMode(new WithdrawalSettlementModeDTO { Description = "To savings", SavingsProductId = Seeded.SavingsProductId, ConsolidationInvestmentProductId = Seeded.InvestmentProductId }, Fixture.ServiceHeader);
+            var customer = Seed.Customer("Leaving", branchId: Seeded.BranchId);
             var customerAccounts = Fixture.Resolve<ICustomerAccountAppService>();
-            var shareAccount = customerAccounts.AddNewCustomerAccount(new CustomerAccountDTO { CustomerId = customer.Id, BranchId = customer.BranchId.Value, CustomerAccountTypeProductCode = (int)ProductCode.Investment, CustomerAccountTypeTargetProductId = investmentProduct.Id, CustomerAccountTypeTargetProductCode = 41 }, Fixture.ServiceHeader);
+            var shareAccount = customerAccounts.AddNewCustomerAccount(new CustomerAccountDTO { CustomerId = customer.Id, BranchId = customer.BranchId.Value, CustomerAccountTypeProductCode = (int)ProductCode.Investment, CustomerAccountTypeTargetProductId = Seeded.InvestmentProductId, CustomerAccountTypeTargetProductCode = 1 }, Fixture.ServiceHeader);
 
-            var journal = JournalFactory.CreateJournal(null, postingPeriod.Id, customer.BranchId.Value, null, 1000m, "Shares", "Purchase", "SH-1", 0, 0, DateTime.Today, Fixture.ServiceHeader);
-            Fixture.Resolve<IJournalEntryPostingService>().PerformDoubleEntry(journal, shares.Id, cash.Id, shareAccount, null);
+            var journal = JournalFactory.CreateJournal(null, Seeded.PostingPeriodId, customer.BranchId.Value, null, 1000m, "Shares", "Purchase", "SH-1", 0, 0, DateTime.Today, Fixture.ServiceHeader);
+            Fixture.Resolve<IJournalEntryPostingService>().PerformDoubleEntry(journal, Seeded.Id(3010), Seeded.Id(1010), shareAccount, null);
             Fixture.Resolve<IJournalEntryPostingService>().BulkSave(Fixture.ServiceHeader, cb => { }, new List<Journal> { journal });
 
             var notification = Fixture.Add(new WithdrawalNotification { CustomerId = customer.Id, BranchId = customer.BranchId.Value, WithdrawalSettlementModeId = mode.Id, Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Status = (byte)DocumentStatus.Verified });
@@ -85,7 +73,7 @@ namespace Tests.RegistryModule
 
             Assert.True(_service.PostWithdrawalSettlementBatchEntry(entry.Id, 0, Fixture.ServiceHeader));
 
-            var savingsAccount = customerAccounts.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customer.Id, savingsProduct.Id, Fixture.ServiceHeader).Single();
+            var savingsAccount = customerAccounts.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(customer.Id, Seeded.SavingsProductId, Fixture.ServiceHeader).Single();
             customerAccounts.FetchCustomerAccountBalances(new List<CustomerAccountDTO> { savingsAccount, shareAccount }, Fixture.ServiceHeader);
             Assert.Equal(1000m, savingsAccount.BookBalance);
             Assert.Equal(0m, shareAccount.BookBalance);

@@ -6,19 +6,14 @@ using Application.MainBoundedContext.ControlModule.Services;
 using Application.MainBoundedContext.DTO.VehicleFleetModule;
 using Application.MainBoundedContext.VehicleFleetModule.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.InventoryAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.InventoryCategoryAgg;
 using Domain.MainBoundedContext.ControlModule.Aggregates.ItemRegisterAgg;
-using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
-using Infrastructure.Crosscutting.Framework.Utils;
 using Valrezo.EntityFramework.Interfaces;
 using Xunit;
 
@@ -26,28 +21,17 @@ namespace Tests.VehicleFleetModule
 {
     public class AutoshopReceivableTests
     {
-        private static PostingPeriod PostingPeriod(DateTime start, DateTime end)
-        {
-            return Fixture.Add(new PostingPeriod { Description = "Period", Duration = new Duration(start, end) });
-        }
-
         [Fact]
         public void ReceivablePostsItsEntriesAndTakesTheItemsOutOfStockUntilReversed()
         {
             var reference = "Job " + Guid.NewGuid().ToString("N");
             var stockAccount = Fixture.Add(new ChartOfAccount { AccountName = "Autoshop stock" });
-            var savingsAccount = Fixture.Add(new ChartOfAccount { AccountName = "Savings" });
-            var savingsProduct = Fixture.Add(new SavingsProduct { Description = "Savings", ChartOfAccountId = savingsAccount.Id });
-            var branch = Fixture.Add(new Branch { Description = "Autoshop" });
-            var customer = Fixture.Add(CustomerFactory.CreateCustomer(branch.Id, null, null, null, null, null, null, null, null, null, null, null, new Individual(0, 0, 0, "Matatu", "Owner", null, 0, 0, null, null, 0, 0, null, 0, null, 0, null, 0), null, new Address(null, null, null, null, null, null, null, null), null, null, null));
-            var customerAccount = Fixture.Add(new CustomerAccount { CustomerId = customer.Id, BranchId = branch.Id, CustomerAccountTypeProductCode = (int)ProductCode.Savings, CustomerAccountTypeTargetProductId = savingsProduct.Id });
             var category = Fixture.Add(new InventoryCategory { Description = "Spares", ChartOfAccountId = stockAccount.Id });
             var item = Fixture.Add(new ItemRegister { Description = "Tyre", InventoryCategoryId = category.Id });
             var inventory = Fixture.Add(new Inventory { ItemRegisterId = item.Id, Quantity = 10 });
-            var postingPeriod = PostingPeriod(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(30));
             var service = Fixture.Resolve<IAutoshopReceivableAppService>();
 
-            Assert.True(service.AddAutoshopReceivable(new AutoshopReceivableDTO { BranchId = branch.Id, PostingPeriodId = postingPeriod.Id, CustomerAccountId = customerAccount.Id, ValueDate = DateTime.Today, Remarks = reference },
+            Assert.True(service.AddAutoshopReceivable(new AutoshopReceivableDTO { BranchId = Seeded.BranchId, PostingPeriodId = Seeded.PostingPeriodId, CustomerAccountId = Seeded.CustomerAccountId, ValueDate = DateTime.Today, Remarks = reference },
                 new List<AutoshopReceivableEntryDTO> { new AutoshopReceivableEntryDTO { InventoryId = inventory.Id, Quantity = 2, SellingPrice = 50, PrimaryDescription = "Tyres", Reference = reference } }, Fixture.ServiceHeader));
 
             var receivable = service.FindAutoshopReceivables(DateTime.Today, DateTime.Today, reference, 0, 0, 10, Fixture.ServiceHeader).PageCollection.Single();
@@ -73,7 +57,7 @@ namespace Tests.VehicleFleetModule
         [Fact]
         public void ReceivableDatedOutsideItsPostingPeriodIsRefused()
         {
-            var postingPeriod = PostingPeriod(new DateTime(2031, 1, 1), new DateTime(2031, 12, 31));
+            var postingPeriod = Fixture.Add(new PostingPeriod { Description = "Period", Duration = new Duration(new DateTime(2031, 1, 1), new DateTime(2031, 12, 31)) });
             var receivable = new AutoshopReceivableDTO { BranchId = Guid.NewGuid(), PostingPeriodId = postingPeriod.Id, CustomerAccountId = Guid.NewGuid(), ValueDate = new DateTime(2030, 12, 31) };
             var entries = new List<AutoshopReceivableEntryDTO> { new AutoshopReceivableEntryDTO { InventoryId = Guid.NewGuid(), Quantity = 1, SellingPrice = 100 } };
 

@@ -1,0 +1,61 @@
+using System;
+using Application.MainBoundedContext.DTO.AccountsModule;
+using Application.MainBoundedContext.DTO.ControlModule;
+using Application.MainBoundedContext.DTO.FrontOfficeModule;
+using Application.MainBoundedContext.DTO.HumanResourcesModule;
+using Infrastructure.Crosscutting.Framework.Utils;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Tests.Host
+{
+    /// <summary>
+    /// Jobs that a new user runs first, as typed commands on the rows that Seed.sql loads into a new database.
+    /// </summary>
+    public class SeedTests
+    {
+        private static T Run<T>(string target, object arguments)
+        {
+            return (T)Fixture.Execute(target + " " + JsonConvert.SerializeObject(arguments));
+        }
+
+        [Fact]
+        public void TellerCashRequisitionOfTheSeededTellerIsAuthorizedAndPosted()
+        {
+            var requisition = Run<TellerCashRequisitionDTO>("ITellerCashRequisitionAppService.AddNewTellerCashRequisition", new { tellerCashRequisitionDTO = new { BranchId = Seeded.BranchId, TellerId = Seeded.TellerId, TreasuryId = Seeded.TreasuryId, PrimaryDescription = "Opening float", DenominationOneThousandValue = 50000 } });
+
+            Assert.True(Run<bool>("ITellerCashRequisitionAppService.AuthorizeTellerCashRequisition", new { tellerCashRequisitionDTO = new { requisition.Id }, tellerCashTransactionAuthOption = (int)TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition }));
+            Assert.True(Run<bool>("ITellerCashRequisitionAppService.PostTellerCashRequisition", new { tellerCashRequisitionDTO = new { requisition.Id, Status = (int)TellerCashTransactionStatus.Authorized } }));
+            Assert.Equal((int)TellerCashTransactionStatus.Posted, Run<TellerCashRequisitionDTO>("ITellerCashRequisitionAppService.FindTellerCashRequisition", new { tellerCashRequisitionId = requisition.Id }).Status);
+        }
+
+        [Fact]
+        public void SeededMemberIsTakenOnAtTheSeededBranchAndTakesTheSeededLeave()
+        {
+            var employee = Run<EmployeeDTO>("IEmployeeAppService.AddNewEmployee", new { employeeDTO = new { CustomerId = Seeded.CustomerId, BranchId = Seeded.BranchId, DesignationId = Seeded.DesignationId } });
+            Run<EmployeeLeaveHistoryDTO>("ILeaveApplicationAppService.AddNewEmployeeLeaveHistory", new { employeeLeaveHistoryDTO = new { EmployeeId = employee.Id, LeaveTypeId = Seeded.LeaveTypeId, LeaveDays = 21, IsDeductible = true } });
+
+            var application = Run<LeaveApplicationDTO>("ILeaveApplicationAppService.AddNewLeaveApplication", new { leaveApplicationDTO = new { EmployeeId = employee.Id, LeaveTypeId = Seeded.LeaveTypeId, LeaveTypeIsDeductible = true, LeaveDays = 5, Reason = "Rest", DurationStartDate = new DateTime(2032, 3, 1) } });
+
+            Assert.Equal("Annual Leave", application.LeaveTypeDescription);
+            Assert.Equal(new DateTime(2032, 3, 5), application.DurationEndDate);
+        }
+
+        [Fact]
+        public void EquipmentIsRegisteredOnTheSeededAssetType()
+        {
+            var item = Run<ItemRegisterDTO>("IItemRegisterAppService.AddNewItemRegisterAsync", new { itemRegisterDTO = new { ItemType = ItemTypeEnum.PPE, Code = "PPE-SEED", Description = "Laptop", AssetTypeId = Seeded.AssetTypeId } });
+
+            Assert.Equal(Seeded.AssetTypeId, item.AssetTypeId);
+        }
+
+        [Fact]
+        public void SeededCardIsFoundWithItsAccountAndMember()
+        {
+            var card = Run<AlternateChannelDTO>("IAlternateChannelAppService.FindAlternateChannelByCardNumberAndCardType", new { cardNumber = Seeded.CardNumber, cardType = (int)AlternateChannelType.MobileBankingChannel });
+
+            Assert.Equal(Seeded.CustomerAccountId, card.CustomerAccountId);
+            Assert.Equal(Seeded.CustomerId, card.CustomerAccountCustomerId);
+        }
+    }
+}
