@@ -83,6 +83,10 @@ VALUES ('00000000-0000-0000-0000-000000000051', 'seed', localtimestamp, 'Officer
 INSERT INTO vfin_leavetypes (id, createdby, createddate, description, dayscategory, isdeductible)
 VALUES ('00000000-0000-0000-0000-000000000052', 'seed', localtimestamp, 'Annual Leave', 0, true);
 
+-- New Year's Day, which the leave jobs skip as they count working days.
+INSERT INTO vfin_holidays (id, createdby, createddate, description, duration_startdate, duration_enddate)
+VALUES ('00000000-0000-0000-0000-000000000056', 'seed', localtimestamp, 'New Year''s Day', date_trunc('year', localtimestamp), date_trunc('year', localtimestamp));
+
 -- Computers, written off straight-line over five years.
 INSERT INTO vfin_assettypes (id, createdby, createddate, description, chartofaccountid, accumulateddepreciationaccountid, depreciationexpenseaccountid, gainlossaccountid, depreciationmethod, usefullife, factor)
 VALUES ('00000000-0000-0000-0000-000000000053', 'seed', localtimestamp, 'Computers', '00000000-0000-0000-0000-000000001200', '00000000-0000-0000-0000-000000001210', '00000000-0000-0000-0000-000000005020', '00000000-0000-0000-0000-000000004050', 1, 5, 0);
