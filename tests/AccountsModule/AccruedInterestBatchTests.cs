@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.AccruedInterestBatchEntryAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
+using Infrastructure.Crosscutting.Framework.Configuration;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
@@ -39,6 +42,22 @@ namespace Tests.AccountsModule
             Assert.False(service.AuditAccruedInterestBatch(batch, (int)BatchAuthOption.Approve, Fixture.ServiceHeader));
             Assert.True(service.AuthorizeAccruedInterestBatch(batch, (int)BatchAuthOption.Decline, Fixture.ServiceHeader));
             Assert.Equal((int)BatchStatus.Rejected, service.FindAccruedInterestBatch(batch.Id, Fixture.ServiceHeader).Status);
+        }
+
+        [Fact]
+        public void ApprovedBatchQueuesItsEntriesForPosting()
+        {
+            var service = Fixture.Resolve<IAccruedInterestBatchAppService>();
+            var batch = AddBatch();
+            var entry = AddEntry(batch.Id, Seed.CustomerAccount("Accruer"));
+            var queuePath = Fixture.Resolve<IServiceBrokerConfigOptions>().GetServiceBrokerSettings(Fixture.ServiceHeader).QueuePath;
+            Directory.CreateDirectory(queuePath);
+            var before = Directory.GetFiles(queuePath);
+
+            Assert.True(service.AuditAccruedInterestBatch(batch, (int)BatchAuthOption.Approve, Fixture.ServiceHeader));
+            Assert.True(service.AuthorizeAccruedInterestBatch(batch, (int)BatchAuthOption.Approve, Fixture.ServiceHeader));
+
+            Assert.Contains(Directory.GetFiles(queuePath).Except(before), file => File.ReadAllText(file).Contains(entry.Id.ToString()));
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Data.Common;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.DTO.Extensions;
 using Dapper;
@@ -21,7 +22,7 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
     /// <summary>
     /// Repository of one aggregate over the ambient DbContextScope's context. Specifications run in the database;
     /// the references that callers read are loaded with what is returned; raw SQL runs through Dapper on the
-    /// context's connection and transaction. The asynchronous forms do their work synchronously: EF Core 3.1's
+    /// context's connection and transaction, carried over to PostgreSQL's dialect. The asynchronous forms do their work synchronously: EF Core 3.1's
     /// asynchronous paths don't load under Mono.
     /// </summary>
     public class Repository<TEntity> : IRepository<TEntity> where TEntity : Entity
@@ -33,6 +34,10 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
         private static readonly Random _random = new Random();
 
         private static readonly MethodInfo _memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        private static readonly Regex _selectTop = new Regex(@"^(\s*SELECT\s+)TOP\s+(\d+)\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex _deleteWithoutFrom = new Regex(@"^(\s*DELETE)\s+(?!FROM\b)", RegexOptions.IgnoreCase);
 
         private static readonly PropertyInfo[] _valueObjectProperties = typeof(TEntity).GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.CanWrite && MainBoundedContextUnitOfWork.IsValueObject(p.PropertyType)).ToArray();
@@ -320,7 +325,16 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
 
             var transaction = Context.Database.CurrentTransaction;
 
-            return new CommandDefinition(sql, dynamicParameters, transaction == null ? null : transaction.GetDbTransaction());
+            return new CommandDefinition(PostgreSqlDialect(sql), dynamicParameters, transaction == null ? null : transaction.GetDbTransaction());
+        }
+
+        /// <summary>
+        /// The given SQL, written for SQL Server, in PostgreSQL's dialect: the constructs that the given statements use,
+        /// <c>SELECT TOP n ...</c> as <c>SELECT ... LIMIT n</c> and <c>DELETE table</c> as <c>DELETE FROM table</c>.
+        /// </summary>
+        private static string PostgreSqlDialect(string sql)
+        {
+            return _deleteWithoutFrom.Replace(_selectTop.Replace(sql, "${1}${3} LIMIT ${2}"), "${1} FROM ");
         }
 
         public IEnumerable<T> DatabaseSqlQuery<T>(string sqlQuery, ServiceHeader serviceHeader, params object[] parameters)
