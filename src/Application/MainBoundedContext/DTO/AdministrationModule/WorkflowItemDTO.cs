@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 
 namespace Application.MainBoundedContext.DTO.AdministrationModule
 {
     public class WorkflowItemDTO
     {
         public Guid Id { get; set; }
+
+        public List<WorkflowDTO> Records { get; set; }
     }
 }
