@@ -58,7 +58,6 @@ namespace Tests.AccountsModule
         [Fact]
         public async Task PostingCreditsTheSavingsAccountOnItsProductsGLAccount()
         {
-            Seed.CurrentPostingPeriod();
             var branch = Seed.Branch("Murang'a");
             var product = Fixture.Add(new SavingsProduct { Code = 13, Description = "Ordinary Savings", ChartOfAccountId = Seed.ChartOfAccount("Savings Control", 2013).Id });
             var account = Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(Seed.Customer("Mwangi", branch.Id).Id, branch.Id, null, (int)ProductCode.Savings, product.Id, 13, 1, null));

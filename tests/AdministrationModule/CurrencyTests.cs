@@ -11,6 +11,7 @@ namespace Tests.AdministrationModule
         public void ISOCodeIsChangedButTheNumberOfAnotherCurrencyIsRefused()
         {
             var service = Fixture.Resolve<ICurrencyAppService>();
+            service.SeedCurrencies(Fixture.ServiceHeader);
             var number = new Random().Next(10000, int.MaxValue);
             var currency = service.AddNewCurrency(new CurrencyDTO { Description = "Test Shilling", ISOCode = "TSA", ISONumber = number, Symbol = "T" }, Fixture.ServiceHeader);
             var other = service.AddNewCurrency(new CurrencyDTO { Description = "Other Shilling", ISOCode = "OSA", ISONumber = number - 1, Symbol = "O" }, Fixture.ServiceHeader);

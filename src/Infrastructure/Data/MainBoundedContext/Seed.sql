@@ -99,10 +99,10 @@ VALUES ('00000000-0000-0000-0000-000000000055', 'seed', localtimestamp, 'Salary'
 
 -- One member with one savings account, for the per-customer rows that no service writes: a card, a delegate, a
 -- director and a verified withdrawal notification.
-INSERT INTO vfin_customers (id, createdby, createddate, branchid, serialnumber, membernumber, individual_type, individual_gender, individual_salutation, individual_firstname, individual_lastname,
+INSERT INTO vfin_customers (id, createdby, createddate, branchid, membernumber, individual_type, individual_gender, individual_salutation, individual_firstname, individual_lastname,
     individual_nationality, individual_identitycardtype, individual_identitycardnumber, individual_maritalstatus, individual_educationlevel, individual_employmenttermsofservice, individual_disabilitytype,
     individual_retirementage, address_mobileline, registrationdate, recordstatus, membershipstatus, origin, monthlycontribution, istaxexempt, islocked, isguaranteeinglocked)
-VALUES ('00000000-0000-0000-0000-000000000061', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000002', 1, 1, 0, 0, 0, 'Jane', 'Member',
+VALUES ('00000000-0000-0000-0000-000000000061', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000002', 1, 0, 0, 0, 'Jane', 'Member',
     0, 0, '10000001', 0, 0, 0, 0, 0, '0700000001', date_trunc('year', localtimestamp), 4, 1, 0, 0, false, false, false);
 
 INSERT INTO vfin_customeraccounts (id, createdby, createddate, customerid, branchid, customeraccounttypeproductcode, customeraccounttypetargetproductid, customeraccounttypetargetproductcode, customeraccounttypesequencenumber, status, recordstatus, islocked)
@@ -117,5 +117,5 @@ VALUES ('00000000-0000-0000-0000-000000000064', 'seed', localtimestamp, '0000000
 INSERT INTO vfin_directors (id, createdby, createddate, customerid)
 VALUES ('00000000-0000-0000-0000-000000000065', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061');
 
-INSERT INTO vfin_withdrawalnotifications (id, createdby, createddate, customerid, branchid, serialnumber, category, status, remarks, isbatched, batchnumber)
-VALUES ('00000000-0000-0000-0000-000000000066', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061', '00000000-0000-0000-0000-000000000002', 1, 1, 2, 'Retirement', false, 0);
+INSERT INTO vfin_withdrawalnotifications (id, createdby, createddate, customerid, branchid, category, status, remarks, isbatched, batchnumber)
+VALUES ('00000000-0000-0000-0000-000000000066', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061', '00000000-0000-0000-0000-000000000002', 1, 2, 'Retirement', false, 0);

@@ -22,6 +22,11 @@ namespace Infrastructure.Data.MainBoundedContext.UnitOfWork
         private static readonly string[] GeneratedNumbers = { "Customer.SerialNumber", "LoanCase.SerialNumber", "LoanGuarantor.SerialNumber", "RefundBatch.BatchNumber",
             "RefundNotification.SerialNumber", "Vehicle.SerialNumber", "VehiclePersonnel.SerialNumber", "WithdrawalNotification.SerialNumber", "WithdrawalSettlementBatch.BatchNumber" };
 
+        /// <summary>
+        /// Entities whose table the given SQL names with a Membership prefix before the plural name.
+        /// </summary>
+        private static readonly string[] MembershipTables = { "WithdrawalSettlementBatchEntry" };
+
         private readonly string _tablePrefix;
 
         public MainBoundedContextUnitOfWork(DbContextOptions options, string tablePrefix)
@@ -49,7 +54,7 @@ namespace Infrastructure.Data.MainBoundedContext.UnitOfWork
             {
                 if (!entityType.IsOwned() && entityType.BaseType == null)
                 {
-                    entityType.SetTableName((_tablePrefix + Pluralizer.Pluralize(entityType.ClrType.Name)).ToLowerInvariant());
+                    entityType.SetTableName((_tablePrefix + (MembershipTables.Contains(entityType.ClrType.Name) ? "Membership" : string.Empty) + Pluralizer.Pluralize(entityType.ClrType.Name)).ToLowerInvariant());
 
                     foreach (var name in GeneratedNumbers.Where(n => n.StartsWith(entityType.ClrType.Name + ".")).Select(n => n.Split('.')[1]).Concat(new[] { nameof(Entity.SequentialId) }))
                     {
