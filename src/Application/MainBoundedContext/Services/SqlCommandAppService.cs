@@ -2008,7 +2008,7 @@ namespace Application.MainBoundedContext.Services
                 // such as string, Guid, DateTime, decimal and Nullable<T>. Properties of DTO,
                 // collection or custom enum types are left out of the copy. Each remaining
                 // property name must match a column name in the destination table, because the
-                // mappings pair them by name.
+                // mappings pair them by name (case-sensitively; the tables' column names are lower case).
                 var properties = TypeDescriptor.GetProperties(typeof(T))
                     .Cast<PropertyDescriptor>()
                     .Where(propertyInfo =>
@@ -2017,7 +2017,7 @@ namespace Application.MainBoundedContext.Services
 
                 foreach (var propertyInfo in properties)
                 {
-                    sbc.ColumnMappings.Add(propertyInfo.Name, propertyInfo.Name);
+                    sbc.ColumnMappings.Add(propertyInfo.Name, propertyInfo.Name.ToLowerInvariant());
                     // A column in a DataTable cannot be typed as Nullable<T>, so the underlying
                     // type is used instead. For example, a DateTime? property becomes a DateTime
                     // column, and a null value is stored in it as DBNull.
