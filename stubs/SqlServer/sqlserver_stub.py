@@ -110,7 +110,7 @@ def column(description):
     if oid in (700, 701):
         return bytes([FLTN, 8]), lambda v: b"\x08" + struct.pack("<d", v)
     if oid == 1700:
-        precision, scale = (description.precision, description.scale) if description.precision else (38, 4)
+        precision, scale = (description.precision, description.scale) if (description.precision or 99) <= 38 else (38, 4)
         return bytes([DECIMALN, 17, precision, scale]), lambda v: b"\x11" + bytes([v >= 0]) + abs(
             int(v.scaleb(scale).to_integral_value(decimal.ROUND_HALF_UP))).to_bytes(16, "little")
 
