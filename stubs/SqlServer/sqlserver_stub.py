@@ -205,7 +205,10 @@ class Session(socketserver.BaseRequestHandler):
                 elif kind == 0x01:
                     self.run(data[struct.unpack_from("<I", data)[0]:].decode("utf-16-le"), {}, False)
                 elif kind == 0x03:
-                    self.rpc(Reader(data, struct.unpack_from("<I", data)[0]))
+                    try:
+                        self.rpc(Reader(data, struct.unpack_from("<I", data)[0]))
+                    except ValueError as e:
+                        self.send(error(str(e)) + done(DONEPROC, 0x02))
                 elif kind == 0x07:
                     self.bulk_load(Reader(data))
                 elif kind == 0x06:  # attention
