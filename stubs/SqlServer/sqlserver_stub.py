@@ -16,6 +16,7 @@ COLLATION = bytes([0x09, 0x04, 0xD0, 0x00, 0x34])  # SQL_Latin1_General_CP1_CI_A
 GUIDN, INTN, BITN, FLTN, DECIMALN, NUMERICN, DATETIMEN, DATETIME2N, NVARCHAR = 0x24, 0x26, 0x68, 0x6D, 0x6A, 0x6C, 0x6F, 0x2A, 0xE7
 DONE, DONEPROC, DONEINPROC = 0xFD, 0xFE, 0xFF
 EPOCH2, EPOCH1900 = datetime.datetime(1, 1, 1), datetime.datetime(1900, 1, 1)
+TOP = re.compile(r"\bSELECT\s+TOP\s*\(?\s*(\d+|%\(\w+\)s)\s*\)?", re.I)
 BULK_METADATA = re.compile(r"select @@trancount;\s*SET FMTONLY ON select \* from (.+?) SET FMTONLY OFF", re.I | re.S)
 
 
@@ -172,7 +173,7 @@ def translate(text, names):
         m = re.search(r"\s+OUTPUT\s+(.+?)(?=\s+WHERE\b|\s*$)", s, re.I | re.S)
         if m:
             s = s[:m.start()] + s[m.end():].rstrip() + " RETURNING " + re.sub(r"\b(?:inserted|deleted)\.", "", m.group(1), flags=re.I)
-        m = re.search(r"\bSELECT\s+TOP\s*\(?\s*(\d+|%\(\w+\)s)\s*\)?", s, re.I)
+        m = TOP.search(s)
         while m:
             depth, end = 0, len(s)
             for i in range(m.end(), len(s)):
@@ -181,7 +182,7 @@ def translate(text, names):
                     end = i
                     break
             s = s[:m.start()] + "SELECT " + s[m.end():end].rstrip() + " LIMIT " + m.group(1) + s[end:]
-            m = re.search(r"\bSELECT\s+TOP\s*\(?\s*(\d+|%\(\w+\)s)\s*\)?", s, re.I)
+            m = TOP.search(s)
         statements.append(s)
     return statements
 
