@@ -4,10 +4,292 @@
 
 -- Balances and finds of customer accounts, customers and G/L accounts.
 
+-- The date of a journal entry that a cut-off is compared with: its transaction (created) date when the transaction
+-- date filter is 1, else its value date (the journal's value date, or its created date when it had none).
+CREATE OR REPLACE FUNCTION journalentrydate(p_createddate timestamp, p_valuedate timestamp, p_transactiondatefilter integer)
+RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN p_transactiondatefilter = 1 THEN p_createddate ELSE COALESCE(p_valuedate, p_createddate) END
+$$;
+
+-- The G/L account that a customer account's balance of one movement type is kept on, from its product: type 1 the
+-- product's own account, 2 the interest account (a loan's interest receivable, a savings product's interest
+-- payable), 3 a loan's penalty receivable. Null when the product has no such account.
+CREATE OR REPLACE FUNCTION customeraccountchartofaccountid(p_type integer, p_targetproductid uuid, p_productcode integer)
+RETURNS uuid LANGUAGE sql STABLE AS $$
+    SELECT CASE p_productcode
+        WHEN 1 THEN (SELECT CASE p_type WHEN 1 THEN chartofaccountid WHEN 2 THEN interestpayablechartofaccountid END
+                     FROM vfin_savingsproducts WHERE id = p_targetproductid)
+        WHEN 2 THEN (SELECT CASE p_type WHEN 1 THEN chartofaccountid WHEN 2 THEN interestreceivablechartofaccountid
+                                        WHEN 3 THEN penaltyreceivablechartofaccountid END
+                     FROM vfin_loanproducts WHERE id = p_targetproductid)
+        WHEN 3 THEN (SELECT CASE p_type WHEN 1 THEN chartofaccountid END
+                     FROM vfin_investmentproducts WHERE id = p_targetproductid)
+    END
+$$;
+
+-- Book balance of a customer account as of the cut-off: the sum of its journal entries (credits positive) on the
+-- G/L account of the movement type (1 product, 2 interest, 3 penalty) of the given product; for type 1 of a product
+-- that no product table holds, all of the account's entries. No table here holds a maturity period of investment
+-- products, so the maturity flag changes nothing.
+CREATE OR REPLACE FUNCTION sp_CustomerAccountBalance(p_customeraccountid uuid, p_type integer,
+    p_considermaturityperiodforinvestmentaccounts boolean, p_cutoffdate timestamp, p_targetproductid uuid,
+    p_productcode integer, p_transactiondatefilter integer DEFAULT 0)
+RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
+    WITH chart AS (SELECT customeraccountchartofaccountid(COALESCE(p_type, 1), p_targetproductid, p_productcode) AS id)
+    SELECT COALESCE(SUM(je.amount), 0)
+    FROM vfin_journalentries je, chart
+    WHERE je.customeraccountid = p_customeraccountid
+      AND (p_cutoffdate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_cutoffdate)
+      AND (je.chartofaccountid = chart.id OR (chart.id IS NULL AND COALESCE(p_type, 1) = 1))
+$$;
+
+-- Available balance of a customer account as of the cut-off: its product balance, which is what the program's own
+-- FetchCustomerAccountBalances makes available (no table here holds holds or liens on customer accounts).
+CREATE OR REPLACE FUNCTION sp_CustomerAccountBalanceAvailable(p_customeraccountid uuid, p_cutoffdate timestamp,
+    p_targetproductid uuid, p_productcode integer, p_customeraccountbranchid uuid, p_transactiondatefilter integer DEFAULT 2)
+RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
+    SELECT * FROM sp_CustomerAccountBalance(p_customeraccountid, 1, false, p_cutoffdate, p_targetproductid, p_productcode,
+        p_transactiondatefilter)
+$$;
+
+-- Balance of a reference entity (supplier, morgue patient...) on one G/L account as of the cut-off: the sum of the
+-- journal entries that name it as their reference.
+CREATE OR REPLACE FUNCTION sp_ReferenceEntityBalanceAvailable(p_referenceid uuid, p_cutoffdate timestamp, p_chartofaccountid uuid)
+RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(je.amount), 0)
+    FROM vfin_journalentries je
+    WHERE je.referenceid = p_referenceid AND je.chartofaccountid = p_chartofaccountid
+      AND (p_cutoffdate IS NULL OR COALESCE(je.valuedate, je.createddate) <= p_cutoffdate)
+$$;
+
+-- The customer account columns that CustomerAccountBulkCopyDTO maps by name.
+CREATE OR REPLACE FUNCTION sp_FindCustomerAccountById(p_customeraccountid uuid)
+RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
+    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
+    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
+    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
+        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
+        ca.createdby, ca.createddate
+    FROM vfin_customeraccounts ca
+    WHERE ca.id = p_customeraccountid
+$$;
+
+CREATE OR REPLACE FUNCTION sp_FindCustomerAccountByTargetProductIdAndCustomerId(p_targetproductid uuid, p_customerid uuid)
+RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
+    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
+    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
+    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
+        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
+        ca.createdby, ca.createddate
+    FROM vfin_customeraccounts ca
+    WHERE ca.customeraccounttypetargetproductid = p_targetproductid AND ca.customerid = p_customerid
+    ORDER BY ca.customeraccounttypesequencenumber
+$$;
+
+-- Accounts of the product held by the customers that carry the payroll number (of any payroll number type).
+CREATE OR REPLACE FUNCTION sp_FindCustomerAccountByTargetProductIdAndPayrollNumber(p_targetproductid uuid, p_payrollnumber text)
+RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
+    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
+    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
+    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
+        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
+        ca.createdby, ca.createddate
+    FROM vfin_customeraccounts ca
+    WHERE ca.customeraccounttypetargetproductid = p_targetproductid
+      AND EXISTS (SELECT 1 FROM vfin_payrollnumbers pn WHERE pn.customerid = ca.customerid AND pn.reference = p_payrollnumber)
+    ORDER BY ca.sequentialid
+$$;
+
+-- The customers that carry the payroll number, with the underscored columns of CustomerBulkCopyDTO.
+CREATE OR REPLACE FUNCTION sp_FindCustomerByPayrollNumber(p_individual_payrollnumber text)
+RETURNS TABLE (id uuid, dutystationid uuid, employerid uuid, administrativedivisionid uuid, enrollmentrequestid uuid,
+    relationshipmanagerid uuid, membershipclassid uuid, serialnumber integer, membernumber integer, accountnumber text,
+    personalidentificationnumber text, individual_type integer, individual_firstname text, individual_lastname text,
+    individual_identitycardtype integer, individual_identitycardnumber text, individual_identitycardserialnumber text,
+    individual_salutation integer, individual_gender integer, individual_maritalstatus integer,
+    individual_nationality integer, individual_birthdate timestamp, individual_employmentdesignation text,
+    individual_employmenttermsofservice integer, individual_employmentdate timestamp, individual_disabilitytype integer,
+    individual_hudumanumber text, nonindividual_description text, nonindividual_registrationnumber text,
+    nonindividual_dateestablished timestamp, address_addressline1 text, address_addressline2 text, address_street text,
+    address_postalcode text, address_city text, address_email text, address_landline text, address_mobileline text,
+    passportimageid uuid, signatureimageid uuid, identitycardfrontsideimageid uuid, identitycardbacksideimageid uuid,
+    reference1 text, reference2 text, reference3 text, islocked boolean, registrationdate timestamp, recruitedby text,
+    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
+    SELECT c.id, c.dutystationid, c.employerid, c.administrativedivisionid, c.enrollmentrequestid,
+        c.relationshipmanagerid, c.membershipclassid, c.serialnumber, c.membernumber, c.accountnumber,
+        c.personalidentificationnumber, c.individual_type, c.individual_firstname, c.individual_lastname,
+        c.individual_identitycardtype, c.individual_identitycardnumber, c.individual_identitycardserialnumber,
+        c.individual_salutation, c.individual_gender, c.individual_maritalstatus,
+        c.individual_nationality, c.individual_birthdate, c.individual_employmentdesignation,
+        c.individual_employmenttermsofservice, c.individual_employmentdate, c.individual_disabilitytype,
+        c.individual_hudumanumber, c.nonindividual_description, c.nonindividual_registrationnumber,
+        c.nonindividual_dateestablished, c.address_addressline1, c.address_addressline2, c.address_street,
+        c.address_postalcode, c.address_city, c.address_email, c.address_landline, c.address_mobileline,
+        c.passportimageid, c.signatureimageid, c.identitycardfrontsideimageid, c.identitycardbacksideimageid,
+        c.reference1, c.reference2, c.reference3, c.islocked, c.registrationdate, c.recruitedby,
+        c.createdby, c.createddate
+    FROM vfin_customers c
+    WHERE EXISTS (SELECT 1 FROM vfin_payrollnumbers pn WHERE pn.customerid = c.id AND pn.reference = p_individual_payrollnumber)
+    ORDER BY c.serialnumber
+$$;
+
+-- Balance of a G/L account as of the end date: the sum of its journal entries (credits positive).
+CREATE OR REPLACE FUNCTION sp_GetGlAccountBalance(p_chartofaccountid uuid, p_enddate timestamp, p_transactiondatefilter integer)
+RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(je.amount), 0)
+    FROM vfin_journalentries je
+    WHERE je.chartofaccountid = p_chartofaccountid
+      AND (p_enddate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_enddate)
+$$;
+
+-- The same, over the journals of one branch.
+CREATE OR REPLACE FUNCTION sp_GetGlAccountBalanceByBranch(p_branchid uuid, p_chartofaccountid uuid, p_enddate timestamp,
+    p_transactiondatefilter integer)
+RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(je.amount), 0)
+    FROM vfin_journalentries je JOIN vfin_journals j ON j.id = je.journalid
+    WHERE je.chartofaccountid = p_chartofaccountid AND j.branchid = p_branchid
+      AND (p_enddate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_enddate)
+$$;
+
+-- The same, over the journals of one branch in one posting period.
+CREATE OR REPLACE FUNCTION sp_GetGlAccountBalanceByBranchAndPostingPeriod(p_branchid uuid, p_chartofaccountid uuid,
+    p_postingperiodid uuid, p_enddate timestamp, p_transactiondatefilter integer)
+RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(je.amount), 0)
+    FROM vfin_journalentries je JOIN vfin_journals j ON j.id = je.journalid
+    WHERE je.chartofaccountid = p_chartofaccountid AND j.branchid = p_branchid AND j.postingperiodid = p_postingperiodid
+      AND (p_enddate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_enddate)
+$$;
+
+-- A G/L account's credits (the positive entries), debits (the negative entries, as a positive sum) and number of
+-- entries between the start and end dates, in the columns of GLAccountStatisticsBag.
+CREATE OR REPLACE FUNCTION sp_GetGlTotalDebitsCredits(p_chartofaccountid uuid, p_startdate timestamp, p_enddate timestamp,
+    p_transactiondatefilter integer)
+RETURNS TABLE (credit numeric, debit numeric, count integer) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(je.amount) FILTER (WHERE je.amount > 0), 0),
+        COALESCE(-SUM(je.amount) FILTER (WHERE je.amount < 0), 0),
+        COUNT(*)::integer
+    FROM vfin_journalentries je
+    WHERE je.chartofaccountid = p_chartofaccountid
+      AND (p_startdate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) >= p_startdate)
+      AND (p_enddate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_enddate)
+$$;
 
 -- Entry totals and deletes of batches.
 
+CREATE OR REPLACE FUNCTION sp_SumAccruedInterestBatchEntries(p_accruedinterestbatchid uuid)
+RETURNS TABLE (total numeric) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(yield), 0) FROM vfin_accruedinterestbatchentries WHERE accruedinterestbatchid = p_accruedinterestbatchid
+$$;
+
+CREATE OR REPLACE FUNCTION sp_SumBankToBankRequestEntries(p_banktobankrequestid uuid)
+RETURNS TABLE (total numeric) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(apportionedamount), 0) FROM vfin_banktobankrequestentries WHERE banktobankrequestid = p_banktobankrequestid
+$$;
+
+CREATE OR REPLACE FUNCTION sp_SumGeneralLedgerEntries(p_generalledgerid uuid)
+RETURNS TABLE (total numeric) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(amount), 0) FROM vfin_generalledgerentries WHERE generalledgerid = p_generalledgerid
+$$;
+
+CREATE OR REPLACE FUNCTION sp_SumPayToFosaEventEntries(p_paytofosaeventid uuid)
+RETURNS TABLE (total numeric) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(apportionedamount), 0) FROM vfin_paytofosaevententries WHERE paytofosaeventid = p_paytofosaeventid
+$$;
+
+-- The amounts of the journal entries that the period's reconciled (status 2) entries stand for.
+CREATE OR REPLACE FUNCTION sp_SumReconciledBankReconciliationEntries(p_bankreconciliationperiodid uuid)
+RETURNS TABLE (total numeric) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(SUM(je.amount), 0)
+    FROM vfin_bankreconciliationentries e JOIN vfin_journalentries je ON je.id = e.journalentryid
+    WHERE e.bankreconciliationperiodid = p_bankreconciliationperiodid AND e.status = 2
+$$;
+
+CREATE OR REPLACE FUNCTION sp_DeleteRefundBatchEntries(p_refundbatchid uuid)
+RETURNS void LANGUAGE sql AS $$
+    DELETE FROM vfin_refundbatchentries WHERE refundbatchid = p_refundbatchid
+$$;
 
 -- Dividends, income and credit scores; users.
 
-SELECT 1;
+-- The dividend payable to a customer: one row per dividend computed for the customer in the latest posting period
+-- that the customer has a computation for.
+CREATE OR REPLACE FUNCTION sp_ComputeSingleDividend(p_customerid uuid)
+RETURNS TABLE (amount numeric) LANGUAGE sql STABLE AS $$
+    SELECT d.amount
+    FROM vfin_dividendcomputations d
+    WHERE d.customerid = p_customerid
+      AND d.postingperiodid = (SELECT d2.postingperiodid
+                               FROM vfin_dividendcomputations d2 JOIN vfin_postingperiods pp ON pp.id = d2.postingperiodid
+                               WHERE d2.customerid = p_customerid
+                               ORDER BY pp.duration_enddate DESC NULLS LAST, pp.createddate DESC
+                               LIMIT 1)
+$$;
+
+-- The fixed deposits payable to a customer: one row per active (not under lien) fixed deposit on the customer's
+-- accounts.
+CREATE OR REPLACE FUNCTION sp_ComputeFixedDepositsPayable(p_customerid uuid)
+RETURNS TABLE (value numeric) LANGUAGE sql STABLE AS $$
+    SELECT fd.value
+    FROM vfin_fixeddeposits fd JOIN vfin_customeraccounts ca ON ca.id = fd.customeraccountid
+    WHERE ca.customerid = p_customerid AND fd.status = 1
+$$;
+
+-- A loanee's income by cross-footing the settled credit batch entries (principal and interest) on the customer's
+-- accounts month by month (a batch's month, in the year of its creation or the year before): the number of
+-- consecutive months with income up to the latest one, and the average income over those months. One row, with
+-- zeros when there is none. The loan product carries nothing that the assessment reads.
+CREATE OR REPLACE FUNCTION sp_EvaluateLoaneeIncome(p_customerid uuid, p_loanproductid uuid)
+RETURNS TABLE (average numeric, consecutivecount integer) LANGUAGE sql STABLE AS $$
+    WITH incomes AS (
+        SELECT make_date(EXTRACT(YEAR FROM cb.createddate)::integer
+                         - CASE WHEN cb.month > EXTRACT(MONTH FROM cb.createddate) THEN 1 ELSE 0 END, cb.month, 1) AS month,
+            SUM(e.principal + e.interest) AS amount
+        FROM vfin_creditbatchentries e
+            JOIN vfin_creditbatches cb ON cb.id = e.creditbatchid
+            JOIN vfin_customeraccounts ca ON ca.id = e.customeraccountid
+        WHERE ca.customerid = p_customerid AND e.status = 2 AND cb.month BETWEEN 1 AND 12
+        GROUP BY 1),
+    numbered AS (
+        SELECT month, amount, ROW_NUMBER() OVER (ORDER BY month DESC) AS n FROM incomes)
+    SELECT COALESCE(AVG(amount), 0), COUNT(*)::integer
+    FROM numbered
+    WHERE month = (SELECT MAX(month) FROM incomes) - make_interval(months => (n - 1)::integer)
+$$;
+
+-- A customer's score for a mobile (FOSA) loan: the average net income and its consecutive months as
+-- sp_EvaluateLoaneeIncome finds them, the book balance of the customer's accounts in the loan's product (principal,
+-- interest and penalty; negative while owed), the product's minimum guarantors, and the amount qualified: the
+-- principal that an instalment of a third of the average income repays over the loan's term at its rate, less what
+-- is still owed on the product, never below 0. No row for an unknown mobile loan.
+CREATE OR REPLACE FUNCTION sp_CreditScoreFosaProducts(p_customerid uuid, p_productid uuid)
+RETURNS TABLE (amountqualified numeric, remarks text, minimumguarantors integer, averagenetsalary numeric,
+    returnbookbalancevalue numeric) LANGUAGE sql STABLE AS $$
+    WITH loan AS (
+        SELECT lp.id AS loanproductid, lp.chartofaccountid, lp.interestreceivablechartofaccountid,
+            lp.penaltyreceivablechartofaccountid, lp.loanregistrationminimumguarantors AS minimumguarantors,
+            GREATEST(m.terminmonths, 1) AS term, m.annualpercentagerate / 1200 AS rate
+        FROM vfin_mobileloans m JOIN vfin_loanproducts lp ON lp.id = m.loanproductid
+        WHERE m.id = p_productid),
+    income AS (
+        SELECT i.average, i.consecutivecount FROM loan, sp_EvaluateLoaneeIncome(p_customerid, loan.loanproductid) i),
+    owed AS (
+        SELECT COALESCE(SUM(je.amount), 0) AS balance
+        FROM loan, vfin_journalentries je JOIN vfin_customeraccounts ca ON ca.id = je.customeraccountid
+        WHERE ca.customerid = p_customerid AND ca.customeraccounttypetargetproductid = loan.loanproductid
+          AND je.chartofaccountid IN (loan.chartofaccountid, loan.interestreceivablechartofaccountid,
+                                      loan.penaltyreceivablechartofaccountid)),
+    scored AS (
+        SELECT loan.minimumguarantors, income.average, income.consecutivecount, owed.balance,
+            GREATEST(TRUNC(CASE WHEN loan.rate = 0 THEN income.average / 3 * loan.term
+                                ELSE income.average / 3 * (1 - POWER(1 + loan.rate, -loan.term)) / loan.rate END
+                           + owed.balance, 2), 0) AS amount
+        FROM loan, income, owed)
+    SELECT amount,
+        CASE WHEN consecutivecount = 0 THEN 'No income on record.'
+             WHEN amount = 0 THEN 'The balance owed on the product takes up what the income carries.'
+             ELSE format('Qualified on an average net income of %s over %s consecutive month(s).', ROUND(average, 2), consecutivecount) END,
+        minimumguarantors, average, balance
+    FROM scored
+$$;
