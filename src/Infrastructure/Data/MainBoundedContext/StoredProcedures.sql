@@ -4,12 +4,10 @@
 
 -- Balances and finds of customer accounts, customers and G/L accounts.
 
--- The date of a journal entry that a cut-off is compared with: its transaction (created) date when the transaction
--- date filter is 1, else its value date (the journal's value date, or its created date when it had none).
-CREATE OR REPLACE FUNCTION journalentrydate(p_createddate timestamp, p_valuedate timestamp, p_transactiondatefilter integer)
-RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$
-    SELECT CASE WHEN p_transactiondatefilter = 1 THEN p_createddate ELSE COALESCE(p_valuedate, p_createddate) END
-$$;
+-- Balances compare a journal entry's value date (the journal's value date, or its created date when it had none)
+-- with the cut-off, as the program's own FetchCustomerAccountBalances does. The transaction date filter that the
+-- balance procedures take is not read: its callers pass values of unrelated enums under it (ReportDateFilter,
+-- FundsAvailabilityMode, ERPTransactionTypeEnum), so it names no one rule.
 
 -- The G/L account that a customer account's balance of one movement type is kept on, from its product: type 1 the
 -- product's own account, 2 the interest account (a loan's interest receivable, a savings product's interest
@@ -39,12 +37,12 @@ RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
     SELECT COALESCE(SUM(je.amount), 0)
     FROM vfin_journalentries je, chart
     WHERE je.customeraccountid = p_customeraccountid
-      AND (p_cutoffdate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_cutoffdate)
+      AND (p_cutoffdate IS NULL OR COALESCE(je.valuedate, je.createddate) <= p_cutoffdate)
       AND (je.chartofaccountid = chart.id OR (chart.id IS NULL AND COALESCE(p_type, 1) = 1))
 $$;
 
 -- Available balance of a customer account as of the cut-off: its product balance, which is what the program's own
--- FetchCustomerAccountBalances makes available (no table here holds holds or liens on customer accounts).
+-- FetchCustomerAccountBalances makes available (no table here keeps holds or liens on customer accounts).
 CREATE OR REPLACE FUNCTION sp_CustomerAccountBalanceAvailable(p_customeraccountid uuid, p_cutoffdate timestamp,
     p_targetproductid uuid, p_productcode integer, p_customeraccountbranchid uuid, p_transactiondatefilter integer DEFAULT 2)
 RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
@@ -139,7 +137,7 @@ RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
     SELECT COALESCE(SUM(je.amount), 0)
     FROM vfin_journalentries je
     WHERE je.chartofaccountid = p_chartofaccountid
-      AND (p_enddate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_enddate)
+      AND (p_enddate IS NULL OR COALESCE(je.valuedate, je.createddate) <= p_enddate)
 $$;
 
 -- The same, over the journals of one branch.
@@ -149,7 +147,7 @@ RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
     SELECT COALESCE(SUM(je.amount), 0)
     FROM vfin_journalentries je JOIN vfin_journals j ON j.id = je.journalid
     WHERE je.chartofaccountid = p_chartofaccountid AND j.branchid = p_branchid
-      AND (p_enddate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_enddate)
+      AND (p_enddate IS NULL OR COALESCE(je.valuedate, je.createddate) <= p_enddate)
 $$;
 
 -- The same, over the journals of one branch in one posting period.
@@ -159,7 +157,7 @@ RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
     SELECT COALESCE(SUM(je.amount), 0)
     FROM vfin_journalentries je JOIN vfin_journals j ON j.id = je.journalid
     WHERE je.chartofaccountid = p_chartofaccountid AND j.branchid = p_branchid AND j.postingperiodid = p_postingperiodid
-      AND (p_enddate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_enddate)
+      AND (p_enddate IS NULL OR COALESCE(je.valuedate, je.createddate) <= p_enddate)
 $$;
 
 -- A G/L account's credits (the positive entries), debits (the negative entries, as a positive sum) and number of
@@ -172,8 +170,8 @@ RETURNS TABLE (credit numeric, debit numeric, count integer) LANGUAGE sql STABLE
         COUNT(*)::integer
     FROM vfin_journalentries je
     WHERE je.chartofaccountid = p_chartofaccountid
-      AND (p_startdate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) >= p_startdate)
-      AND (p_enddate IS NULL OR journalentrydate(je.createddate, je.valuedate, p_transactiondatefilter) <= p_enddate)
+      AND (p_startdate IS NULL OR COALESCE(je.valuedate, je.createddate) >= p_startdate)
+      AND (p_enddate IS NULL OR COALESCE(je.valuedate, je.createddate) <= p_enddate)
 $$;
 
 -- Entry totals and deletes of batches.
