@@ -4,8 +4,10 @@
 # sp_executesql, SqlBulkCopy's metadata batch, "insert bulk" and its BULK LOAD) and hands each statement on to the
 # PostgreSQL database that the login names, with the login's user and password. It carries over to PostgreSQL's
 # dialect only what the given statements use (EXEC sp_x @a, @b as SELECT * FROM sp_x(a, b); [name]; N'..'; GETDATE();
-# SELECT TOP n; UPDATE ... OUTPUT inserted.* WHERE ...; DELETE table; several statements split at ';'); values go as
-# psycopg2 parameters. Rows, row counts and PostgreSQL's errors go back as TDS tokens. It is no T-SQL engine.
+# SELECT TOP n; OFFSET expression ROWS; UPDATE ... OUTPUT inserted.* WHERE ...; DELETE table; several statements split
+# at ';'); values go as psycopg2 parameters. A batch runs in one PostgreSQL transaction; a procedure with several
+# result sets is a function returning refcursors, one result set each. Rows, row counts and PostgreSQL's errors go
+# back as TDS tokens. It is no T-SQL engine.
 #   /usr/bin/python3 stubs/SqlServer/sqlserver_stub.py [--port 1433] [--pg-host localhost] [--pg-port 5432]
 import argparse, datetime, decimal, re, socketserver, struct, sys, uuid
 import psycopg2, psycopg2.extras
@@ -17,6 +19,7 @@ GUIDN, INTN, BITN, FLTN, DECIMALN, NUMERICN, DATETIMEN, DATETIME2N, NVARCHAR = 0
 DONE, DONEPROC, DONEINPROC = 0xFD, 0xFE, 0xFF
 EPOCH2, EPOCH1900 = datetime.datetime(1, 1, 1), datetime.datetime(1900, 1, 1)
 TOP = re.compile(r"\bSELECT\s+TOP\s*\(?\s*(\d+|%\(\w+\)s)\s*\)?", re.I)
+REFCURSOR = 1790
 BULK_METADATA = re.compile(r"select @@trancount;\s*SET FMTONLY ON select \* from (.+?) SET FMTONLY OFF", re.I | re.S)
 
 
@@ -163,6 +166,7 @@ def translate(text, names):
     text = re.sub(r"\bN'", "'", text)
     text = re.sub(r"\bGETDATE\(\)", "LOCALTIMESTAMP", text, flags=re.I)
     text = re.sub(r"\bDELETE(?!\s+FROM\b)\s+", "DELETE FROM ", text, flags=re.I)
+    text = re.sub(r"\bOFFSET\s+(.+?)\s+ROWS\b", r"OFFSET (\1) ROWS", text, flags=re.I)
     text = re.sub(r"(?<!@)@(\w+)", lambda m: "%%(%s)s" % m.group(1).lower() if m.group(1).lower() in names else m.group(0), text)
     statements = []
     for s in split(text):
@@ -254,7 +258,6 @@ class Session(socketserver.BaseRequestHandler):
         password = bytes((((b ^ 0xA5) & 0x0F) << 4) | ((b ^ 0xA5) >> 4) for b in field(44)).decode("utf-16-le")
         try:
             self.pg = psycopg2.connect(host=self.server.args.pg_host, port=self.server.args.pg_port, dbname=database, user=user, password=password)
-            self.pg.autocommit = True
         except psycopg2.Error as e:
             self.send(error("Login failed for user '%s': %s" % (user, str(e).strip()), 18456) + done(DONE, 0x02))
             return False
@@ -291,8 +294,10 @@ class Session(socketserver.BaseRequestHandler):
                     for statement in translate(text, values):
                         print(statement.strip(), values, flush=True)
                         cur.execute(statement, values)
-                        results.append(self.result(cur))
+                        results.extend(self.results(cur))
+            self.pg.commit()
         except (psycopg2.Error, ValueError) as e:
+            self.pg.rollback()
             failure = str(e).strip()
             print("error:", failure, flush=True)
         out, kind = bytearray(), DONEINPROC if rpc else DONE
@@ -306,6 +311,16 @@ class Session(socketserver.BaseRequestHandler):
         elif failure or not results:
             out += done(DONE, 0x02 if failure else 0)
         self.send(bytes(out))
+
+    def results(self, cur):
+        """A statement's result sets: a function returning refcursors gives one result set a cursor."""
+        if cur.description and [d.type_code for d in cur.description] == [REFCURSOR]:
+            names, results = [row[0] for row in cur.fetchall()], []
+            for name in names:
+                cur.execute(sql.SQL("FETCH ALL FROM {}").format(sql.Identifier(name)))
+                results.append(self.result(cur))
+            return results
+        return [self.result(cur)]
 
     @staticmethod
     def result(cur):
@@ -345,8 +360,10 @@ class Session(socketserver.BaseRequestHandler):
                 if rows:
                     psycopg2.extras.execute_values(cur, sql.SQL("INSERT INTO {} ({}) VALUES %s").format(
                         sql.SQL(self.bulk_table), sql.SQL(", ").join(sql.Identifier(name) for name, _, _ in columns)), rows, page_size=1000)
+            self.pg.commit()
             self.send(done(DONE, 0x10, 0, len(rows)))
         except psycopg2.Error as e:
+            self.pg.rollback()
             print("error:", str(e).strip(), flush=True)
             self.send(error(str(e).strip()) + done(DONE, 0x02))
 

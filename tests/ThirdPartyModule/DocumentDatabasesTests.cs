@@ -28,7 +28,11 @@ namespace Tests.ThirdPartyModule
                 connection.Execute("INSERT INTO [dbo].[CF_MEMBERFILE] ([CASEFOLDERID], [DOC_NO], [MW_IDNO]) VALUES (@CaseFolderId, @DocNo, @IdNumber)", new { CaseFolderId = 9001m, DocNo = 1, IdNumber = idNumber });
                 try
                 {
-                    Assert.True(Fixture.Resolve<ICase360AppService>().UpdateMemberNumber(idNumber, "M-000123", Fixture.ServiceHeader));
+                    var service = Fixture.Resolve<ICase360AppService>();
+                    Assert.Contains(service.FindPendingCase360MemberFiles(0, 1000, Fixture.ServiceHeader).PageCollection, file => file.MW_IDNO == idNumber);
+
+                    Assert.True(service.UpdateMemberNumber(idNumber, "M-000123", Fixture.ServiceHeader));
+                    Assert.DoesNotContain(service.FindPendingCase360MemberFiles(0, 1000, Fixture.ServiceHeader).PageCollection, file => file.MW_IDNO == idNumber);
 
                     Assert.Equal("M-000123", connection.ExecuteScalar<string>("SELECT [MW_MEMBERNO] FROM [dbo].[CF_MEMBERFILE] WHERE [MW_IDNO] = @IdNumber", new { IdNumber = idNumber }));
                 }
@@ -48,7 +52,10 @@ namespace Tests.ThirdPartyModule
                 connection.Execute("INSERT INTO documents (documenttreeid, documentid, originalfilename, documenttype, idnumber) VALUES (@DocumentTreeId, @DocumentId, @OriginalFileName, @DocumentType, @IdNumber)", new { DocumentTreeId = 4711, DocumentId = 1, OriginalFileName = "front.png", DocumentType = "FrontID", IdNumber = idNumber });
                 try
                 {
-                    var file = Fixture.Resolve<IEnVisionAppService>().FindEnVisionMemberFiles(null, 0, 1000, Fixture.ServiceHeader).PageCollection.Single(item => item.IdNumber == idNumber);
+                    var page = Fixture.Resolve<IEnVisionAppService>().FindEnVisionMemberFiles(null, 0, 1000, Fixture.ServiceHeader);
+                    var file = page.PageCollection.Single(item => item.IdNumber == idNumber);
+
+                    Assert.Equal(page.PageCollection.Count, page.ItemsCount);
 
                     Assert.Equal("front.png", file.OriginalFileName);
                     Assert.StartsWith("http://127.0.0.1:8091/Preview.aspx?docTreeId=4711&", file.EdmsUrl);
