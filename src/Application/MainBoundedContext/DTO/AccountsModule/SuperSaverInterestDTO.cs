@@ -5,6 +5,10 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 {
     public class SuperSaverInterestDTO
     {
+        public Guid CustomerAccountId { get; set; }
 
+        public decimal BookBalance { get; set; }
+
+        public decimal InterestPayable { get; set; }
     }
 }

@@ -5,6 +5,8 @@ namespace Application.MainBoundedContext.DTO.MorgueModule
 {
     public class MorguePatientAdmissionSummaryDTO
     {
+        public DateTime Date { get; set; }
 
+        public int Admissions { get; set; }
     }
 }

@@ -5,6 +5,8 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 {
     public class DashboardGraphDTO
     {
+        public string Label { get; set; }
 
+        public int Value { get; set; }
     }
 }

@@ -5,6 +5,8 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 {
     public class DashboardMembershipStatisticsDTO
     {
+        public int TotalMembers { get; set; }
 
+        public int NewMembers { get; set; }
     }
 }
