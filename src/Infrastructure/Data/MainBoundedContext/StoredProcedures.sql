@@ -227,14 +227,14 @@ RETURNS TABLE (ingraceperiod integer) LANGUAGE sql STABLE AS $$
     FROM loan
 $$;
 
--- The journals with entries on the account whose descriptions (primary, secondary or the entries' remarks) name both
--- the month and the tariff, case-insensitive: one row of 1 for each, so a charge already levied counts. The names
--- come with PATINDEX's escapes ([[], [%], [_]), which are read as the characters themselves.
+-- A PATINDEX pattern's text with its escapes ([[], [%], [_]) as a LIKE pattern that matches the same characters.
 CREATE OR REPLACE FUNCTION patindexliteral(p_text text)
 RETURNS text LANGUAGE sql IMMUTABLE AS $$
     SELECT replace(replace(replace(replace(p_text, '\', '\\'), '[%]', '\%'), '[_]', '\_'), '[[]', '[')
 $$;
 
+-- The journals with entries on the account whose descriptions (primary, secondary or the entries' remarks) name both
+-- the month and the tariff, case-insensitive: one row of 1 for each, so a charge already levied counts.
 CREATE OR REPLACE FUNCTION sp_ValidateIndefiniteChargesComputation(p_customeraccountid uuid, p_monthname text, p_tariffname text)
 RETURNS TABLE (charged integer) LANGUAGE sql STABLE AS $$
     SELECT 1
