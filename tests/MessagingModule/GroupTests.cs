@@ -41,6 +41,16 @@ namespace Tests.MessagingModule
 
             var groupId = service.FindMessageGroups(role.Description, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id;
             Assert.Equal(cashier.CustomerId, service.FindCustomersByMessageGroupId(groupId, null, (int)CustomerFilter.All, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id);
+
+            // The text alert to the group loads its recipients in the background, by bulk copy through the SQL Server stand-in.
+            var batches = Fixture.Resolve<IBulkMessageBatchAppService>();
+            Assert.True(batches.AddTextAlertsWithHistory(new GroupTextAlertDTO { BranchId = cashier.BranchId, Recipients = groupId.ToString(), RecipientDescriptions = role.Description, TextMessageBody = "Hello" }, Fixture.ServiceHeader));
+            var entries = 0;
+            for (var i = 0; i < 100 && entries == 0; i++, await Task.Delay(100))
+                foreach (var batch in batches.FindBulkMessageBatches((int)BatchStatus.PendingDeferred, DateTime.Today, DateTime.Now.AddDays(1), role.Description, 0, 10, Fixture.ServiceHeader).PageCollection)
+                    entries += batches.FindBulkMessageBatchEntries(batch.Id, null, (int)CustomerFilter.All, 0, 10, Fixture.ServiceHeader).ItemsCount;
+
+            Assert.Equal(1, entries);
         }
 
         [Fact]
