@@ -11,10 +11,12 @@ using Application.MainBoundedContext.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.AlternateChannelAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CreditTypeAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
 using Domain.Seedwork.Specification;
+using Infrastructure.Crosscutting.Framework.Utils;
 using Tests.BackOfficeModule;
 using Valrezo.EntityFramework.Interfaces;
 using Xunit;
@@ -30,15 +32,26 @@ namespace Tests.Shared
         private readonly ISqlCommandAppService _service = Fixture.Resolve<ISqlCommandAppService>();
 
         [Fact]
-        public void ClosingBalancesCoverEveryGlAccount()
+        public async Task BalancesAreThoseOfThePostings()
         {
-            PostingTests.NewChartOfAccount(4901, "Closing Suspense");
+            var suspense = PostingTests.NewChartOfAccount(4901, "Closing Suspense");
+            var customerAccountDTO = Fixture.Resolve<ICustomerAccountAppService>().AddNewCustomerAccount(new CustomerAccountDTO { CustomerId = Seeded.CustomerId, BranchId = Seeded.BranchId, CustomerAccountTypeProductCode = (int)ProductCode.Savings, CustomerAccountTypeTargetProductId = Seeded.SavingsProductId }, Fixture.ServiceHeader);
+            var posting = Fixture.Resolve<IJournalEntryPostingService>();
+            var deposit = JournalFactory.CreateJournal(null, Seeded.PostingPeriodId, Seeded.BranchId, null, 1000m, "Deposit", "Test", "REF", 0, (int)SystemTransactionCode.EmolumentBatch, DateTime.Today, Fixture.ServiceHeader);
+            posting.PerformDoubleEntry(deposit, Seeded.Id(2010), suspense.Id, customerAccountDTO, null);
+            var withdrawal = JournalFactory.CreateJournal(null, Seeded.PostingPeriodId, Seeded.BranchId, null, 300m, "Withdrawal", "Test", "REF", 0, (int)SystemTransactionCode.EmolumentBatch, DateTime.Today, Fixture.ServiceHeader);
+            posting.PerformDoubleEntry(withdrawal, suspense.Id, Seeded.Id(2010), null, customerAccountDTO);
+            posting.BulkSave(Fixture.ServiceHeader, null, new List<Journal> { deposit, withdrawal });
             int count;
             using (Fixture.Resolve<IDbContextScopeFactory>().CreateReadOnly())
             {
                 count = Fixture.Resolve<IRepository<ChartOfAccount>>().AllMatching(new DirectSpecification<ChartOfAccount>(x => true), Fixture.ServiceHeader).Count;
             }
 
+            Assert.Equal(700m, await _service.FindCustomerAccountBookBalanceAsync(customerAccountDTO, 1, DateTime.Today.AddDays(1), Fixture.ServiceHeader));
+            Assert.Equal(0m, await _service.FindCustomerAccountBookBalanceAsync(customerAccountDTO, 1, DateTime.Today.AddDays(-1), Fixture.ServiceHeader));
+            Assert.Equal(700m, await _service.FindCustomerAccountAvailableBalanceAsync(customerAccountDTO, DateTime.Today.AddDays(1), Fixture.ServiceHeader));
+            Assert.Equal(-700m, await _service.FindGlAccountBalanceAsync(suspense.Id, DateTime.Today.AddDays(1), 0, Fixture.ServiceHeader));
             Assert.Equal(count, _service.FindGlAccountClosingBalances(new PostingPeriodDTO { DurationEndDate = DateTime.Today }, Fixture.ServiceHeader).Count);
         }
 
@@ -63,6 +76,7 @@ namespace Tests.Shared
             var latest = Fixture.Resolve<ILoanCaseAppService>().AddNewLoanCase(new LoanGuarantorDTO { CustomerId = member.Id, CustomerBranchId = branch.Id }, loanProductDTO, 6, 9000m, "Second", "Loan#2", Fixture.ServiceHeader);
             Func<List<CustomerAccountDTO>, Guid> single = accounts => Assert.Single(accounts).Id;
 
+            Assert.Equal(member.Id, (await _service.FindCustomerAccountByIdAsync(account.Id, Fixture.ServiceHeader)).CustomerId);
             Assert.Equal(2, _service.FindCustomerAccountsByTargetProductId(loanProduct.Id, Fixture.ServiceHeader).Count);
             Assert.Equal(account.Id, single(_service.FindCustomerAccountsByTargetProductIdAndPayrollNumberTypeId(loanProduct.Id, payrollNumberType.Id, "WC-0042", Fixture.ServiceHeader)));
             Assert.Equal(account.Id, single(_service.FindCustomerAccountsByCreditTypeAndProduct(creditType.Id, loanProduct.Id, Fixture.ServiceHeader)));
