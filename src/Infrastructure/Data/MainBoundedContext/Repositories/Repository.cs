@@ -22,8 +22,8 @@ namespace Infrastructure.Data.MainBoundedContext.Repositories
     /// <summary>
     /// Repository of one aggregate over the ambient DbContextScope's context. Specifications run in the database;
     /// the references that callers read are loaded with what is returned; raw SQL runs through Dapper on the
-    /// context's connection and transaction, carried over to PostgreSQL's dialect. The asynchronous forms do their work synchronously: EF Core 3.1's
-    /// asynchronous paths don't load under Mono.
+    /// context's connection and transaction, carried over to PostgreSQL's dialect. The asynchronous forms do their
+    /// work synchronously: EF Core 3.1's asynchronous paths don't load under Mono.
     /// </summary>
     public class Repository<TEntity> : IRepository<TEntity> where TEntity : Entity
     {
