@@ -60,40 +60,35 @@ RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
       AND (p_cutoffdate IS NULL OR COALESCE(je.valuedate, je.createddate) <= p_cutoffdate)
 $$;
 
--- The customer account columns that CustomerAccountBulkCopyDTO maps by name.
+-- The customer account columns that CustomerAccountBulkCopyDTO maps by name, which the account finds return.
+CREATE OR REPLACE VIEW customeraccountbulkcopies AS
+    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode AS customeraccounttype_productcode,
+        ca.customeraccounttypetargetproductid AS customeraccounttype_targetproductid,
+        ca.customeraccounttypesequencenumber AS customeraccounttype_sequencenumber, ca.remarks, ca.status, ca.createdby,
+        ca.createddate, ca.sequentialid
+    FROM vfin_customeraccounts ca;
+
 CREATE OR REPLACE FUNCTION sp_FindCustomerAccountById(p_customeraccountid uuid)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
-    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
-        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
-        ca.createdby, ca.createddate
-    FROM vfin_customeraccounts ca
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
+    SELECT ca.*
+    FROM customeraccountbulkcopies ca
     WHERE ca.id = p_customeraccountid
 $$;
 
 CREATE OR REPLACE FUNCTION sp_FindCustomerAccountByTargetProductIdAndCustomerId(p_targetproductid uuid, p_customerid uuid)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
-    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
-        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
-        ca.createdby, ca.createddate
-    FROM vfin_customeraccounts ca
-    WHERE ca.customeraccounttypetargetproductid = p_targetproductid AND ca.customerid = p_customerid
-    ORDER BY ca.customeraccounttypesequencenumber
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
+    SELECT ca.*
+    FROM customeraccountbulkcopies ca
+    WHERE ca.customeraccounttype_targetproductid = p_targetproductid AND ca.customerid = p_customerid
+    ORDER BY ca.customeraccounttype_sequencenumber
 $$;
 
 -- Accounts of the product held by the customers that carry the payroll number (of any payroll number type).
 CREATE OR REPLACE FUNCTION sp_FindCustomerAccountByTargetProductIdAndPayrollNumber(p_targetproductid uuid, p_payrollnumber text)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
-    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
-        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
-        ca.createdby, ca.createddate
-    FROM vfin_customeraccounts ca
-    WHERE ca.customeraccounttypetargetproductid = p_targetproductid
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
+    SELECT ca.*
+    FROM customeraccountbulkcopies ca
+    WHERE ca.customeraccounttype_targetproductid = p_targetproductid
       AND EXISTS (SELECT 1 FROM vfin_payrollnumbers pn WHERE pn.customerid = ca.customerid AND pn.reference = p_payrollnumber)
     ORDER BY ca.sequentialid
 $$;
@@ -612,28 +607,20 @@ $$;
 
 -- The accounts of a product, in the columns of CustomerAccountBulkCopyDTO.
 CREATE OR REPLACE FUNCTION sp_FindCustomerAccountByTargetProductId(p_targetproductid uuid)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
-    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
-        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
-        ca.createdby, ca.createddate
-    FROM vfin_customeraccounts ca
-    WHERE ca.customeraccounttypetargetproductid = p_targetproductid
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
+    SELECT ca.*
+    FROM customeraccountbulkcopies ca
+    WHERE ca.customeraccounttype_targetproductid = p_targetproductid
     ORDER BY ca.sequentialid
 $$;
 
 -- The accounts of a product held by the customers that carry the payroll number of the payroll number type.
 CREATE OR REPLACE FUNCTION sp_FindCustomerAccountByTargetProductIdAndPayrollNumberType(p_targetproductid uuid,
     p_payrollnumbertypeid uuid, p_payrollnumber text)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
-    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
-        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
-        ca.createdby, ca.createddate
-    FROM vfin_customeraccounts ca
-    WHERE ca.customeraccounttypetargetproductid = p_targetproductid
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
+    SELECT ca.*
+    FROM customeraccountbulkcopies ca
+    WHERE ca.customeraccounttype_targetproductid = p_targetproductid
       AND EXISTS (SELECT 1 FROM vfin_payrollnumbers pn WHERE pn.customerid = ca.customerid
                   AND pn.payrollnumbertypeid = p_payrollnumbertypeid AND pn.reference = p_payrollnumber)
     ORDER BY ca.sequentialid
@@ -641,37 +628,27 @@ $$;
 
 -- The accounts of a product held by the customers that the credit type is registered for.
 CREATE OR REPLACE FUNCTION sp_GetCustomerAccountsByCreditTypeAndProduct(p_credittypeid uuid, p_productid uuid)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
-    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
-        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
-        ca.createdby, ca.createddate
-    FROM vfin_customeraccounts ca
-    WHERE ca.customeraccounttypetargetproductid = p_productid
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
+    SELECT ca.*
+    FROM customeraccountbulkcopies ca
+    WHERE ca.customeraccounttype_targetproductid = p_productid
       AND EXISTS (SELECT 1 FROM vfin_customercredittypes cct WHERE cct.customerid = ca.customerid AND cct.credittypeid = p_credittypeid)
     ORDER BY ca.sequentialid
 $$;
 
 -- A customer's accounts of a product.
 CREATE OR REPLACE FUNCTION sp_GetCustomerAccountsByCustomerAndProduct(p_customerid uuid, p_productid uuid)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
     SELECT * FROM sp_FindCustomerAccountByTargetProductIdAndCustomerId(p_productid, p_customerid)
 $$;
 
 -- The accounts of a loan product whose loan case is recovered through the credit type, or, for an account whose
 -- loan case names no credit type, whose customer the credit type is registered for.
 CREATE OR REPLACE FUNCTION sp_FindCustomerLoanAccountsGivenCreditTypeAndLoanProduct(p_credittypeid uuid, p_loanproductid uuid)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
-    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
-        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
-        ca.createdby, ca.createddate
-    FROM vfin_customeraccounts ca LEFT JOIN vfin_loancases lc ON lc.id = ca.loancaseid
-    WHERE ca.customeraccounttypetargetproductid = p_loanproductid
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
+    SELECT ca.*
+    FROM customeraccountbulkcopies ca LEFT JOIN vfin_loancases lc ON lc.id = ca.loancaseid
+    WHERE ca.customeraccounttype_targetproductid = p_loanproductid
       AND (lc.credittypeid = p_credittypeid
            OR (lc.credittypeid IS NULL AND EXISTS (SELECT 1 FROM vfin_customercredittypes cct
                                                   WHERE cct.customerid = ca.customerid AND cct.credittypeid = p_credittypeid)))
@@ -682,23 +659,17 @@ $$;
 -- size is given.
 CREATE OR REPLACE FUNCTION sp_GetPaginatedCustomerAccountsByEmployerAndProduct(p_employerid uuid, p_productid uuid,
     p_pagenumber integer, p_pagesize integer)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
-    SELECT ca.id, ca.customerid, ca.branchid, ca.loancaseid, ca.customeraccounttypeproductcode,
-        ca.customeraccounttypetargetproductid, ca.customeraccounttypesequencenumber, ca.remarks, ca.status,
-        ca.createdby, ca.createddate
-    FROM vfin_customeraccounts ca JOIN vfin_customers c ON c.id = ca.customerid
-    WHERE c.employerid = p_employerid AND ca.customeraccounttypetargetproductid = p_productid
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
+    SELECT ca.*
+    FROM customeraccountbulkcopies ca JOIN vfin_customers c ON c.id = ca.customerid
+    WHERE c.employerid = p_employerid AND ca.customeraccounttype_targetproductid = p_productid
     ORDER BY ca.sequentialid
     OFFSET GREATEST(p_pagenumber - 1, 0) * p_pagesize LIMIT p_pagesize
 $$;
 
 -- The employer's customers' accounts of a loan product: all the pages of the find above.
 CREATE OR REPLACE FUNCTION sp_FindCustomerLoanAccountsGivenEmployerAndLoanProduct(p_employerid uuid, p_loanproductid uuid)
-RETURNS TABLE (id uuid, customerid uuid, branchid uuid, loancaseid uuid, customeraccounttype_productcode integer,
-    customeraccounttype_targetproductid uuid, customeraccounttype_sequencenumber integer, remarks text, status integer,
-    createdby text, createddate timestamp) LANGUAGE sql STABLE AS $$
+RETURNS SETOF customeraccountbulkcopies LANGUAGE sql STABLE AS $$
     SELECT * FROM sp_GetPaginatedCustomerAccountsByEmployerAndProduct(p_employerid, p_loanproductid, 1, NULL)
 $$;
 
