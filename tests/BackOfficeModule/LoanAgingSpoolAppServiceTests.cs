@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.BackOfficeModule.Services;
 using Application.MainBoundedContext.DTO.BackOfficeModule;
 using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanAgingSpoolEntryAgg;
@@ -60,6 +61,25 @@ namespace Tests.BackOfficeModule
             Assert.Equal((int)LoanAgingSpoolEntryStatus.Queued, requeued.Status);
             Assert.Null(requeued.PrincipalBalance);
             Assert.False(_service.UnPostLoanAgingSpoolEntry(entry.Id, Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public void LoanDisbursedByTheQueueIsSpooled()
+        {
+            var loanProduct = Fixture.Resolve<ILoanProductAppService>().FindLoanProduct(BackOfficeTestData.AddLoanProduct("Spooled loan").Id, Fixture.ServiceHeader);
+            var loanCase = Fixture.Resolve<ILoanCaseAppService>().AddNewLoanCase(new LoanGuarantorDTO { CustomerId = BackOfficeTestData.AddCustomer("Mary", "Wanjiru").Id, CustomerBranchId = Seeded.BranchId }, loanProduct, 12, 12000m, "Spool", "Spool " + Guid.NewGuid().ToString("N"), Fixture.ServiceHeader);
+            var queueService = Fixture.Resolve<ILoanDisbursementQueueAppService>();
+
+            Assert.True(queueService.CreateLoanDisbursementQueue(loanCase.Id, new LoanDisbursementModeDTO { ChartOfAccountId = BackOfficeTestData.AddChartOfAccount("Disbursement").Id }, Fixture.ServiceHeader));
+            Assert.True(queueService.PostLoanDisbursementQueue(queueService.FindLoanDisbursementQueues(DateTime.Today, DateTime.Today.AddDays(1), loanCase.Reference, 0, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id, 0, Fixture.ServiceHeader));
+
+            var spool = Spool();
+            var spooled = false;
+
+            for (var i = 0; i < 50 && !spooled; i++, Thread.Sleep(100))
+                spooled = _service.FindLoanAgingSpoolEntries(spool.Id, Fixture.ServiceHeader)?.Any(x => x.CustomerAccountLoanCaseId == loanCase.Id) == true;
+
+            Assert.True(spooled);
         }
     }
 }

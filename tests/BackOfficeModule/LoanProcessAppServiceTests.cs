@@ -44,5 +44,15 @@ namespace Tests.BackOfficeModule
 
             Assert.Equal("Customer is locked.", exception.InnerException.Message);
         }
+
+        [Fact]
+        public void RefusalNamesTheRecordStatus()
+        {
+            var customer = BackOfficeTestData.AddCustomer("Ruth", "Akinyi");
+
+            var exception = Assert.Throws<AggregateException>(() => _service.FindLoanEligibilityPrerequisitesAsync(Seeded.LoanProductId, customer.Id, Fixture.ServiceHeader).Result);
+
+            Assert.Equal("Customer record status is Default.", exception.InnerException.Message);
+        }
     }
 }

@@ -1,5 +1,9 @@
 using System;
+using System.Linq;
+using System.Threading;
+using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.BackOfficeModule.Services;
+using Application.MainBoundedContext.DTO.AccountsModule;
 using Application.MainBoundedContext.DTO.BackOfficeModule;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
@@ -53,6 +57,23 @@ namespace Tests.BackOfficeModule
             var exception = Assert.Throws<InvalidOperationException>(() => _service.AddNewLoanRescheduleRequest(NewRequest(0m), Fixture.ServiceHeader));
 
             Assert.Contains("principal balance", exception.Message);
+        }
+
+        [Fact]
+        public void AuthorizedRequestOpensALoanAccountOnTheLoanProduct()
+        {
+            var request = NewRequest(10000m);
+            request.Id = _service.AddNewLoanRescheduleRequest(request, Fixture.ServiceHeader).Id;
+
+            Assert.True(_service.AuditLoanRescheduleRequest(request, (int)LoanRescheduleRequestProcessingOption.Accept, Fixture.ServiceHeader));
+            Assert.True(_service.AuthorizeLoanRescheduleRequest(request, (int)LoanRescheduleRequestProcessingOption.Accept, null, null, 0, Fixture.ServiceHeader));
+
+            CustomerAccountDTO restructured = null;
+
+            for (var i = 0; i < 50 && restructured == null; i++, Thread.Sleep(100))
+                restructured = Fixture.Resolve<ICustomerAccountAppService>().FindCustomerAccountsByCustomerId(request.CustomerAccountCustomerId, true, true, 0, Fixture.ServiceHeader).PageCollection.SingleOrDefault(x => x.Id != request.CustomerAccountId && x.PrincipalBalance != 0m);
+
+            Assert.Equal((int)ProductCode.Loan, restructured.CustomerAccountTypeProductCode);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Application.MainBoundedContext.DTO;
+using Infrastructure.Crosscutting.Framework.Utils;
 
 namespace Application.MainBoundedContext.DTO.RegistryModule
 {
@@ -189,6 +190,9 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public string MembershipStatusDescription { get; set; }
 
-        public string RecordStatusDescription { get; set; }
+        public string RecordStatusDescription
+        {
+            get { return EnumHelper.GetDescription((RecordStatus)RecordStatus); }
+        }
     }
 }

@@ -5,6 +5,6 @@ namespace Infrastructure.Crosscutting.Framework.Utils
     public enum CustomerAccountStatu
     {
         [Description("Disbursed")]
-        Disbursed = 1
+        Disbursed = AccountStatus.Current
     }
 }

@@ -5,6 +5,6 @@ namespace Infrastructure.Crosscutting.Framework.Utils
     public enum ProductsEnum
     {
         [Description("Loan Product")]
-        LoanProduct = 1
+        LoanProduct = ProductCode.Loan
     }
 }
