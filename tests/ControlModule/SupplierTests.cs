@@ -27,6 +27,12 @@ namespace Tests.ControlModule
         }
 
         [Fact]
+        public void FoundSupplierShowsItsTypesAccount()
+        {
+            Assert.Equal("Accounts Payable", Seed.Resolve<ISupplierAppService>().FindSupplier(Seed.Supplier("Ledger Supplies").Id, Seed.Header).SupplierTypeChartOfAccountAccountName);
+        }
+
+        [Fact]
         public void SupplierWithoutATypeIsRefused()
         {
             Assert.Throws<InvalidOperationException>(() => Fixture.Execute("ISupplierAppService.AddNewSupplierAsync {\"supplierDTO\": {\"Description\": \"Nameless type\"}}"));

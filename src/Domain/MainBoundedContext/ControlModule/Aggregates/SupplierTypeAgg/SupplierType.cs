@@ -1,4 +1,5 @@
 using System;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
 using Domain.Seedwork;
 
 namespace Domain.MainBoundedContext.ControlModule.Aggregates.SupplierTypeAgg
@@ -8,6 +9,8 @@ namespace Domain.MainBoundedContext.ControlModule.Aggregates.SupplierTypeAgg
         public string Description { get; set; }
 
         public Guid? ChartOfAccountId { get; set; }
+
+        public virtual ChartOfAccount ChartOfAccount { get; set; }
 
         public Guid? GoodsReceivedNotInvoicedChartOfAccountId { get; set; }
     }
