@@ -36,7 +36,7 @@ namespace Tests.ControlModule
         }
 
         [Fact]
-        public void DispatchIssuesStockClosesTheRequisitionAndPostsItsValue()
+        public void DispatchIssuesStockClosesTheRequisitionAndPostsItsValueWhichItsCancelReverses()
         {
             var item = Seed.InventoryItem("GDN-100");
             var inventory = Seed.Resolve<IInventoryAppService>().AddNewInventoryAsync(new InventoryDTO { ItemRegisterId = item.Id, Quantity = 10 }, Seed.Header).Result;
@@ -58,7 +58,11 @@ namespace Tests.ControlModule
             Assert.Equal((byte)RequestStatus.Closed, requisitionService.FindRequisitionAsync(requisition.Id, Seed.Header).Result.Status);
             Assert.Equal(-4m, Seed.Resolve<IInventoryMovementHistoryAppService>().FindInventoryMovementHistoriesAsync(inventory.Id, null, 0, 10, Seed.Header).Result.PageCollection.Single().Quantity);
             Assert.Equal("Jane Storekeeper", service.FindGoodsDispatchNoteAsync(goodsDispatchNote.Id, Seed.Header).Result.CustomerFullName);
-            Assert.Equal(new[] { 50m }, Seed.PostedAmounts(Seed.Resolve<IInventoryCategoryAppService>().FindInventoryCategory(item.InventoryCategoryId.Value, Seed.Header).ChartOfAccountId));
+            var category = Seed.Resolve<IInventoryCategoryAppService>().FindInventoryCategory(item.InventoryCategoryId.Value, Seed.Header);
+            Assert.Equal(new[] { 50m }, Seed.PostedAmounts(category.ChartOfAccountId));
+
+            Assert.True(service.CancelGoodsDispatchNoteAsync(service.FindGoodsDispatchNoteAsync(goodsDispatchNote.Id, Seed.Header).Result, Seed.Header).Result);
+            Assert.Equal(0m, Seed.PostedAmounts(category.ExpenseChartOfAccountId).Sum());
         }
 
         [Fact]

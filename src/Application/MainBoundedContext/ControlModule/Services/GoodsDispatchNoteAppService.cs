@@ -720,6 +720,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                                             {
                                                 var goodsDispatchNoteItem = GoodsDispatchNoteItemFactory.CreateGoodsDispatchNoteItem(goodsDispatchNoteId, item.ItemRegisterId, item.RequisitionItemId, item.Quantity);
                                                 _goodsDispatchNoteItemRepository.Add(goodsDispatchNoteItem, serviceHeader);
+                                                item.Id = goodsDispatchNoteItem.Id;
                                                 goodsDispatchNoteItemDTOs.Add(item); //Track item to update Stock colume on inventory
                                             }
                                             else
@@ -757,6 +758,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                                         {
                                             var goodsDispatchNoteItem = GoodsDispatchNoteItemFactory.CreateGoodsDispatchNoteItem(goodsDispatchNoteId, item.ItemRegisterId, item.RequisitionItemId, item.Quantity);
                                             _goodsDispatchNoteItemRepository.Add(goodsDispatchNoteItem, serviceHeader);
+                                            item.Id = goodsDispatchNoteItem.Id;
                                             goodsDispatchNoteItemDTOs.Add(item); //Track item
                                         }
                                         else
