@@ -29,7 +29,7 @@ namespace Tests.HumanResourcesModule
         }
 
         [Fact]
-        public void LeaveEndsAfterItsWorkingDaysSkippingWeekendsAndHolidaysAndIsDeductedWhenAuthorized()
+        public void LeaveEndsAfterItsWorkingDaysSkippingWeekendsAndHolidaysAndIsDeductedOnceWhenAuthorized()
         {
             var leaveType = Fixture.Add(new LeaveType { Description = "Annual", DaysCategory = (int)LeaveDaysCategory.Working, IsDeductible = true });
             Fixture.Add(new Holiday { Description = "Holiday", Duration = new Duration(Monday.AddDays(1), Monday.AddDays(1)) });
@@ -40,6 +40,7 @@ namespace Tests.HumanResourcesModule
 
             Assert.Equal(Monday.AddDays(7), added.DurationEndDate);
             Assert.True(service.AuthorizeLeaveApplication(added.Id, (int)WorkflowRecordStatus.Authorized, Fixture.ServiceHeader));
+            Assert.False(service.AuthorizeLeaveApplication(added.Id, (int)WorkflowRecordStatus.Authorized, Fixture.ServiceHeader));
             Assert.Equal((int)LeaveApplicationStatus.Authorized, service.FindLeaveApplication(added.Id, Fixture.ServiceHeader).Status);
             Assert.Equal(5, service.FindEmployeeLeaveHistories(employee.Id, leaveType.Id, Fixture.ServiceHeader).Last().CumulativeBalance);
         }

@@ -340,6 +340,8 @@ namespace Application.MainBoundedContext.HumanResourcesModule.Services
 
                         newLeaveApplication.Status = leaveApplication.Status;
                         newLeaveApplication.AuthorizedDate = leaveApplication.AuthorizedDate;
+                        newLeaveApplication.RecordStatus = leaveApplication.RecordStatus;
+                        newLeaveApplication.AuthorizedBy = leaveApplication.AuthorizedBy;
                         _leaveApplicationRepository.Merge(leaveApplication, newLeaveApplication, serviceHeader);
 
                         var leaveChartOfAccountReference = string.Format("{0}({1}) From {2} To {3}{4}{5}"
