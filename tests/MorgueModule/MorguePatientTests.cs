@@ -32,6 +32,20 @@ namespace Tests.MorgueModule
         }
 
         [Fact]
+        public async Task ReleasedPatientStaysReleasedWhenEdited()
+        {
+            var patient = await MorgueSetup.AddPatientAsync(NewIdentityCardNumber());
+            var service = Fixture.Resolve<IMorguePatientAppService>();
+            Assert.True(await service.ReleaseMorguePatientAsync(patient, Guid.Empty, 0, Fixture.ServiceHeader));
+
+            var released = await service.FindMorguePatientAsync(patient.Id, Fixture.ServiceHeader);
+            released.AdditionalNotes = "Collected by family";
+            Assert.True(await service.UpdateMorguePatientAsync(released, Fixture.ServiceHeader));
+
+            Assert.Equal((byte)RecordStatusEnum.Removed, (await service.FindMorguePatientAsync(patient.Id, Fixture.ServiceHeader)).RecordStatus);
+        }
+
+        [Fact]
         public async Task SecondPatientWithTheSameIdentityCardIsRefused()
         {
             var patient = await MorgueSetup.AddPatientAsync(NewIdentityCardNumber());

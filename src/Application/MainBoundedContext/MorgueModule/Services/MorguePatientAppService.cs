@@ -216,6 +216,9 @@ namespace Application.MainBoundedContext.MorgueModule.Services
                     // The serial number is kept from the stored record so an edit never renumbers
                     // a patient.
                     modifiedMorguePatient.SerialNumber = persisted.SerialNumber;
+                    modifiedMorguePatient.RecordStatus = persisted.RecordStatus;
+                    modifiedMorguePatient.ReleasedBy = persisted.ReleasedBy;
+                    modifiedMorguePatient.ReleasedDate = persisted.ReleasedDate;
                     if (morguePatientDTO.IsLocked)
                         modifiedMorguePatient.Lock();
                     else
