@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using Application.MainBoundedContext.DTO.RegistryModule;
 using Application.MainBoundedContext.RegistryModule.Services;
+using Application.MainBoundedContext.Services;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.MobileToBankRequestAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.MobileToBankTerminalAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
@@ -13,7 +18,7 @@ namespace Tests.RegistryModule
 
         private static EnrollmentRequestDTO Request(string identityCardNumber)
         {
-            var membershipClass = Fixture.Resolve<IMembershipClassAppService>().AddNewMembershipClass(new MembershipClassDTO { Description = "Enrollees", CustomerType = (int)CustomerType.IndividualCustomer }, Fixture.ServiceHeader);
+            var membershipClass = Fixture.Resolve<IMembershipClassAppService>().AddNewMembershipClass(new MembershipClassDTO { Description = "Enrollees", PrincipalSavingsProductId = Seeded.SavingsProductId, CustomerType = (int)CustomerType.IndividualCustomer }, Fixture.ServiceHeader);
 
             return new EnrollmentRequestDTO
             {
@@ -49,6 +54,24 @@ namespace Tests.RegistryModule
             _service.AddNewEnrollmentRequest(Request("40000002"), Fixture.ServiceHeader);
 
             Assert.Throws<InvalidOperationException>(() => _service.AddNewEnrollmentRequest(Request("40000002"), Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public async Task RegistrationDepositIsPostedFromTheTerminalAccountToTheSavingsProductAccount()
+        {
+            Task<decimal> Balance(Guid id) => Fixture.Resolve<ISqlCommandAppService>().FindGlAccountBalanceAsync(id, DateTime.Today.AddDays(1), 0, Fixture.ServiceHeader);
+            var terminalAccount = AccountsModule.Seed.ChartOfAccount("Paybill 400300", 10300);
+            var terminal = Fixture.Add(MobileToBankTerminalFactory.CreateMobileToBankTerminal(terminalAccount.Id, null, "Paybill 400300", "400300", "M", 0));
+            Fixture.Add(new MobileToBankRequest { MobileToBankTerminalId = terminal.Id, TransID = "QK400300", TransAmount = 500m });
+            var request = Request("40000003");
+            request.TransID = "QK400300";
+            _service.AddNewEnrollmentRequest(request, Fixture.ServiceHeader);
+            Fixture.Resolve<IMembershipClassAppService>().UpdateMembershipClassAlternateChannels(request.MembershipClassId.Value, new List<MembershipClassAlternateChannelDTO> { new MembershipClassAlternateChannelDTO { AlternateChannelType = 1 } }, Fixture.ServiceHeader);
+            var savingsBalance = await Balance(Seeded.Id(2010));
+
+            Assert.True(_service.PostEnrollmentRequestMobileToBankRequest("QK400300", Seeded.CustomerId, 1, Fixture.ServiceHeader));
+            Assert.Equal(-500m, await Balance(terminalAccount.Id));
+            Assert.Equal(savingsBalance + 500m, await Balance(Seeded.Id(2010)));
         }
     }
 }

@@ -28,7 +28,12 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public bool RequireActivation { get; set; }
 
-        public Guid SavingsProductChartOfAccountId { get; set; }
+        public Guid MembershipClassPrincipalSavingsProductChartOfAccountId { get; set; }
+
+        public Guid SavingsProductChartOfAccountId
+        {
+            get { return MembershipClassPrincipalSavingsProductChartOfAccountId; }
+        }
 
         public int ValidityPeriod { get; set; }
 

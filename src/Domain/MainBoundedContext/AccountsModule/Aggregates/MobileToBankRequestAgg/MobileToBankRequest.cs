@@ -1,4 +1,5 @@
 using System;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.MobileToBankTerminalAgg;
 using Domain.Seedwork;
 
 namespace Domain.MainBoundedContext.AccountsModule.Aggregates.MobileToBankRequestAgg
@@ -9,6 +10,8 @@ namespace Domain.MainBoundedContext.AccountsModule.Aggregates.MobileToBankReques
     public class MobileToBankRequest : Entity
     {
         public Guid? MobileToBankTerminalId { get; set; }
+
+        public virtual MobileToBankTerminal MobileToBankTerminal { get; set; }
 
         public string TransID { get; set; }
 
