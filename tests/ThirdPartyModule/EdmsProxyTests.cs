@@ -1,4 +1,5 @@
 using Application.MainBoundedContext.DTO.RegistryModule;
+using Application.MainBoundedContext.DTO.ThirdPartyModule;
 using Application.MainBoundedContext.ThirdPartyModule.Services;
 using Xunit;
 
@@ -31,6 +32,16 @@ namespace Tests.ThirdPartyModule
             Assert.Null(unknown.EdmsUrl);
             Assert.Null(notANumber.EdmsUrl);
             Assert.False(unknown.EdmsEnabled);
+        }
+
+        [Fact]
+        public void Case360MemberFileLinksToItsIdNumberOnTheSettingsHost()
+        {
+            var file = new Case360MemberFileDTO { MW_IDNO = "12345678" };
+
+            Fixture.Resolve<IEdmsProxyService>().BuildEdmsUrl(Fixture.ServiceHeader, file);
+
+            Assert.Equal("http://127.0.0.1:8091/Case360/EnrollmentDocuments.aspx?idNumber=12345678", file.EdmsUrl);
         }
     }
 }
