@@ -47,6 +47,10 @@ namespace Tests
         public static readonly Guid AssetTypeId = Id(53);
         public static readonly Guid CustomerId = Id(61);
         public static readonly Guid CustomerAccountId = Id(62);
+        public static readonly Guid AssetId = Id(70);
+        public static readonly Guid BrokerRequestId = Id(71);
+        public static readonly Guid MediaId = Id(83);
+        public static readonly Guid CustomerDocumentId = Id(84);
         public const string CardNumber = "5000000000000001";
 
         /// <summary>

@@ -1,8 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Application.MainBoundedContext.DTO;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Application.MainBoundedContext.DTO.AlternateChannelsModule;
+using Application.MainBoundedContext.DTO.BackOfficeModule;
 using Application.MainBoundedContext.DTO.ControlModule;
 using Application.MainBoundedContext.DTO.FrontOfficeModule;
 using Application.MainBoundedContext.DTO.HumanResourcesModule;
+using Application.MainBoundedContext.DTO.MicroCreditModule;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Newtonsoft.Json;
 using Xunit;
@@ -56,6 +62,52 @@ namespace Tests.Host
 
             Assert.Equal(Seeded.CustomerAccountId, card.CustomerAccountId);
             Assert.Equal(Seeded.CustomerId, card.CustomerAccountCustomerId);
+        }
+
+        [Fact]
+        public void SeededMicroCreditMemberIsFoundAndTakesHerNextLoanCycle()
+        {
+            var member = Run<MicroCreditGroupMemberDTO>("IMicroCreditGroupAppService.FindMicroCreditGroupMemberByCustomerId", new { customerId = Seeded.CustomerId });
+
+            Assert.True(Run<bool>("IMicroCreditGroupAppService.UpdateMicroCreditGroupMember", new { microCreditGroupMemberDTO = new { member.Id, LoanCycle = member.LoanCycle + 1 } }));
+            Assert.Equal(member.LoanCycle + 1, Run<MicroCreditGroupMemberDTO>("IMicroCreditGroupAppService.FindMicroCreditGroupMemberByCustomerId", new { customerId = Seeded.CustomerId }).LoanCycle);
+        }
+
+        [Fact]
+        public void SeededAssetOfLastYearIsDepreciatedForThisYear()
+        {
+            Assert.True(Run<bool>("IAssetAppService.AddNewAssetDepreciationAsync", new { moduleNavigationItemCode = 0 }));
+
+            Assert.Equal(18000m, Run<AssetDepreciationDTO>("IAssetAppService.FindLastAssetDepreciationByAssetIdAsync", new { assetId = Seeded.AssetId }).DepreciationExpenses);
+        }
+
+        [Fact]
+        public void SeededMemberScoresOnHerSalaryOfTheLastTwoMonths()
+        {
+            var mobileLoan = Run<MobileLoanDTO>("IMobileLoanAppService.AddNewMobileLoan", new { mobileLoanDTO = new { LoanProductId = Seeded.LoanProductId, Description = "Salary Advance", TermInMonths = 1 } });
+
+            var score = Run<CreditScoreWrapper>("IMobileLoanAppService.FindCreditScore", new { customerId = Seeded.CustomerId, mobileLoanId = mobileLoan.Id });
+
+            Assert.Equal(50000m, score.AverageNetSalary);
+            Assert.Contains("over 2 consecutive month(s)", score.Remarks);
+        }
+
+        [Fact]
+        public void SeededFixedDepositIsPayable()
+        {
+            Assert.Equal(100000m, Run<decimal>("ISqlCommandAppService.ComputeFixedDepositsPayable", new { customerId = Seeded.CustomerId }));
+        }
+
+        [Fact]
+        public void RowsOfTheSeededMemberThatTheLoanJobsReadAreFound()
+        {
+            Assert.NotNull(Run<BrokerRequestDTO>("IBrokerRequestAppService.FindBrokerRequest", new { brokerRequestId = Seeded.BrokerRequestId }));
+            var paySlips = Run<List<PaySlipDTO>>("IPaySlipAppService.FindLoanAppraisalPaySlipsByCustomerId", new { customerId = Seeded.CustomerId, loanProductId = Seeded.LoanProductId });
+            Assert.Equal(new[] { 48000m, 50000m }, paySlips.Where(x => x.SalaryPeriodStatus == SalaryPeriodStatus.Closed).OrderBy(x => x.CreatedDate).Select(x => x.NetPay));
+            Assert.Contains(Run<List<IncomeAdjustmentDTO>>("IIncomeAdjustmentAppService.FindIncomeAdjustments", new { }), x => x.Description == "Monthly Charge");
+            Assert.Equal(67, Run<MediaDTO>("IMediaAppService.GetMedia", new { mediaId = Seeded.MediaId }).Content.Length);
+            Assert.True(Run<bool>("ICustomerDocumentAppService.UpdateCollateralStatus", new { customerDocumentId = Seeded.CustomerDocumentId, collateralStatus = (int)CollateralStatus.Locked }));
+            Assert.True(Run<bool>("IConditionalLendingAppService.FetchCustomerConditionalLendingStatusAsync", new { customerId = Seeded.CustomerId, loanProductId = Seeded.LoanProductId }));
         }
     }
 }

@@ -119,3 +119,62 @@ VALUES ('00000000-0000-0000-0000-000000000065', 'seed', localtimestamp, '0000000
 
 INSERT INTO vfin_withdrawalnotifications (id, createdby, createddate, customerid, branchid, category, status, remarks, isbatched, batchnumber)
 VALUES ('00000000-0000-0000-0000-000000000066', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061', '00000000-0000-0000-0000-000000000002', 1, 2, 'Retirement', false, 0);
+
+-- Jane Member in a micro-credit group (no table holds the groups; the group's id ends in 67).
+INSERT INTO vfin_microcreditgroupmembers (id, createdby, createddate, microcreditgroupid, customerid, loancycle, remarks)
+VALUES ('00000000-0000-0000-0000-000000000068', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000067', '00000000-0000-0000-0000-000000000061', 0, 'Member');
+
+-- A laptop bought last year, so that this year's depreciation run takes it: straight line, 100,000 down to 10,000
+-- over 5 years.
+INSERT INTO vfin_itemregisters (id, createdby, createddate, itemtype, assettypeid, code, description, estimatedunitcost, sellingprice, reorderpoint, maximumorder, unitsperpack, unitnetweight, unitgrossweight, leaddays, economicorder, monthlydemand, islocked)
+VALUES ('00000000-0000-0000-0000-000000000069', 'seed', date_trunc('year', localtimestamp) - interval '1 year', 1, '00000000-0000-0000-0000-000000000053', 'PPE-001', 'Laptop', 100000, 0, 0, 0, 0, 0, 0, 0, 0, 0, false);
+
+INSERT INTO vfin_assets (id, createdby, createddate, itemregisterid, branchid, serialnumber, tagnumber, purchaseprice, openingbookvalue, usefullife, residualvalue, status, isflaggedfordisposal)
+VALUES ('00000000-0000-0000-0000-000000000070', 'seed', date_trunc('year', localtimestamp) - interval '1 year', '00000000-0000-0000-0000-000000000069', '00000000-0000-0000-0000-000000000002', 'SN-001', 'TAG-001', 100000, 100000, 5, 10000, 1, false);
+
+INSERT INTO vfin_brokerrequests (id, createdby, createddate, incomingplaintextpayload, outgoingplaintextpayload)
+VALUES ('00000000-0000-0000-0000-000000000071', 'seed', localtimestamp, '{"PayloadType": 1}', '{"PayloadType": 2}');
+
+-- A mobile-money pay bill (G/L 1040) and two payments into it from Jane Member, neither posted: 500.00, and her
+-- registration deposit of 1,000.00.
+INSERT INTO vfin_chartofaccounts (id, createdby, createddate, accounttype, accountcategory, accountcode, accountname, depth, islocked)
+VALUES ('00000000-0000-0000-0000-000000001040', 'seed', localtimestamp, 1, 1, 1040, 'Mobile Money Collections', 0, false);
+
+INSERT INTO vfin_mobiletobankterminals (id, createdby, createddate, chartofaccountid, description, businessshortcode, billrefnumberprefix, collectionaccountpadding, matchbypayrollnumbertype, matchbymsisdn, trackaggregateexcess, islocked)
+VALUES ('00000000-0000-0000-0000-000000000072', 'seed', localtimestamp, '00000000-0000-0000-0000-000000001040', 'Pay Bill 600100', '600100', '', 0, false, false, false, false);
+
+INSERT INTO vfin_mobiletobankrequests (id, createdby, createddate, mobiletobankterminalid, transid, transtime, transamount, businessshortcode, billrefnumber, msisdn, kycinfo, sendertype, status, remarks) VALUES
+('00000000-0000-0000-0000-000000000073', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000072', 'SEED000073', localtimestamp, 500, '600100', '10000001', '254700000001', 'JANE MEMBER', 0, 0, 'Deposit'),
+('00000000-0000-0000-0000-000000000074', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000072', 'SEED000074', localtimestamp, 1000, '600100', '10000001', '254700000001', 'JANE MEMBER', 0, 0, 'Registration deposit');
+
+-- Her salary in the last two months: a closed credit batch each, each with one settled entry of 45,000.00 principal
+-- and 5,000.00 interest on her savings account.
+INSERT INTO vfin_creditbatches (id, createdby, createddate, branchid, reference, month, status) VALUES
+('00000000-0000-0000-0000-000000000075', 'seed', localtimestamp - interval '1 month', '00000000-0000-0000-0000-000000000002', 'Salary', extract(month FROM localtimestamp - interval '1 month'), 3),
+('00000000-0000-0000-0000-000000000076', 'seed', localtimestamp - interval '2 months', '00000000-0000-0000-0000-000000000002', 'Salary', extract(month FROM localtimestamp - interval '2 months'), 3);
+
+INSERT INTO vfin_creditbatchentries (id, createdby, createddate, creditbatchid, customeraccountid, principal, interest, status) VALUES
+('00000000-0000-0000-0000-000000000077', 'seed', localtimestamp - interval '1 month', '00000000-0000-0000-0000-000000000075', '00000000-0000-0000-0000-000000000062', 45000, 5000, 2),
+('00000000-0000-0000-0000-000000000078', 'seed', localtimestamp - interval '2 months', '00000000-0000-0000-0000-000000000076', '00000000-0000-0000-0000-000000000062', 45000, 5000, 2);
+
+-- An active fixed deposit of 100,000.00 on her savings account.
+INSERT INTO vfin_fixeddeposits (id, createdby, createddate, customeraccountid, value, status, islocked)
+VALUES ('00000000-0000-0000-0000-000000000079', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000062', 100000, 1, false);
+
+-- Her pay slips of the last two (closed) salary periods, an income adjustment, a media row (a white 1x1 PNG), a title
+-- deed that she may pledge as collateral (released), and conditional lending on the loan product.
+INSERT INTO vfin_payslips (id, createdby, createddate, customerid, grosspay, netpay, salaryperiodstatus) VALUES
+('00000000-0000-0000-0000-000000000080', 'seed', localtimestamp - interval '2 months', '00000000-0000-0000-0000-000000000061', 60000, 48000, 2),
+('00000000-0000-0000-0000-000000000081', 'seed', localtimestamp - interval '1 month', '00000000-0000-0000-0000-000000000061', 60000, 50000, 2);
+
+INSERT INTO vfin_incomeadjustments (id, createdby, createddate, description, type, islocked)
+VALUES ('00000000-0000-0000-0000-000000000082', 'seed', localtimestamp, 'Monthly Charge', 1, false);
+
+INSERT INTO vfin_medias (id, createdby, createddate, contenttype, content)
+VALUES ('00000000-0000-0000-0000-000000000083', 'seed', localtimestamp, 'image/png', decode('89504e470d0a1a0a0000000d49484452000000010000000108000000003a7e9b550000000a49444154789c63f80f0001010100b138f6140000000049454e44ae426082', 'hex'));
+
+INSERT INTO vfin_customerdocuments (id, createdby, createddate, customerid, description, collateralstatus)
+VALUES ('00000000-0000-0000-0000-000000000084', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061', 'Title Deed', 2);
+
+INSERT INTO vfin_conditionallendings (id, createdby, createddate, customerid, loanproductid, islocked)
+VALUES ('00000000-0000-0000-0000-000000000085', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061', '00000000-0000-0000-0000-000000000023', false);
