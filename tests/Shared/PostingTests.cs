@@ -75,7 +75,7 @@ namespace Tests.Shared
             var deposit = NewJournal(1000m);
             service.PerformDoubleEntry(deposit, savings, cash, customerAccountDTO, null);
             var withdrawal = NewJournal(300m);
-            service.PerformDoubleEntry(withdrawal, cash, savings, null, customerAccountDTO);
+            service.PerformDoubleEntry(withdrawal, cash, savings, customerAccountDTO, customerAccountDTO);
             service.BulkSave(Fixture.ServiceHeader, null, new List<Journal> { deposit, withdrawal });
 
             var customerAccountDTOs = new List<CustomerAccountDTO> { Fixture.Resolve<ICustomerAccountAppService>().FindCustomerAccountDTO(customerAccountDTO.Id, Fixture.ServiceHeader) };
@@ -84,6 +84,18 @@ namespace Tests.Shared
             Assert.Equal(savings, customerAccountDTOs[0].CustomerAccountTypeTargetProductChartOfAccountId);
             Assert.Equal(700m, customerAccountDTOs[0].BookBalance);
             Assert.Equal(700m, customerAccountDTOs[0].PrincipalBalance);
+        }
+
+        [Fact]
+        public void ValueOfTransactionsDoneCountsTheProductLegOnly()
+        {
+            var customerAccountDTO = NewSavingsAccount();
+            var service = Fixture.Resolve<IJournalEntryPostingService>();
+            var journal = NewJournal(3000m);
+            service.PerformDoubleEntry(journal, Seeded.Id(2010), Seeded.Id(1010), customerAccountDTO, customerAccountDTO);
+            service.BulkSave(Fixture.ServiceHeader, null, new List<Journal> { journal });
+
+            Assert.Equal(3000m, Fixture.Resolve<IJournalEntryAppService>().FindValueOfCustomerAccountTransactionsDone(customerAccountDTO, DateTime.Today, DateTime.Today, (int)SystemTransactionCode.EmolumentBatch, Fixture.ServiceHeader));
         }
 
         [Fact]

@@ -206,9 +206,9 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 
         /// <summary>
         /// Sums the posted journal entries of each account (up to the cut-off value date when
-        /// given): the book balance is the sum of all of them, and a loan's principal, interest and
-        /// penalty balances are the sums on its product's principal, interest receivable and
-        /// penalty receivable GL accounts. Credits are positive, so a loan's balances are negative.
+        /// given): a loan's principal, interest and penalty balances are the sums on its product's
+        /// principal, interest receivable and penalty receivable GL accounts, and the book balance
+        /// is their total. Credits are positive, so a loan's balances are negative.
         /// </summary>
         public void FetchCustomerAccountBalances(List<CustomerAccountDTO> customerAccountDTOs, ServiceHeader serviceHeader, DateTime? cutOffDate = null)
         {
@@ -226,10 +226,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 
                     var balances = _journalEntryRepository.DatabaseSqlQuery<GLAccountBalance>(sql, serviceHeader, new { CustomerAccountId = customerAccountDTO.Id, CutOffDate = cutOffDate }).ToList();
 
-                    customerAccountDTO.BookBalance = balances.Sum(x => x.Amount);
                     customerAccountDTO.PrincipalBalance = balances.Where(x => x.ChartOfAccountId == customerAccountDTO.CustomerAccountTypeTargetProductChartOfAccountId).Sum(x => x.Amount);
                     customerAccountDTO.InterestBalance = balances.Where(x => x.ChartOfAccountId == customerAccountDTO.CustomerAccountTypeTargetProductInterestReceivableChartOfAccountId).Sum(x => x.Amount);
                     customerAccountDTO.PenaltyBalance = balances.Where(x => x.ChartOfAccountId == customerAccountDTO.CustomerAccountTypeTargetProductPenaltyReceivableChartOfAccountId).Sum(x => x.Amount);
+                    customerAccountDTO.BookBalance = customerAccountDTO.PrincipalBalance + customerAccountDTO.InterestBalance + customerAccountDTO.PenaltyBalance;
                     customerAccountDTO.AvailableBalance = customerAccountDTO.BookBalance;
                 }
             }

@@ -31,20 +31,20 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         #region IJournalEntryAppService Members
 
         /// <summary>
-        /// The total value of the account's entries, from startDate to endDate (whole days), of
-        /// journals with the given transaction code.
+        /// The total value of the account's entries on its product's G/L account, from startDate to
+        /// endDate (whole days), of journals with the given transaction code.
         /// </summary>
         public decimal FindValueOfCustomerAccountTransactionsDone(CustomerAccountDTO customerAccountDTO, DateTime startDate, DateTime endDate, int transactionCode, ServiceHeader serviceHeader)
         {
             if (customerAccountDTO == null)
                 return 0m;
 
-            var sql = string.Format("SELECT COALESCE(SUM(ABS(e.amount)), 0) FROM {0}{1} e JOIN {0}{2} j ON j.id = e.journalid WHERE e.customeraccountid = @CustomerAccountId AND j.transactioncode = @TransactionCode AND e.createddate >= @StartDate AND e.createddate < @EndDate",
+            var sql = string.Format("SELECT COALESCE(SUM(ABS(e.amount)), 0) FROM {0}{1} e JOIN {0}{2} j ON j.id = e.journalid WHERE e.customeraccountid = @CustomerAccountId AND e.chartofaccountid = @ChartOfAccountId AND j.transactioncode = @TransactionCode AND e.createddate >= @StartDate AND e.createddate < @EndDate",
                 DefaultSettings.Instance.TablePrefix, _journalEntryRepository.Pluralize().ToLowerInvariant(), Pluralizer.Pluralize("Journal").ToLowerInvariant());
 
             using (_dbContextScopeFactory.CreateReadOnly())
             {
-                return _journalEntryRepository.DatabaseSqlQuery<decimal>(sql, serviceHeader, new { CustomerAccountId = customerAccountDTO.Id, TransactionCode = transactionCode, StartDate = startDate.Date, EndDate = endDate.Date.AddDays(1) }).Single();
+                return _journalEntryRepository.DatabaseSqlQuery<decimal>(sql, serviceHeader, new { CustomerAccountId = customerAccountDTO.Id, ChartOfAccountId = customerAccountDTO.CustomerAccountTypeTargetProductChartOfAccountId, TransactionCode = transactionCode, StartDate = startDate.Date, EndDate = endDate.Date.AddDays(1) }).Single();
             }
         }
 
