@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.BackOfficeModule.Services;
@@ -52,7 +53,11 @@ namespace Tests.Shared
             Assert.Equal(0m, await _service.FindCustomerAccountBookBalanceAsync(customerAccountDTO, 1, DateTime.Today.AddDays(-1), Fixture.ServiceHeader));
             Assert.Equal(700m, await _service.FindCustomerAccountAvailableBalanceAsync(customerAccountDTO, DateTime.Today.AddDays(1), Fixture.ServiceHeader));
             Assert.Equal(-700m, await _service.FindGlAccountBalanceAsync(suspense.Id, DateTime.Today.AddDays(1), 0, Fixture.ServiceHeader));
-            Assert.Equal(count, _service.FindGlAccountClosingBalances(new PostingPeriodDTO { DurationEndDate = DateTime.Today }, Fixture.ServiceHeader).Count);
+            var closingBalances = _service.FindGlAccountClosingBalances(new PostingPeriodDTO { DurationEndDate = DateTime.Today }, Fixture.ServiceHeader);
+            Assert.Equal(count, closingBalances.Count);
+            var closing = closingBalances.Single(x => x.ChartOfAccountId == suspense.Id);
+            Assert.Equal(new object[] { 4901, "Closing Suspense", -700m }, new object[] { closing.AccountCode, closing.AccountName, closing.Balance });
+            Assert.Equal(DateTime.Today, _service.CheckCustomerAccountLastWithdrawalDate(customerAccountDTO.Id, Fixture.ServiceHeader));
         }
 
         [Fact]

@@ -50,6 +50,17 @@ RETURNS TABLE (balance numeric) LANGUAGE sql STABLE AS $$
         p_transactiondatefilter)
 $$;
 
+-- The latest value date of a withdrawal from a customer account: a debit (a negative entry) on its product's G/L
+-- account. Null when it has none.
+CREATE OR REPLACE FUNCTION sp_CheckCustomerAccountLastWithdrawalDate(p_customeraccountid uuid)
+RETURNS TABLE (lastwithdrawaldate timestamp) LANGUAGE sql STABLE AS $$
+    SELECT MAX(COALESCE(je.valuedate, je.createddate))
+    FROM vfin_journalentries je JOIN vfin_customeraccounts ca ON ca.id = je.customeraccountid
+    WHERE je.customeraccountid = p_customeraccountid AND je.amount < 0
+      AND je.chartofaccountid = customeraccountchartofaccountid(1, ca.customeraccounttypetargetproductid,
+          ca.customeraccounttypeproductcode)
+$$;
+
 -- Balance of a reference entity (supplier, morgue patient...) on one G/L account as of the cut-off: the sum of the
 -- journal entries that name it as their reference.
 CREATE OR REPLACE FUNCTION sp_ReferenceEntityBalanceAvailable(p_referenceid uuid, p_cutoffdate timestamp, p_chartofaccountid uuid)
