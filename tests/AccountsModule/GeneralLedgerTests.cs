@@ -46,6 +46,8 @@ namespace Tests.AccountsModule
             var journalEntries = Fixture.Resolve<IJournalEntryAppService>();
             Assert.Equal(750m, journalEntries.FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(accrued.Id, DateTime.Today, DateTime.Today, null, 0, 0, false, Fixture.ServiceHeader).BalanceCarriedForward);
             Assert.Equal(-750m, journalEntries.FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(rent.Id, DateTime.Today, DateTime.Today, null, 0, 0, false, Fixture.ServiceHeader).BalanceCarriedForward);
+            var line = journalEntries.FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(rent.Id, DateTime.Today, DateTime.Today, "Rent accrual", 0, 0, false, Fixture.ServiceHeader).PageCollection.Single();
+            Assert.Equal(new object[] { "Rent accrual", DateTime.Today }, new object[] { line.JournalPrimaryDescription, line.JournalValueDate });
         }
 
         [Fact]

@@ -11,6 +11,14 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public DateTime JournalCreatedDate { get; set; }
 
+        public string JournalPrimaryDescription { get; set; }
+
+        public string JournalSecondaryDescription { get; set; }
+
+        public string JournalReference { get; set; }
+
+        public DateTime? JournalValueDate { get; set; }
+
         public decimal Amount { get; set; }
 
         public decimal RunningBalance { get; set; }
