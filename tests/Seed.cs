@@ -35,6 +35,7 @@ namespace Tests
     {
         public static readonly Guid BranchId = Id(2);
         public static readonly Guid PostingPeriodId = Id(3);
+        public static readonly Guid NumberingSeriesId = Id(4);
         public static readonly Guid SavingsProductId = Id(21);
         public static readonly Guid InvestmentProductId = Id(22);
         public static readonly Guid LoanProductId = Id(23);
@@ -45,6 +46,7 @@ namespace Tests
         public static readonly Guid DesignationId = Id(51);
         public static readonly Guid LeaveTypeId = Id(52);
         public static readonly Guid AssetTypeId = Id(53);
+        public static readonly Guid DebitTypeId = Id(54);
         public static readonly Guid CustomerId = Id(61);
         public static readonly Guid CustomerAccountId = Id(62);
         public const string CardNumber = "5000000000000001";

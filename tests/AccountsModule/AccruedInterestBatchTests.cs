@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Application.MainBoundedContext.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.AccruedInterestBatchEntryAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
@@ -76,6 +77,16 @@ namespace Tests.AccountsModule
 
             var statement = Fixture.Resolve<IJournalEntryAppService>().FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(payable.Id, DateTime.Today, DateTime.Today, null, 0, 0, false, Fixture.ServiceHeader);
             Assert.Equal(50m, statement.BalanceCarriedForward);
+        }
+
+        [Fact]
+        public void EntryOfTheSeededSavingsIsPostedAndTotalled()
+        {
+            var batch = AddBatch();
+            var entry = AddEntry(batch.Id, Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(Seeded.CustomerId, Seeded.BranchId, null, (int)ProductCode.Savings, Seeded.SavingsProductId, 1, 1, null)));
+
+            Assert.True(Fixture.Resolve<IAccruedInterestBatchAppService>().PostAccruedInterestBatchEntry(entry.Id, 0, Fixture.ServiceHeader));
+            Assert.Equal(50m, Fixture.Resolve<ISqlCommandAppService>().FindAccruedInterestBatchEntriesTotal(batch.Id, Fixture.ServiceHeader));
         }
 
         [Fact]

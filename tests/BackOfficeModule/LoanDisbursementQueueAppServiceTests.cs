@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.BackOfficeModule.Services;
 using Application.MainBoundedContext.DTO.BackOfficeModule;
 using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanCaseAgg;
@@ -32,6 +33,17 @@ namespace Tests.BackOfficeModule
 
             Assert.True(_service.UpdateDisbursementSchedules(queue.Id, schedules, Fixture.ServiceHeader));
             Assert.Equal(75000m, _service.FindLoanDisbursementSchedules(queue.Id, Fixture.ServiceHeader).Sum(x => x.Amount));
+        }
+
+        [Fact]
+        public void QueuedLoanOfTheSeededProductIsPosted()
+        {
+            var loanProduct = Fixture.Resolve<ILoanProductAppService>().FindLoanProduct(Seeded.LoanProductId, Fixture.ServiceHeader);
+            var loanCase = Fixture.Resolve<ILoanCaseAppService>().AddNewLoanCase(new LoanGuarantorDTO { CustomerId = BackOfficeTestData.AddCustomer("Jane", "Borrower").Id, CustomerBranchId = Seeded.BranchId }, loanProduct, 12, 12000m, "Development", "Seeded queue " + Guid.NewGuid().ToString("N"), Fixture.ServiceHeader);
+            Assert.True(_service.CreateLoanDisbursementQueue(loanCase.Id, new LoanDisbursementModeDTO { ChartOfAccountId = Seeded.Id(1010), Description = "To bank" }, Fixture.ServiceHeader));
+            var queue = _service.FindLoanDisbursementQueues(DateTime.Today, DateTime.Today.AddDays(1), loanCase.Reference, 0, 0, 10, Fixture.ServiceHeader).PageCollection.Single();
+
+            Assert.True(_service.PostLoanDisbursementQueue(queue.Id, 0, Fixture.ServiceHeader));
         }
 
         [Fact]

@@ -11,9 +11,9 @@ namespace Tests.RegistryModule
     {
         private readonly IEnrollmentRequestAppService _service = Fixture.Resolve<IEnrollmentRequestAppService>();
 
-        private static EnrollmentRequestDTO Request(string identityCardNumber)
+        private static EnrollmentRequestDTO Request(string identityCardNumber, Guid? numberingSeriesId = null)
         {
-            var membershipClass = Fixture.Resolve<IMembershipClassAppService>().AddNewMembershipClass(new MembershipClassDTO { Description = "Enrollees", CustomerType = (int)CustomerType.IndividualCustomer }, Fixture.ServiceHeader);
+            var membershipClass = Fixture.Resolve<IMembershipClassAppService>().AddNewMembershipClass(new MembershipClassDTO { Description = "Enrollees", CustomerType = (int)CustomerType.IndividualCustomer, NumberingSeriesId = numberingSeriesId }, Fixture.ServiceHeader);
 
             return new EnrollmentRequestDTO
             {
@@ -41,6 +41,20 @@ namespace Tests.RegistryModule
             Assert.True(_service.AuditEnrollmentRequest(found, (int)BatchAuthOption.Post, Fixture.ServiceHeader));
             Assert.False(_service.AuditEnrollmentRequest(found, (int)BatchAuthOption.Post, Fixture.ServiceHeader));
             Assert.Equal((int)BatchStatus.Audited, _service.FindEnrollmentRequest(added.Id, Fixture.ServiceHeader).Status);
+        }
+
+        [Fact]
+        public void RegisterResponseMakesTheCustomerAtTheFirstBranchWithItsAccountNumber()
+        {
+            var request = Request("40000003", Seeded.NumberingSeriesId);
+            request.BypassIprsKYCValidation = false;
+            var added = _service.AddNewEnrollmentRequest(request, Fixture.ServiceHeader);
+
+            Assert.True(_service.SyncAdhocPopulationRegisterQueryResponse(added.Id, new AdhocPopulationRegisterQueryDTO { FirstName = "Akinyi", Surname = "Otieno", IdentityNumber = "40000003" }, Fixture.ServiceHeader));
+
+            var customer = Assert.Single(Fixture.Resolve<ICustomerAppService>().FindCustomersByIdentityCardNumber("40000003", true, Fixture.ServiceHeader));
+            Assert.Equal(Seeded.BranchId, customer.BranchId);
+            Assert.NotNull(customer.AccountNumber);
         }
 
         [Fact]

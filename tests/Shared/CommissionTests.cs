@@ -54,6 +54,15 @@ namespace Tests.Shared
         }
 
         [Fact]
+        public void SeededServiceFeeIsTheLoanProductsAndTheDebitTypesTariff()
+        {
+            var service = Fixture.Resolve<ICommissionAppService>();
+
+            Assert.Equal(50m, Assert.Single(service.ComputeTariffsByLoanProduct(Seeded.LoanProductId, (int)KnownChargeType.LoanProductServiceFeeCharge, (int)KnownChargeSection.LoanProduct, 12000m, Seeded.Id(1010), 1010, "Cash at Bank", Fixture.ServiceHeader)).Amount);
+            Assert.Equal(50m, Assert.Single(service.ComputeTariffsByDebitType(Seeded.DebitTypeId, 1000m, 1d, new CustomerAccountDTO { CustomerAccountTypeTargetProductChartOfAccountId = Seeded.Id(2010) }, Fixture.ServiceHeader)).Amount);
+        }
+
+        [Fact]
         public void DebitTypeTariffChargesItsLinkedCommissionTimesTheMultiplier()
         {
             var commission = NewCommission(2m, 0m, Tuple.Create(PostingTests.NewChartOfAccount(4004, "Ledger Fee Income").Id, 100m));

@@ -142,6 +142,17 @@ namespace Tests.Shared
         }
 
         [Fact]
+        public void DividendPayableIsTheSeededShareCapitalsYield()
+        {
+            var member = AddMember(1, null, DateTime.Today);
+            Post(5000m, Seeded.Id(3010), Seeded.Id(1010), AddAccount(member, ProductCode.Investment, Seeded.InvestmentProductId), null);
+
+            _service.EndOfYearDividendComputation(Seeded.PostingPeriodId, Fixture.ServiceHeader);
+
+            Assert.Equal(500m, _service.ComputeDividendsPayable(member.Id, Fixture.ServiceHeader));
+        }
+
+        [Fact]
         public void ValidationsFindTheGracePeriodAndTheChargesAlreadyLevied()
         {
             var member = AddMember(1, null, DateTime.Today);

@@ -5,8 +5,19 @@
 INSERT INTO vfin_companies (id, createdby, createddate, description, iswithholdingtaxagent, enforcebanktobankreconciliationverification)
 VALUES ('00000000-0000-0000-0000-000000000001', 'seed', localtimestamp, 'Sacco', false, false);
 
-INSERT INTO vfin_branches (id, createdby, createddate, code, description, companyid, islocked)
-VALUES ('00000000-0000-0000-0000-000000000002', 'seed', localtimestamp, 1, 'Head Office', '00000000-0000-0000-0000-000000000001', false);
+-- The branch's account numbers: 1 to 5, step 1 (next - first), all free (status 0).
+INSERT INTO vfin_numberingseries (id, createdby, createddate, description, firstnumber, nextnumber, lastnumber, padding, islocked)
+VALUES ('00000000-0000-0000-0000-000000000004', 'seed', localtimestamp, 'Head Office Accounts', 1, 2, 5, 0, false);
+
+INSERT INTO vfin_numberingseriesentries (id, createdby, createddate, numberingseriesid, sequentialnumber, status) VALUES
+('00000000-0000-0000-0000-000000000005', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000004', 1, 0),
+('00000000-0000-0000-0000-000000000006', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000004', 2, 0),
+('00000000-0000-0000-0000-000000000007', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000004', 3, 0),
+('00000000-0000-0000-0000-000000000008', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000004', 4, 0),
+('00000000-0000-0000-0000-000000000009', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000004', 5, 0);
+
+INSERT INTO vfin_branches (id, createdby, createddate, code, description, numberingseriesid, companyid, islocked)
+VALUES ('00000000-0000-0000-0000-000000000002', 'seed', localtimestamp, 1, 'Head Office', '00000000-0000-0000-0000-000000000004', '00000000-0000-0000-0000-000000000001', false);
 
 -- The current posting period: this calendar year, active and open.
 INSERT INTO vfin_postingperiods (id, createdby, createddate, description, duration_startdate, duration_enddate, isactive, isclosed, islocked)
@@ -25,6 +36,7 @@ INSERT INTO vfin_chartofaccounts (id, createdby, createddate, accounttype, accou
 ('00000000-0000-0000-0000-000000002020', 'seed', localtimestamp, 2, 1, 2020, 'FOSA Settlement', 0, false),
 ('00000000-0000-0000-0000-000000002030', 'seed', localtimestamp, 2, 1, 2030, 'Bank Deposits Control', 0, false),
 ('00000000-0000-0000-0000-000000002040', 'seed', localtimestamp, 2, 1, 2040, 'Excise Duty Payable', 0, false),
+('00000000-0000-0000-0000-000000002050', 'seed', localtimestamp, 2, 1, 2050, 'Savings Interest Payable', 0, false),
 ('00000000-0000-0000-0000-000000003010', 'seed', localtimestamp, 3, 1, 3010, 'Share Capital', 0, false),
 ('00000000-0000-0000-0000-000000004010', 'seed', localtimestamp, 4, 1, 4010, 'Loan Interest Income', 0, false),
 ('00000000-0000-0000-0000-000000004020', 'seed', localtimestamp, 4, 1, 4020, 'Loan Interest Charged', 0, false),
@@ -32,26 +44,33 @@ INSERT INTO vfin_chartofaccounts (id, createdby, createddate, accounttype, accou
 ('00000000-0000-0000-0000-000000004040', 'seed', localtimestamp, 4, 1, 4040, 'Teller Excess', 0, false),
 ('00000000-0000-0000-0000-000000004050', 'seed', localtimestamp, 4, 1, 4050, 'Gain or Loss on Disposal', 0, false),
 ('00000000-0000-0000-0000-000000005010', 'seed', localtimestamp, 5, 1, 5010, 'Teller Shortage', 0, false),
-('00000000-0000-0000-0000-000000005020', 'seed', localtimestamp, 5, 1, 5020, 'Depreciation Expense', 0, false);
+('00000000-0000-0000-0000-000000005020', 'seed', localtimestamp, 5, 1, 5020, 'Depreciation Expense', 0, false),
+('00000000-0000-0000-0000-000000005030', 'seed', localtimestamp, 5, 1, 5030, 'Savings Interest Expense', 0, false);
 
 -- Every system G/L account code that the posting code looks up.
 INSERT INTO vfin_systemgeneralledgeraccountmappings (id, createdby, createddate, systemgeneralledgeraccountcode, chartofaccountid) VALUES
 ('00000000-0000-0000-0000-000000000011', 'seed', localtimestamp, 1, '00000000-0000-0000-0000-000000002020'),
 ('00000000-0000-0000-0000-000000000012', 'seed', localtimestamp, 2, '00000000-0000-0000-0000-000000002030');
 
-INSERT INTO vfin_savingsproducts (id, createdby, createddate, code, description, chartofaccountid, operatingbalance, minimumbalance, maximumbalance, annualpercentageyield, isdefault, permitmultiplecustomeraccounts, islocked)
-VALUES ('00000000-0000-0000-0000-000000000021', 'seed', localtimestamp, 1, 'Savings', '00000000-0000-0000-0000-000000002010', 0, 0, 0, 0, true, false, false);
+-- Savings at 6% a year, its interest accrued to 2050 against 5030.
+INSERT INTO vfin_savingsproducts (id, createdby, createddate, code, description, chartofaccountid, interestpayablechartofaccountid, interestexpensechartofaccountid, operatingbalance, minimumbalance, maximumbalance, annualpercentageyield, isdefault, permitmultiplecustomeraccounts, islocked)
+VALUES ('00000000-0000-0000-0000-000000000021', 'seed', localtimestamp, 1, 'Savings', '00000000-0000-0000-0000-000000002010', '00000000-0000-0000-0000-000000002050', '00000000-0000-0000-0000-000000005030', 0, 0, 0, 6, true, false, false);
 
+-- Share capital, paying a dividend of 10% a year.
 INSERT INTO vfin_investmentproducts (id, createdby, createddate, code, description, chartofaccountid, minimumbalance, maximumbalance, annualpercentageyield, islocked, isrefundable)
-VALUES ('00000000-0000-0000-0000-000000000022', 'seed', localtimestamp, 1, 'Share Capital', '00000000-0000-0000-0000-000000003010', 0, 0, 0, false, false);
+VALUES ('00000000-0000-0000-0000-000000000022', 'seed', localtimestamp, 1, 'Share Capital', '00000000-0000-0000-0000-000000003010', 0, 0, 10, false, false);
 
--- A loan product: 12% a year, 12 monthly payments.
+-- A withdrawal settlement mode: consolidated in share capital, paid out to savings.
+INSERT INTO vfin_withdrawalsettlementmodes (id, createdby, createddate, consolidationinvestmentproductid, savingsproductid, description, chargeunconsolidatedbalance, suppressnettingoff, isdefault, islocked)
+VALUES ('00000000-0000-0000-0000-000000000024', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000022', '00000000-0000-0000-0000-000000000021', 'Internal Settlement', false, false, false, false);
+
+-- A loan product: 12% a year on the reducing balance (mode 1), 12 monthly payments, a grace period of 1 month.
 INSERT INTO vfin_loanproducts (id, createdby, createddate, code, description, chartofaccountid, interestreceivablechartofaccountid, interestreceivedchartofaccountid, interestchargedchartofaccountid,
     loaninterestannualpercentagerate, loaninterestcalculationmode, loanregistrationterminmonths, loanregistrationgraceperiod, loanregistrationminimuminterestamount, loanregistrationpaymentfrequencyperyear,
     loanregistrationrebasepaymentduedate, loanregistrationroundingtype, loanregistrationrejectifmemberhasbalance, loanregistrationinvestmentsmultiplier, loanregistrationloanproductsection,
     loanregistrationmaximumguarantees, loanregistrationmicrocredit, loanregistrationminimumguarantors, loanregistrationstandingordertrigger, enableinteractiveguarantoralert, islocked)
 VALUES ('00000000-0000-0000-0000-000000000023', 'seed', localtimestamp, 1, 'Development Loan', '00000000-0000-0000-0000-000000001100', '00000000-0000-0000-0000-000000001110', '00000000-0000-0000-0000-000000004010', '00000000-0000-0000-0000-000000004020',
-    12, 0, 12, 0, 0, 12, false, 0, false, 0, 0, 0, false, 0, 0, false, false);
+    12, 1, 12, 1, 0, 12, false, 0, false, 0, 0, 0, false, 0, 0, false, false);
 
 -- A commission of a fixed 50.00 and a levy of 20%, each to one G/L account.
 INSERT INTO vfin_commissions (id, createdby, createddate, description, chargetype, chargepercentage, chargefixedamount, maximumcharge, roundingtype, islocked)
@@ -59,6 +78,10 @@ VALUES ('00000000-0000-0000-0000-000000000031', 'seed', localtimestamp, 'Service
 
 INSERT INTO vfin_commissionsplits (id, createdby, createddate, commissionid, chartofaccountid, description, percentage)
 VALUES ('00000000-0000-0000-0000-000000000032', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000031', '00000000-0000-0000-0000-000000004030', 'Service Fee', 100);
+
+-- The commission is the loan product's service fee (known charge type 5, section 1)...
+INSERT INTO vfin_loanproductcommissions (id, createdby, createddate, loanproductid, commissionid, knownchargetype, chargesection)
+VALUES ('00000000-0000-0000-0000-000000000035', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000023', '00000000-0000-0000-0000-000000000031', 5, 1);
 
 INSERT INTO vfin_levies (id, createdby, createddate, description, chargetype, chargepercentage, chargefixedamount, islocked)
 VALUES ('00000000-0000-0000-0000-000000000033', 'seed', localtimestamp, 'Excise Duty', 1, 20, 0, false);
@@ -94,6 +117,10 @@ VALUES ('00000000-0000-0000-0000-000000000053', 'seed', localtimestamp, 'Compute
 INSERT INTO vfin_debittypes (id, createdby, createddate, description, customeraccounttype_productcode, customeraccounttype_targetproductid, customeraccounttype_targetproductcode, customeraccounttype_linkingstatus)
 VALUES ('00000000-0000-0000-0000-000000000054', 'seed', localtimestamp, 'Savings Deduction', 1, '00000000-0000-0000-0000-000000000021', 1, 0);
 
+-- ...and the debit type's charge.
+INSERT INTO vfin_debittypecommissions (id, createdby, createddate, debittypeid, commissionid)
+VALUES ('00000000-0000-0000-0000-000000000036', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000054', '00000000-0000-0000-0000-000000000031');
+
 INSERT INTO vfin_credittypes (id, createdby, createddate, description)
 VALUES ('00000000-0000-0000-0000-000000000055', 'seed', localtimestamp, 'Salary');
 
@@ -117,5 +144,5 @@ VALUES ('00000000-0000-0000-0000-000000000064', 'seed', localtimestamp, '0000000
 INSERT INTO vfin_directors (id, createdby, createddate, customerid)
 VALUES ('00000000-0000-0000-0000-000000000065', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061');
 
-INSERT INTO vfin_withdrawalnotifications (id, createdby, createddate, customerid, branchid, category, status, remarks, isbatched, batchnumber)
-VALUES ('00000000-0000-0000-0000-000000000066', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061', '00000000-0000-0000-0000-000000000002', 1, 2, 'Retirement', false, 0);
+INSERT INTO vfin_withdrawalnotifications (id, createdby, createddate, customerid, branchid, withdrawalsettlementmodeid, category, status, remarks, isbatched, batchnumber)
+VALUES ('00000000-0000-0000-0000-000000000066', 'seed', localtimestamp, '00000000-0000-0000-0000-000000000061', '00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000000024', 1, 2, 'Retirement', false, 0);
