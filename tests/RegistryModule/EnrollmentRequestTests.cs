@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using Application.MainBoundedContext.DTO.RegistryModule;
 using Application.MainBoundedContext.RegistryModule.Services;
 using Application.MainBoundedContext.Services;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.MobileToBankRequestAgg;
-using Domain.MainBoundedContext.AccountsModule.Aggregates.MobileToBankTerminalAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
@@ -74,18 +72,15 @@ namespace Tests.RegistryModule
         public async Task RegistrationDepositIsPostedFromTheTerminalAccountToTheSavingsProductAccount()
         {
             Task<decimal> Balance(Guid id) => Fixture.Resolve<ISqlCommandAppService>().FindGlAccountBalanceAsync(id, DateTime.Today.AddDays(1), 0, Fixture.ServiceHeader);
-            var terminalAccount = AccountsModule.Seed.ChartOfAccount("Paybill 400300", 10300);
-            var terminal = Fixture.Add(MobileToBankTerminalFactory.CreateMobileToBankTerminal(terminalAccount.Id, null, "Paybill 400300", "400300", "M", 0));
-            Fixture.Add(new MobileToBankRequest { MobileToBankTerminalId = terminal.Id, TransID = "QK400300", TransAmount = 500m });
-            var request = Request("40000003");
-            request.TransID = "QK400300";
+            var request = Request("40000004");
+            request.TransID = "SEED000074";
             _service.AddNewEnrollmentRequest(request, Fixture.ServiceHeader);
             Fixture.Resolve<IMembershipClassAppService>().UpdateMembershipClassAlternateChannels(request.MembershipClassId.Value, new List<MembershipClassAlternateChannelDTO> { new MembershipClassAlternateChannelDTO { AlternateChannelType = 1 } }, Fixture.ServiceHeader);
             var savingsBalance = await Balance(Seeded.Id(2010));
 
-            Assert.True(_service.PostEnrollmentRequestMobileToBankRequest("QK400300", Seeded.CustomerId, 1, Fixture.ServiceHeader));
-            Assert.Equal(-500m, await Balance(terminalAccount.Id));
-            Assert.Equal(savingsBalance + 500m, await Balance(Seeded.Id(2010)));
+            Assert.True(_service.PostEnrollmentRequestMobileToBankRequest("SEED000074", Seeded.CustomerId, 1, Fixture.ServiceHeader));
+            Assert.Equal(-1000m, await Balance(Seeded.Id(1040)));
+            Assert.Equal(savingsBalance + 1000m, await Balance(Seeded.Id(2010)));
         }
     }
 }
