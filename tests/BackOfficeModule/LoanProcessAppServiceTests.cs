@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using Application.MainBoundedContext.BackOfficeModule.Services;
 using Application.MainBoundedContext.DTO.BackOfficeModule;
+using Application.MainBoundedContext.DTO.RegistryModule;
+using Application.MainBoundedContext.RegistryModule.Services;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
+using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
 
 namespace Tests.BackOfficeModule
@@ -33,12 +37,7 @@ namespace Tests.BackOfficeModule
             var loanProduct = BackOfficeTestData.AddLoanProduct("Salary advance");
             var customer = BackOfficeTestData.AddCustomer("Agnes", "Moraa");
 
-            using (var scope = Fixture.Resolve<Valrezo.EntityFramework.Interfaces.IDbContextScopeFactory>().Create())
-            {
-                Fixture.Resolve<Domain.Seedwork.IRepository<Customer>>().Get(customer.Id, Fixture.ServiceHeader).Lock();
-
-                scope.SaveChanges(Fixture.ServiceHeader);
-            }
+            Change(customer, c => c.Lock());
 
             var exception = Assert.Throws<AggregateException>(() => _service.FindLoanEligibilityPrerequisitesAsync(loanProduct.Id, customer.Id, Fixture.ServiceHeader).Result);
 
@@ -53,6 +52,46 @@ namespace Tests.BackOfficeModule
             var exception = Assert.Throws<AggregateException>(() => _service.FindLoanEligibilityPrerequisitesAsync(Seeded.LoanProductId, customer.Id, Fixture.ServiceHeader).Result);
 
             Assert.Equal("Customer record status is Default.", exception.InnerException.Message);
+        }
+
+        [Fact]
+        public void RefusalNamesTheMembershipStatus()
+        {
+            var customer = BackOfficeTestData.AddCustomer("Grace", "Wanjiru", CustomerMembershipStatus.Withdrawn);
+
+            Change(customer, c => c.RecordStatus = (int)RecordStatus.Verified);
+
+            var exception = Assert.Throws<AggregateException>(() => _service.FindLoanEligibilityPrerequisitesAsync(Seeded.LoanProductId, customer.Id, Fixture.ServiceHeader).Result);
+
+            Assert.Equal("Customer membership status is Withdrawn.", exception.InnerException.Message);
+        }
+
+        [Fact]
+        public void MemberOfAClassWithoutProductsTakesTheDefaultSavingsProduct()
+        {
+            var membershipClass = Fixture.Resolve<IMembershipClassAppService>().AddNewMembershipClass(new MembershipClassDTO { Description = "Ordinary" }, Fixture.ServiceHeader);
+            var customer = BackOfficeTestData.AddCustomer("Peter", "Mwangi");
+
+            Change(customer, c => c.MembershipClassId = membershipClass.Id);
+            Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, Seeded.BranchId, null, (int)ProductCode.Savings, Seeded.SavingsProductId, 1, 1, null));
+
+            Assert.Equal(Seeded.SavingsProductId, _service.FindLoanProcessPreRequisitesSavingsProduct(customer.Id, Seeded.LoanProductId, Fixture.ServiceHeader).Id);
+
+            var loanCaseDTO = new LoanCaseDTO { CustomerId = customer.Id, CustomerMembershipClassId = membershipClass.Id, LoanProductId = Seeded.LoanProductId, ApprovedAmount = 20000m };
+
+            var result = BackOfficeTestData.Command<LoanProcessDTO>("ILoanProcessAppService.FindLoanProcessPreRequisitesDeductionsSchedule", new { attachedLoans = new List<AttachedLoanDTO>(), loanCaseDto = loanCaseDTO });
+
+            Assert.Equal(20000m, result.NetDisbursedAmount);
+        }
+
+        private static void Change(Customer customer, Action<Customer> change)
+        {
+            using (var scope = Fixture.Resolve<Valrezo.EntityFramework.Interfaces.IDbContextScopeFactory>().Create())
+            {
+                change(Fixture.Resolve<Domain.Seedwork.IRepository<Customer>>().Get(customer.Id, Fixture.ServiceHeader));
+
+                scope.SaveChanges(Fixture.ServiceHeader);
+            }
         }
     }
 }

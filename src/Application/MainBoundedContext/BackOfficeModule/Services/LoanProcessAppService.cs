@@ -1412,8 +1412,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             if (loanCaseDto.CustomerMembershipClassId != null)
             {
                 var membershipClassAttachedProducts = _membershipClassAppService.FindAttachedProducts(loanCaseDto.CustomerMembershipClassId.Value, serviceHeader, true);
-                // The attached-products result itself is not null-checked here.
-                if (membershipClassAttachedProducts.SavingsProductCollection != null && membershipClassAttachedProducts.SavingsProductCollection.Any())
+                if (membershipClassAttachedProducts != null && membershipClassAttachedProducts.SavingsProductCollection != null && membershipClassAttachedProducts.SavingsProductCollection.Any())
                 {
                     foreach (var savingsProduct in membershipClassAttachedProducts.SavingsProductCollection)
                     {
@@ -1501,7 +1500,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             if (customerDTO.MembershipClassId != null)
             {
                 var membershipClassAttachedProducts = _membershipClassAppService.FindAttachedProducts(customerDTO.MembershipClassId.Value, serviceHeader, true);
-                if (membershipClassAttachedProducts.SavingsProductCollection != null && membershipClassAttachedProducts.SavingsProductCollection.Any())
+                if (membershipClassAttachedProducts != null && membershipClassAttachedProducts.SavingsProductCollection != null && membershipClassAttachedProducts.SavingsProductCollection.Any())
                 {
                     foreach (var savingsProduct in membershipClassAttachedProducts.SavingsProductCollection)
                     {

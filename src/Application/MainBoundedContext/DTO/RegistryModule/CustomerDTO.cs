@@ -188,7 +188,10 @@ namespace Application.MainBoundedContext.DTO.RegistryModule
 
         public int MembershipPeriod { get; set; }
 
-        public string MembershipStatusDescription { get; set; }
+        public string MembershipStatusDescription
+        {
+            get { return EnumHelper.GetDescription((MembershipStatus)MembershipStatus); }
+        }
 
         public string RecordStatusDescription
         {
