@@ -3,6 +3,7 @@ using Autofac;
 using Domain.Seedwork;
 using Host;
 using Infrastructure.Crosscutting.Framework.Utils;
+using Newtonsoft.Json;
 using Valrezo.EntityFramework.Interfaces;
 using Xunit;
 
@@ -55,6 +56,14 @@ namespace Tests
         public static object Execute(string command)
         {
             return Program.Execute(Container, command);
+        }
+
+        /// <summary>
+        /// Runs "Service.Method {arguments}" as the host runs a typed command line.
+        /// </summary>
+        public static T Command<T>(string target, object arguments)
+        {
+            return (T)Execute(target + " " + JsonConvert.SerializeObject(arguments));
         }
     }
 }

@@ -10,7 +10,6 @@ using Domain.MainBoundedContext.AccountsModule.Aggregates.LoanProductAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
 using Domain.Seedwork;
-using Newtonsoft.Json;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Valrezo.EntityFramework.Interfaces;
 
@@ -22,14 +21,6 @@ namespace Tests.BackOfficeModule
     public static class BackOfficeTestData
     {
         private static readonly Random _random = new Random();
-
-        /// <summary>
-        /// Runs "Service.Method {arguments}" as the host runs a typed command line.
-        /// </summary>
-        public static T Command<T>(string target, object arguments)
-        {
-            return (T)Fixture.Execute(target + " " + JsonConvert.SerializeObject(arguments));
-        }
 
         public static ChartOfAccount AddChartOfAccount(string accountName)
         {

@@ -16,7 +16,7 @@ namespace Tests.BackOfficeModule
         {
             var identityNumber = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-            var query = BackOfficeTestData.Command<IdentityScrubQueryDTO>("ICreditReferenceBureauAppService.AddNewIdentityScrubQueryAsync", new { identityScrubQueryDTO = new IdentityScrubQueryDTO { IdentityType = 1, IdentityNumber = identityNumber } });
+            var query = Fixture.Command<IdentityScrubQueryDTO>("ICreditReferenceBureauAppService.AddNewIdentityScrubQueryAsync", new { identityScrubQueryDTO = new IdentityScrubQueryDTO { IdentityType = 1, IdentityNumber = identityNumber } });
 
             Assert.True(_service.UpdateIdentityScrubQueryThirdPartyWalletResponseAsync(query.Id, "success", "{\"charged\":true}", true, Fixture.ServiceHeader).Result);
             Assert.Equal((int)CreditReferenceBureauQueryStatus.Successful, _service.FindIdentityScrubQueryAsync(query.Id, Fixture.ServiceHeader).Result.Status);

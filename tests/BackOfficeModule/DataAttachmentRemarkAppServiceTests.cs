@@ -14,7 +14,7 @@ namespace Tests.BackOfficeModule
         {
             var description = "Signature unclear " + Guid.NewGuid().ToString("N");
 
-            var added = BackOfficeTestData.Command<DataAttachmentRemarkDTO>("IDataAttachmentRemarkAppService.AddNewDataAttachmentRemark", new { dataAttachmentRemarkDTO = new DataAttachmentRemarkDTO { Description = description, IsLocked = true } });
+            var added = Fixture.Command<DataAttachmentRemarkDTO>("IDataAttachmentRemarkAppService.AddNewDataAttachmentRemark", new { dataAttachmentRemarkDTO = new DataAttachmentRemarkDTO { Description = description, IsLocked = true } });
 
             var page = _service.FindDataAttachmentRemarks(description, 0, 10, Fixture.ServiceHeader);
 

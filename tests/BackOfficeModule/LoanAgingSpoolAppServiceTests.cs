@@ -18,7 +18,7 @@ namespace Tests.BackOfficeModule
         {
             var reference = "Aging " + Guid.NewGuid().ToString("N");
 
-            Assert.True(BackOfficeTestData.Command<bool>("ILoanAgingSpoolAppService.SpoolLoanAging", new { loanAgingSpoolDTO = new LoanAgingSpoolDTO { DateFilter = 1, CutOffDate = DateTime.Today, Reference = reference } }));
+            Assert.True(Fixture.Command<bool>("ILoanAgingSpoolAppService.SpoolLoanAging", new { loanAgingSpoolDTO = new LoanAgingSpoolDTO { DateFilter = 1, CutOffDate = DateTime.Today, Reference = reference } }));
 
             for (var i = 0; i < 50; i++)
             {

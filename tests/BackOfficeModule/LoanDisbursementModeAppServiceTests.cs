@@ -12,7 +12,7 @@ namespace Tests.BackOfficeModule
         [Fact]
         public void ModeMadeDefaultReplacesThePreviousDefault()
         {
-            var first = BackOfficeTestData.Command<LoanDisbursementModeDTO>("ILoanDisbursementModeAppService.AddNewLoanDisbursementMode", new { loanDisbursementModeDTO = new LoanDisbursementModeDTO { Description = "To savings" } });
+            var first = Fixture.Command<LoanDisbursementModeDTO>("ILoanDisbursementModeAppService.AddNewLoanDisbursementMode", new { loanDisbursementModeDTO = new LoanDisbursementModeDTO { Description = "To savings" } });
             var second = _service.AddNewLoanDisbursementMode(new LoanDisbursementModeDTO { Description = "To bank" }, Fixture.ServiceHeader);
 
             first.IsDefault = true;

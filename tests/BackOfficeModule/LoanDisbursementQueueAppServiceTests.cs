@@ -21,7 +21,7 @@ namespace Tests.BackOfficeModule
             var disbursementAccount = BackOfficeTestData.AddChartOfAccount("Disbursement clearing");
             var loanCase = Fixture.Add(LoanCaseFactory.CreateLoanCase(Guid.NewGuid(), customer.Id, loanProduct.Id, 75000m, "Car", "Queue test " + Guid.NewGuid().ToString("N")));
 
-            Assert.True(BackOfficeTestData.Command<bool>("ILoanDisbursementQueueAppService.CreateLoanDisbursementQueue", new { loanCaseId = loanCase.Id, loanDisbursementModeDTO = new LoanDisbursementModeDTO { ChartOfAccountId = disbursementAccount.Id, Description = "To supplier" } }));
+            Assert.True(Fixture.Command<bool>("ILoanDisbursementQueueAppService.CreateLoanDisbursementQueue", new { loanCaseId = loanCase.Id, loanDisbursementModeDTO = new LoanDisbursementModeDTO { ChartOfAccountId = disbursementAccount.Id, Description = "To supplier" } }));
 
             var queue = _service.FindLoanDisbursementQueues(DateTime.Today, DateTime.Today.AddDays(1), loanCase.Reference, 0, 0, 10, Fixture.ServiceHeader).PageCollection.Single();
 

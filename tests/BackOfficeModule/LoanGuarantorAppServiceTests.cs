@@ -20,7 +20,7 @@ namespace Tests.BackOfficeModule
 
             var loanGuarantorDTO = new LoanGuarantorDTO { CustomerId = guarantor.Id, LoaneeCustomerId = loanee.Id, LoanProductId = loanProduct.Id, TotalShares = 80000m, AmountGuaranteed = 50000m };
 
-            var added = BackOfficeTestData.Command<LoanGuarantorDTO>("ILoanGuarantorAppService.AddNewLoanGuarantor", new { loanGuarantorDTO });
+            var added = Fixture.Command<LoanGuarantorDTO>("ILoanGuarantorAppService.AddNewLoanGuarantor", new { loanGuarantorDTO });
 
             Assert.Equal((int)LoanGuarantorStatus.Approved, added.Status);
 

@@ -46,7 +46,7 @@ namespace Tests.BackOfficeModule
 
         private bool Attach(CustomerAccountDTO loanAccountDTO, string membershipStatus)
         {
-            return BackOfficeTestData.Command<bool>("ILoanGuarantorAttachmentHistoryAppService.AttachLoanGuarantors", new
+            return Fixture.Command<bool>("ILoanGuarantorAttachmentHistoryAppService.AttachLoanGuarantors", new
             {
                 customerDTO = new CustomerDTO { Id = loanAccountDTO.CustomerId },
                 loanProductDTO = (LoanProductDTO)null,

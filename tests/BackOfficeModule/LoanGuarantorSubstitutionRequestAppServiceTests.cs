@@ -23,7 +23,7 @@ namespace Tests.BackOfficeModule
 
             var loanGuarantor = loanGuarantorAppService.AddNewLoanGuarantor(new LoanGuarantorDTO { CustomerId = guarantor.Id, LoaneeCustomerId = loanee.Id, LoanProductId = loanProduct.Id, AmountGuaranteed = 30000m }, Fixture.ServiceHeader);
 
-            var request = BackOfficeTestData.Command<LoanGuarantorSubstitutionRequestDTO>("ILoanGuarantorSubstitutionRequestAppService.AddNewLoanGuarantorSubstitutionRequest", new
+            var request = Fixture.Command<LoanGuarantorSubstitutionRequestDTO>("ILoanGuarantorSubstitutionRequestAppService.AddNewLoanGuarantorSubstitutionRequest", new
             {
                 loanGuarantorSubstitutionRequestDTO = new LoanGuarantorSubstitutionRequestDTO { BranchId = System.Guid.NewGuid(), CustomerId = loanee.Id, Remarks = "Guarantor retired" },
                 loanGuarantorSubstitutionRequestEntryCollection = new List<LoanGuarantorSubstitutionRequestEntryDTO> { new LoanGuarantorSubstitutionRequestEntryDTO { LoanGuarantorId = loanGuarantor.Id, SubstituteCustomerId = substitute.Id, Reference = "Letter 12" } },

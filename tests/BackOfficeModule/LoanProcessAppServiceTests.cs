@@ -25,7 +25,7 @@ namespace Tests.BackOfficeModule
 
             var attachedLoans = new List<AttachedLoanDTO> { new AttachedLoanDTO { CustomerAccountId = Guid.NewGuid(), CustomerAccountTypeTargetProductDescription = "Old loan", PrincipalBalance = -4000m, InterestBalance = -500m } };
 
-            var result = BackOfficeTestData.Command<LoanProcessDTO>("ILoanProcessAppService.FindLoanProcessPreRequisitesDeductionsSchedule", new { attachedLoans, loanCaseDto = loanCaseDTO });
+            var result = Fixture.Command<LoanProcessDTO>("ILoanProcessAppService.FindLoanProcessPreRequisitesDeductionsSchedule", new { attachedLoans, loanCaseDto = loanCaseDTO });
 
             Assert.Equal(2, result.DeductionSchedule.Count);
             Assert.Equal(15500m, result.NetDisbursedAmount);
@@ -70,16 +70,15 @@ namespace Tests.BackOfficeModule
         public void MemberOfAClassWithoutProductsTakesTheDefaultSavingsProduct()
         {
             var membershipClass = Fixture.Resolve<IMembershipClassAppService>().AddNewMembershipClass(new MembershipClassDTO { Description = "Ordinary" }, Fixture.ServiceHeader);
-            var customer = BackOfficeTestData.AddCustomer("Peter", "Mwangi");
+            var customer = RegistryModule.Seed.Customer("Peter", membershipClassId: membershipClass.Id);
 
-            Change(customer, c => c.MembershipClassId = membershipClass.Id);
             Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, Seeded.BranchId, null, (int)ProductCode.Savings, Seeded.SavingsProductId, 1, 1, null));
 
             Assert.Equal(Seeded.SavingsProductId, _service.FindLoanProcessPreRequisitesSavingsProduct(customer.Id, Seeded.LoanProductId, Fixture.ServiceHeader).Id);
 
             var loanCaseDTO = new LoanCaseDTO { CustomerId = customer.Id, CustomerMembershipClassId = membershipClass.Id, LoanProductId = Seeded.LoanProductId, ApprovedAmount = 20000m };
 
-            var result = BackOfficeTestData.Command<LoanProcessDTO>("ILoanProcessAppService.FindLoanProcessPreRequisitesDeductionsSchedule", new { attachedLoans = new List<AttachedLoanDTO>(), loanCaseDto = loanCaseDTO });
+            var result = Fixture.Command<LoanProcessDTO>("ILoanProcessAppService.FindLoanProcessPreRequisitesDeductionsSchedule", new { attachedLoans = new List<AttachedLoanDTO>(), loanCaseDto = loanCaseDTO });
 
             Assert.Equal(20000m, result.NetDisbursedAmount);
         }

@@ -13,7 +13,7 @@ namespace Tests.BackOfficeModule
         [Fact]
         public void MappedModeIsTheDefaultForItsEmployerAndProduct()
         {
-            var mode = BackOfficeTestData.Command<LoanRepaymentModeDTO>("ILoanRepaymentModeAppService.AddNewLoanRepaymentMode", new { loanRepaymentModeDTO = new LoanRepaymentModeDTO { CreditTypeId = Guid.NewGuid(), Description = "Check-off", StandingOrderTrigger = 1 } });
+            var mode = Fixture.Command<LoanRepaymentModeDTO>("ILoanRepaymentModeAppService.AddNewLoanRepaymentMode", new { loanRepaymentModeDTO = new LoanRepaymentModeDTO { CreditTypeId = Guid.NewGuid(), Description = "Check-off", StandingOrderTrigger = 1 } });
 
             var employerId = Guid.NewGuid();
             var loanProductId = Guid.NewGuid();

@@ -39,7 +39,7 @@ namespace Tests.BackOfficeModule
         [Fact]
         public void RequestIsAuditedAndAuthorized()
         {
-            var request = BackOfficeTestData.Command<LoanRescheduleRequestDTO>("ILoanRescheduleRequestAppService.AddNewLoanRescheduleRequest", new { loanRescheduleRequestDTO = NewRequest(10000m) });
+            var request = Fixture.Command<LoanRescheduleRequestDTO>("ILoanRescheduleRequestAppService.AddNewLoanRescheduleRequest", new { loanRescheduleRequestDTO = NewRequest(10000m) });
 
             Assert.Equal((int)BackOfficeLoanRescheduleRequestStatusesEnum.PendingInitiatedAudit, request.Status);
 

@@ -12,7 +12,7 @@ namespace Tests.BackOfficeModule
 
         private RefundBatchDTO AddBatch()
         {
-            return BackOfficeTestData.Command<RefundBatchDTO>("IRefundBatchAppService.AddNewRefundBatch", new { refundBatchDTO = new RefundBatchDTO { BranchId = Seeded.BranchId, PostingPeriodId = Seeded.PostingPeriodId, Reference = "March refunds", Month = 3, Priority = 1 } });
+            return Fixture.Command<RefundBatchDTO>("IRefundBatchAppService.AddNewRefundBatch", new { refundBatchDTO = new RefundBatchDTO { BranchId = Seeded.BranchId, PostingPeriodId = Seeded.PostingPeriodId, Reference = "March refunds", Month = 3, Priority = 1 } });
         }
 
         private RefundBatchEntryDTO SweepEntry(RefundBatchDTO batch)

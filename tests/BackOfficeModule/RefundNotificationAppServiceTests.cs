@@ -26,7 +26,7 @@ namespace Tests.BackOfficeModule
                 Remarks = "Check-off overdeduction",
             };
 
-            return BackOfficeTestData.Command<RefundNotificationDTO>("IRefundNotificationAppService.AddNewRefundNotification", new { refundNotificationDTO = notification, refundNotificationRegistrationOption = (int)RefundNotificationRegistrationOption.RegisterNew });
+            return Fixture.Command<RefundNotificationDTO>("IRefundNotificationAppService.AddNewRefundNotification", new { refundNotificationDTO = notification, refundNotificationRegistrationOption = (int)RefundNotificationRegistrationOption.RegisterNew });
         }
 
         [Fact]

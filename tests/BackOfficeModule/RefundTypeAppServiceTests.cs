@@ -12,7 +12,7 @@ namespace Tests.BackOfficeModule
         [Fact]
         public void AddedTypeIsNumberedAndFoundByItsCode()
         {
-            var first = BackOfficeTestData.Command<RefundTypeDTO>("IRefundTypeAppService.AddNewRefundType", new { refundTypeDTO = new RefundTypeDTO { Description = "Excess check-off", TransactionOwnership = (int)TransactionOwnership.Creditee, RecoverSundryArrearages = true } });
+            var first = Fixture.Command<RefundTypeDTO>("IRefundTypeAppService.AddNewRefundType", new { refundTypeDTO = new RefundTypeDTO { Description = "Excess check-off", TransactionOwnership = (int)TransactionOwnership.Creditee, RecoverSundryArrearages = true } });
             var second = _service.AddNewRefundType(new RefundTypeDTO { Description = "Dividend error", TransactionOwnership = (int)TransactionOwnership.RefundBatch }, Fixture.ServiceHeader);
 
             Assert.True(second.Code > first.Code);

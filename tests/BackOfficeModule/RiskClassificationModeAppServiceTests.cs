@@ -20,7 +20,7 @@ namespace Tests.BackOfficeModule
                 new RiskClassificationScheduleDTO { DaysPastDueLowerLimit = 31, DaysPastDueUpperLimit = 90, Classification = 2, Provisioning = 25 },
             };
 
-            return BackOfficeTestData.Command<RiskClassificationModeDTO>("IRiskClassificationModeAppService.AddNewRiskClassificationMode", new { riskClassificationModeDTO = new RiskClassificationModeDTO { Description = "Prudential", NegligibleBalance = 100m }, riskClassificationScheduleDTOs = schedules });
+            return Fixture.Command<RiskClassificationModeDTO>("IRiskClassificationModeAppService.AddNewRiskClassificationMode", new { riskClassificationModeDTO = new RiskClassificationModeDTO { Description = "Prudential", NegligibleBalance = 100m }, riskClassificationScheduleDTOs = schedules });
         }
 
         [Fact]
