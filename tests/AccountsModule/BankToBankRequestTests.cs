@@ -58,7 +58,7 @@ namespace Tests.AccountsModule
         [Fact]
         public async Task PostingCreditsTheSavingsAccountOnItsProductsGLAccount()
         {
-            var branch = Seed.Branch("Murang'a");
+            var branch = Tests.Seed.Branch("Murang'a");
             var product = Fixture.Add(new SavingsProduct { Code = 13, Description = "Ordinary Savings", ChartOfAccountId = Seed.ChartOfAccount("Savings Control", 2013).Id });
             var account = Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(Seed.Customer("Mwangi", branch.Id).Id, branch.Id, null, (int)ProductCode.Savings, product.Id, 13, 1, null));
             var entries = new List<BankToBankRequestEntryDTO> { new BankToBankRequestEntryDTO { ApportionTo = (int)ApportionTo.CustomerAccount, CustomerAccountId = account.Id, ApportionedAmount = 2500m } };

@@ -30,8 +30,8 @@ namespace Tests.AccountsModule
             var heading = service.AddNewBudgetHierarchy(new BudgetHierarchyDTO { Description = "Training" }, Fixture.ServiceHeader);
             var postingPeriodId = Guid.NewGuid();
 
-            service.AddNewBudgetAppropriation(new BudgetAppropriationDTO { BudgetHierarchyId = heading.Id, PostingPeriodId = postingPeriodId, BranchId = Seed.Branch("Kisumu").Id, TotalValue = 100m, AdjustmentType = 1 }, Fixture.ServiceHeader);
-            service.AddNewBudgetAppropriation(new BudgetAppropriationDTO { BudgetHierarchyId = heading.Id, PostingPeriodId = postingPeriodId, BranchId = Seed.Branch("Nyeri").Id, TotalValue = 30m, AdjustmentType = 2 }, Fixture.ServiceHeader);
+            service.AddNewBudgetAppropriation(new BudgetAppropriationDTO { BudgetHierarchyId = heading.Id, PostingPeriodId = postingPeriodId, BranchId = Tests.Seed.Branch("Kisumu").Id, TotalValue = 100m, AdjustmentType = 1 }, Fixture.ServiceHeader);
+            service.AddNewBudgetAppropriation(new BudgetAppropriationDTO { BudgetHierarchyId = heading.Id, PostingPeriodId = postingPeriodId, BranchId = Tests.Seed.Branch("Nyeri").Id, TotalValue = 30m, AdjustmentType = 2 }, Fixture.ServiceHeader);
 
             var appropriations = service.FindBudgetAppropriations(heading.Id, postingPeriodId, Fixture.ServiceHeader);
 
@@ -43,7 +43,7 @@ namespace Tests.AccountsModule
         public void SecondAppropriationForABranchIsRefused()
         {
             var service = Fixture.Resolve<IBudgetHierarchyAppService>();
-            var appropriation = new BudgetAppropriationDTO { BudgetHierarchyId = service.AddNewBudgetHierarchy(new BudgetHierarchyDTO { Description = "Security" }, Fixture.ServiceHeader).Id, PostingPeriodId = Guid.NewGuid(), BranchId = Seed.Branch("Machakos").Id, TotalValue = 10m, AdjustmentType = 1 };
+            var appropriation = new BudgetAppropriationDTO { BudgetHierarchyId = service.AddNewBudgetHierarchy(new BudgetHierarchyDTO { Description = "Security" }, Fixture.ServiceHeader).Id, PostingPeriodId = Guid.NewGuid(), BranchId = Tests.Seed.Branch("Machakos").Id, TotalValue = 10m, AdjustmentType = 1 };
 
             service.AddNewBudgetAppropriation(appropriation, Fixture.ServiceHeader);
 

@@ -14,7 +14,7 @@ namespace Tests.AccountsModule
         {
             var service = Fixture.Resolve<IDividendComputationAppService>();
             var name = "Dividend" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var customer = Seed.Customer(name, Seed.Branch("Meru").Id);
+            var customer = Seed.Customer(name, Tests.Seed.Branch("Meru").Id);
 
             Fixture.Add(new DividendComputation { CustomerId = customer.Id, PostingPeriodId = Guid.NewGuid(), Amount = 1234.50m });
 

@@ -1,7 +1,6 @@
 using System;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.ChartOfAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
-using Domain.MainBoundedContext.AdministrationModule.Aggregates.BranchAgg;
 using Domain.MainBoundedContext.AdministrationModule.Aggregates.PostingPeriodAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Domain.MainBoundedContext.ValueObjects;
@@ -11,15 +10,10 @@ using Valrezo.EntityFramework.Interfaces;
 namespace Tests.AccountsModule
 {
     /// <summary>
-    /// Rows that the accounts tests stand on: branches, G/L accounts, members and their accounts.
+    /// Rows that the accounts tests stand on: G/L accounts, members and their accounts.
     /// </summary>
     internal static class Seed
     {
-        public static Branch Branch(string description)
-        {
-            return Fixture.Add(new Branch { Description = description });
-        }
-
         public static ChartOfAccount ChartOfAccount(string accountName, int accountCode)
         {
             return Fixture.Add(new ChartOfAccount { AccountName = accountName, AccountCode = accountCode, AccountCategory = 1 });
@@ -39,7 +33,7 @@ namespace Tests.AccountsModule
 
         public static CustomerAccount CustomerAccount(string firstName, int productCode = 1)
         {
-            var branch = Branch("Branch of " + firstName);
+            var branch = Tests.Seed.Branch("Branch of " + firstName);
             var customer = Customer(firstName, branch.Id);
 
             return Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, branch.Id, null, productCode, Guid.NewGuid(), 1, 1, null));

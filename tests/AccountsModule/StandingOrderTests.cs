@@ -73,7 +73,7 @@ namespace Tests.AccountsModule
         [Fact]
         public void FoundOrderShowsItsBeneficiaryProduct()
         {
-            var branch = Seed.Branch("Kiambu");
+            var branch = Tests.Seed.Branch("Kiambu");
             var product = Fixture.Add(new SavingsProduct { Code = 12, Description = "Holiday Savings", ChartOfAccountId = Seed.ChartOfAccount("Holiday Savings", 2012).Id });
             var order = NewOrder((int)StandingOrderTrigger.Immediate);
             order.BeneficiaryCustomerAccountId = Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(Seed.Customer("Achieng", branch.Id).Id, branch.Id, null, (int)ProductCode.Savings, product.Id, 12, 1, null)).Id;
