@@ -11,6 +11,7 @@ using Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg;
 using Domain.Seedwork;
 using Infrastructure.Crosscutting.Framework.Configuration;
 using Infrastructure.Crosscutting.Framework.Extensions;
+using Infrastructure.Crosscutting.Framework.Logging;
 using Infrastructure.Crosscutting.Framework.Utils;
 using LazyCache;
 using Valrezo.EntityFramework.Interfaces;
@@ -44,6 +45,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         private readonly IBrokerService _brokerService;
         private readonly IServiceBrokerConfigOptions _serviceBrokerConfigOptions;
         private readonly IAppCache _appCache;
+        private readonly ILogger _logger;
 
         #endregion
 
@@ -52,7 +54,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             IPostingPeriodAppService postingPeriodAppService, ILoanProductAppService loanProductAppService,
             IInvestmentProductAppService investmentProductAppService, ISavingsProductAppService savingsProductAppService, IJournalEntryPostingService journalEntryPostingService,
             ISqlCommandAppService sqlCommandAppService, ICustomerAccountAppService customerAccountAppService, IBrokerService brokerService, 
-            IServiceBrokerConfigOptions serviceBrokerConfigOptions, IAppCache appCache)
+            IServiceBrokerConfigOptions serviceBrokerConfigOptions, IAppCache appCache, ILogger logger)
         {
             if (dbContextScopeFactory == null)
                 throw new ArgumentNullException("dbContextScopeFactory");
@@ -82,6 +84,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 throw new ArgumentNullException("serviceBrokerConfigOptions");
             if (appCache == null)
                 throw new ArgumentNullException("appCache");
+            if (logger == null)
+                throw new ArgumentNullException("logger");
 
             _dbContextScopeFactory = dbContextScopeFactory;
             _accruedInterestBatchRepository = accruedInterestBatchRepository;
@@ -96,6 +100,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             _brokerService = brokerService;
             _serviceBrokerConfigOptions = serviceBrokerConfigOptions;
             _appCache = appCache;
+            _logger = logger;
         }
 
         #region IAccruedInterestBatchAppService Members
@@ -141,9 +146,9 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 {
                     // Entries are computed on a background task that nobody awaits. The caller
                     // gets the saved batch back before any entry exists, and an exception in this
-                    // task is not surfaced to the caller. The batch must already be committed by
-                    // this point, because UpdateAccruedInterestBatchEntries re-reads it by Id and
-                    // requires Pending or Deferred.
+                    // task is logged, not surfaced to the caller. The batch must already be
+                    // committed by this point, because UpdateAccruedInterestBatchEntries re-reads
+                    // it by Id and requires Pending or Deferred.
                     Task.Run(() =>
                     {
                         var totalItems = 0;
@@ -179,6 +184,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                 }
                             }
                         }
+                    }).ContinueWith(t =>
+                    {
+                        if (t.IsFaulted && t.Exception != null)
+                            _logger.LogError(t.Exception.GetFullMessage());
                     });
                 }
             }
