@@ -266,12 +266,13 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     throw new InvalidOperationException("Sorry, but apportioned values must be equal to payment amount!");
                 }
                 // With autoMatch and a successful match, the single-entry overload has already
-                // added one AllOutstandingLiability entry for the full amount. The caller's
-                // entries below are added on top of it.
+                // added one AllOutstandingLiability entry for the full amount. That entry is
+                // removed below so that only the caller's entries remain.
                 bankToBankRequestDTO = await this.AddNewBankToBankRequestAsync(bankToBankRequestDTO, autoMatch, serviceHeader);
                 bool flag3 = bankToBankRequestDTO != null;
                 if (flag3)
                 {
+                    await this.RemoveBankToBankRequestEntriesAsync(await this.FindBankToBankRequestEntriesByBankToBankRequestIdAsync(bankToBankRequestDTO.Id, serviceHeader), serviceHeader);
                     Boolean flag4 = (await this.AddNewBankToBankRequestEntriesAsync(bankToBankRequestDTO.Id, bankToBankRequestEntryDTOs, serviceHeader));
                     if (flag4)
                     {
@@ -624,8 +625,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         List<Journal> journals = new List<Journal>();
                         List<BankToBankRequestEntryDTO> bankToBankRequestEntryDTOs = await this.FindBankToBankRequestEntriesByBankToBankRequestIdAsync(bankToBankRequestId, serviceHeader);
                         // If the entries are missing, the branch is missing, or the entries no
-                        // longer sum to PaymentAmount, no journal is built. The request then stays
-                        // Posted and the method returns false.
+                        // longer sum to PaymentAmount, no journal is built. The request is then
+                        // marked ExceptionRaised and the method returns false.
                         bool flag5 = bankToBankRequestEntryDTOs != null && bankToBankRequestDTO.BranchId != null && bankToBankRequestDTO.BranchId != Guid.Empty && (bankToBankRequestDTO.PaymentAmount == bankToBankRequestEntryDTOs.Sum((BankToBankRequestEntryDTO x) => x.ApportionedAmount));
                         if (flag5)
                         {
@@ -833,8 +834,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                             }
                                             else
                                             {
-                                                // This only flips an entry that is already Posted,
-                                                // so it leaves a Pending entry unchanged. The
+                                                // This flips the Pending entry to Rejected. The
                                                 // outcome overwrites result, and a later successful
                                                 // bulk save can overwrite it again.
                                                 result = await this.MarkBankToBankRequestEntryRejectedAsync(bankToBankRequestEntryDTO.Id, "Invalid Credit Customer Account Identifier", serviceHeader);
@@ -862,14 +862,18 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                             // holds each interest journal ahead of the one carrying the payment.
                             journals.Add(primaryJournal);
                         }
+                        else
+                        {
+                            this.MarkBankToBankRequestExceptionRaised(bankToBankRequestId, "Invalid Apportionment Entries", serviceHeader);
+                        }
                         bool flag18 = journals.Any<Journal>();
                         if (flag18)
                         {
 
                             // The result is decided inside the bulk-save callback. It is true only
                             // when rows were copied, whether or not an exception was also
-                            // reported. On success every entry of the request is marked Posted in
-                            // one save.
+                            // reported. On success every pending entry of the request is marked
+                            // Posted in one save.
                             this._journalEntryPostingService.BulkSave(serviceHeader, delegate (BulkCopyWrapper cb)
                             {
                                 bool exceptionRaised = cb.ExceptionRaised;
@@ -887,7 +891,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                         foreach (BankToBankRequestEntryDTO item in bankToBankRequestEntryDTOs)
                                         {
                                             BankToBankRequestEntry entityBankToBankRequestEntry = this._bankToBankRequestEntryRepository.Get(item.Id, serviceHeader);
-                                            bool flag7 = entityBankToBankRequestEntry != null;
+                                            bool flag7 = entityBankToBankRequestEntry != null && entityBankToBankRequestEntry.Status == (Byte)BankToBankRequestEntryStatus.Pending;
                                             if (flag7)
                                             {
                                                 entityBankToBankRequestEntry.Status = (Byte)BankToBankRequestEntryStatus.Posted;
@@ -1396,7 +1400,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequestEntry bankToBankRequestEntry = await this._bankToBankRequestEntryRepository.GetAsync(bankToBankRequestEntryId, serviceHeader);
-                    bool flag2 = bankToBankRequestEntry != null && bankToBankRequestEntry.Status == (Byte)BankToBankRequestEntryStatus.Posted;
+                    bool flag2 = bankToBankRequestEntry != null && bankToBankRequestEntry.Status == (Byte)BankToBankRequestEntryStatus.Pending;
                     if (flag2)
                     {
                         bankToBankRequestEntry.Status = (Byte)BankToBankRequestEntryStatus.Rejected;
