@@ -683,9 +683,13 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 {
                     // Only a Queued entry can be reset. It goes back to Pending with every month
                     // cleared, and is then sent to the broker again to be recomputed. Constituent
-                    // rows already saved are not removed here.
+                    // rows already saved are removed here.
                     if (customerAccountBalanceSpoolEntry.Status != (byte)CustomerAccountBalanceSpoolEntryStatus.Queued)
                         return done;
+
+                    _customerAccountBalanceSpoolEntryConstituentRepository.DatabaseExecuteSqlCommand(String.Format(@"DELETE {0}{1}
+                  WHERE(CustomerAccountBalanceSpoolEntryId = @CustomerAccountBalanceSpoolEntryId)", DefaultSettings.Instance.TablePrefix, _customerAccountBalanceSpoolEntryConstituentRepository.Pluralize()),
+                        serviceHeader, new SqlParameter("CustomerAccountBalanceSpoolEntryId", customerAccountBalanceSpoolEntryId));
 
                     customerAccountBalanceSpoolEntry.Status = (byte)CustomerAccountBalanceSpoolEntryStatus.Pending;
                     customerAccountBalanceSpoolEntry.January = decimal.Zero;
