@@ -146,6 +146,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         public bool UpdateCustomerAccountOverdraftProtection(CustomerAccountOverdraftProtectionDTO customerAccountOverdraftProtectionDTO, ServiceHeader serviceHeader)
         {
             bool isUpdateSuccessful = false;
+            List<CustomerAccountOverdraftProtectionHistoryDTO> customerAccountOverdraftProtectionHistoryCollection = null;
 
             if (customerAccountOverdraftProtectionDTO == null || customerAccountOverdraftProtectionDTO.Id == Guid.Empty) { return isUpdateSuccessful; }
 
@@ -158,18 +159,19 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     // never updated by this method.
                     customerAccountOverdraftProtection.Remarks = customerAccountOverdraftProtectionDTO.Remarks;
                     customerAccountOverdraftProtection.RecordStatus = (byte)customerAccountOverdraftProtectionDTO.RecordStatus;
-                }
 
-                // SaveChanges runs even when no record was found, and a count of zero still counts
-                // as success, so a missing id returns true.
-                isUpdateSuccessful = scope.SaveChanges(serviceHeader) >= 0;
+                    // SaveChanges runs only when the record was found; a count of zero still
+                    // counts as success.
+                    isUpdateSuccessful = scope.SaveChanges(serviceHeader) >= 0;
+
+                    // History takes Remarks and RecordStatus from the caller's DTO and the
+                    // OverdraftLimit from the stored record.
+                    customerAccountOverdraftProtectionHistoryCollection = customerAccountOverdraftProtectionDTO.BuildHistory(customerAccountOverdraftProtection.OverdraftLimit, customerAccountOverdraftProtectionDTO.Remarks, customerAccountOverdraftProtectionDTO.RecordStatus);
+                }
             }
 
             if (isUpdateSuccessful)
             {
-                // History is built from the caller's DTO, including its OverdraftLimit, not from
-                // the stored record.
-                var customerAccountOverdraftProtectionHistoryCollection = customerAccountOverdraftProtectionDTO.BuildHistory(customerAccountOverdraftProtectionDTO.OverdraftLimit, customerAccountOverdraftProtectionDTO.Remarks, customerAccountOverdraftProtectionDTO.RecordStatus);
                 UpdateCustomerAccountOverdraftProtectionHistory(customerAccountOverdraftProtectionHistoryCollection, serviceHeader);
             }
 
