@@ -166,7 +166,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             using (var dbContextScope = _dbContextScopeFactory.Create())
             {
                 var currentGeneralLedger = _generalLedgerRepository.Get(generalLedgerDTO.Id, serviceHeader);
-                if (currentGeneralLedger != null)
+                if (currentGeneralLedger != null && !currentGeneralLedger.Status.In((byte)GeneralLedgerStatus.Authorized, (byte)GeneralLedgerStatus.Rejected))
                 {
                     //---Process the Header Data...//
                     var updatedGeneralLedger = GeneralLedgerFactory.CreateGeneralLedger(generalLedgerDTO.BranchId, generalLedgerDTO.PostingPeriodId, generalLedgerDTO.TotalValue, generalLedgerDTO.Remarks);
@@ -345,6 +345,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                             generalLedger.AuthorizationRemarks = generalLedgerDTO.AuthorizationRemarks;
                             generalLedger.AuthorizedBy = serviceHeader.ApplicationUserName;
                             generalLedger.AuthorizedDate = DateTime.Now;
+                        }
+                        else
+                        {
+                            return returnValue;
                         }
                         break;
                     case GeneralLedgerAuthOption.Defer:
@@ -1137,7 +1141,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                 // UpdateGeneralLedgerEntries first deletes every entry already on
                                 // the batch, an import replaces the batch's entries rather than
                                 // adding to them.
-                                UpdateGeneralLedgerEntries(generalLedgerId, matchedGeneralLedgerEntries, serviceHeader);
+                                if (!UpdateGeneralLedgerEntries(generalLedgerId, matchedGeneralLedgerEntries, serviceHeader) && matchedGeneralLedgerEntries.Any())
+                                {
+                                    throw new InvalidOperationException("Sorry, but the imported entries could not be saved to the batch.");
+                                }
                             }
                             // The return value lists the rows that failed. An empty list means
                             // every row was imported.
