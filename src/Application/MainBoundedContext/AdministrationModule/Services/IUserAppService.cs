@@ -112,7 +112,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
         /// <returns>
         /// List of UserDTO
         /// </returns>
-        [OperationContract]
+        [OperationContract(Name = "FindUsersInPage")]
         Task<PageCollectionInfo<UserDTO>> FindUsersAsync(int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
         /// <returns>
         /// List of UserDTO
         /// </returns>
-        [OperationContract]
+        [OperationContract(Name = "FindUsersByFilterInPage")]
         Task<PageCollectionInfo<UserDTO>> FindUsersAsync(string text, int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
         /// <returns>
         /// List of UserDTO
         /// </returns>
-        [OperationContract]
+        [OperationContract(Name = "FindUsersByFilterAndEmployeeFilterInPage")]
         Task<PageCollectionInfo<UserDTO>> FindUsersAsync(string text, int pageIndex, int pageSize, int employeeFilter, ServiceHeader serviceHeader);
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
         /// <returns>
         /// UserDTO
         /// </returns>
-        [OperationContract]
+        [OperationContract(Name = "FindUserByThirdPartyReference")]
         Task<UserDTO> FindUserAsync(string thirdPartyReference, ServiceHeader serviceHeader);
 
         /// <summary>
@@ -194,7 +194,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
         /// <returns>
         /// EmployeeDTO
         /// </returns>
-        [OperationContract]
+        [OperationContract(Name = "FindEmployeeByThirdPartyReference")]
         Task<EmployeeDTO> FindEmployeeAsync(string thirdPartyReference, ServiceHeader serviceHeader);
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
         /// <returns>
         /// List of EmployeeDTO
         /// </returns>
-        [OperationContract]
+        [OperationContract(Name = "FindEmployeesByFilterInPage")]
         Task<PageCollectionInfo<EmployeeDTO>> FindEmployeesAsync(Guid roleId, string text, int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
         /// <returns>
         /// UserMetadataDTO
         /// </returns>
-        [OperationContract]
+        [OperationContract(Name = "FindUserMetadataByUserId")]
         Task<UserMetadataDTO> FindUserMetadataAsync(Guid userId, ServiceHeader serviceHeader);
 
         /// <summary>
@@ -319,7 +319,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
         /// <param name="systemPermissionType">Type of the system permission.</param>
         /// <param name="serviceHeader">The service header.</param>
         /// <returns></returns>
-        [OperationContract]
+        [OperationContract(Name = "FindUsersBySystemPermissionType")]
         Task<List<UserDTO>> FindUsersAsync(int systemPermissionType, ServiceHeader serviceHeader);
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
         /// <param name="roleId">The role identifier.</param>
         /// <param name="serviceHeader">The service header.</param>
         /// <returns></returns>
-        [OperationContract]
+        [OperationContract(Name = "FindUsersByRoleId")]
         Task<List<UserDTO>> FindUsersAsync(Guid roleId, ServiceHeader serviceHeader);
 
         /// <summary>
