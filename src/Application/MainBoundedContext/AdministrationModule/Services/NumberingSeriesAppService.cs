@@ -371,7 +371,7 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
                           (
 	                          SELECT TOP 1 [Id] FROM {0}{1} WHERE [NumberingSeriesId] = @NumberingSeriesId AND [Status] = 0 
 	                          ORDER BY [SequentialId] ASC
-                          )", DefaultSettings.Instance.TablePrefix, _numberingSeriesEntryRepository.Pluralize());
+                          ) AND [Status] = 0", DefaultSettings.Instance.TablePrefix, _numberingSeriesEntryRepository.Pluralize());
 
                 // The result is null when the series has no free entry left. That case is turned
                 // into an exception below.
@@ -418,12 +418,9 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
                 return result;
             }
 
-            try
-            {
-                //Delete all numbering series entries associated with the numbering series
-                DeleteNumberingSeriesEntries(numberingSeriesDTO.Id, serviceHeader);
-            }
-            finally
+            //Delete all numbering series entries associated with the numbering series
+            DeleteNumberingSeriesEntries(numberingSeriesDTO.Id, serviceHeader);
+
             {
                 //Create new numbering series entries for the given numbering series
                 var newNumberingSeriesEntries = new List<NumberingSeriesEntry>();
