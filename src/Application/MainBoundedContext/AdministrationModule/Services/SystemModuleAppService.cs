@@ -218,6 +218,8 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
                         // Each listed module's lock state is flipped from its stored value; the
                         // other DTO fields are ignored.
                         var systemModule = _systemModuleRepository.Get(item.Id, serviceHeader);
+                        if (systemModule == null)
+                            continue;
                         if (systemModule.IsLocked)
                         {
                             systemModule.UnLock();
