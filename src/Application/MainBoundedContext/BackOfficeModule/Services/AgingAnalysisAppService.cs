@@ -592,7 +592,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             }
                             else
                             {
-                                standingOrderArrearsPositionDTO.PrepaidAmount = (decimal?)((decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL);
+                                standingOrderArrearsPositionDTO.PrepaidAmount = (decimal?)(cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance);
                                 standingOrderArrearsPositionDTO.DefaultTimeline = 0;
                                 standingOrderArrearsPositionDTO.DefaultDate = default(DateTime?);
                             }
