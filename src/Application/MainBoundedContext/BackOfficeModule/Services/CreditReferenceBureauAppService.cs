@@ -1870,10 +1870,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 return null;
 
             // Monthly submissions use the month number (1–12) and all others use the day of the
-            // month (1–31). This makes the trace number repeat within a month or a day, which lets
+            // year (1–366). This makes the trace number repeat within a month or a day, which lets
             // FindCreditReferenceBureauDataSubmissionHistoriesAsync(String) return every history
             // of that period.
-            var r = temp.SubmissionType.Equals((Byte)SubmissionType.Monthly) ? DateTime.Now.Month : DateTime.Now.Day;
+            var r = temp.SubmissionType.Equals((Byte)SubmissionType.Monthly) ? DateTime.Now.Month : DateTime.Now.DayOfYear;
             // Trace number layout is "{submission Id}-{year}-{SubmissionType padded to 4}-{month
             // or day padded to 4}", upper-cased so the Guid's hex letters are capitals. For
             // example, a submission type byte of 2 on day 7 ends in "-0002-0007". Two histories
