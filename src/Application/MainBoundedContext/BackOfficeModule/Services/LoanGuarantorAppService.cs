@@ -398,8 +398,9 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     {
                         var loanGuarantorDTOs = loanGuarantors.ProjectedAsCollection<LoanGuarantorDTO>();
 
-                        if ((loanGuarantorDTOs != null && loanGuarantorDTOs.Any()) && includeOutstandingBalance)
+                        if (loanGuarantorDTOs != null && loanGuarantorDTOs.Any())
                         {
+                            if (includeOutstandingBalance)
                             foreach (var loanGuarantorDTO in loanGuarantorDTOs)
                             {
                                 if (!((LoanGuarantorStatus)loanGuarantorDTO.Status).In(LoanGuarantorStatus.Removed))
@@ -893,10 +894,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 foreach (var fixedDepositLienDTO in fixedDepositLienDTOs)
                 {
                     var fixedDeposit = this._fixedDepositRepository.Get(fixedDepositLienDTO.FixedDepositId, serviceHeader);
-                    if (fixedDeposit != null && fixedDeposit.Status == (byte)FixedDepositStatus.Lien)
+                    if (fixedDeposit != null && (fixedDeposit.Status == (byte)FixedDepositStatus.Lien || fixedDeposit.Status == (byte)FixedDepositStatus.Active))
                     {
-                        // Only deposits already under lien are locked again. Active deposits are
-                        // not placed under lien here.
+                        // Deposits under lien, or released back to Active, are placed under lien
+                        // and locked again.
                         fixedDeposit.Status = (byte)FixedDepositStatus.Lien;
                         fixedDeposit.Lock();
                     }
@@ -2270,7 +2271,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             var loaneeCustomerAccountDTOs = this._customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(loanGuarantorDTO.LoaneeCustomerId.Value, loanGuarantorDTO.LoanProductId, serviceHeader);
                             if (loaneeCustomerAccountDTOs != null && loaneeCustomerAccountDTOs.Any())
                             {
-                                var loaneeCustomerAccountDTO = loaneeCustomerAccountDTOs.FirstOrDefault(x => x.CustomerAccountTypeTargetProductId == loanGuarantorDTO.LoanProductId);
+                                var loaneeCustomerAccountDTO = loaneeCustomerAccountDTOs.FirstOrDefault(x => x.LoanCaseId == loanGuarantorDTO.LoanCaseId);
                                 if (loaneeCustomerAccountDTO != null)
                                 {
                                     this._customerAccountAppService.FetchCustomerAccountBalances(new List<CustomerAccountDTO> { loaneeCustomerAccountDTO }, serviceHeader);
