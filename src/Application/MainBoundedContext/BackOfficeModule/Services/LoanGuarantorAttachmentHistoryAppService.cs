@@ -538,7 +538,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             paymentCount = Math.Max(1, (customerLoanAccountDTO.LoanLastPaymentDueDate.Value.Subtract(DateTime.Today).Days/30));
                         }
                     }
-                    var gracePeriodInDays = Math.Min(0, customerLoanAccountDTO.LoanCaseLoanRegistrationGracePeriod.Value);
+                    var gracePeriodInDays = Math.Max(0, customerLoanAccountDTO.LoanCaseLoanRegistrationGracePeriod.Value);
 
                     var loanDescription = customerLoanAccountDTO.CustomerAccountTypeTargetProductDescription + " Attachment For " + customerLoanAccountDTO.FormattedCustomerMemberNumber + " - " + customerLoanAccountDTO.CustomerFullName + " To " + targetLoanGuarantorDTO.FormattedCustomerMemberNumber + " - " + targetLoanGuarantorDTO.CustomerFullName;
                     var loanReference = "Loan#" + customerLoanAccountDTO.LoanCaseDocumentReferenceNumber + " - " + customerLoanAccountDTO.LoanClassificationDescription;
