@@ -125,6 +125,8 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
         {
             Boolean result = false;
 
+            Boolean alreadySubmitted = false;
+
             using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
             {
                 // The DTO must not be null, since its Id is read before any check.
@@ -132,6 +134,8 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
                 if (loanGuarantorSubstitutionRequest != null)
                 {
+                    alreadySubmitted = loanGuarantorSubstitutionRequest.Status == (byte)LoanGuarantorSubstitutionRequestStatus.Submitted;
+
                     // Branch and customer are not updated here. Only the remarks and the status
                     // follow the DTO.
                     loanGuarantorSubstitutionRequest.Remarks = loanGuarantorSubstitutionRequestDTO.Remarks;
@@ -218,7 +222,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             // Unlike the add path, submission here uses the caller's DTO and its Id, not a fresh
             // projection. The entries are still re-read from the store, so the edits saved above
             // apply.
-            if (result && ((LoanGuarantorSubstitutionRegistrationOption)loanGuarantorSubstitutionRegistrationOption).In(LoanGuarantorSubstitutionRegistrationOption.SaveAndSubmit))
+            if (result && !alreadySubmitted && ((LoanGuarantorSubstitutionRegistrationOption)loanGuarantorSubstitutionRegistrationOption).In(LoanGuarantorSubstitutionRegistrationOption.SaveAndSubmit))
             {
                 DoLoanGuarantorSubstitution(loanGuarantorSubstitutionRequestDTO, serviceHeader);
             }
