@@ -200,6 +200,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             if (loanProductDTO.LoanRegistrationRejectIfMemberHasBalance && (result.LoanCaseDTO.LoanProductLoanBalance * -1) > 0)
                 throw new InvalidOperationException("Sorry, but loan product '" + loanProductDTO.Description.Trim() + "' IS NOT open to members with an outstanding balance.");
 
+            // The product's configured maximum applies unless a condition below computes one from
+            // dividends, fixed deposits or a prior loan case.
+            result.LoanCaseDTO.LoanRegistrationMaximumAmount = loanProductDTO.LoanRegistrationMaximumAmount;
+
             var auxiliaryLoanConditions = _loanProductAppService.FindLoanProductAuxiliaryConditions(loanProductId, serviceHeader);
             if (auxiliaryLoanConditions != null && auxiliaryLoanConditions.Any())
             {
@@ -429,7 +433,6 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             result.LoanCaseDTO.MaximumLoanRegistrationTermInMonths = loanProductDTO.LoanRegistrationTermInMonths;
             result.LoanCaseDTO.LoanRegistrationMinimumInvestments = loanProductDTO.LoanRegistrationMinimumInvestments;
             result.LoanCaseDTO.LoanRegistrationMinimumAmount = loanProductDTO.LoanRegistrationMinimumAmount;
-            result.LoanCaseDTO.LoanRegistrationMaximumAmount = loanProductDTO.LoanRegistrationMaximumAmount;
             result.LoanCaseDTO.LoanRegistrationMinimumInterestAmount = loanProductDTO.LoanRegistrationMinimumInterestAmount;
             result.LoanCaseDTO.LoanRegistrationMinimumNetDisbursementAmount = loanProductDTO.LoanRegistrationMinimumNetDisbursementAmount;
             result.LoanCaseDTO.LoanRegistrationTermInMonths = loanProductDTO.LoanRegistrationTermInMonths;
@@ -909,6 +912,8 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             var incomeAdjustments = _incomeAdjustmentAppService.FindIncomeAdjustments(serviceHeader);
             var loanProductDTO = _loanProductAppService.FindLoanProduct(loanProductId, serviceHeader);
             if (loanProductDTO == null) return result;
+            result.LoanCaseDTO.LoanProductId = loanProductDTO.Id;
+            result.LoanCaseDTO.LoanRegistrationLoanProductSection = (int)loanProductDTO.LoanRegistrationLoanProductSection;
             if (incomeAdjustments != null && incomeAdjustments.Any())
             {
                 foreach (var incomeAdjustmentDTO in incomeAdjustments)
@@ -1089,8 +1094,8 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                         if ((customerAccount.CarryForwardsBalance * -1) > 0)
                             actualCarryForwardsBalance = Math.Max(customerAccount.CarryForwardsBalance * -1, 0);
                         decimal totalValue = actualPrincipalBalance + actualInterestBalance + actualCarryForwardsBalance;
-                        // result.LoanCaseDTO is fresh here, so its section and product id are
-                        // defaults and the Credit branch does not reflect the requested product.
+                        // result.LoanCaseDTO carries the requested product's id and section, so
+                        // the Credit branch reflects the requested product.
                         var clearanceTariffs = _commissionAppService.ComputeTariffsByLoanProduct((customerAccount.CustomerAccountTypeTargetProductApplyPrincipalLoanClearanceFees && ((int)result.LoanCaseDTO.LoanRegistrationLoanProductSection).In((int)LoanProductSection.Credit)) ? result.LoanCaseDTO.LoanProductId : customerAccount.CustomerAccountTypeTargetProductId, TariffActivity.LoanClearanceFees, totalValue, actualPrincipalBalance, result.LoanCaseDTO.ApprovedAmount, customerAccount, serviceHeader, true);
                         if (clearanceTariffs != null && clearanceTariffs.Any())
                             customerAccount.ClearanceCharges = clearanceTariffs.Sum(x => x.Amount);
@@ -1180,9 +1185,13 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
         {
             var result = new LoanProcessDTO();
 
-            // The product is not null-checked; when it is missing, the message formatting or the
-            // final assignment throws.
+            // The product is not null-checked; when it is missing, the assignment of its maximum
+            // throws.
             var loanProductDTO = _loanProductAppService.FindLoanProduct(loanProductId, serviceHeader);
+            // The product's configured maximum applies unless a condition below computes one from
+            // dividends, fixed deposits or a prior loan case. The returned maximum percentage is
+            // left as computed.
+            result.LoanCaseDTO.LoanRegistrationMaximumAmount = loanProductDTO.LoanRegistrationMaximumAmount;
             var auxiliaryLoanConditions = _loanProductAppService.FindLoanProductAuxiliaryConditions(loanProductId, serviceHeader);
             if (auxiliaryLoanConditions != null && auxiliaryLoanConditions.Any())
             {
@@ -1265,8 +1274,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                         case AuxiliaryLoanCondition.LoanCaseGrantedThreshold:
                                         case AuxiliaryLoanCondition.LoanCaseProcessingThreshold:
                                             // This is the same threshold rule as in eligibility.
-                                            // The last matching case wins, and its value is
-                                            // overwritten at the end of the method anyway.
+                                            // The last matching case wins.
                                             result.LoanCaseDTO.LoanRegistrationMaximumAmount = Math.Round(Convert.ToDecimal(result.LoanCaseDTO.MaximumAmountPercentage * Convert.ToDouble(loanCase.ApprovedAmount - loanCase.TotalAttachedLoansBalance) / 100), 4);
                                             break;
                                         case AuxiliaryLoanCondition.LoanCaseAppraisedThreshold:
@@ -1291,11 +1299,6 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     throw new InvalidOperationException(string.Join(",", conditionsStringBuilder.Select(s => s.Replace(",", "-"))));
             }
 
-            // This assignment always runs last, so the product's configured maximum replaces any
-            // maximum computed above from dividends, fixed deposits or a prior loan case. Only the
-            // exceptions thrown above survive, and the returned maximum percentage is left as
-            // computed.
-            result.LoanCaseDTO.LoanRegistrationMaximumAmount = loanProductDTO.LoanRegistrationMaximumAmount;
             return result;
         }
 
