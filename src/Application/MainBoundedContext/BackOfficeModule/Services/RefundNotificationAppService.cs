@@ -82,7 +82,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             break;
 
                         case RefundNotificationRegistrationOption.RegisterCompleted:
-                            refundNotification.Status = (byte)RefundNotificationStatus.Rejected;
+                            refundNotification.Status = (byte)RefundNotificationStatus.Settled;
                             break;
                     }
                     _refundNotificationRepository.Add(refundNotification, serviceHeader);
