@@ -157,9 +157,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 }
 
                 // True even when no band with that id exists, because an empty save still returns
-                // zero. The mode id parameter is not used, and the cached bands for the mode are
-                // not evicted.
-                return dbContextScope.SaveChanges(serviceHeader) >= 0;
+                // zero. The mode id parameter selects the cached bands that are evicted after saving.
+                var saved = dbContextScope.SaveChanges(serviceHeader) >= 0;
+                _appCache.Remove(string.Format("{0}_RiskClassificationSchedulesByRiskClassificationMode__{1}", serviceHeader.ApplicationDomainName, riskClassificationModeId.ToString("D")));
+                return saved;
             }
         }
 
@@ -471,9 +472,9 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
         {
             var maximum = savedRiskClassificationSchedules.OrderByDescending(x => x.DaysPastDueLowerLimit).FirstOrDefault();
             // A new lower limit must lie above the upper limit of the band with the highest lower
-            // limit. Example: last band 31..60 with incoming lower 60 throws, while 61 passes. An
+            // limit by more than one. Example: last band 31..60 with incoming lower 61 throws, while 62 passes. An
             // empty list is allowed through because the maximum is null.
-            if (maximum != null && (newRiskcClassificationSchedule.DaysPastDueLowerLimit <= maximum.DaysPastDueUpperLimit))
+            if (maximum != null && (newRiskcClassificationSchedule.DaysPastDueLowerLimit <= maximum.DaysPastDueUpperLimit + 1))
             {
                 throw new InvalidOperationException("Invalid Sequence");
             }
