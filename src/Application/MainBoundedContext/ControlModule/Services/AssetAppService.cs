@@ -501,8 +501,9 @@ namespace Application.MainBoundedContext.ControlModule.Services
             // These defaults apply to an asset that has never been depreciated.
             var endingBookValue = assetDisposalDTO.AssetPurchasePrice;
             decimal accumulatedDepreciation = 0;
-            // The posting period is read before the scope opens. When it is null, the status
-            // change below is still saved before the method throws.
+            // The posting period is read before the scope opens. When it is null, an Authorize
+            // decision throws before anything is saved; any other decision is still saved before
+            // the method throws.
             var postingPeriod = this._postingPeriodAppService.FindCurrentPostingPeriod(serviceHeader);
 
             if (assetDisposalDTO != null)
@@ -522,6 +523,8 @@ namespace Application.MainBoundedContext.ControlModule.Services
                     switch (procurementAuthOptionEnum)
                     {
                         case ProcurementAuthOption.Authorize:
+                            if (postingPeriod == null)
+                                throw new InvalidOperationException("Sorry, but requisite minimum requirements have not been satisfied viz. (posting period may be null/ asset disposal update was failed!)");
                             sourceItem.RecordStatus = (int)ProcurementAuthStatus.Authorized;
                             sourceItem.AuthorizationRemarks = assetDisposalDTO.AuthorizationRemarks;
                             sourceItem.AuthorizedBy = serviceHeader.ApplicationUserName;
@@ -808,14 +811,15 @@ namespace Application.MainBoundedContext.ControlModule.Services
                         {
                             #region depreciation calculation
 
-                            // The beginning book value is reset to the opening book value here,
-                            // replacing the value carried from the previous record.
-                            assetDepreciation.BeginningBookValue = asset.OpeningBookValue;
+                            // The beginning book value starts from the opening book value only
+                            // when there is no previous record to carry from.
+                            if (previousDepreciation == null)
+                                assetDepreciation.BeginningBookValue = asset.OpeningBookValue;
                             var _depreciationMethod = asset.ItemRegisterAssetTypeDepreciationMethod;
                             var _dbl = Convert.ToDouble(asset.ResidualValue);
-                            // Months left in the current year. A run in March gives 9, and one in
-                            // December gives 0.
-                            var _noOfMonths = 12 - DateTime.Today.Month;
+                            // Months of use in the year of acquisition. An asset created in March
+                            // gives 10, and one created in December gives 1.
+                            var _noOfMonths = 13 - asset.CreatedDate.Month;
 
                             // Every method receives the asset's age in whole calendar years as its
                             // period, except SLN. An unknown method leaves the expense and rate at
@@ -823,8 +827,8 @@ namespace Application.MainBoundedContext.ControlModule.Services
                             switch ((DepreciationMethod)_depreciationMethod)
                             {
                                 case DepreciationMethod.DecliningBalance:
-                                    // Rate = (1 - residual / opening)^(1 / useful life).
-                                    assetDepreciation.DepreciationRate = (decimal)Math.Pow(1.0 - (_dbl / (double)(double)asset.OpeningBookValue), (double)1 / asset.UsefulLife);
+                                    // Rate = 1 - (residual / opening)^(1 / useful life).
+                                    assetDepreciation.DepreciationRate = (decimal)(1.0 - Math.Pow(_dbl / (double)(double)asset.OpeningBookValue, (double)1 / asset.UsefulLife));
                                     assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DB((double)(double)asset.OpeningBookValue, (double)_dbl, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), _noOfMonths);
                                     break;
                                 case DepreciationMethod.DoubleDeclining:
@@ -838,8 +842,8 @@ namespace Application.MainBoundedContext.ControlModule.Services
                                     break;
                                 case DepreciationMethod.SumYearDigits:
                                     assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SYD((double)(double)asset.OpeningBookValue, (double)_dbl, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
-                                    var _denominator = (asset.ItemRegisterAssetTypeUsefulLife * (asset.UsefulLife + 1)) / 2;
-                                    assetDepreciation.DepreciationRate = (int)(DateTime.Today.Year - asset.CreatedDate.Year) / _denominator;
+                                    var _denominator = (asset.UsefulLife * (asset.UsefulLife + 1)) / 2;
+                                    assetDepreciation.DepreciationRate = (decimal)(asset.UsefulLife - (DateTime.Today.Year - asset.CreatedDate.Year) + 1) / _denominator;
                                     break;
                                 case DepreciationMethod.VariableDeclining:
                                     assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.VDB((double)(double)asset.OpeningBookValue, (double)_dbl, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), asset.ItemRegisterAssetTypeFactor);
