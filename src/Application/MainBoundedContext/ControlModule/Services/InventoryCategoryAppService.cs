@@ -136,9 +136,12 @@ namespace Application.MainBoundedContext.ControlModule.Services
 
         public List<InventoryCategoryDTO> FindCachedInventoryCategories(bool updateDepth, bool traverseTree, ServiceHeader serviceHeader)
         {
-            // The cache key ignores updateDepth and traverseTree, so whichever flags fill the
-            // entry first decide the shape that later callers get until the next add or update
-            // clears it. A null result from an empty tree is what gets cached.
+            // The cache entry holds only the flattened tree; updateDepth does not change the
+            // result, and a top-level-only request reads past the cache. A null result from an
+            // empty tree is what gets cached.
+            if (!traverseTree)
+                return FindInventoryCategories(serviceHeader, updateDepth, traverseTree);
+
             return _appCache.GetOrAdd(string.Format("{0}_FindInventoryCategories", serviceHeader.ApplicationDomainName), () => FindInventoryCategories(serviceHeader, updateDepth, traverseTree));
         }
 
