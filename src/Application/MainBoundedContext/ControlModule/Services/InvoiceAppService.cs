@@ -702,11 +702,11 @@ namespace Application.MainBoundedContext.ControlModule.Services
                     {
                         // A missing persisted item is not checked for null here.
                         var persisted = await this._invoiceItemRepository.GetAsync(invoiceItemDTO.Id, serviceHeader);
-                        // The merge source is built only from the stored values, so none of the
-                        // DTO's field values reach the existing row.
+                        // The merge source keeps the stored invoice, item register and goods
+                        // received note links, and takes quantity, costs and status from the DTO.
                         var invoiceItem = InvoiceItemFactory.CreateInvoiceItem(
                             persisted.InvoiceId, persisted.ItemRegisterId, persisted.GoodsReceivedNoteItemId,
-                            persisted.Quantity, persisted.UnitCost, persisted.TotalCost, (int)persisted.Status);
+                            invoiceItemDTO.Quantity, invoiceItemDTO.UnitCost, invoiceItemDTO.TotalCost, invoiceItemDTO.Status);
                         invoiceItem.InvoiceId = persisted.InvoiceId;
 
                         this._invoiceItemRepository.Merge(persisted, invoiceItem, serviceHeader);
