@@ -349,18 +349,18 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                 if (emolumentBatchEntryDTO == null || emolumentBatchEntryDTO.Status != (byte)BatchEntryStatus.Posted) return result;
 
                 var emolumentBatchDTO = FindCachedEmolumentBatch(emolumentBatchEntryDTO.EmolumentBatchId, serviceHeader);
-                if (emolumentBatchDTO == null) return result;
+                if (emolumentBatchDTO == null) { MarkEmolumentBatchEntryExceptionRaised(emolumentBatchEntryId, "Emolument batch not found.", serviceHeader); return result; }
 
                 // The period stored on the batch is used when it exists. Otherwise the current
                 // cached posting period is used.
                 var postingPeriodDTO = _postingPeriodAppService.FindPostingPeriod(emolumentBatchEntryDTO.EmolumentBatchPostingPeriodId, serviceHeader) ?? _postingPeriodAppService.FindCachedCurrentPostingPeriod(serviceHeader);
-                if (postingPeriodDTO == null) return result;
+                if (postingPeriodDTO == null) { MarkEmolumentBatchEntryExceptionRaised(emolumentBatchEntryId, "Posting period not found.", serviceHeader); return result; }
 
                 var systemGeneralLedgerAccountMappingSummaryDTO = _chartOfAccountAppService.GetCachedSystemGeneralLedgerAccountMappingForSystemGeneralLedgerAccountCode((int)GeneralLedgerSystemAccountCode.ELC, serviceHeader);
                 // A mapping for the ELC system account is needed only when the emolument type
                 // forwards balances automatically. Without that mapping, the forwarding journal
                 // below could not name a debit account.
-                if (systemGeneralLedgerAccountMappingSummaryDTO == null && emolumentBatchDTO.EmolumentTypeAutowire) return result;
+                if (systemGeneralLedgerAccountMappingSummaryDTO == null && emolumentBatchDTO.EmolumentTypeAutowire) { MarkEmolumentBatchEntryExceptionRaised(emolumentBatchEntryId, "System general ledger account mapping not found.", serviceHeader); return result; }
 
                 // The journals are recorded under the batch authorizer's name when one is set.
                 // This changes the caller's ServiceHeader for the rest of this call.
