@@ -100,6 +100,11 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                var originalValue = _externalAgencyRepository.Get(externalAgencyDTO.Id, serviceHeader);
                if (originalValue != null)
                {
+                   var spec = ExternalAgencySpecifications.ExternalAgencyWithBranchId(originalValue.BranchId, externalAgencyDTO.AgencyType);
+                   var results = _externalAgencyRepository.AllMatching(spec, serviceHeader);
+                   if (results != null && results.Any(x => x.Id != originalValue.Id))
+                       throw new InvalidOperationException("Sorry, but an external agency already exists for this branch");
+
                    // Built from the stored BranchId, not the DTO's, so an update can never move an
                    // agency to another branch. That keeps the branch-and-type check made on add
                    // valid.
