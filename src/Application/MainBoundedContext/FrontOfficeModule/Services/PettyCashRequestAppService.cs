@@ -146,7 +146,7 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
             using (var scope = _dbContextScopeFactory.Create())
             {
                 var pettyCashRequest = _pettyCashRequestRepository.Get(pettyCashRequestDTO.Id, serviceHeader);
-                if (pettyCashRequest != null)
+                if (pettyCashRequest != null && pettyCashRequest.Status != (byte)Enums.PettyCashRequestStatus.Paid)
                 {
                     switch ((Infrastructure.Crosscutting.Framework.Utils.PettyCashTransactionAuthOption)pettyCashTransactionAuthOption)
                     {
@@ -163,7 +163,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                     pettyCashRequest.AuthorizedDate = DateTime.Now;
 
                     // Returns true whenever the save does not fail, even if no rows changed. It
-                    // returns false only when the request was not found or the input was refused.
+                    // returns false only when the request was not found, was already paid, or the
+                    // input was refused.
                     result = (scope.SaveChanges(serviceHeader) >= 0);
                 }
             }
@@ -190,15 +191,15 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                 foreach (var pettyCashDTO in pettyCashRequestDTOs)
                 {
                     var pettyCashRequestId = pettyCashDTO.Id;
-                    // Empty ids and ids that are not found are skipped without any error, so the
-                    // result does not show how many requests were updated.
+                    // Empty ids, ids that are not found and paid requests are skipped without any
+                    // error, so the result does not show how many requests were updated.
                     if (pettyCashRequestId == Guid.Empty)
                     {
                         continue;
                     }
 
                     var pettyCashRequest = _pettyCashRequestRepository.Get(pettyCashRequestId, serviceHeader);
-                    if (pettyCashRequest != null)
+                    if (pettyCashRequest != null && pettyCashRequest.Status != (byte)Enums.PettyCashRequestStatus.Paid)
                     {
                         switch ((Infrastructure.Crosscutting.Framework.Utils.PettyCashTransactionAuthOption)pettyCashTransactionAuthOption)
                         {
