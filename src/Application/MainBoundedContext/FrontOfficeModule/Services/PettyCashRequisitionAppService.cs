@@ -97,7 +97,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
             {
                 PettyCashRequisition pettyCashRequisition =
                     _pettyCashRequisitionRepository.Get(pettyCashRequisitionDTO.Id, serviceHeader);
-                if (pettyCashRequisition != null)
+                if (pettyCashRequisition != null &&
+                    pettyCashRequisition.Status != (byte) GeneralStatus.Completed)
                 {
                     switch ((PettyCashTransactionAuthOption) pettyCashTransactionAuthOption)
                     {
@@ -115,7 +116,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                     pettyCashRequisition.AuthorizedDate = DateTime.Now;
 
                     // Counts any non-negative SaveChanges result as success, so an unchanged row
-                    // still reports true. False means the request was not found.
+                    // still reports true. False means the request was not found or was already
+                    // Completed.
                     authorizePettyCashRequisitionSuccessful = (dbContextScope.SaveChanges(serviceHeader) >= 0);
                 }
             }
