@@ -132,6 +132,11 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                     var tellerCashRequisition = this._tellerCashRequisitionRepository.Get(tellerCashRequisitionDTO.Id, serviceHeader);
                     if (tellerCashRequisition != null)
                     {
+                        if (tellerCashRequisition.Status == (byte)TellerCashTransactionStatus.Posted)
+                        {
+                            return false;
+                        }
+
                         switch ((TellerCashTransactionAuthOption)tellerCashTransactionAuthOption)
                         {
                             case TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition:
@@ -150,8 +155,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                         tellerCashRequisition.AuthorizedDate = DateTime.Now;
 
                         // Comparing with >= 0 means a save that changed nothing still counts as
-                        // success. False comes only from a null DTO, an undefined option or a
-                        // missing record.
+                        // success. False comes only from a null DTO, an undefined option, a
+                        // missing record or one already Posted.
                         result = dbContextScope.SaveChanges(serviceHeader) >= 0;
                     }
                 }
