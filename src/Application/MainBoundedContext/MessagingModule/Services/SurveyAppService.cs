@@ -395,9 +395,10 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                 if (surveyEntryDTOs == null || !surveyEntryDTOs.Any()) { return false; }
                 // Shared across all groups and threads, so a customer found in several groups gets
                 // one set of entries and one opt-in text. ConcurrentBag allows adds from parallel
-                // iterations, but Any() scans the whole bag, so the cost of each check grows with
-                // the number of customers already enrolled.
+                // iterations, and each customer is claimed once in claimedCustomerIds before any
+                // rows are created.
                 var skipList = new ConcurrentBag<CustomerDTO>();
+                var claimedCustomerIds = new ConcurrentDictionary<Guid, byte>();
                 var serviceConfigurationSettings = _serviceBrokerConfigOptions.GetServiceBrokerSettings(serviceHeader);
                 // The last question in the order returned by FindSurveyEntries gets IsLastEntry
                 // set. Answering that entry triggers the closing remark.
@@ -422,8 +423,9 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                         {
                             foreach (var customerDTO in pageCollectionInfo.PageCollection)
                             {
-                                if (!skipList.Any(x => x.Id == customerDTO.Id))
+                                if (claimedCustomerIds.TryAdd(customerDTO.Id, 0))
                                 {
+                                    var created = false;
                                     foreach (var surveyEntryDTO in surveyEntryDTOs)
                                     {
                                         // A customer's line that already has a pending-activation,
@@ -444,12 +446,15 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                                                 null,
                                                 surveyEntryDTO.Id.Equals(lastSurveyEntryDTO.Id));
                                             _customerSurveyEntryRepository.Add(customerSurveyEntry, serviceHeader);
+                                            created = true;
                                         }
                                     }
-                                    // Added to the skip list even when no rows were created
-                                    // because the line already had entries. Such a customer is
-                                    // still passed to the opt-in dispatch below.
-                                    skipList.Add(customerDTO);
+                                    // Added to the skip list only when rows were created, so a
+                                    // line that already had entries gets no opt-in text.
+                                    if (created)
+                                    {
+                                        skipList.Add(customerDTO);
+                                    }
                                 }
                             }
                             scope.SaveChanges(serviceHeader);
@@ -472,8 +477,9 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                                 {
                                     foreach (var customerDTO in pageCollectionInfo.PageCollection)
                                     {
-                                        if (!skipList.Any(x => x.Id == customerDTO.Id))
+                                        if (claimedCustomerIds.TryAdd(customerDTO.Id, 0))
                                         {
+                                            var created = false;
                                             foreach (var surveyEntryDTO in surveyEntryDTOs)
                                             {
                                                 var specification = CustomerSurveyEntrySpecifications.PendingActivationOpenOrClosedMSISDN(customerDTO.AddressMobileLine);
@@ -488,9 +494,13 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                                                         null,
                                                         surveyEntryDTO.Id.Equals(lastSurveyEntryDTO.Id));
                                                     _customerSurveyEntryRepository.Add(customerSurveyEntry, serviceHeader);
+                                                    created = true;
                                                 }
                                             }
-                                            skipList.Add(customerDTO);
+                                            if (created)
+                                            {
+                                                skipList.Add(customerDTO);
+                                            }
                                         }
                                     }
                                     scope.SaveChanges(serviceHeader);
