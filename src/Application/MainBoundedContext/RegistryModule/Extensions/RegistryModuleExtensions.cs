@@ -109,7 +109,7 @@ namespace Application.MainBoundedContext.RegistryModule.Extensions
                   // A template that throws is swallowed by the catch, and the finally block then
                   // applies the default, so a bad template never fails the caller but silently
                   // yields the padded serial number.
-                  customerDTO.Reference1 = RazorEngine.Engine.Razor.RunCompile(templateSource, "Customer_Reference1.cshtml", null, viewBag);
+                  customerDTO.Reference1 = RazorEngine.Engine.Razor.RunCompile(templateSource, serviceBrokerFieldValuesFileName, null, viewBag);
                   return;
                }
                catch
@@ -160,9 +160,9 @@ namespace Application.MainBoundedContext.RegistryModule.Extensions
                   addedProperties.Add("CreatedDateYear", customerDTO.CreatedDate.ToString("yy"));
 
                   var templateSource = File.ReadAllText(serviceBrokerFieldValuesFileName);
-                  // The template name passed to the engine works as its cache key, so each
-                  // reference field keeps its own name.
-                  customerDTO.Reference2 = RazorEngine.Engine.Razor.RunCompile(templateSource, "Customer_Reference2.cshtml", null, viewBag);
+                  // The template's path passed to the engine works as its cache key, so each
+                  // reference field and template folder keeps its own template.
+                  customerDTO.Reference2 = RazorEngine.Engine.Razor.RunCompile(templateSource, serviceBrokerFieldValuesFileName, null, viewBag);
                   return;
                }
                catch
@@ -211,7 +211,7 @@ namespace Application.MainBoundedContext.RegistryModule.Extensions
                   addedProperties.Add("CreatedDateYear", customerDTO.CreatedDate.ToString("yy"));
 
                   var templateSource = File.ReadAllText(serviceBrokerFieldValuesFileName);
-                  customerDTO.Reference3 = RazorEngine.Engine.Razor.RunCompile(templateSource, "Customer_Reference3.cshtml", null, viewBag);
+                  customerDTO.Reference3 = RazorEngine.Engine.Razor.RunCompile(templateSource, serviceBrokerFieldValuesFileName, null, viewBag);
                   return;
                }
                catch
