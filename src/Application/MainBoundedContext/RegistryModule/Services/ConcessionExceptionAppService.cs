@@ -143,13 +143,13 @@ namespace Application.MainBoundedContext.RegistryModule.Services
 			List<ConcessionExceptionEntryDTO> concessionExceptionEntryDTOs, 
 			ServiceHeader serviceHeader)
 		{
-			// Entries are replaced only when the exemption save reports at least one changed row.
+			// Entries are replaced whenever the exemption exists, even if its own save changed no rows.
 			// A null or empty entry list leaves the existing entries untouched.
 			var result = await this.UpdateConcessionExceptionAsync(concessionExceptionDTO, serviceHeader);
-			if (result && 
-			    concessionExceptionEntryDTOs != null && concessionExceptionEntryDTOs.Any())
+			if (concessionExceptionEntryDTOs != null && concessionExceptionEntryDTOs.Any() &&
+			    (result || await this.FindConcessionExceptionAsync(concessionExceptionDTO.Id, serviceHeader) != null))
 			{
-				await this.UpdateConcessionExceptionEntryCollectionAsync(concessionExceptionDTO.Id,
+				result = await this.UpdateConcessionExceptionEntryCollectionAsync(concessionExceptionDTO.Id,
 					concessionExceptionEntryDTOs, serviceHeader);
 			}
 
