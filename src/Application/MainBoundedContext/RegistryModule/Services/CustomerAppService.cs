@@ -266,8 +266,8 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 tmpCustomer.SignatureImageId = IdentityGenerator.NewSequentialGuid();
                 tmpCustomer.IdentityCardBackSideImageId = IdentityGenerator.NewSequentialGuid();
                 tmpCustomer.IdentityCardFrontSideImageId = IdentityGenerator.NewSequentialGuid();
-                tmpCustomer.Origin = tmpCustomer.Origin;
-                tmpCustomer.OriginIdentifier = tmpCustomer.OriginIdentifier;
+                tmpCustomer.Origin = customerDTO.Origin;
+                tmpCustomer.OriginIdentifier = customerDTO.OriginIdentifier;
                 tmpCustomer.MonthlyContribution = customerDTO.MonthlyContribution;
                 tmpCustomer.Reference1 = customerDTO.Reference1;
                 tmpCustomer.Reference2 = customerDTO.Reference2;
