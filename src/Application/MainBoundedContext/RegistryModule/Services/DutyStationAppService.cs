@@ -109,7 +109,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             {
                 using (var dbContextScope = _dbContextScopeFactory.Create())
                 {
-                    var dutyStation = DutyStationFactory.CreateDutyStation(dutyStationDTO.ParentId,
+                    var dutyStation = DutyStationFactory.CreateDutyStation(dutyStationBindingModel.ParentId,
                                                                             dutyStationDTO.Code,
                                                                             dutyStationDTO.Description,
                                                                             dutyStationDTO.Type,
@@ -132,9 +132,10 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             }
             finally
             {
-                // This key must match the one in FindCachedDutyStations, or changes would not
+                // These keys must match the ones in FindCachedDutyStations, or changes would not
                 // invalidate the cache.
                 _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindDutyStations");
+                _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindDutyStations_Roots");
             }
         }
 
@@ -168,7 +169,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     // still cleared.
                     if (toBeUpdateDutyStation != null)
                     {
-                        var updates = DutyStationFactory.CreateDutyStation(dutyStationDTO.ParentId,
+                        var updates = DutyStationFactory.CreateDutyStation(dutyStationBindingModel.ParentId,
                                                                             dutyStationDTO.Code,
                                                                             dutyStationDTO.Description,
                                                                             dutyStationDTO.Type,
@@ -191,6 +192,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             finally
             {
                 _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindDutyStations");
+                _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindDutyStations_Roots");
             }
         }
 
@@ -247,10 +249,9 @@ namespace Application.MainBoundedContext.RegistryModule.Services
 
         public List<DutyStationDTO> FindCachedDutyStations(bool updateDepth, bool traverseTree, ServiceHeader serviceHeader)
         {
-            // The key depends only on the application domain name. updateDepth and traverseTree
-            // only affect the list built on a cache miss, and whatever is cached is returned for
-            // later calls with other flags.
-            return _appCache.GetOrAdd($"{serviceHeader.ApplicationDomainName}_FindDutyStations"
+            // The key depends on the application domain name and on traverseTree; updateDepth
+            // does not change the list that is built. An add or update clears both entries.
+            return _appCache.GetOrAdd(traverseTree ? $"{serviceHeader.ApplicationDomainName}_FindDutyStations" : $"{serviceHeader.ApplicationDomainName}_FindDutyStations_Roots"
                 , () => FindDutyStations(serviceHeader, updateDepth, traverseTree));
         }
 
