@@ -139,6 +139,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     // Key must match the one used by FindCachedElectoralZones, otherwise readers
                     // keep the stale tree.
                     _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindElectoralZones");
+                    _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindElectoralZones_Roots");
                 }
             }
         }
@@ -210,6 +211,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 {
                     // Invalidates the cached zone list whether or not the update succeeded.
                     _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindElectoralZones");
+                    _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindElectoralZones_Roots");
                 }
             }
         }
@@ -307,11 +309,10 @@ namespace Application.MainBoundedContext.RegistryModule.Services
         /// <returns>The <see cref="List{ElectoralZoneDTO}" /></returns>
         public List<ElectoralZoneDTO> FindCachedElectoralZones(bool updateDepth, bool traverseTree, ServiceHeader serviceHeader)
         {
-            // The cache key depends only on the application domain, not on updateDepth or
-            // traverseTree, so the first caller's flags decide the cached shape until an add or
-            // update clears it.
+            // The cache key depends on the application domain and on traverseTree; updateDepth
+            // does not change the list that is built. An add or update clears both entries.
             return _appCache.GetOrAdd(
-                $"{serviceHeader.ApplicationDomainName}_FindElectoralZones",
+                traverseTree ? $"{serviceHeader.ApplicationDomainName}_FindElectoralZones" : $"{serviceHeader.ApplicationDomainName}_FindElectoralZones_Roots",
                 () => FindElectoralZones(serviceHeader, updateDepth, traverseTree));
         }
 
