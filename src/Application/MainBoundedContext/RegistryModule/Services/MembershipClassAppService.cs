@@ -533,8 +533,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
 
                                 // The factory does not take these three settings, so they are set
                                 // afterwards. They are not set in
-                                // AddMembershipClassAlternateChannel or
-                                // UpdateMembershipClassAlternateChannel.
+                                // AddMembershipClassAlternateChannel.
                                 channel.AutoLock = channelDTO.AutoLock;
                                 channel.RequireActivation = channelDTO.RequireActivation;
                                 channel.EffectCharges = channelDTO.EffectCharges;
@@ -579,6 +578,9 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     // The rebuilt channel takes MembershipClassId from the DTO, so an update can
                     // move the row to another class.
                     var tempMembershipClassAlternateChannel = MembershipClassAlternateChannelFactory.CreateMembershipClassAlternateChannel(membershipClassAlternateChannelDTO.MembershipClassId, membershipClassAlternateChannelDTO.AlternateChannelType, membershipClassAlternateChannelDTO.ValidityPeriod, membershipClassAlternateChannelDTO.DailyLimit);
+                    tempMembershipClassAlternateChannel.AutoLock = membershipClassAlternateChannelDTO.AutoLock;
+                    tempMembershipClassAlternateChannel.RequireActivation = membershipClassAlternateChannelDTO.RequireActivation;
+                    tempMembershipClassAlternateChannel.EffectCharges = membershipClassAlternateChannelDTO.EffectCharges;
                     _membershipClassAlternateChannelRepository.Merge(membershipClassAlternateChannel, tempMembershipClassAlternateChannel, serviceHeader);
                     return scope.SaveChanges(serviceHeader) >= 0;
                 }
