@@ -409,11 +409,11 @@ namespace Application.MainBoundedContext.RegistryModule.Services
             {
                 // Each product list is read once up front and matched in memory per item, rather
                 // than queried per payroll number type.
-                List<LoanProductDTO> loanProducts = FindLoanProducts(serviceHeader);
+                List<LoanProductDTO> loanProducts = FindLoanProducts(serviceHeader) ?? new List<LoanProductDTO>();
 
-                List<InvestmentProductDTO> investmentProducts = FindInvestmentProducts(serviceHeader);
+                List<InvestmentProductDTO> investmentProducts = FindInvestmentProducts(serviceHeader) ?? new List<InvestmentProductDTO>();
 
-                List<SavingsProductDTO> savingsProducts = FindSavingsProducts(serviceHeader);
+                List<SavingsProductDTO> savingsProducts = FindSavingsProducts(serviceHeader) ?? new List<SavingsProductDTO>();
 
                 // Items are filled in place, so callers see the changes on the list they passed;
                 // null items are skipped.
