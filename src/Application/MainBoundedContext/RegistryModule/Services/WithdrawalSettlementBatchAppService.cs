@@ -535,29 +535,43 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 if (withdrawalSettlementBatchEntryDTO == null || withdrawalSettlementBatchEntryDTO.Status != (byte)DocumentStatus.Busy)
                     return success;
 
-                //get the batch
-                var withdrawalSettlementBatchDTO = this.FindCachedWithdrawalSettlementBatch(withdrawalSettlementBatchEntryDTO.WithdrawalSettlementBatchId, serviceHeader);
-                if (withdrawalSettlementBatchDTO == null)
-                    return success;
+                var exceptionMessage = "The settlement could not be completed.";
+                try
+                {
+                    //get the batch
+                    var withdrawalSettlementBatchDTO = this.FindCachedWithdrawalSettlementBatch(withdrawalSettlementBatchEntryDTO.WithdrawalSettlementBatchId, serviceHeader);
+                    if (withdrawalSettlementBatchDTO == null)
+                        return success;
 
-                //get the current posting period
-                var postingPeriodDTO = _postingPeriodAppService.FindCachedCurrentPostingPeriod(serviceHeader);
-                if (postingPeriodDTO == null)
-                    return success;
+                    //get the current posting period
+                    var postingPeriodDTO = _postingPeriodAppService.FindCachedCurrentPostingPeriod(serviceHeader);
+                    if (postingPeriodDTO == null)
+                        return success;
 
-                // An entry whose notification has no settlement mode cannot be settled. It stays
-                // Busy and false is returned.
-                if (!withdrawalSettlementBatchEntryDTO.WithdrawalNotificationWithdrawalSettlementModeId.HasValue)
-                    return success;
+                    // An entry whose notification has no settlement mode cannot be settled. It is
+                    // moved to ProcessingException and false is returned.
+                    if (!withdrawalSettlementBatchEntryDTO.WithdrawalNotificationWithdrawalSettlementModeId.HasValue)
+                        return success;
 
-                var withdrawalSettlementModeDTO = _withdrawalSettlementModeAppService.FindWithdrawalSettlementMode(withdrawalSettlementBatchEntryDTO.WithdrawalNotificationWithdrawalSettlementModeId.Value, serviceHeader);
-                if (withdrawalSettlementModeDTO == null)
-                    return success;
+                    var withdrawalSettlementModeDTO = _withdrawalSettlementModeAppService.FindWithdrawalSettlementMode(withdrawalSettlementBatchEntryDTO.WithdrawalNotificationWithdrawalSettlementModeId.Value, serviceHeader);
+                    if (withdrawalSettlementModeDTO == null)
+                        return success;
 
-                //pass the batch authorizer id as part of the service header
-                serviceHeader.ApplicationUserName = withdrawalSettlementBatchDTO.AuthorizedBy ?? serviceHeader.ApplicationUserName;
-                success = PerformInternalSettlement(withdrawalSettlementBatchDTO, withdrawalSettlementBatchEntryDTO, withdrawalSettlementModeDTO, postingPeriodDTO,
-                      moduleNavigationItemCode, serviceHeader);
+                    //pass the batch authorizer id as part of the service header
+                    serviceHeader.ApplicationUserName = withdrawalSettlementBatchDTO.AuthorizedBy ?? serviceHeader.ApplicationUserName;
+                    success = PerformInternalSettlement(withdrawalSettlementBatchDTO, withdrawalSettlementBatchEntryDTO, withdrawalSettlementModeDTO, postingPeriodDTO,
+                          moduleNavigationItemCode, serviceHeader);
+                }
+                catch (Exception ex)
+                {
+                    exceptionMessage = ex.Message;
+                    throw;
+                }
+                finally
+                {
+                    if (!success)
+                        this.MarkWithdrawalSettlementBatchEntryExceptionRaised(withdrawalSettlementBatchEntryId, exceptionMessage, serviceHeader);
+                }
             }//End Mark Processing
             return success;
         }//PostWithdrawalSettlementBatchEntry
@@ -918,6 +932,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     var secondaryDescription = $"{withdrawalSettlementBatchDTO.Reference}-{withdrawalSettlementBatchEntryDTO.WithdrawalNotificationTransactionReferenceDescription}";
                     var reference = $"Termination#{withdrawalSettlementBatchEntryDTO.PaddedWithdrawalNotificationSerialNumber} - {withdrawalSettlementBatchEntryDTO.WithdrawalNotificationRemarks}";
                     var remarks = $"Batch#{withdrawalSettlementBatchDTO.PaddedBatchNumber}";
+                    var settlementCompleted = false;
 
                     try
                     {
@@ -1307,6 +1322,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                         }
 
                         #endregion
+                        settlementCompleted = true;
                     }
                     finally
                     {
@@ -1326,7 +1342,8 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                             customerData.MembershipStatus = (byte)MembershipStatus.Terminated;
                         }
                         //update membership status
-                        success = _customerAppService.UpdateMembeshipStatus(customerData, serviceHeader);
+                        if (success && settlementCompleted)
+                            success = _customerAppService.UpdateMembeshipStatus(customerData, serviceHeader);
                     }
                 }//End Mark Notification As Settled
             }//End Process
