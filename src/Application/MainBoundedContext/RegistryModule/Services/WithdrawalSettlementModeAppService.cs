@@ -133,7 +133,9 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     // SaveChanges returns the number of affected rows, so this is true whenever
                     // the save completes, even when nothing changed. Failures surface as
                     // exceptions, not false.
-                    return scope.SaveChanges(serviceHeader) >= 0;
+                    var saved = scope.SaveChanges(serviceHeader) >= 0;
+                    _appCache.Remove($"{serviceHeader.ApplicationDomainName}_DefaultWithdrawalSettlementMode");
+                    return saved;
                 }
 
                 // An unknown id returns false without saving.
