@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -10,7 +11,7 @@ namespace Application.MainBoundedContext.Services
         /// <summary>
         /// One entry per enum type, filled on first request and reused afterwards.
         /// </summary>
-        private static readonly IDictionary<Type, Tuple<int[], string[]>> _cache = new Dictionary<Type, Tuple<int[], string[]>>();
+        private static readonly IDictionary<Type, Tuple<int[], string[]>> _cache = new ConcurrentDictionary<Type, Tuple<int[], string[]>>();
 
         public static Tuple<int[], string[]> GetValues(Type type)
         {
