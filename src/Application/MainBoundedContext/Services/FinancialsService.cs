@@ -322,10 +322,11 @@ namespace Application.MainBoundedContext.Services
             /* set the factor start*/
             var firstYearDepreciate = initialCost * (dbRate) * (month / 12.0);
             amountToDepreciate = amountToDepreciate - firstYearDepreciate;
+            previousEnd = firstYearDepreciate;
             /* set the factor End*/
             for (var i = 1; i < period; i++)
             {
-                if (period == usefulLife)
+                if (period == usefulLife && i == period - 1)
                 {
                     // In the final year only the months not covered in the first year are charged,
                     // (12 - month)/12 of a full year.
