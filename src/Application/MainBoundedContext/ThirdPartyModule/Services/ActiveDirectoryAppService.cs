@@ -70,10 +70,9 @@ namespace Application.MainBoundedContext.ThirdPartyModule.Services
                 // The text filter is not applied here; every user is fetched and filtering and
                 // paging happen in memory below.
                 userSearcher.Filter = "(&(objectCategory=User)(objectClass=person))";
-                SearchResultCollection src = userSearcher.FindAll();
-
                 var list= new List<ActiveDirectoryPrincipalDTO>();
 
+                using (SearchResultCollection src = userSearcher.FindAll())
                 foreach (SearchResult item in src)
                 {
 
