@@ -277,10 +277,12 @@ namespace Application.MainBoundedContext.ThirdPartyModule.Services
             {
                 // Cancellation is a DELETE with no body. True means only that the platform
                 // answered 200.
-                var httpWebResponse = Send(new byte[] { }, host + "/api/policies/" + thirdPartyReference + "?partner=" + partnerGuid, accessToken.access_token, "DELETE");
-                if (httpWebResponse.StatusCode == HttpStatusCode.OK)
+                using (var httpWebResponse = Send(new byte[] { }, host + "/api/policies/" + thirdPartyReference + "?partner=" + partnerGuid, accessToken.access_token, "DELETE"))
                 {
-                    return true;
+                    if (httpWebResponse.StatusCode == HttpStatusCode.OK)
+                    {
+                        return true;
+                    }
                 }
             }
             return false;
@@ -607,7 +609,7 @@ namespace Application.MainBoundedContext.ThirdPartyModule.Services
                 // callers test to skip the main request.
                 var accessToken = new AccessToken();
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                var httpWebRequest = WebRequest.Create(host + "/oauth/token?grant_type=password&scope=all&username=" + username + "&password=" + password) as HttpWebRequest;
+                var httpWebRequest = WebRequest.Create(host + "/oauth/token?grant_type=password&scope=all&username=" + Uri.EscapeDataString(username) + "&password=" + Uri.EscapeDataString(password)) as HttpWebRequest;
                 if (httpWebRequest == null)
                 {
                     throw new NullReferenceException("Request is not a HTTP request");
