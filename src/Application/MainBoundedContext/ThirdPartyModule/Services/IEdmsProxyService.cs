@@ -11,7 +11,7 @@ using System.ServiceModel;
 namespace Application.MainBoundedContext.ThirdPartyModule.Services
 {
     /// <summary>
-    /// Every operation shares one name and is told apart only by the DTO type of its params array.
+    /// Every method shares one name and is told apart only by the DTO type of its params array; all but the first carry their own operation name.
     /// </summary>
     [ServiceContract]
     public interface IEdmsProxyService
@@ -25,40 +25,40 @@ namespace Application.MainBoundedContext.ThirdPartyModule.Services
         [OperationContract]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params CustomerDTO[] customerDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForLoanCase")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params LoanCaseDTO[] loanCaseDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForLoanDisbursementQueue")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params LoanDisbursementQueueDTO[] loanDisbursementQueueDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForLoanDisbursementBatchEntry")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params LoanDisbursementBatchEntryDTO[] loanDisbursementBatchEntryDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForEnrollmentRequest")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params EnrollmentRequestDTO[] enrollmentRequestDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForCustomerAccount")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params CustomerAccountDTO[] customerAccountDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForMicroCreditGroup")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params MicroCreditGroupDTO[] microCreditGroupDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForMicroCreditGroupSummary")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params MicroCreditGroupSummaryDTO[] microCreditGroupSummaryDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForMicroCreditGroupMember")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params MicroCreditGroupMemberDTO[] microCreditGroupMemberDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForWithdrawalNotification")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params WithdrawalNotificationDTO[] withdrawalNotificationDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForWithdrawalSettlementBatchEntry")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params WithdrawalSettlementBatchEntryDTO[] withdrawalSettlementBatchEntryDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForAlternateChannel")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params AlternateChannelDTO[] alternateChannelDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForEmployer")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params EmployerDTO[] employerDTOs);
 
         #endregion
@@ -68,13 +68,13 @@ namespace Application.MainBoundedContext.ThirdPartyModule.Services
         /// <summary>
         /// These overloads take member files from three external document stores.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForCase360MemberFile")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params Case360MemberFileDTO[] case360MemberFileDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForEnVisionMemberFile")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params EnVisionMemberFileDTO[] enVisionMemberFileDTOs);
 
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForAlfrescoMemberFile")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params AlfrescoMemberFileDTO[] alfrescoMemberFileDTOs);
 
         #endregion
@@ -85,12 +85,12 @@ namespace Application.MainBoundedContext.ThirdPartyModule.Services
         /// The front office and human resources DTOs get the same link building as the registry
         /// DTOs.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForExpensePayable")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params ExpensePayableDTO[] expensePayableDTOs);
         #endregion
 
         #region Human Resources Module
-        [OperationContract]
+        [OperationContract(Name = "BuildEdmsUrlForEmployee")]
         void BuildEdmsUrl(ServiceHeader serviceHeader, params EmployeeDTO[] employeeDTOs);
         #endregion
     }
