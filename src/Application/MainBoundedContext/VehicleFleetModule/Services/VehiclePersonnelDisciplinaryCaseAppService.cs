@@ -242,7 +242,7 @@ namespace Application.MainBoundedContext.VehicleFleetModule.Services
             {
                 // Rows are restricted to the cases of the given vehicle personnel. The ordering
                 // and page handling are the same as in the other paged overloads.
-                var filterSpec = VehiclePersonnelDisciplinaryCaseSpecifications.WithVehiclePersonnelId(vehiclePersonnelId);
+                var filterSpec = VehiclePersonnelDisciplinaryCaseSpecifications.WithVehiclePersonnelId(vehiclePersonnelId) & VehiclePersonnelDisciplinaryCaseSpecifications.FullText(text);
                 var repoResult = await _vehiclePersonnelDisciplinaryCaseRepository.AllMatchingPagedAsync(
                                                                                                         specification: filterSpec,
                                                                                                         pageIndex: pageIndex,
