@@ -58,5 +58,21 @@ namespace Tests.AccountsModule
             Assert.Equal(800m, monthBalance);
             Assert.Equal((int)CustomerAccountBalanceSpoolEntryStatus.Queued, posted.Status);
         }
+
+        [Fact]
+        public void RepostedEntryKeepsOneRowADay()
+        {
+            var service = Fixture.Resolve<ICustomerAccountBalanceSpoolAppService>();
+            var spool = service.AddNewCustomerAccountBalanceSpool(new CustomerAccountBalanceSpoolDTO { PostingPeriodId = Seed.PostingPeriod("Spooling").Id, Statistic = (int)CustomerAccountBalanceStatistic.EndOfDay, DurationStartDate = DateTime.Today.AddDays(-2), DurationEndDate = DateTime.Today, Reference = "Daily" }, Fixture.ServiceHeader);
+            var entry = CustomerAccountBalanceSpoolEntryFactory.CreateCustomerAccountBalanceSpoolEntry(spool.Id, Seed.CustomerAccount("Respooled").Id);
+            entry.Status = (byte)CustomerAccountBalanceSpoolEntryStatus.Pending;
+            Fixture.Add(entry);
+
+            Assert.True(service.PostCustomerAccountBalanceSpoolEntry(entry.Id, Fixture.ServiceHeader));
+            Assert.True(service.UnPostCustomerAccountBalanceSpoolEntry(entry.Id, Fixture.ServiceHeader));
+            Assert.True(service.PostCustomerAccountBalanceSpoolEntry(entry.Id, Fixture.ServiceHeader));
+
+            Assert.Equal(3, service.FindCustomerAccountBalanceSpoolEntryConstituents(entry.Id, 0, 100, Fixture.ServiceHeader).ItemsCount);
+        }
     }
 }
