@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
@@ -32,6 +33,14 @@ namespace Tests.AccountsModule
 
             Assert.NotNull(service.AddNewCustomerAccountOverdraftProtection(new CustomerAccountOverdraftProtectionDTO { CustomerAccountId = customerAccount.Id, OverdraftLimit = 100m }, Fixture.ServiceHeader));
             Assert.Null(service.AddNewCustomerAccountOverdraftProtection(new CustomerAccountOverdraftProtectionDTO { CustomerAccountId = customerAccount.Id, OverdraftLimit = 200m }, Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public void UnknownProtectionIsNotUpdated()
+        {
+            var service = Fixture.Resolve<ICustomerAccountOverdraftProtectionAppService>();
+
+            Assert.False(service.UpdateCustomerAccountOverdraftProtection(new CustomerAccountOverdraftProtectionDTO { Id = Guid.NewGuid(), OverdraftLimit = 100m, Remarks = "No such protection" }, Fixture.ServiceHeader));
         }
     }
 }
