@@ -63,5 +63,27 @@ namespace Tests.AccountsModule
 
             Assert.Contains("found 3 value(s) against the 18 expected", exception.Message);
         }
+
+        [Fact]
+        public void LedgerWhoseEntriesFallShortOfItsTotalIsNotAuthorized()
+        {
+            var service = Fixture.Resolve<IGeneralLedgerAppService>();
+            var ledger = AddLedger(100m);
+
+            Assert.True(service.AuditGeneralLedger(ledger, (int)GeneralLedgerAuthOption.Post, Fixture.ServiceHeader));
+            Assert.False(service.AuthorizeGeneralLedger(ledger, (int)GeneralLedgerAuthOption.Post, 0, Fixture.ServiceHeader));
+        }
+
+        [Fact]
+        public void AuthorizedLedgerIsNotEdited()
+        {
+            var service = Fixture.Resolve<IGeneralLedgerAppService>();
+            var ledger = AddLedger(0m);
+
+            Assert.True(service.AuditGeneralLedger(ledger, (int)GeneralLedgerAuthOption.Post, Fixture.ServiceHeader));
+            Assert.True(service.AuthorizeGeneralLedger(ledger, (int)GeneralLedgerAuthOption.Post, 0, Fixture.ServiceHeader));
+            Assert.False(service.UpdateGeneralLedger(ledger, Fixture.ServiceHeader));
+            Assert.Equal((int)GeneralLedgerStatus.Authorized, service.FindGeneralLedger(ledger.Id, Fixture.ServiceHeader).Status);
+        }
     }
 }
