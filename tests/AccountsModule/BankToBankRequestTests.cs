@@ -5,6 +5,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Application.MainBoundedContext.DTO.RegistryModule;
+using Application.MainBoundedContext.RegistryModule.Services;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.SavingsProductAgg;
 using Infrastructure.Crosscutting.Framework.Configuration;
@@ -70,6 +72,39 @@ namespace Tests.AccountsModule
             var accountDTO = Fixture.Resolve<ICustomerAccountAppService>().FindCustomerAccountDTO(account.Id, Fixture.ServiceHeader);
             Fixture.Resolve<ICustomerAccountAppService>().FetchCustomerAccountBalances(new List<CustomerAccountDTO> { accountDTO }, Fixture.ServiceHeader);
             Assert.Equal(2500m, accountDTO.PrincipalBalance);
+        }
+
+        [Fact]
+        public async Task MatchedRequestPostsTheCallersApportionments()
+        {
+            var branch = Tests.Seed.Branch("Nyeri");
+            var product = Fixture.Add(new SavingsProduct { Code = 14, Description = "Check-off Savings", ChartOfAccountId = Seed.ChartOfAccount("Check-off Savings Control", 2014).Id });
+            var customer = Seed.Customer("Wambui", branch.Id);
+            var account = Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(customer.Id, branch.Id, null, (int)ProductCode.Savings, product.Id, 14, 1, null));
+            var payrollNumbers = Fixture.Resolve<IPayrollNumberAppService>();
+            var payrollNumberType = payrollNumbers.AddNewPayrollNumberType(new PayrollNumberTypeDTO { Description = "County Government", CustomerAccountTypeTargetProductId = product.Id }, Fixture.ServiceHeader);
+            var payroll = Guid.NewGuid().ToString("N").Substring(0, 12);
+            payrollNumbers.UpdatePayrollNumbers(customer.Id, new List<PayrollNumberDTO> { new PayrollNumberDTO { CustomerId = customer.Id, PayrollNumberTypeId = payrollNumberType.Id, Reference = payroll } }, Fixture.ServiceHeader);
+            var entries = new List<BankToBankRequestEntryDTO> { new BankToBankRequestEntryDTO { ApportionTo = (int)ApportionTo.CustomerAccount, CustomerAccountId = account.Id, ApportionedAmount = 1500m }, new BankToBankRequestEntryDTO { ApportionTo = (int)ApportionTo.CustomerAccount, CustomerAccountId = account.Id, ApportionedAmount = 1000m } };
+            var service = Fixture.Resolve<IBankToBankRequestAppService>();
+            var request = await service.AddNewBankToBankRequestAsync(new BankToBankRequestDTO { DocumentReferenceNumber = payroll, PaymentAmount = 2500m, TotalAmount = 2500m, ChartOfAccountId = Seed.ChartOfAccount("Bank", 1014).Id, ValueDate = DateTime.Today }, entries, true, Fixture.ServiceHeader);
+
+            Assert.True(await service.PostBankToBankRequestAsync(request.Id, 0, Fixture.ServiceHeader));
+
+            var accountDTO = Fixture.Resolve<ICustomerAccountAppService>().FindCustomerAccountDTO(account.Id, Fixture.ServiceHeader);
+            Fixture.Resolve<ICustomerAccountAppService>().FetchCustomerAccountBalances(new List<CustomerAccountDTO> { accountDTO }, Fixture.ServiceHeader);
+            Assert.Equal(2500m, accountDTO.PrincipalBalance);
+        }
+
+        [Fact]
+        public async Task RequestWithoutABranchIsNotLeftPosted()
+        {
+            var entries = new List<BankToBankRequestEntryDTO> { new BankToBankRequestEntryDTO { ApportionTo = (int)ApportionTo.InstitutionalGeneralLedgerAccount, ChartOfAccountId = Seed.ChartOfAccount("Suspense", 2015).Id, ApportionedAmount = 300m } };
+            var service = Fixture.Resolve<IBankToBankRequestAppService>();
+            var request = await service.AddNewBankToBankRequestAsync(new BankToBankRequestDTO { DocumentReferenceNumber = "FT-78", PaymentAmount = 300m, TotalAmount = 300m, ChartOfAccountId = Seed.ChartOfAccount("Bank", 1015).Id, ValueDate = DateTime.Today }, entries, false, Fixture.ServiceHeader);
+
+            Assert.False(await service.PostBankToBankRequestAsync(request.Id, 0, Fixture.ServiceHeader));
+            Assert.Equal((int)BankToBankRequestStatus.ExceptionRaised, (await service.FindBankToBankRequestAsync(request.Id, Fixture.ServiceHeader)).Status);
         }
     }
 }
