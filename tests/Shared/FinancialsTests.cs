@@ -13,5 +13,14 @@ namespace Tests.Shared
 
             Assert.Equal(112589.95m, qualification.LoanPrincipal);
         }
+
+        [Fact]
+        public void DecliningBalanceChargesTheFirstAndTheFinalYear()
+        {
+            var financials = Fixture.Resolve<IFinancialsService>();
+
+            Assert.Equal(171.39, financials.DB(1000d, 100d, 10d, 1d, 10), 2);
+            Assert.Equal(4.50, financials.DB(1000d, 100d, 10d, 10d, 10), 2);
+        }
     }
 }
