@@ -25,6 +25,17 @@ namespace Tests.AdministrationModule
         }
 
         [Fact]
+        public async Task ToggleSkipsAModuleThatIsNoLongerStored()
+        {
+            var service = Fixture.Resolve<ISystemModuleAppService>();
+            var code = new Random().Next(1000, int.MaxValue);
+            var added = await service.AddNewSystemModuleAsync(new SystemModuleDTO { Code = code, Description = "Dividends" }, Fixture.ServiceHeader);
+
+            Assert.True(await service.ToggleSystemModules(new List<SystemModuleDTO> { new SystemModuleDTO { Id = Guid.NewGuid() }, added }, Fixture.ServiceHeader));
+            Assert.True((await service.FindSystemModuleAsync(code, Fixture.ServiceHeader)).IsLocked);
+        }
+
+        [Fact]
         public async Task DuplicateCodeIsRefused()
         {
             var service = Fixture.Resolve<ISystemModuleAppService>();
