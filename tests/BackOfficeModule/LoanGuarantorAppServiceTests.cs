@@ -4,6 +4,7 @@ using Application.MainBoundedContext.DTO.BackOfficeModule;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.LoanProductAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
+using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanCaseAgg;
 
 namespace Tests.BackOfficeModule
 {
@@ -42,6 +43,40 @@ namespace Tests.BackOfficeModule
 
             Assert.Equal(4, _service.EvaluateLoanApplicationMinimums(loanProduct.Id, 200000m, null, Fixture.ServiceHeader).MinimumGuarantors);
             Assert.Equal(2, _service.EvaluateLoanApplicationMinimums(loanProduct.Id, 50000m, null, Fixture.ServiceHeader).MinimumGuarantors);
+        }
+
+        [Fact]
+        public void GuaranteesOfACustomerAreListedWithoutBalances()
+        {
+            var loanProduct = BackOfficeTestData.AddLoanProduct("Asset loan");
+            var loanee = BackOfficeTestData.AddCustomer("Esther", "Nduta");
+            var guarantor = BackOfficeTestData.AddCustomer("Samuel", "Mutua");
+
+            _service.AddNewLoanGuarantor(new LoanGuarantorDTO { CustomerId = guarantor.Id, LoaneeCustomerId = loanee.Id, LoanProductId = loanProduct.Id, AmountGuaranteed = 20000m }, Fixture.ServiceHeader);
+
+            var found = _service.FindLoanGuarantorsByCustomerId(guarantor.Id, false, false, Fixture.ServiceHeader);
+
+            Assert.Equal(20000m, Assert.Single(found).AmountGuaranteed);
+        }
+
+        [Fact]
+        public void GuarantorSeesTheBalanceOfTheLoanCaseItGuarantees()
+        {
+            var loanProduct = BackOfficeTestData.AddLoanProduct("Business loan");
+            var loanee = BackOfficeTestData.AddCustomer("Rose", "Chepkoech");
+            var guarantor = BackOfficeTestData.AddCustomer("Daniel", "Omondi");
+
+            var firstLoanCase = Fixture.Add(LoanCaseFactory.CreateLoanCase(Seeded.BranchId, loanee.Id, loanProduct.Id, 10000m, "First", "First"));
+            var secondLoanCase = Fixture.Add(LoanCaseFactory.CreateLoanCase(Seeded.BranchId, loanee.Id, loanProduct.Id, 30000m, "Second", "Second"));
+
+            BackOfficeTestData.Debit(BackOfficeTestData.AddLoanAccount(loanee, loanProduct, firstLoanCase.Id), 10000m, Seeded.PostingPeriodId);
+            BackOfficeTestData.Debit(BackOfficeTestData.AddLoanAccount(loanee, loanProduct, secondLoanCase.Id), 30000m, Seeded.PostingPeriodId);
+
+            _service.AddNewLoanGuarantor(new LoanGuarantorDTO { CustomerId = guarantor.Id, LoaneeCustomerId = loanee.Id, LoanProductId = loanProduct.Id, LoanCaseId = secondLoanCase.Id, AmountGuaranteed = 30000m }, Fixture.ServiceHeader);
+
+            var found = _service.FindLoanGuarantorsByLoanCaseId(secondLoanCase.Id, Fixture.ServiceHeader, true);
+
+            Assert.Equal(-30000m, Assert.Single(found).LoanBalanceOutstanding);
         }
     }
 }
