@@ -8,6 +8,8 @@ using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
 using Domain.MainBoundedContext.RegistryModule.Aggregates.CustomerAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.LoanProductAgg;
+using Domain.MainBoundedContext.BackOfficeModule.Aggregates.LoanCaseAgg;
 
 namespace Tests.BackOfficeModule
 {
@@ -91,6 +93,24 @@ namespace Tests.BackOfficeModule
 
                 scope.SaveChanges(Fixture.ServiceHeader);
             }
+        }
+
+        [Fact]
+        public void GrantedLoanThresholdSetsTheMaximumPrincipalAmount()
+        {
+            var loanProduct = BackOfficeTestData.AddLoanProduct("Top-up on a granted loan");
+            var grantedLoanProduct = BackOfficeTestData.AddLoanProduct("Granted loan");
+            var customer = BackOfficeTestData.AddCustomer("Brian", "Wekesa");
+
+            Fixture.Add(new LoanProductAuxiliaryCondition { LoanProductId = loanProduct.Id, Condition = (int)AuxiliaryLoanCondition.LoanCaseGrantedThreshold, TargetLoanProductId = grantedLoanProduct.Id, MaximumEligiblePercentage = 50m });
+
+            var loanCase = LoanCaseFactory.CreateLoanCase(Seeded.BranchId, customer.Id, grantedLoanProduct.Id, 20000m, "Granted", "Granted");
+            loanCase.Status = (int)LoanCaseStatus.Active;
+            Fixture.Add(loanCase);
+
+            var result = Fixture.Command<LoanProcessDTO>("ILoanProcessAppService.FindLoanProcessPreRequisitesMaximumPrincipalAmountAndMaximumPercentageAsync", new { loanProductId = loanProduct.Id, customerId = customer.Id });
+
+            Assert.Equal(10000m, result.LoanCaseDTO.LoanRegistrationMaximumAmount);
         }
     }
 }
