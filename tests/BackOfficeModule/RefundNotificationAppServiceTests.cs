@@ -65,5 +65,17 @@ namespace Tests.BackOfficeModule
 
             Assert.Throws<InvalidOperationException>(() => _service.AddNewRefundNotification(notification, (int)RefundNotificationRegistrationOption.RegisterNew, Fixture.ServiceHeader));
         }
+
+        [Fact]
+        public void NotificationRegisteredCompletedIsSettled()
+        {
+            var refundType = Fixture.Resolve<IRefundTypeAppService>().AddNewRefundType(new RefundTypeDTO { Description = "Refund paid at the counter", TransactionOwnership = (int)TransactionOwnership.RefundBatch }, Fixture.ServiceHeader);
+
+            var notification = new RefundNotificationDTO { BranchId = Guid.NewGuid(), RefundTypeId = refundType.Id, CustomerId = Guid.NewGuid(), DebitCustomerAccountId = Guid.NewGuid(), CreditCustomerAccountId = Guid.NewGuid(), Principal = 500m, Remarks = "Paid" };
+
+            var added = Fixture.Command<RefundNotificationDTO>("IRefundNotificationAppService.AddNewRefundNotification", new { refundNotificationDTO = notification, refundNotificationRegistrationOption = (int)RefundNotificationRegistrationOption.RegisterCompleted });
+
+            Assert.Equal((int)RefundNotificationStatus.Settled, added.Status);
+        }
     }
 }
