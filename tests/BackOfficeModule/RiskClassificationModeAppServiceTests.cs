@@ -60,5 +60,17 @@ namespace Tests.BackOfficeModule
 
             Assert.Throws<InvalidOperationException>(() => _service.UpdateRiskClassificationSchedule(mode.Id, new RiskClassificationScheduleDTO { DaysPastDueLowerLimit = 60, Classification = 3 }, Fixture.ServiceHeader));
         }
+
+        [Fact]
+        public void RemovedBandLeavesTheCachedBands()
+        {
+            var mode = AddMode();
+
+            var band = _service.FindCachedRiskClassificationSchedules(mode.Id, Fixture.ServiceHeader).Single(x => x.DaysPastDueLowerLimit == 31);
+
+            Assert.True(_service.RemoveRiskClassificationSchedule(band.Id, mode.Id, Fixture.ServiceHeader));
+
+            Assert.DoesNotContain(_service.FindCachedRiskClassificationSchedules(mode.Id, Fixture.ServiceHeader), x => x.Id == band.Id);
+        }
     }
 }
