@@ -607,7 +607,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 {
                     standingOrderArrearsPositionDTO.ExpectedPaymentDueDate = firstStandingOrderRecurringPaymentDTO.DueDate;
                     standingOrderArrearsPositionDTO.ExpectedBalance = Math.Round(firstStandingOrderRecurringPaymentDTO.StartingBalance, 0);
-                    standingOrderArrearsPositionDTO.PrepaidAmount = (decimal?)((decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL);
+                    standingOrderArrearsPositionDTO.PrepaidAmount = standingOrderDTO.BeneficiaryCustomerAccountCustomerAccountTypeProductCode.In(new int[] { (int)Infrastructure.Crosscutting.Framework.Utils.ProductCode.SavingsProduct, (int)Infrastructure.Crosscutting.Framework.Utils.ProductCode.AccountProduct }) ? (decimal?)(cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance) : (decimal?)((decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL);
                     standingOrderArrearsPositionDTO.DefaultTimeline = 0;
                 }
             }
