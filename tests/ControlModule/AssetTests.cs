@@ -86,6 +86,28 @@ namespace Tests.ControlModule
         }
 
         [Fact]
+        public void YearlyDepreciationRatesDecliningBalanceAndSumOfYearsDigitsFromTheYearOfAcquisition()
+        {
+            var service = Seed.Resolve<IAssetAppService>();
+            var decliningItem = Seed.AssetItem("AS-105");
+            var digitsItem = Seed.AssetItem("AS-106");
+            Seed.Sql("UPDATE " + DefaultSettings.Instance.TablePrefix + "assettypes SET depreciationmethod = @method WHERE id = @id", new { method = (int)DepreciationMethod.DecliningBalance, id = decliningItem.AssetTypeId });
+            Seed.Sql("UPDATE " + DefaultSettings.Instance.TablePrefix + "assettypes SET depreciationmethod = @method WHERE id = @id", new { method = (int)DepreciationMethod.SumYearDigits, id = digitsItem.AssetTypeId });
+            var declining = NewAsset(decliningItem, 10000, 1000);
+            var digits = NewAsset(digitsItem, 10000, 1000);
+            Seed.Sql("UPDATE " + DefaultSettings.Instance.TablePrefix + "assets SET createddate = @createdDate WHERE id IN (@decliningId, @digitsId)", new { createdDate = new DateTime(DateTime.Today.Year - 1, 1, 15), decliningId = declining.Id, digitsId = digits.Id });
+
+            Assert.True(service.AddNewAssetDepreciationAsync(0, Seed.Header).Result);
+
+            var decliningDepreciation = service.FindLastAssetDepreciationByAssetIdAsync(declining.Id, Seed.Header).Result;
+            Assert.Equal(0.369m, Math.Round(decliningDepreciation.DepreciationRate, 3));
+            Assert.Equal(3690.43m, Math.Round(decliningDepreciation.DepreciationExpenses, 2));
+            var digitsDepreciation = service.FindLastAssetDepreciationByAssetIdAsync(digits.Id, Seed.Header).Result;
+            Assert.Equal(3000m, Math.Round(digitsDepreciation.DepreciationExpenses, 2));
+            Assert.Equal(0.3333m, Math.Round(digitsDepreciation.DepreciationRate, 4));
+        }
+
+        [Fact]
         public void FinanceOrderGetsItsReferenceNumberFromTheTemplate()
         {
             var service = Seed.Resolve<IAssetFinanceOrderAppService>();
