@@ -105,6 +105,24 @@ namespace Tests.ControlModule
         }
 
         [Fact]
+        public void EditedInvoiceLineKeepsItsNewQuantityAndCost()
+        {
+            var service = Seed.Resolve<IInvoiceAppService>();
+            var invoice = service.AddNewInvoiceAsync(new InvoiceDTO { SupplierId = Seed.Supplier("Editing Supplier").Id, BranchId = Seed.Branch().Id, InvoiceNumber = "INV-3", InvoiceDate = DateTime.Today, DueDate = DateTime.Today, TotalValue = 90, RecordStatus = (byte)WorkflowRecordStatus.Pending }, Seed.Header).Result;
+            service.UpdateInvoiceItemsAsync(invoice.Id, new List<InvoiceItemDTO> { new InvoiceItemDTO { ItemRegisterId = Seed.InventoryItem("INV-102").Id, Quantity = 1, UnitCost = 80, TotalCost = 80 } }, Seed.Header).Wait();
+            var line = service.FindInvoiceItemsByInvoiceIdAsync(invoice.Id, Seed.Header).Result.Single();
+            line.Quantity = 2;
+            line.UnitCost = 45;
+            line.TotalCost = 90;
+
+            Assert.True(service.UpdateInvoiceItemsAsync(invoice.Id, new List<InvoiceItemDTO> { line }, Seed.Header).Result);
+
+            var edited = service.FindInvoiceItemsByInvoiceIdAsync(invoice.Id, Seed.Header).Result.Single();
+            Assert.Equal(2m, edited.Quantity);
+            Assert.Equal(90m, edited.TotalCost);
+        }
+
+        [Fact]
         public void InvoiceWhoseLinesDoNotAddUpIsNotAuthorized()
         {
             var service = Seed.Resolve<IInvoiceAppService>();
