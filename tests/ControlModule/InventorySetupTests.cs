@@ -38,6 +38,18 @@ namespace Tests.ControlModule
         }
 
         [Fact]
+        public void TopLevelCategoriesDoNotStandInForTheCachedTree()
+        {
+            var service = Seed.Resolve<IInventoryCategoryAppService>();
+            var parent = service.AddNewInventoryCategoryAsync(new InventoryCategoryDTO { Description = "Furniture" }, Seed.Header).Result;
+            var child = service.AddNewInventoryCategoryAsync(new InventoryCategoryDTO { Description = "Chairs", ParentId = parent.Id }, Seed.Header).Result;
+
+            Assert.DoesNotContain(service.FindCachedInventoryCategories(false, false, Seed.Header), x => x.Id == child.Id);
+
+            Assert.Contains(service.FindCachedInventoryCategories(false, true, Seed.Header), x => x.Id == child.Id);
+        }
+
+        [Fact]
         public void CategoryTreeIsFlattenedWithDepthAndTheCacheSeesNewCategories()
         {
             var service = Seed.Resolve<IInventoryCategoryAppService>();
