@@ -51,6 +51,19 @@ namespace Tests.MessagingModule
         }
 
         [Fact]
+        public async Task LineAlreadyInASurveyIsNotAskedToOptInToAnother()
+        {
+            var mobileLine = MessagingSetup.NewMobileLine();
+            var customer = MessagingSetup.AddCustomer("Wanjiru", mobileLine);
+            var service = Fixture.Resolve<ISurveyAppService>();
+            await service.UpdateCustomerSurveyEntriesAsync((await AddSurveyAsync("Branch survey")).Id, new List<Guid> { (await AddGroupAsync(customer.Id)).Id }, Fixture.ServiceHeader);
+
+            await service.UpdateCustomerSurveyEntriesAsync((await AddSurveyAsync("Product survey")).Id, new List<Guid> { (await AddGroupAsync(customer.Id)).Id }, Fixture.ServiceHeader);
+
+            Assert.Single(MessagingSetup.TextMessagesTo(mobileLine));
+        }
+
+        [Fact]
         public async Task ReplyOtherThanTheOptInEndsTheSurvey()
         {
             var mobileLine = MessagingSetup.NewMobileLine();
