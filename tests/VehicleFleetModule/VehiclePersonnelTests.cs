@@ -56,5 +56,18 @@ namespace Tests.VehicleFleetModule
             Assert.Equal(added.Id, page.PageCollection.Single().Id);
             await Assert.ThrowsAsync<InvalidOperationException>(() => service.AddNewVehiclePersonnelDisciplinaryCaseAsync(new VehiclePersonnelDisciplinaryCaseDTO { VehiclePersonnelId = personnel.Id }, Fixture.ServiceHeader));
         }
+
+        [Fact]
+        public async Task DisciplinaryCasesOfOnePersonnelAreFilteredByText()
+        {
+            var personnel = await Fixture.Resolve<IVehiclePersonnelAppService>().AddNewVehiclePersonnelAsync(new VehiclePersonnelDTO { CustomerId = NewCustomer("Otieno").Id, BadgeNumber = "B-201" }, Fixture.ServiceHeader);
+            var service = Fixture.Resolve<IVehiclePersonnelDisciplinaryCaseAppService>();
+            var speeding = await service.AddNewVehiclePersonnelDisciplinaryCaseAsync(new VehiclePersonnelDisciplinaryCaseDTO { VehiclePersonnelId = personnel.Id, IncidentDate = DateTime.Today, Description = "Speeding", Court = "Milimani Law Courts", CashBail = 3000 }, Fixture.ServiceHeader);
+            await service.AddNewVehiclePersonnelDisciplinaryCaseAsync(new VehiclePersonnelDisciplinaryCaseDTO { VehiclePersonnelId = personnel.Id, IncidentDate = DateTime.Today, Description = "Overloading", Court = "Thika Law Courts", CashBail = 5000 }, Fixture.ServiceHeader);
+
+            var page = await service.FindVehiclePersonnelDisciplinaryCasesAsync(personnel.Id, "speeding", 0, 10, Fixture.ServiceHeader);
+
+            Assert.Equal(speeding.Id, page.PageCollection.Single().Id);
+        }
     }
 }
