@@ -127,7 +127,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
 
         /// <summary>
         /// Applies one option and one remark to every listed request in a single scope and saves
-        /// once. Empty ids and ids that are not found are skipped without error.
+        /// once. Empty ids, ids that are not found and Completed requests are skipped without
+        /// error.
         /// </summary>
         public bool AuthorizePettyCashRequisitions(List<PettyCashRequisitionDTO> pettyCashRequisitionDTOs,
             int pettyCashTransactionAuthOption,
@@ -144,7 +145,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                             identity.Id,
                             serviceHeader);
 
-                        if (pettyCashRequisition != null)
+                        if (pettyCashRequisition != null &&
+                            pettyCashRequisition.Status != (byte) GeneralStatus.Completed)
                         {
                             // The option value is not checked against the enum here. An undefined
                             // value leaves the status alone but still stamps remarks, user and
