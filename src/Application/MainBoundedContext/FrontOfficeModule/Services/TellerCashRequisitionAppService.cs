@@ -179,12 +179,12 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
             {
                 foreach (var tellerCashRequisitionDTO in tellerCashRequisitionDTOs)
                 {
-                    // Entries with an empty Id, or whose record is not found, are skipped without
-                    // affecting the result.
+                    // Entries with an empty Id, or whose record is not found or already Posted, are
+                    // skipped without affecting the result.
                     if (tellerCashRequisitionDTO.Id != Guid.Empty)
                     {
                         var tellerCashRequisition = this._tellerCashRequisitionRepository.Get(tellerCashRequisitionDTO.Id, serviceHeader);
-                        if (tellerCashRequisition != null)
+                        if (tellerCashRequisition != null && tellerCashRequisition.Status != (byte)TellerCashTransactionStatus.Posted)
                         {
                             // Unlike the single-item method, the option is not checked with
                             // Enum.IsDefined. An undefined value matches no case, so the status
