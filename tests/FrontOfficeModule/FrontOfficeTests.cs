@@ -51,6 +51,21 @@ namespace Tests.FrontOfficeModule
         }
 
         [Fact]
+        public void ExternalAgencyCannotBeUpdatedToATypeItsBranchAlreadyHas()
+        {
+            var branch = NewBranch();
+            var service = Fixture.Resolve<IExternalAgencyAppService>();
+            var first = service.AddNewExternalAgency(new ExternalAgencyDTO { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Agency float").Id, Description = "Bank agent", AgencyType = 1 }, Fixture.ServiceHeader);
+            var second = service.AddNewExternalAgency(new ExternalAgencyDTO { BranchId = branch.Id, ChartOfAccountId = first.ChartOfAccountId, Description = "Mobile agent", AgencyType = 2 }, Fixture.ServiceHeader);
+
+            second.AgencyType = 1;
+
+            var exception = Assert.Throws<InvalidOperationException>(() => service.UpdateExternalAgency(second, Fixture.ServiceHeader));
+            Assert.Equal("Sorry, but an external agency already exists for this branch", exception.Message);
+            Assert.Equal(first.Id, service.FindExternalAgencyByBranchId(branch.Id, 1, Fixture.ServiceHeader).Id);
+        }
+
+        [Fact]
         public void TerminalIsFoundByItsIdentifierAndItsTellerCannotBeLinkedTwice()
         {
             var branch = NewBranch();
