@@ -161,6 +161,22 @@ namespace Tests.FrontOfficeModule
         }
 
         [Fact]
+        public void PaidPettyCashRequestIsNotAuthorizedOrPaidAgain()
+        {
+            var branch = NewBranch();
+            var service = Fixture.Resolve<IPettyCashRequestAppService>();
+            var request = service.AddNewPettyCashRequest(new PettyCashRequestDTO { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Stationery").Id, Amount = 300m, PrimaryDescription = "Pens" }, Fixture.ServiceHeader);
+            service.AuthorizePettyCashRequest(request, (int)PettyCashTransactionAuthOption.Authorize, Fixture.ServiceHeader);
+            service.PaySundryPettyCashRequest(request, CashPayment(branch.Id, 300m), null, Fixture.ServiceHeader);
+
+            Assert.False(service.AuthorizePettyCashRequest(request, (int)PettyCashTransactionAuthOption.Authorize, Fixture.ServiceHeader));
+            service.AuthorizePettyCashRequests(new List<PettyCashRequestDTO> { request }, (int)PettyCashTransactionAuthOption.Authorize, "Again", Fixture.ServiceHeader);
+
+            Assert.Null(service.PaySundryPettyCashRequest(request, CashPayment(branch.Id, 300m), null, Fixture.ServiceHeader));
+            Assert.Equal((int)Domain.MainBoundedContext.Enums.PettyCashRequestStatus.Paid, service.FindPettyCashRequest(request.Id, Fixture.ServiceHeader).Status);
+        }
+
+        [Fact]
         public void ApprovedPettyCashRequisitionIsPaidAndCompleted()
         {
             var branch = NewBranch();
