@@ -193,6 +193,23 @@ namespace Tests.FrontOfficeModule
         }
 
         [Fact]
+        public void CompletedPettyCashRequisitionIsNotApprovedOrPaidAgain()
+        {
+            var branch = NewBranch();
+            var pettyCashier = Fixture.Resolve<IPettyCashierAppService>().AddNewPettyCashier(new PettyCashierDTO { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Petty cash").Id, Description = "Back office" }, Fixture.ServiceHeader);
+            var service = Fixture.Resolve<IPettyCashRequisitionAppService>();
+            var requisition = service.AddNewPettyCashRequisition(new PettyCashRequisitionDTO { PettyCashierId = pettyCashier.Id, Amount = 5000m, PrimaryDescription = "Float top up" }, Fixture.ServiceHeader);
+            service.AuthorizePettyCashRequisition(requisition, (int)PettyCashTransactionAuthOption.Approve, Fixture.ServiceHeader);
+            service.PaySundryPettyCashRequisition(requisition, CashPayment(branch.Id, 5000m), Fixture.ServiceHeader);
+
+            Assert.False(service.AuthorizePettyCashRequisition(requisition, (int)PettyCashTransactionAuthOption.Approve, Fixture.ServiceHeader));
+            service.AuthorizePettyCashRequisitions(new List<PettyCashRequisitionDTO> { requisition }, (int)PettyCashTransactionAuthOption.Approve, "Again", Fixture.ServiceHeader);
+
+            Assert.Null(service.PaySundryPettyCashRequisition(requisition, CashPayment(branch.Id, 5000m), Fixture.ServiceHeader));
+            Assert.Equal((int)GeneralStatus.Completed, service.FindPettyCashRequisition(requisition.Id, Fixture.ServiceHeader).Status);
+        }
+
+        [Fact]
         public void TellerCashRequisitionIsPostedOnlyOnceAuthorized()
         {
             var branch = NewBranch();
