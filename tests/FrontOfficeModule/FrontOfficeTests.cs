@@ -226,6 +226,22 @@ namespace Tests.FrontOfficeModule
         }
 
         [Fact]
+        public void PostedTellerCashRequisitionIsNotAuthorizedAgain()
+        {
+            var branch = NewBranch();
+            var teller = Fixture.Add(new Teller { Code = 5, Description = "Counter 5", Type = (int)TellerType.Cashier });
+            var service = Fixture.Resolve<ITellerCashRequisitionAppService>();
+            var requisition = service.AddNewTellerCashRequisition(new TellerCashRequisitionDTO { BranchId = branch.Id, TellerId = teller.Id, TreasuryId = Guid.NewGuid(), PrimaryDescription = "Opening float", DenominationOneThousandValue = 20000m }, Fixture.ServiceHeader);
+            service.AuthorizeTellerCashRequisition(requisition, (int)TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition, Fixture.ServiceHeader);
+            service.PostTellerCashRequisition(service.FindTellerCashRequisition(requisition.Id, Fixture.ServiceHeader), Fixture.ServiceHeader);
+
+            Assert.False(service.AuthorizeTellerCashRequisition(requisition, (int)TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition, Fixture.ServiceHeader));
+            service.AuthorizeTellerCashRequisitions(new List<TellerCashRequisitionDTO> { requisition }, (int)TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition, "Again", Fixture.ServiceHeader);
+
+            Assert.Equal((int)TellerCashTransactionStatus.Posted, service.FindTellerCashRequisition(requisition.Id, Fixture.ServiceHeader).Status);
+        }
+
+        [Fact]
         public void PostedEmolumentEntryChargesTheEmolumentAndADeclinedBatchTakesNoEntries()
         {
             var emolumentType = Fixture.Resolve<IEmolumentTypeAppService>().AddNewEmolumentType(new EmolumentTypeDTO { ChartOfAccountId = NewGLAccount("Allowances").Id, Description = "Per diem", Amount = 1200m, TransactionOwnership = (int)TransactionOwnership.Customer }, Fixture.ServiceHeader);
