@@ -85,8 +85,8 @@ namespace Application.MainBoundedContext.RegistryModule.Services
         /// <returns>The <see cref="Task{ElectoralZoneDTO}" /></returns>
         public async Task<ElectoralZoneDTO> AddNewElectoralZoneAsync(ElectoralZoneDTO electoralZoneDTO, ServiceHeader serviceHeader)
         {
-            // The binding model is a validation copy only; the entity below is built from the DTO
-            // itself, so changes made to the binding model never reach the database.
+            // The binding model is a validation copy; the entity below takes only its ParentId, so
+            // a root zone sent with an empty Guid is stored with a null parent.
             var bindingModel = electoralZoneDTO.ProjectedAs<ElectoralZoneBindingModel>();
 
             var newDefaultGuid = Guid.NewGuid();
@@ -116,7 +116,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
                     {
                         var newElectoralZone = ElectoralZoneFactory.CreateElectoralZone(
-                            electoralZoneDTO.ParentId,
+                            bindingModel.ParentId,
                             electoralZoneDTO.Description,
                             electoralZoneDTO.Type,
                             electoralZoneDTO.Remarks);
@@ -186,7 +186,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                             // the tracked one rather than editing the tracked entity field by
                             // field.
                             ElectoralZone updateElectoralZone = ElectoralZoneFactory.CreateElectoralZone(
-                                        electoralZoneDTO.ParentId,
+                                        bindingModel.ParentId,
                                         electoralZoneDTO.Description,
                                         electoralZoneDTO.Type,
                                         electoralZoneDTO.Remarks);
