@@ -532,8 +532,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                                         channelDTO.DailyLimit);
 
                                 // The factory does not take these three settings, so they are set
-                                // afterwards. They are not set in
-                                // AddMembershipClassAlternateChannel.
+                                // afterwards.
                                 channel.AutoLock = channelDTO.AutoLock;
                                 channel.RequireActivation = channelDTO.RequireActivation;
                                 channel.EffectCharges = channelDTO.EffectCharges;
@@ -556,6 +555,9 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 using (var scope = _dbContextScopeFactory.Create())
                 {
                     var membershipClassAlternateChannel = MembershipClassAlternateChannelFactory.CreateMembershipClassAlternateChannel(membershipClassAlternateChannelDTO.MembershipClassId, membershipClassAlternateChannelDTO.AlternateChannelType, membershipClassAlternateChannelDTO.ValidityPeriod, membershipClassAlternateChannelDTO.DailyLimit);
+                    membershipClassAlternateChannel.AutoLock = membershipClassAlternateChannelDTO.AutoLock;
+                    membershipClassAlternateChannel.RequireActivation = membershipClassAlternateChannelDTO.RequireActivation;
+                    membershipClassAlternateChannel.EffectCharges = membershipClassAlternateChannelDTO.EffectCharges;
                     _membershipClassAlternateChannelRepository.Add(membershipClassAlternateChannel, serviceHeader);
                     // The save result is not checked: the projection is returned whatever
                     // SaveChanges reports.
