@@ -20,6 +20,16 @@ namespace Tests.RegistryModule
         }
 
         [Fact]
+        public void DutyStationSentWithAnEmptyParentIsListedAsARoot()
+        {
+            var root = (DutyStationDTO)Fixture.Execute("IDutyStationAppService.AddNewDutyStationAsync {\"dutyStationDTO\": {\"Description\": \"Field Office\", \"ParentId\": \"" + Guid.Empty + "\"}}");
+
+            var stations = (List<DutyStationDTO>)Fixture.Execute("IDutyStationAppService.FindDutyStations {\"updateDepth\": true, \"traverseTree\": true}");
+
+            Assert.Contains(stations, s => s.Id == root.Id && s.ParentId == null && s.Depth == 0);
+        }
+
+        [Fact]
         public void DutyStationWithoutDescriptionIsRefused()
         {
             var exception = Assert.Throws<InvalidOperationException>(() => Fixture.Execute("IDutyStationAppService.AddNewDutyStationAsync {\"dutyStationDTO\": {\"Code\": \"X\"}}"));
