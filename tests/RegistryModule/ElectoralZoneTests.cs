@@ -15,5 +15,15 @@ namespace Tests.RegistryModule
             Assert.Equal("Central Zone", found.Description);
             Assert.Null(found.ParentId);
         }
+
+        [Fact]
+        public void ElectoralZoneSentWithAnEmptyParentIsStoredAsARoot()
+        {
+            var added = (ElectoralZoneDTO)Fixture.Execute("IElectoralZoneAppService.AddNewElectoralZoneAsync {\"electoralZoneDTO\": {\"Description\": \"Coast Zone\", \"Type\": 1, \"ParentId\": \"00000000-0000-0000-0000-000000000000\"}}");
+
+            var found = (ElectoralZoneDTO)Fixture.Execute("IElectoralZoneAppService.FindElectoralZone {\"electoralZoneId\": \"" + added.Id + "\"}");
+
+            Assert.Null(found.ParentId);
+        }
     }
 }
