@@ -27,6 +27,22 @@ namespace Tests.RegistryModule
         }
 
         [Fact]
+        public async Task UpdateWithOnlyNewEntriesReplacesTheEntries()
+        {
+            var creditTypeId = Guid.NewGuid();
+            var first = Seed.Customer("Former");
+            var second = Seed.Customer("Current");
+            var exemption = await _service.AddNewConcessionExceptionAsync(new ConcessionExceptionDTO { CreditTypeId = creditTypeId, Description = "Board concession" },
+                new List<ConcessionExceptionEntryDTO> { new ConcessionExceptionEntryDTO { CustomerId = first.Id, ConcessionType = 1, ConcessionPercentage = 20m } }, Fixture.ServiceHeader);
+
+            Assert.True(await _service.UpdateConcessionExceptionAsync(exemption,
+                new List<ConcessionExceptionEntryDTO> { new ConcessionExceptionEntryDTO { CustomerId = second.Id, ConcessionType = 1, ConcessionPercentage = 30m } }, Fixture.ServiceHeader));
+
+            Assert.Empty(_service.FindConcessionExceptionEntriesByCustomerIdAndCreditTypeId(first.Id, creditTypeId, Fixture.ServiceHeader));
+            Assert.Equal(30m, Assert.Single(_service.FindConcessionExceptionEntriesByCustomerIdAndCreditTypeId(second.Id, creditTypeId, Fixture.ServiceHeader)).ConcessionPercentage);
+        }
+
+        [Fact]
         public async Task SecondExemptionForTheSameCreditTypeIsRefused()
         {
             var creditTypeId = Guid.NewGuid();
