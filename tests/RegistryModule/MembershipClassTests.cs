@@ -37,5 +37,19 @@ namespace Tests.RegistryModule
             Assert.Null(channel.MembershipClassPrincipalSavingsProductId);
             Assert.Equal(2, _service.FindMembershipClassAlternateChannels(membershipClass.Id, Fixture.ServiceHeader).Count);
         }
+
+        [Fact]
+        public void UpdatedAlternateChannelKeepsItsSettings()
+        {
+            var membershipClass = _service.AddNewMembershipClass(new MembershipClassDTO { Description = "Card Members" }, Fixture.ServiceHeader);
+            var channel = _service.AddMembershipClassAlternateChannel(new MembershipClassAlternateChannelDTO { MembershipClassId = membershipClass.Id, AlternateChannelType = 1, DailyLimit = 1000, AutoLock = true, RequireActivation = true, EffectCharges = true }, Fixture.ServiceHeader);
+
+            channel.DailyLimit = 2000;
+            Assert.True(_service.UpdateMembershipClassAlternateChannel(channel, Fixture.ServiceHeader));
+
+            var found = _service.FindMembershipClassAlternateChannel(channel.Id, Fixture.ServiceHeader);
+            Assert.Equal(2000m, found.DailyLimit);
+            Assert.True(found.AutoLock && found.RequireActivation && found.EffectCharges);
+        }
     }
 }
