@@ -30,5 +30,21 @@ namespace Tests.RegistryModule
             Assert.True(found.SavingsProductPermitMultipleCustomerAccounts);
             Assert.Equal(mode.Id, service.FindWithdrawalSettlementModeWithSavingsProductId(savingsProduct.Id, Fixture.ServiceHeader).Id);
         }
+
+        [Fact]
+        public void CachedDefaultFollowsTheModeLastMadeDefault()
+        {
+            var service = Fixture.Resolve<IWithdrawalSettlementModeAppService>();
+            var first = service.AddNewWithdrawalSettlementMode(new WithdrawalSettlementModeDTO { Description = "Cheque", SavingsProductId = Seeded.SavingsProductId, ConsolidationInvestmentProductId = Seeded.InvestmentProductId }, Fixture.ServiceHeader);
+            first.IsDefault = true;
+            service.UpdateWithdrawalSettlementMode(first, Fixture.ServiceHeader);
+            Assert.Equal(first.Id, service.FindCachedDefaultWithdrawalSettlementMode(Fixture.ServiceHeader).Id);
+
+            var second = service.AddNewWithdrawalSettlementMode(new WithdrawalSettlementModeDTO { Description = "Bank transfer", SavingsProductId = Seeded.SavingsProductId, ConsolidationInvestmentProductId = Seeded.InvestmentProductId }, Fixture.ServiceHeader);
+            second.IsDefault = true;
+            service.UpdateWithdrawalSettlementMode(second, Fixture.ServiceHeader);
+
+            Assert.Equal(second.Id, service.FindCachedDefaultWithdrawalSettlementMode(Fixture.ServiceHeader).Id);
+        }
     }
 }
