@@ -89,6 +89,19 @@ namespace Tests.RegistryModule
             Assert.Equal((int)MembershipStatus.Terminated, Fixture.Resolve<ICustomerAppService>().FindCustomer(customer.Id, Fixture.ServiceHeader).MembershipStatus);
         }
 
+        [Fact]
+        public void EntryWithoutASettlementModeFailsAndCanBeQueuedAgain()
+        {
+            var batch = _service.AddNewWithdrawalSettlementBatch(new WithdrawalSettlementBatchDTO { BranchId = Seeded.BranchId, Category = (int)WithdrawalNotificationCategory.InvoiceTermination, Reference = "August payouts" }, Fixture.ServiceHeader);
+            var entry = _service.AddNewWithdrawalSettlementBatchEntry(new WithdrawalSettlementBatchEntryDTO { WithdrawalSettlementBatchId = batch.Id, WithdrawalNotificationId = Notification(DocumentStatus.Verified).Id }, Fixture.ServiceHeader);
+            Authorize(batch.Id);
+
+            Assert.False(_service.PostWithdrawalSettlementBatchEntry(entry.Id, 0, Fixture.ServiceHeader));
+
+            Assert.Equal((int)DocumentStatus.ProcessingException, _service.FindWithdrawalSettlementBatchEntry(entry.Id, Fixture.ServiceHeader).Status);
+            Assert.True(_service.UnPostWithdrawalSettlementBatchEntry(entry.Id, Fixture.ServiceHeader));
+        }
+
         private static void Authorize(Guid batchId)
         {
             using (var scope = Fixture.Resolve<IDbContextScopeFactory>().Create())
