@@ -34,6 +34,16 @@ namespace Tests.RegistryModule
         }
 
         [Fact]
+        public void NewCustomerKeepsItsOrigin()
+        {
+            var added = _service.AddNewCustomer(new CustomerDTO { BranchId = Seeded.BranchId, MembershipClassId = IndividualClassId(), IndividualFirstName = "Referred", IndividualLastName = "Member", MembershipClassNumberingSeriesId = Seeded.NumberingSeriesId, BranchNumberingSeriesId = Seeded.NumberingSeriesId, Origin = 2, OriginIdentifier = "CASE-77" }, 0, Fixture.ServiceHeader);
+
+            var found = _service.FindCustomer(added.Id, Fixture.ServiceHeader);
+            Assert.Equal(2, found.Origin);
+            Assert.Equal("CASE-77", found.OriginIdentifier);
+        }
+
+        [Fact]
         public void IdentityCardNumberHeldByAnotherActiveMemberIsRefused()
         {
             var classId = IndividualClassId();
