@@ -85,9 +85,9 @@ namespace Application.MainBoundedContext.BackOfficeModule.Extensions
 
                         string template = File.ReadAllText(fieldValueTemplateFile);
 
-                        // The fixed name is the compile cache key, and null passes the model
+                        // The template's path is the compile cache key, and null passes the model
                         // without a static type.
-                        loanCaseDTO.DocumentReferenceNumber = Engine.Razor.RunCompile(template, "LoanCase_DocumentReferenceNumber.cshtml", null, model);
+                        loanCaseDTO.DocumentReferenceNumber = Engine.Razor.RunCompile(template, fieldValueTemplateFile, null, model);
                     }
                     catch { }
                     finally

@@ -41,9 +41,9 @@ namespace Application.MainBoundedContext.ControlModule.Extensions
                             documentReferenceNumberDynamicModelAsIDictionary.Add("CreatedDateYear", assetFinanceOrderDTO.CreatedDate.ToString("yy"));
 
                             var templateContent = File.ReadAllText(documentReferenceNumberTemplateFile);
-                            // RunCompile caches the compiled template under this key name. Later
+                            // RunCompile caches the compiled template under its path. Later
                             // calls with the same key can therefore reuse the cached compile.
-                            assetFinanceOrderDTO.DocumentReferenceNumber = Engine.Razor.RunCompile(templateContent, "AssetFinanceOrder_DocumentReferenceNumber.cshtml", null, documentReferenceNumberDynamicModelAsIDictionary);
+                            assetFinanceOrderDTO.DocumentReferenceNumber = Engine.Razor.RunCompile(templateContent, documentReferenceNumberTemplateFile, null, documentReferenceNumberDynamicModelAsIDictionary);
                         }
                         catch
                         {

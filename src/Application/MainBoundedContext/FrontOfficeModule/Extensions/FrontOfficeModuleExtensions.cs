@@ -64,11 +64,11 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Extensions
                 viewData.Add("CreatedDateYear", tellerCashRequisitionDTO.CreatedDate.ToString("yy"));
 
                 string tileFieldValueExpressionTask = File.ReadAllText(backofficeWalkInCustomerTemplate);
-                // The fixed name is the key RazorEngine uses for the compiled template. Passing
+                // The template's path is the key RazorEngine uses for the compiled template. Passing
                 // null as the model type makes the model dynamic, so the template reads these
                 // entries as Model.PaddedSerialNumber and so on.
                 tellerCashRequisitionDTO.DocumentReferenceNumber = Engine.Razor.RunCompile(tileFieldValueExpressionTask,
-                    string.Format("{0}", "TellerCashRequisition_DocumentReferenceNumber.cshtml"), null, viewData);
+                    backofficeWalkInCustomerTemplate, null, viewData);
             }
             catch { }
             finally
@@ -125,7 +125,7 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Extensions
 
                 string tileFieldValueExpressionTask = File.ReadAllText(backofficeWalkInCustomerTemplate);
                 pettyCashRequestDTO.DocumentReferenceNumber = Engine.Razor.RunCompile(tileFieldValueExpressionTask,
-                    string.Format("{0}", "PettyCashRequest_DocumentReferenceNumber.cshtml"), null, viewData);
+                    backofficeWalkInCustomerTemplate, null, viewData);
             }
             catch { }
             finally
