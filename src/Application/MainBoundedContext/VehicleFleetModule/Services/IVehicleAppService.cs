@@ -22,13 +22,13 @@ namespace Application.MainBoundedContext.VehicleFleetModule.Services
         /// This overload adds a vehicle together with its product list in one call. It returns only
         /// success, not the new vehicle.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "AddNewVehicleWithProducts")]
         Task<bool> AddNewVehicleAsync(VehicleDTO vehicleDTO, List<VehicleProductDTO> vehicleProductDTOs, ServiceHeader serviceHeader);
 
         [OperationContract]
         Task<bool> UpdateVehicleAsync(VehicleDTO vehicleDTO, ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "UpdateVehicleWithProducts")]
         Task<bool> UpdateVehicleAsync(VehicleDTO vehicleDTO, List<VehicleProductDTO> vehicleProductDTOs, ServiceHeader serviceHeader);
 
         /// <summary>
@@ -37,10 +37,10 @@ namespace Application.MainBoundedContext.VehicleFleetModule.Services
         [OperationContract]
         Task<List<VehicleDTO>> FindVehiclesAsync(ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "FindVehiclesInPage")]
         Task<PageCollectionInfo<VehicleDTO>> FindVehiclesAsync(int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "FindVehiclesByFilterInPage")]
         Task<PageCollectionInfo<VehicleDTO>> FindVehiclesAsync(string text, int vehicleFilter, int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         [OperationContract]
@@ -62,7 +62,7 @@ namespace Application.MainBoundedContext.VehicleFleetModule.Services
         /// <summary>
         /// Products can also be found by registration number instead of by vehicle id.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "FindVehicleProductsByRegistrationNumber")]
         Task<List<VehicleProductDTO>> FindVehicleProductsAsync(string registrationNumber, ServiceHeader serviceHeader);
 
         /// <summary>

@@ -29,13 +29,13 @@ namespace Application.MainBoundedContext.VehicleFleetModule.Services
         [OperationContract]
         Task<List<VehicleFleetProductDTO>> FindVehicleFleetProductsAsync(ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "FindVehicleFleetProductsInPage")]
         Task<PageCollectionInfo<VehicleFleetProductDTO>> FindVehicleFleetProductsAsync(int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         /// <summary>
         /// Paged and filtered by free text.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "FindVehicleFleetProductsByFilterInPage")]
         Task<PageCollectionInfo<VehicleFleetProductDTO>> FindVehicleFleetProductsAsync(string text, int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         [OperationContract]

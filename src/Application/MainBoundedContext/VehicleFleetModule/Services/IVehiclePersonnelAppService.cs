@@ -30,10 +30,10 @@ namespace Application.MainBoundedContext.VehicleFleetModule.Services
         [OperationContract]
         Task<List<VehiclePersonnelDTO>> FindVehiclePersonnelsAsync(ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "FindVehiclePersonnelsInPage")]
         Task<PageCollectionInfo<VehiclePersonnelDTO>> FindVehiclePersonnelsAsync(int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "FindVehiclePersonnelsByFilterInPage")]
         Task<PageCollectionInfo<VehiclePersonnelDTO>> FindVehiclePersonnelsAsync(string text, int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         /// <summary>

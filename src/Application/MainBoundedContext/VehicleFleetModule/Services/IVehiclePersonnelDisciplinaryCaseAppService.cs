@@ -29,16 +29,16 @@ namespace Application.MainBoundedContext.VehicleFleetModule.Services
         [OperationContract]
         Task<List<VehiclePersonnelDisciplinaryCaseDTO>> FindVehiclePersonnelDisciplinaryCasesAsync(ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "FindVehiclePersonnelDisciplinaryCasesInPage")]
         Task<PageCollectionInfo<VehiclePersonnelDisciplinaryCaseDTO>> FindVehiclePersonnelDisciplinaryCasesAsync(int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "FindVehiclePersonnelDisciplinaryCasesByFilterInPage")]
         Task<PageCollectionInfo<VehiclePersonnelDisciplinaryCaseDTO>> FindVehiclePersonnelDisciplinaryCasesAsync(string text, int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         /// <summary>
         /// Limits the paged text search to cases of one staff member.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "FindVehiclePersonnelDisciplinaryCasesByVehiclePersonnelIdAndFilterInPage")]
         Task<PageCollectionInfo<VehiclePersonnelDisciplinaryCaseDTO>> FindVehiclePersonnelDisciplinaryCasesAsync(Guid vehiclePersonnelId, string text, int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         /// <summary>

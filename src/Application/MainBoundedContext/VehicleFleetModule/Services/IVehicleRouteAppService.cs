@@ -30,10 +30,10 @@ namespace Application.MainBoundedContext.VehicleFleetModule.Services
         [OperationContract]
         Task<List<VehicleRouteDTO>> FindVehicleRoutesAsync(ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "FindVehicleRoutesInPage")]
         Task<PageCollectionInfo<VehicleRouteDTO>> FindVehicleRoutesAsync(int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
-        [OperationContract]
+        [OperationContract(Name = "FindVehicleRoutesByFilterInPage")]
         Task<PageCollectionInfo<VehicleRouteDTO>> FindVehicleRoutesAsync(string text, int pageIndex, int pageSize, ServiceHeader serviceHeader);
 
         /// <summary>
