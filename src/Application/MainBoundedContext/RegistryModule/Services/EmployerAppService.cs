@@ -105,6 +105,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 // inside the scope or the save throws; the next cached read rebuilds the tree from
                 // the database.
                 _appCache.Remove(string.Format("{0}_FindEmployers", serviceHeader.ApplicationDomainName));
+                _appCache.Remove(string.Format("{0}_FindEmployers_Roots", serviceHeader.ApplicationDomainName));
             }
         }
 
@@ -171,6 +172,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 // Same invalidation as on add, so an edit or lock change shows up in the cached
                 // employer tree on the next read.
                 _appCache.Remove(string.Format("{0}_FindEmployers", serviceHeader.ApplicationDomainName));
+                _appCache.Remove(string.Format("{0}_FindEmployers_Roots", serviceHeader.ApplicationDomainName));
             }
         }
 
@@ -251,12 +253,12 @@ namespace Application.MainBoundedContext.RegistryModule.Services
         }
 
         /// <summary>
-        /// The cache key depends only on the application domain, so the first call's updateDepth
-        /// and traverseTree values decide what every later caller gets until the entry is removed.
+        /// The cache key depends on the application domain and on traverseTree; updateDepth does
+        /// not change the list that is built. An add or update clears both entries.
         /// </summary>
         public List<EmployerDTO> FindCachedEmployers(bool updateDepth, bool traverseTree, ServiceHeader serviceHeader)
         {
-            var result = _appCache.GetOrAdd(string.Format("{0}_FindEmployers", serviceHeader.ApplicationDomainName), () =>
+            var result = _appCache.GetOrAdd(string.Format(traverseTree ? "{0}_FindEmployers" : "{0}_FindEmployers_Roots", serviceHeader.ApplicationDomainName), () =>
             {
                 return FindEmployers(serviceHeader, updateDepth, traverseTree);
             });
