@@ -51,6 +51,21 @@ namespace Tests.FrontOfficeModule
         }
 
         [Fact]
+        public void ExternalAgencyCannotBeUpdatedToATypeItsBranchAlreadyHas()
+        {
+            var branch = NewBranch();
+            var service = Fixture.Resolve<IExternalAgencyAppService>();
+            var first = service.AddNewExternalAgency(new ExternalAgencyDTO { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Agency float").Id, Description = "Bank agent", AgencyType = 1 }, Fixture.ServiceHeader);
+            var second = service.AddNewExternalAgency(new ExternalAgencyDTO { BranchId = branch.Id, ChartOfAccountId = first.ChartOfAccountId, Description = "Mobile agent", AgencyType = 2 }, Fixture.ServiceHeader);
+
+            second.AgencyType = 1;
+
+            var exception = Assert.Throws<InvalidOperationException>(() => service.UpdateExternalAgency(second, Fixture.ServiceHeader));
+            Assert.Equal("Sorry, but an external agency already exists for this branch", exception.Message);
+            Assert.Equal(first.Id, service.FindExternalAgencyByBranchId(branch.Id, 1, Fixture.ServiceHeader).Id);
+        }
+
+        [Fact]
         public void TerminalIsFoundByItsIdentifierAndItsTellerCannotBeLinkedTwice()
         {
             var branch = NewBranch();
@@ -146,6 +161,22 @@ namespace Tests.FrontOfficeModule
         }
 
         [Fact]
+        public void PaidPettyCashRequestIsNotAuthorizedOrPaidAgain()
+        {
+            var branch = NewBranch();
+            var service = Fixture.Resolve<IPettyCashRequestAppService>();
+            var request = service.AddNewPettyCashRequest(new PettyCashRequestDTO { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Stationery").Id, Amount = 300m, PrimaryDescription = "Pens" }, Fixture.ServiceHeader);
+            service.AuthorizePettyCashRequest(request, (int)PettyCashTransactionAuthOption.Authorize, Fixture.ServiceHeader);
+            service.PaySundryPettyCashRequest(request, CashPayment(branch.Id, 300m), null, Fixture.ServiceHeader);
+
+            Assert.False(service.AuthorizePettyCashRequest(request, (int)PettyCashTransactionAuthOption.Authorize, Fixture.ServiceHeader));
+            service.AuthorizePettyCashRequests(new List<PettyCashRequestDTO> { request }, (int)PettyCashTransactionAuthOption.Authorize, "Again", Fixture.ServiceHeader);
+
+            Assert.Null(service.PaySundryPettyCashRequest(request, CashPayment(branch.Id, 300m), null, Fixture.ServiceHeader));
+            Assert.Equal((int)Domain.MainBoundedContext.Enums.PettyCashRequestStatus.Paid, service.FindPettyCashRequest(request.Id, Fixture.ServiceHeader).Status);
+        }
+
+        [Fact]
         public void ApprovedPettyCashRequisitionIsPaidAndCompleted()
         {
             var branch = NewBranch();
@@ -162,6 +193,23 @@ namespace Tests.FrontOfficeModule
         }
 
         [Fact]
+        public void CompletedPettyCashRequisitionIsNotApprovedOrPaidAgain()
+        {
+            var branch = NewBranch();
+            var pettyCashier = Fixture.Resolve<IPettyCashierAppService>().AddNewPettyCashier(new PettyCashierDTO { BranchId = branch.Id, ChartOfAccountId = NewGLAccount("Petty cash").Id, Description = "Back office" }, Fixture.ServiceHeader);
+            var service = Fixture.Resolve<IPettyCashRequisitionAppService>();
+            var requisition = service.AddNewPettyCashRequisition(new PettyCashRequisitionDTO { PettyCashierId = pettyCashier.Id, Amount = 5000m, PrimaryDescription = "Float top up" }, Fixture.ServiceHeader);
+            service.AuthorizePettyCashRequisition(requisition, (int)PettyCashTransactionAuthOption.Approve, Fixture.ServiceHeader);
+            service.PaySundryPettyCashRequisition(requisition, CashPayment(branch.Id, 5000m), Fixture.ServiceHeader);
+
+            Assert.False(service.AuthorizePettyCashRequisition(requisition, (int)PettyCashTransactionAuthOption.Approve, Fixture.ServiceHeader));
+            service.AuthorizePettyCashRequisitions(new List<PettyCashRequisitionDTO> { requisition }, (int)PettyCashTransactionAuthOption.Approve, "Again", Fixture.ServiceHeader);
+
+            Assert.Null(service.PaySundryPettyCashRequisition(requisition, CashPayment(branch.Id, 5000m), Fixture.ServiceHeader));
+            Assert.Equal((int)GeneralStatus.Completed, service.FindPettyCashRequisition(requisition.Id, Fixture.ServiceHeader).Status);
+        }
+
+        [Fact]
         public void TellerCashRequisitionIsPostedOnlyOnceAuthorized()
         {
             var branch = NewBranch();
@@ -174,6 +222,22 @@ namespace Tests.FrontOfficeModule
             Assert.False(service.PostTellerCashRequisition(requisition, Fixture.ServiceHeader));
             Assert.True(service.AuthorizeTellerCashRequisition(requisition, (int)TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition, Fixture.ServiceHeader));
             Assert.True(service.PostTellerCashRequisition(service.FindTellerCashRequisition(requisition.Id, Fixture.ServiceHeader), Fixture.ServiceHeader));
+            Assert.Equal((int)TellerCashTransactionStatus.Posted, service.FindTellerCashRequisition(requisition.Id, Fixture.ServiceHeader).Status);
+        }
+
+        [Fact]
+        public void PostedTellerCashRequisitionIsNotAuthorizedAgain()
+        {
+            var branch = NewBranch();
+            var teller = Fixture.Add(new Teller { Code = 5, Description = "Counter 5", Type = (int)TellerType.Cashier });
+            var service = Fixture.Resolve<ITellerCashRequisitionAppService>();
+            var requisition = service.AddNewTellerCashRequisition(new TellerCashRequisitionDTO { BranchId = branch.Id, TellerId = teller.Id, TreasuryId = Guid.NewGuid(), PrimaryDescription = "Opening float", DenominationOneThousandValue = 20000m }, Fixture.ServiceHeader);
+            service.AuthorizeTellerCashRequisition(requisition, (int)TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition, Fixture.ServiceHeader);
+            service.PostTellerCashRequisition(service.FindTellerCashRequisition(requisition.Id, Fixture.ServiceHeader), Fixture.ServiceHeader);
+
+            Assert.False(service.AuthorizeTellerCashRequisition(requisition, (int)TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition, Fixture.ServiceHeader));
+            service.AuthorizeTellerCashRequisitions(new List<TellerCashRequisitionDTO> { requisition }, (int)TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition, "Again", Fixture.ServiceHeader);
+
             Assert.Equal((int)TellerCashTransactionStatus.Posted, service.FindTellerCashRequisition(requisition.Id, Fixture.ServiceHeader).Status);
         }
 

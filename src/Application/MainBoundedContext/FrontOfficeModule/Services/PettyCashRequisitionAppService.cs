@@ -97,7 +97,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
             {
                 PettyCashRequisition pettyCashRequisition =
                     _pettyCashRequisitionRepository.Get(pettyCashRequisitionDTO.Id, serviceHeader);
-                if (pettyCashRequisition != null)
+                if (pettyCashRequisition != null &&
+                    pettyCashRequisition.Status != (byte) GeneralStatus.Completed)
                 {
                     switch ((PettyCashTransactionAuthOption) pettyCashTransactionAuthOption)
                     {
@@ -115,7 +116,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                     pettyCashRequisition.AuthorizedDate = DateTime.Now;
 
                     // Counts any non-negative SaveChanges result as success, so an unchanged row
-                    // still reports true. False means the request was not found.
+                    // still reports true. False means the request was not found or was already
+                    // Completed.
                     authorizePettyCashRequisitionSuccessful = (dbContextScope.SaveChanges(serviceHeader) >= 0);
                 }
             }
@@ -125,7 +127,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
 
         /// <summary>
         /// Applies one option and one remark to every listed request in a single scope and saves
-        /// once. Empty ids and ids that are not found are skipped without error.
+        /// once. Empty ids, ids that are not found and Completed requests are skipped without
+        /// error.
         /// </summary>
         public bool AuthorizePettyCashRequisitions(List<PettyCashRequisitionDTO> pettyCashRequisitionDTOs,
             int pettyCashTransactionAuthOption,
@@ -142,7 +145,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                             identity.Id,
                             serviceHeader);
 
-                        if (pettyCashRequisition != null)
+                        if (pettyCashRequisition != null &&
+                            pettyCashRequisition.Status != (byte) GeneralStatus.Completed)
                         {
                             // The option value is not checked against the enum here. An undefined
                             // value leaves the status alone but still stamps remarks, user and

@@ -132,6 +132,11 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                     var tellerCashRequisition = this._tellerCashRequisitionRepository.Get(tellerCashRequisitionDTO.Id, serviceHeader);
                     if (tellerCashRequisition != null)
                     {
+                        if (tellerCashRequisition.Status == (byte)TellerCashTransactionStatus.Posted)
+                        {
+                            return false;
+                        }
+
                         switch ((TellerCashTransactionAuthOption)tellerCashTransactionAuthOption)
                         {
                             case TellerCashTransactionAuthOption.AuthorizeTellerCashRequisition:
@@ -150,8 +155,8 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
                         tellerCashRequisition.AuthorizedDate = DateTime.Now;
 
                         // Comparing with >= 0 means a save that changed nothing still counts as
-                        // success. False comes only from a null DTO, an undefined option or a
-                        // missing record.
+                        // success. False comes only from a null DTO, an undefined option, a
+                        // missing record or one already Posted.
                         result = dbContextScope.SaveChanges(serviceHeader) >= 0;
                     }
                 }
@@ -174,12 +179,12 @@ namespace Application.MainBoundedContext.FrontOfficeModule.Services
             {
                 foreach (var tellerCashRequisitionDTO in tellerCashRequisitionDTOs)
                 {
-                    // Entries with an empty Id, or whose record is not found, are skipped without
-                    // affecting the result.
+                    // Entries with an empty Id, or whose record is not found or already Posted, are
+                    // skipped without affecting the result.
                     if (tellerCashRequisitionDTO.Id != Guid.Empty)
                     {
                         var tellerCashRequisition = this._tellerCashRequisitionRepository.Get(tellerCashRequisitionDTO.Id, serviceHeader);
-                        if (tellerCashRequisition != null)
+                        if (tellerCashRequisition != null && tellerCashRequisition.Status != (byte)TellerCashTransactionStatus.Posted)
                         {
                             // Unlike the single-item method, the option is not checked with
                             // Enum.IsDefined. An undefined value matches no case, so the status

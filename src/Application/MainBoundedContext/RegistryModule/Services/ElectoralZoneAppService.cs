@@ -85,8 +85,8 @@ namespace Application.MainBoundedContext.RegistryModule.Services
         /// <returns>The <see cref="Task{ElectoralZoneDTO}" /></returns>
         public async Task<ElectoralZoneDTO> AddNewElectoralZoneAsync(ElectoralZoneDTO electoralZoneDTO, ServiceHeader serviceHeader)
         {
-            // The binding model is a validation copy only; the entity below is built from the DTO
-            // itself, so changes made to the binding model never reach the database.
+            // The binding model is a validation copy; the entity below takes only its ParentId, so
+            // a root zone sent with an empty Guid is stored with a null parent.
             var bindingModel = electoralZoneDTO.ProjectedAs<ElectoralZoneBindingModel>();
 
             var newDefaultGuid = Guid.NewGuid();
@@ -116,7 +116,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
                     {
                         var newElectoralZone = ElectoralZoneFactory.CreateElectoralZone(
-                            electoralZoneDTO.ParentId,
+                            bindingModel.ParentId,
                             electoralZoneDTO.Description,
                             electoralZoneDTO.Type,
                             electoralZoneDTO.Remarks);
@@ -139,6 +139,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     // Key must match the one used by FindCachedElectoralZones, otherwise readers
                     // keep the stale tree.
                     _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindElectoralZones");
+                    _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindElectoralZones_Roots");
                 }
             }
         }
@@ -185,7 +186,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                             // the tracked one rather than editing the tracked entity field by
                             // field.
                             ElectoralZone updateElectoralZone = ElectoralZoneFactory.CreateElectoralZone(
-                                        electoralZoneDTO.ParentId,
+                                        bindingModel.ParentId,
                                         electoralZoneDTO.Description,
                                         electoralZoneDTO.Type,
                                         electoralZoneDTO.Remarks);
@@ -210,6 +211,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 {
                     // Invalidates the cached zone list whether or not the update succeeded.
                     _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindElectoralZones");
+                    _appCache.Remove($"{serviceHeader.ApplicationDomainName}_FindElectoralZones_Roots");
                 }
             }
         }
@@ -307,11 +309,10 @@ namespace Application.MainBoundedContext.RegistryModule.Services
         /// <returns>The <see cref="List{ElectoralZoneDTO}" /></returns>
         public List<ElectoralZoneDTO> FindCachedElectoralZones(bool updateDepth, bool traverseTree, ServiceHeader serviceHeader)
         {
-            // The cache key depends only on the application domain, not on updateDepth or
-            // traverseTree, so the first caller's flags decide the cached shape until an add or
-            // update clears it.
+            // The cache key depends on the application domain and on traverseTree; updateDepth
+            // does not change the list that is built. An add or update clears both entries.
             return _appCache.GetOrAdd(
-                $"{serviceHeader.ApplicationDomainName}_FindElectoralZones",
+                traverseTree ? $"{serviceHeader.ApplicationDomainName}_FindElectoralZones" : $"{serviceHeader.ApplicationDomainName}_FindElectoralZones_Roots",
                 () => FindElectoralZones(serviceHeader, updateDepth, traverseTree));
         }
 
