@@ -150,7 +150,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     // as prepaid, not defaulted.
                     if (customerAccountDTO.PrincipalBalance * -1 < 0)
                     {
-                        loanArrearsPositionDTO.PrepaidAmount = (decimal?)(cashBalanceSL - (decimal)loanArrearsPositionDTO.ExpectedLoanBalance);
+                        loanArrearsPositionDTO.PrepaidAmount = cashBalanceSL - (decimal)loanArrearsPositionDTO.ExpectedLoanBalance;
                         loanArrearsPositionDTO.DefaultTimeline = 0;
                         loanArrearsPositionDTO.DefaultDate = default(DateTime?);
                     }
@@ -205,7 +205,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                     // This difference is negative here because the outstanding
                                     // amount exceeds the expected balance. It is made absolute
                                     // after the branches.
-                                    loanArrearsPositionDTO.DefaultedAmount = (decimal?)((decimal)loanArrearsPositionDTO.ExpectedLoanBalance - cashBalanceSL);
+                                    loanArrearsPositionDTO.DefaultedAmount = (decimal)loanArrearsPositionDTO.ExpectedLoanBalance - cashBalanceSL;
                                     // Days in arrears are whole days from the default due date to
                                     // the classification date. For example, an installment due 45
                                     // days before classification gives 45.
@@ -219,12 +219,12 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             }
                             else if (defaultRepaymentScheduleDTO.DueDate < loanClassificationDate || cashBalanceSL > Math.Round(defaultRepaymentScheduleDTO.EndingBalance, 0))
                             {
-                                loanArrearsPositionDTO.DefaultedAmount = (decimal?)((decimal)loanArrearsPositionDTO.ExpectedLoanBalance - cashBalanceSL);
+                                loanArrearsPositionDTO.DefaultedAmount = (decimal)loanArrearsPositionDTO.ExpectedLoanBalance - cashBalanceSL;
                                 loanArrearsPositionDTO.DefaultTimeline = (int?)loanClassificationDate.Subtract(defaultRepaymentScheduleDTO.DueDate).Days;
                             }
                             else
                             {
-                                loanArrearsPositionDTO.PrepaidAmount = (decimal?)(cashBalanceSL - (decimal)loanArrearsPositionDTO.ExpectedLoanBalance);
+                                loanArrearsPositionDTO.PrepaidAmount = cashBalanceSL - (decimal)loanArrearsPositionDTO.ExpectedLoanBalance;
                                 loanArrearsPositionDTO.DefaultTimeline = 0;
                                 loanArrearsPositionDTO.DefaultDate = default(DateTime?);
                             }
@@ -235,7 +235,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 {
                     // The outstanding amount is at or below what the schedule expects by now, so
                     // the difference is a prepayment and there are no days in arrears.
-                    loanArrearsPositionDTO.PrepaidAmount = (decimal?)((decimal)loanArrearsPositionDTO.ExpectedLoanBalance - cashBalanceSL);
+                    loanArrearsPositionDTO.PrepaidAmount = (decimal)loanArrearsPositionDTO.ExpectedLoanBalance - cashBalanceSL;
                     loanArrearsPositionDTO.DefaultTimeline = 0;
                     loanArrearsPositionDTO.DefaultDate = default(DateTime?);
                 }
@@ -250,7 +250,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 {
                     loanArrearsPositionDTO.ExpectedPaymentDueDate = firstExpectedPaymentScheduleDTO.DueDate;
                     loanArrearsPositionDTO.ExpectedLoanBalance = Math.Round(firstExpectedPaymentScheduleDTO.StartingBalance, 0);
-                    loanArrearsPositionDTO.PrepaidAmount = (decimal?)((decimal)loanArrearsPositionDTO.ExpectedLoanBalance - cashBalanceSL);
+                    loanArrearsPositionDTO.PrepaidAmount = (decimal)loanArrearsPositionDTO.ExpectedLoanBalance - cashBalanceSL;
                     loanArrearsPositionDTO.DefaultTimeline = 0;
                 }
             }
@@ -449,7 +449,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             {
                                 if (standingOrderDTO.ScheduleCurrentBalance * -1 < 0)
                                 {
-                                    standingOrderArrearsPositionDTO.PrepaidAmount = (decimal?)(cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance);
+                                    standingOrderArrearsPositionDTO.PrepaidAmount = cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance;
                                     standingOrderArrearsPositionDTO.DefaultTimeline = 0;
                                     standingOrderArrearsPositionDTO.DefaultDate = default(DateTime?);
                                 }
@@ -490,7 +490,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                         {
                                             if (cashBalanceSL > standingOrderArrearsPositionDTO.ExpectedBalance)
                                             {
-                                                standingOrderArrearsPositionDTO.DefaultedAmount = (decimal?)((decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL);
+                                                standingOrderArrearsPositionDTO.DefaultedAmount = (decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL;
                                                 standingOrderArrearsPositionDTO.DefaultTimeline = (int?)classificationDate.Subtract(defaultStandingOrderRecurringPaymentDTO.DueDate).Days;
                                             }
                                             else
@@ -501,12 +501,12 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                         }
                                         else if (defaultStandingOrderRecurringPaymentDTO.DueDate < classificationDate || cashBalanceSL > Math.Round(defaultStandingOrderRecurringPaymentDTO.EndingBalance, 0))
                                         {
-                                            standingOrderArrearsPositionDTO.DefaultedAmount = (decimal?)((decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL);
+                                            standingOrderArrearsPositionDTO.DefaultedAmount = (decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL;
                                             standingOrderArrearsPositionDTO.DefaultTimeline = (int?)classificationDate.Subtract(defaultStandingOrderRecurringPaymentDTO.DueDate).Days;
                                         }
                                         else
                                         {
-                                            standingOrderArrearsPositionDTO.PrepaidAmount = (decimal?)(cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance);
+                                            standingOrderArrearsPositionDTO.PrepaidAmount = cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance;
                                             standingOrderArrearsPositionDTO.DefaultTimeline = 0;
                                             standingOrderArrearsPositionDTO.DefaultDate = default(DateTime?);
                                         }
@@ -515,7 +515,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             }
                             else
                             {
-                                standingOrderArrearsPositionDTO.PrepaidAmount = (decimal?)((decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL);
+                                standingOrderArrearsPositionDTO.PrepaidAmount = (decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL;
                                 standingOrderArrearsPositionDTO.DefaultTimeline = 0;
                                 standingOrderArrearsPositionDTO.DefaultDate = default(DateTime?);
                             }
@@ -568,7 +568,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                         // the expected balance.
                                         if (cashBalanceSL > standingOrderArrearsPositionDTO.ExpectedBalance)
                                         {
-                                            standingOrderArrearsPositionDTO.DefaultedAmount = (decimal?)((decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL);
+                                            standingOrderArrearsPositionDTO.DefaultedAmount = (decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL;
                                             standingOrderArrearsPositionDTO.DefaultTimeline = (int?)classificationDate.Subtract(defaultStandingOrderRecurringPaymentDTO.DueDate).Days;
                                         }
                                         else
@@ -579,12 +579,12 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                     }
                                     else if (defaultStandingOrderRecurringPaymentDTO.DueDate < classificationDate || cashBalanceSL < Math.Round(defaultStandingOrderRecurringPaymentDTO.EndingBalance, 0))
                                     {
-                                        standingOrderArrearsPositionDTO.DefaultedAmount = (decimal?)((decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL);
+                                        standingOrderArrearsPositionDTO.DefaultedAmount = (decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL;
                                         standingOrderArrearsPositionDTO.DefaultTimeline = (int?)classificationDate.Subtract(defaultStandingOrderRecurringPaymentDTO.DueDate).Days;
                                     }
                                     else
                                     {
-                                        standingOrderArrearsPositionDTO.PrepaidAmount = (decimal?)(cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance);
+                                        standingOrderArrearsPositionDTO.PrepaidAmount = cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance;
                                         standingOrderArrearsPositionDTO.DefaultTimeline = 0;
                                         standingOrderArrearsPositionDTO.DefaultDate = default(DateTime?);
                                     }
@@ -592,7 +592,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             }
                             else
                             {
-                                standingOrderArrearsPositionDTO.PrepaidAmount = (decimal?)(cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance);
+                                standingOrderArrearsPositionDTO.PrepaidAmount = cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance;
                                 standingOrderArrearsPositionDTO.DefaultTimeline = 0;
                                 standingOrderArrearsPositionDTO.DefaultDate = default(DateTime?);
                             }
@@ -607,7 +607,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 {
                     standingOrderArrearsPositionDTO.ExpectedPaymentDueDate = firstStandingOrderRecurringPaymentDTO.DueDate;
                     standingOrderArrearsPositionDTO.ExpectedBalance = Math.Round(firstStandingOrderRecurringPaymentDTO.StartingBalance, 0);
-                    standingOrderArrearsPositionDTO.PrepaidAmount = standingOrderDTO.BeneficiaryCustomerAccountCustomerAccountTypeProductCode.In(new int[] { (int)Infrastructure.Crosscutting.Framework.Utils.ProductCode.SavingsProduct, (int)Infrastructure.Crosscutting.Framework.Utils.ProductCode.AccountProduct }) ? (decimal?)(cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance) : (decimal?)((decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL);
+                    standingOrderArrearsPositionDTO.PrepaidAmount = standingOrderDTO.BeneficiaryCustomerAccountCustomerAccountTypeProductCode.In(new int[] { (int)Infrastructure.Crosscutting.Framework.Utils.ProductCode.SavingsProduct, (int)Infrastructure.Crosscutting.Framework.Utils.ProductCode.AccountProduct }) ? cashBalanceSL - (decimal)standingOrderArrearsPositionDTO.ExpectedBalance : (decimal)standingOrderArrearsPositionDTO.ExpectedBalance - cashBalanceSL;
                     standingOrderArrearsPositionDTO.DefaultTimeline = 0;
                 }
             }
