@@ -279,7 +279,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
                 // A default at or below the mode's negligible balance is treated as current. Its
                 // amount is kept, but its timeline is reset to 0.
-                if (loanArrearsPositionDTO.DefaultedAmount <= (decimal)riskClassificationModeDTO.NegligibleBalance)
+                if (loanArrearsPositionDTO.DefaultedAmount <= riskClassificationModeDTO.NegligibleBalance)
                 {
                     loanArrearsPositionDTO.DefaultTimeline = 0;
                 }
@@ -635,7 +635,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 // the timeline is left as computed.
                 if (standingOrderDTO.BeneficiaryCustomerAccountCustomerAccountTypeProductCode.In(new int[] { (int)Infrastructure.Crosscutting.Framework.Utils.ProductCode.LendingProduct }))
                     if (riskClassificationModeDTO != null)
-                        if (standingOrderArrearsPositionDTO.DefaultedAmount <= (decimal)riskClassificationModeDTO.NegligibleBalance)
+                        if (standingOrderArrearsPositionDTO.DefaultedAmount <= riskClassificationModeDTO.NegligibleBalance)
                             standingOrderArrearsPositionDTO.DefaultTimeline = 0;
             }
 
