@@ -1605,7 +1605,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                             if ((pendingBalance - sumOfAppliedAmounts) < 0)
                                             {
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts - currentAppliedAmount;
-                                                var appliedAmount = pendingBalance * -1 > 0 ? 0 : (Decimal)pendingBalance;
+                                                var appliedAmount = pendingBalance * -1 > 0 ? 0 : pendingBalance;
                                                 currentAppliedAmount = Math.Min(currentAppliedAmount, appliedAmount);
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts + currentAppliedAmount;
                                             }
@@ -1648,7 +1648,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                             if ((pendingBalance - sumOfAppliedAmounts) < 0)
                                             {
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts - currentAppliedAmount;
-                                                var appliedAmount = pendingBalance*-1 > 0 ? 0 : (Decimal) pendingBalance;
+                                                var appliedAmount = pendingBalance*-1 > 0 ? 0 : pendingBalance;
                                                 currentAppliedAmount = Math.Min(currentAppliedAmount, appliedAmount);
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts + currentAppliedAmount;
                                             }
@@ -1706,7 +1706,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                             if ((pendingBalance - sumOfAppliedAmounts) < 0)
                                             {
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts - currentAppliedAmount;
-                                                var appliedAmount = pendingBalance * -1 > 0 ? 0 : (Decimal)pendingBalance;
+                                                var appliedAmount = pendingBalance * -1 > 0 ? 0 : pendingBalance;
                                                 currentAppliedAmount = Math.Min(currentAppliedAmount, appliedAmount);
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts + currentAppliedAmount;
                                             }
@@ -1764,7 +1764,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                                 if ((pendingBalance - sumOfAppliedAmounts) < 0)
                                                 {
                                                     sumOfAppliedAmounts = sumOfAppliedAmounts - currentAppliedAmount;
-                                                    var appliedAmount = pendingBalance * -1 > 0 ? 0 : (Decimal)pendingBalance;
+                                                    var appliedAmount = pendingBalance * -1 > 0 ? 0 : pendingBalance;
                                                     currentAppliedAmount = Math.Min(currentAppliedAmount, appliedAmount);
                                                     sumOfAppliedAmounts = sumOfAppliedAmounts + currentAppliedAmount;
                                                 }
@@ -1890,7 +1890,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                             if ((pendingBalance - sumOfAppliedAmounts) < 0)
                                             {
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts - currentAppliedAmount;
-                                                var appliedAmount = pendingBalance * -1 > 0 ? 0 : (Decimal)pendingBalance;
+                                                var appliedAmount = pendingBalance * -1 > 0 ? 0 : pendingBalance;
                                                 currentAppliedAmount = Math.Min(currentAppliedAmount, appliedAmount);
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts + currentAppliedAmount;
                                             }
@@ -1933,7 +1933,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                             if ((pendingBalance - sumOfAppliedAmounts) < 0)
                                             {
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts - currentAppliedAmount;
-                                                var appliedAmount = pendingBalance*-1 > 0 ? 0 : (Decimal) pendingBalance;
+                                                var appliedAmount = pendingBalance*-1 > 0 ? 0 : pendingBalance;
                                                 currentAppliedAmount = Math.Min(currentAppliedAmount, appliedAmount);
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts + currentAppliedAmount;
                                             }
@@ -1987,7 +1987,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                             if ((pendingBalance - sumOfAppliedAmounts) < 0)
                                             {
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts - currentAppliedAmount;
-                                                var appliedAmount = pendingBalance*-1 > 0 ? 0 : (Decimal) pendingBalance;
+                                                var appliedAmount = pendingBalance*-1 > 0 ? 0 : pendingBalance;
                                                 currentAppliedAmount = Math.Min(currentAppliedAmount, appliedAmount);
                                                 sumOfAppliedAmounts = sumOfAppliedAmounts + currentAppliedAmount;
                                             }
