@@ -284,7 +284,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                         //Move the outstanding principal out of the current loan account
                         var generalJournal = JournalFactory.CreateJournal((Guid?)null, loanRescheduleRequestDTO.PostingPeriodId,
                             loanRescheduleRequestDTO.BranchId, (Guid?)null,
-                            customerLoanAccountDTO.PrincipalBalance * decimal.MinusOne, (string)description, secondaryDescription, loanRescheduleRequestDTO.Reference,
+                            customerLoanAccountDTO.PrincipalBalance * decimal.MinusOne, description, secondaryDescription, loanRescheduleRequestDTO.Reference,
                             moduleNavigationItemCode, (int)TransactionTypesEnum.CashTransfer,
                             (DateTime?)null, serviceHeader);
                         // The first journal moves the negated principal from the old loan's
@@ -318,7 +318,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                         //Move the outstanding principal into the newly created loan account
                         generalJournal = JournalFactory.CreateJournal((Guid?)null, loanRescheduleRequestDTO.PostingPeriodId,
                             loanRescheduleRequestDTO.BranchId, (Guid?)null,
-                            customerLoanAccountDTO.PrincipalBalance * decimal.MinusOne, (string)description, secondaryDescription, loanRescheduleRequestDTO.Reference,
+                            customerLoanAccountDTO.PrincipalBalance * decimal.MinusOne, description, secondaryDescription, loanRescheduleRequestDTO.Reference,
                             moduleNavigationItemCode, (int)TransactionTypesEnum.CashTransfer,
                             (DateTime?)null, serviceHeader);
                         this._journalEntryPostingService.PerformDoubleEntry(generalJournal, glMappingDTO.ChartOfAccountId,
@@ -341,7 +341,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                     // account.
                                     var takeonJournal = JournalFactory.CreateJournal(generalJournal.Id, loanRescheduleRequestDTO.PostingPeriodId,
                                         loanRescheduleRequestDTO.BranchId, (Guid?)null,
-                                        tariff.Amount, (string)tariff.Description, secondaryDescription, loanRescheduleRequestDTO.Reference,
+                                        tariff.Amount, tariff.Description, secondaryDescription, loanRescheduleRequestDTO.Reference,
                                         moduleNavigationItemCode, (int)TransactionTypesEnum.CashTransfer,
                                         (DateTime?)null, serviceHeader, tariff.Type);
                                     this._journalEntryPostingService.PerformDoubleEntry(takeonJournal, tariff.CreditGLAccountId, tariff.DebitGLAccountId,
