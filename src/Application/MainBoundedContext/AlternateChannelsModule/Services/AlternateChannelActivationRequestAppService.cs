@@ -164,7 +164,7 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                     // Requests with status 5 or 6 are treated as closed. Any other existing
                     // request for the same customer and channel type blocks a new one, and the
                     // method then returns null instead of creating a duplicate.
-                    if (matchedCollection.Any(x => !(x.Status == 5 || x.Status == 6)))
+                    if (matchedCollection.Any(x => !(x.Status == (byte)Infrastructure.Crosscutting.Framework.Utils.AlternateChannelActivationRequestStatusType.ApprovedAuto || x.Status == (byte)Infrastructure.Crosscutting.Framework.Utils.AlternateChannelActivationRequestStatusType.ApprovedManual)))
                     {
                         //prevent creation since we have a pending request
                         toAdd = false;
@@ -963,7 +963,7 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                                             // Same open-request rule as in
                                             // AddNewAlternateChannelActivationRequest: only
                                             // statuses 5 and 6 allow a new request.
-                                            if (matchedCollection.Any(x => !(x.Status == 5 || x.Status == 6)))
+                                            if (matchedCollection.Any(x => !(x.Status == (byte)Infrastructure.Crosscutting.Framework.Utils.AlternateChannelActivationRequestStatusType.ApprovedAuto || x.Status == (byte)Infrastructure.Crosscutting.Framework.Utils.AlternateChannelActivationRequestStatusType.ApprovedManual)))
                                             {
                                                 //prevent creation since we have a pending request
                                                 toAdd = false;
