@@ -1021,7 +1021,7 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                         // The IPN status is reset to 0 so the background step below resends the
                         // bank-to-mobile notification. This assumes 0 is the Pending IPN status
                         // the condition checks.
-                        matched.IPNStatus = 0;
+                        matched.IPNStatus = (byte)Infrastructure.Crosscutting.Framework.Utils.AlternateChannelActivationRequestIPNStatus.Pending;
                         matched.IPNResponse = null;
                         matched.Status = (byte)Infrastructure.Crosscutting.Framework.Utils.AlternateChannelActivationRequestStatusType.ApprovedManual;
                         matched.VerificationRemarks = alternateChannelActivationRequestDTO.VerificationRemarks;
@@ -1126,7 +1126,7 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                     // since the save result is true either way.
                     if (matched != null && matched.IPNEnabled)
                     {
-                        matched.IPNStatus = 0;
+                        matched.IPNStatus = (byte)Infrastructure.Crosscutting.Framework.Utils.AlternateChannelActivationRequestIPNStatus.Pending;
                         matched.IPNResponse = null;
                         matched.OutgoingCipherTextPayload = null;
                         matched.OutgoingPlainTextPayload = null;
