@@ -1468,10 +1468,10 @@ namespace Application.MainBoundedContext.AlternateChannelsModule.Services
                                     Status = (byte)Infrastructure.Crosscutting.Framework.Utils.CustomerAccountStatus.Active,
                                     RecordStatus = (byte)Infrastructure.Crosscutting.Framework.Utils.RecordStatus.Approved
                                 };
-                                var tmp = _customerAccountAppService.AddNewCustomerAccount(customerAccountDTO, serviceHeader);
-                                if (tmp != null)
+                                var customerAccount = _customerAccountAppService.AddNewCustomerAccount(customerAccountDTO, serviceHeader);
+                                if (customerAccount != null)
                                 {
-                                    customerAccountId = tmp.Id;
+                                    customerAccountId = customerAccount.Id;
                                 }
                             }
                         }
