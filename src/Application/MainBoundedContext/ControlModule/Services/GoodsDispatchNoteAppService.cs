@@ -313,7 +313,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
             if (result)
             {
                 //Reverse posting
-                ReverseGoodsDispatchNotePosting(goodsDispatchNoteItemDTOs.Where(x => x.ItemRegisterItemType == 2).ToList(), serviceHeader);
+                ReverseGoodsDispatchNotePosting(goodsDispatchNoteItemDTOs.Where(x => x.ItemRegisterItemType == (byte)ItemRegisterType.InventoryItem).ToList(), serviceHeader);
             }
 
             return result;
