@@ -70,7 +70,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     // rebuilt as their sum, overriding any payment value sent by the caller. For
                     // example, with rounding to nearest, 1000.456 and 83.334 become 1000.46 and
                     // 83.33, giving 1083.79.
-                    if (standingOrderDTO.BeneficiaryProductProductCode == 2) // Loan Product
+                    if (standingOrderDTO.BeneficiaryProductProductCode == (int)ProductCode.Loan) // Loan Product
                     {
                         standingOrderDTO.Principal = standingOrderDTO.Principal.ApplyRounding(standingOrderDTO.BeneficiaryProductRoundingType, 2);
                         standingOrderDTO.Interest = standingOrderDTO.Interest.ApplyRounding(standingOrderDTO.BeneficiaryProductRoundingType, 2);
@@ -120,7 +120,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     Schedule schedule = new Schedule(standingOrderDTO.ScheduleFrequency, standingOrderDTO.ScheduleRebaseDueDate, standingOrderDTO.ScheduleUseStartDate);
                     Charge charge = new Charge(standingOrderDTO.ChargeType, standingOrderDTO.ChargePercentage, standingOrderDTO.ChargeFixedAmount);
 
-                    if (standingOrderDTO.BeneficiaryProductProductCode == 2) // Loan Product
+                    if (standingOrderDTO.BeneficiaryProductProductCode == (int)ProductCode.Loan) // Loan Product
                     {
                         standingOrderDTO.Principal = standingOrderDTO.Principal.ApplyRounding(standingOrderDTO.BeneficiaryProductRoundingType, 2);
                         standingOrderDTO.Interest = standingOrderDTO.Interest.ApplyRounding(standingOrderDTO.BeneficiaryProductRoundingType, 2);
