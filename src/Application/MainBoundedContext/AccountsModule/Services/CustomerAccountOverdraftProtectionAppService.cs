@@ -212,7 +212,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 {
                     // Only accounts whose product code is 1 are considered; all others are left
                     // untouched.
-                    if (customerAccount.CustomerAccountTypeProductCode == 1)
+                    if (customerAccount.CustomerAccountTypeProductCode == (int)ProductCode.Savings)
                     {
                         var customerAccountOverdraftProtection = FindCustomerAccountOverdraftProtection(customerAccount, serviceHeader);
                         // Only a protection record whose RecordStatus is 2 sets the available
