@@ -307,7 +307,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
         public bool PostLoanAgingSpoolEntry(Guid loanAgingSpoolEntryId, ServiceHeader serviceHeader)
         {
-            var flag = false;
+            var saved = false;
             // The entry must move from Queued to Posted first. This acts as a guard, so an entry
             // that is missing, already posted, or whose save changed nothing is not recomputed,
             // and the method returns false.
@@ -318,7 +318,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 // The entry is read again in a fresh read-only scope after the status change is
                 // saved. It has to still be Posted at this point before any balances are computed.
                 if (loanAgingSpoolEntryDTO == null || loanAgingSpoolEntryDTO.Status != (int)LoanAgingSpoolEntryStatus.Posted)
-                    return flag;
+                    return saved;
                 var customerAccount = new CustomerAccountDTO
                 {
                     Id = loanAgingSpoolEntryDTO.CustomerAccountId,
@@ -362,22 +362,22 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                         // The result is true only if the balance update actually wrote rows. The
                         // status was already saved as Posted in its own scope, so when this
                         // returns false the entry can still be left Posted without balances.
-                        flag = dbContextScope.SaveChanges(serviceHeader) > 0;
+                        saved = dbContextScope.SaveChanges(serviceHeader) > 0;
                     }
                 }
             }
-            return flag;
+            return saved;
         }
 
         public bool UnPostLoanAgingSpoolEntry(Guid loanAgingSpoolEntryId, ServiceHeader serviceHeader)
         {
-            var flag = false;
+            var saved = false;
             if (loanAgingSpoolEntryId == Guid.Empty)
-                return flag;
+                return saved;
             using (var dbContextScope = _dbContextScopeFactory.Create())
             {
                 var loanAgingSpoolEntry = _loanAgingSpoolEntryRepository.Get(loanAgingSpoolEntryId, serviceHeader);
-                // Only Posted entries are reset. Queued or missing entries leave flag false and
+                // Only Posted entries are reset. Queued or missing entries leave saved false and
                 // nothing is re-queued.
                 if (loanAgingSpoolEntry != null && loanAgingSpoolEntry.Status == (int)LoanAgingSpoolEntryStatus.Posted)
                 {
@@ -398,17 +398,17 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     loanAgingSpoolEntry.Classification = null;
                     loanAgingSpoolEntry.ProvisionPercentage = null;
                     loanAgingSpoolEntry.ProvisionAmount = null;
-                    flag = dbContextScope.SaveChanges(serviceHeader) > 0;
+                    saved = dbContextScope.SaveChanges(serviceHeader) > 0;
                 }
             }
             // Re-queueing with the broker happens only after the reset has been saved, so the
             // broker never receives an entry that is still marked Posted.
-            if (flag)
+            if (saved)
             {
                 var loanAgingSpoolEntryDTO = new LoanAgingSpoolEntryDTO { Id = loanAgingSpoolEntryId};
                 _brokerService.ProcessLoanAgingSpoolEntries(DMLCommand.Insert, serviceHeader, loanAgingSpoolEntryDTO);
             }
-            return flag;
+            return saved;
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
         /// </summary>
         public bool UnPostLoanAgingSpoolEntries(Guid loanAgingSpoolId, ServiceHeader serviceHeader)
         {
-            var flag = false;
+            var saved = false;
             // This returns null both for an empty spool id and for a spool with no entries, and in
             // either case the method returns false.
             var loanAgingSpoolEntryDTOs = FindLoanAgingSpoolEntries(loanAgingSpoolId, serviceHeader);
@@ -447,14 +447,14 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             loanAgingSpoolEntry.ProvisionAmount = null;
                         }
                     }
-                    flag = dbContextScope.SaveChanges(serviceHeader) > 0;
+                    saved = dbContextScope.SaveChanges(serviceHeader) > 0;
                 }
-                if (flag)
+                if (saved)
                 {
                     _brokerService.ProcessLoanAgingSpoolEntries(DMLCommand.Insert, serviceHeader, loanAgingSpoolEntryDTOs.ToArray());
                 }
             }
-            return flag;
+            return saved;
         }
 
         #region Helpers
@@ -489,7 +489,7 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
         private bool UpdateLoanAgingSpoolEntries(LoanAgingSpoolDTO loanAgingSpoolDTO, 
             List<CustomerAccountSummaryDTO> customerAccountSummaryDTOs, ServiceHeader serviceHeader)
         {
-            var flag = false;
+            var inserted = false;
             if (loanAgingSpoolDTO != null && customerAccountSummaryDTOs != null && customerAccountSummaryDTOs.Any())
             {
                 var loanAgingSpoolEntries = new List<LoanAgingSpoolEntry>();
@@ -535,14 +535,14 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                         // are still written even if building a later one throws.
                         if (bcpBatchEntries.Any())
                         {
-                            flag = _sqlCommandAppService.BulkInsert<LoanAgingSpoolEntryBulkCopyDTO>(
+                            inserted = _sqlCommandAppService.BulkInsert<LoanAgingSpoolEntryBulkCopyDTO>(
                                 string.Format("{0}{1}", DefaultSettings.Instance.TablePrefix,
                                     _loanAgingSpoolEntryRepository.Pluralize()), bcpBatchEntries, serviceHeader);
                         }
                     }
                 }
             }
-            return flag;
+            return inserted;
         }
 
         /// <summary>
@@ -552,19 +552,19 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
         /// </summary>
         private bool MarkLoanAgingSpoolEntryPosted(Guid loanAgingSpoolEntryId, ServiceHeader serviceHeader)
         {
-            var flag = false;
+            var saved = false;
             if (loanAgingSpoolEntryId == Guid.Empty)
-                return flag;
+                return saved;
             using (var dbContextScope = _dbContextScopeFactory.Create())
             {
                 var loanAgingSpoolEntry = _loanAgingSpoolEntryRepository.Get(loanAgingSpoolEntryId, serviceHeader);
                 if (loanAgingSpoolEntry != null && loanAgingSpoolEntry.Status == (int)LoanAgingSpoolEntryStatus.Queued)
                 {
                     loanAgingSpoolEntry.Status = (byte)LoanAgingSpoolEntryStatus.Posted;
-                    flag = dbContextScope.SaveChanges(serviceHeader) > 0;
+                    saved = dbContextScope.SaveChanges(serviceHeader) > 0;
                 }
             }
-            return flag;
+            return saved;
         }
 
         #endregion
