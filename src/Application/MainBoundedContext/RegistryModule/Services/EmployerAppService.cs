@@ -94,9 +94,9 @@ namespace Application.MainBoundedContext.RegistryModule.Services
 
                     _employerRepository.Add(employer, serviceHeader);
 
-                    bool flag = await scope.SaveChangesAsync(serviceHeader) > 0;
+                    bool saved = await scope.SaveChangesAsync(serviceHeader) > 0;
 
-                    return flag ? employer.ProjectedAs<EmployerDTO>() : null;
+                    return saved ? employer.ProjectedAs<EmployerDTO>() : null;
                 }
             }
             finally
@@ -178,14 +178,14 @@ namespace Application.MainBoundedContext.RegistryModule.Services
 
         public async Task<bool> UpdateEmployerAsync(EmployerDTO employerDTO, List<EmployerDisbursementFactorDTO> employerDisbursementFactorDTOs, ServiceHeader serviceHeader)
         {
-            var flag = await this.UpdateEmployerAsync(employerDTO, serviceHeader);
+            var updated = await this.UpdateEmployerAsync(employerDTO, serviceHeader);
             // A false result covers both a missing employer and a save that wrote nothing, and in
             // either case the factors are left untouched.
-            if (flag && employerDisbursementFactorDTOs != null && employerDisbursementFactorDTOs.Any())
+            if (updated && employerDisbursementFactorDTOs != null && employerDisbursementFactorDTOs.Any())
             {
                 UpdateEmployerDisbursementFactors(employerDTO.Id, employerDisbursementFactorDTOs, serviceHeader);
             }
-            return flag;
+            return updated;
         }
 
         public PageCollectionInfo<EmployerDTO> FindEmployers(int pageIndex, int pageSize, ServiceHeader serviceHeader)
