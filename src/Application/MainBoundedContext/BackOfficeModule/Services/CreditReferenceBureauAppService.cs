@@ -236,10 +236,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
         public async Task<Boolean> SyncConsumerScoreQueryAsync(ConsumerScoreQueryDTO consumerScoreQueryDTO, ServiceHeader serviceHeader)
         {
-            var r = false;
+            var saved = false;
 
             if (consumerScoreQueryDTO == null)
-                return r;
+                return saved;
 
             using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
             {
@@ -262,10 +262,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     var status = await dbContextScope.SaveChangesAsync(serviceHeader);
                     // True only if a row actually changed. Resyncing identical values returns
                     // false.
-                    r = status > 0 ? true : false;
+                    saved = status > 0 ? true : false;
                 }
             }
-            return r;
+            return saved;
         }
 
         public async Task<Boolean> UpdateConsumerScoreQueryThirdPartyWalletResponseAsync(Guid consumerScoreQueryId, String status, String thirdPartyWalletResponse, Boolean isCallback, ServiceHeader serviceHeader)
@@ -1223,10 +1223,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
         public async Task<Boolean> SyncDelinquencyStatusQueryAsync(DelinquencyStatusQueryDTO delinquencyStatusQueryDTO, ServiceHeader serviceHeader)
         {
-            var r = false;
+            var saved = false;
 
             if (delinquencyStatusQueryDTO == null)
-                return r;
+                return saved;
 
             using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
             {
@@ -1244,10 +1244,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     dao.ThirdPartyResponse = delinquencyStatusQueryDTO.ThirdPartyResponse;
 
                     var status = await dbContextScope.SaveChangesAsync(serviceHeader);
-                    r = status > 0 ? true : false;
+                    saved = status > 0 ? true : false;
                 }
             }
-            return r;
+            return saved;
         }
 
         public async Task<PageCollectionInfo<DelinquencyStatusQueryDTO>> FindDelinquencyStatusQueriesAsync(int status, DateTime startDate, DateTime endDate, String text, int pageIndex, int pageSize, ServiceHeader serviceHeader)
@@ -1341,10 +1341,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
         public async Task<Boolean> SyncIdentityScrubQueryAsync(IdentityScrubQueryDTO identityScrubQueryDTO, ServiceHeader serviceHeader)
         {
-            var r = false;
+            var saved = false;
 
             if (identityScrubQueryDTO == null)
-                return r;
+                return saved;
 
             using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
             {
@@ -1369,10 +1369,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     dao.ThirdPartyResponse = identityScrubQueryDTO.ThirdPartyResponse;
 
                     var status = await dbContextScope.SaveChangesAsync(serviceHeader);
-                    r = status > 0 ? true : false;
+                    saved = status > 0 ? true : false;
                 }
             }
-            return r;
+            return saved;
         }
 
         public async Task<Boolean> UpdateIdentityScrubQueryThirdPartyWalletResponseAsync(Guid identityScrubQueryId, String status, String thirdPartyWalletResponse, Boolean isCallback, ServiceHeader serviceHeader)
@@ -1569,10 +1569,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
         public async Task<Boolean> SyncIdentityVerificationQueryAsync(IdentityVerificationQueryDTO identityVerificationQueryDTO, ServiceHeader serviceHeader)
         {
-            var r = false;
+            var saved = false;
 
             if (identityVerificationQueryDTO == null)
-                return r;
+                return saved;
 
             using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
             {
@@ -1610,10 +1610,10 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     dao.ThirdPartyResponse = identityVerificationQueryDTO.ThirdPartyResponse;
 
                     var status = await dbContextScope.SaveChangesAsync(serviceHeader);
-                    r = status > 0 ? true : false;
+                    saved = status > 0 ? true : false;
                 }
             }
-            return r;
+            return saved;
         }
 
         public async Task<PageCollectionInfo<IdentityVerificationQueryDTO>> FindIdentityVerificationQueriesAsync(int status, DateTime startDate, DateTime endDate, String text, int pageIndex, int pageSize, ServiceHeader serviceHeader)
