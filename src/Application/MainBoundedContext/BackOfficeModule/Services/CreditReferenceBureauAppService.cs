@@ -303,9 +303,9 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
                 // Saved even when the query was not found, so an unknown Id still reports success
                 // with zero rows changed.
-                var r = await dbContextScope.SaveChangesAsync(serviceHeader);
+                var savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
                 // A count of zero counts as success; only a negative count means failure.
-                success = r >= 0;
+                success = savedCount >= 0;
             }
 
             // The bureau request is queued only after the scope is disposed and the Successful
@@ -973,8 +973,8 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     }
                 }
 
-                var r = await dbContextScope.SaveChangesAsync(serviceHeader);
-                success = r >= 0;
+                var savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                success = savedCount >= 0;
             }
 
             if (success && proceed)
@@ -1042,8 +1042,8 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     }
                 }
 
-                var r = await dbContextScope.SaveChangesAsync(serviceHeader);
-                success = r >= 0;
+                var savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                success = savedCount >= 0;
             }
 
             if (success && proceed)
@@ -1209,8 +1209,8 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     }
                 }
 
-                var r = await dbContextScope.SaveChangesAsync(serviceHeader);
-                success = r >= 0;
+                var savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                success = savedCount >= 0;
             }
 
             if (success && proceed)
@@ -1403,8 +1403,8 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     }
                 }
 
-                var r = await dbContextScope.SaveChangesAsync(serviceHeader);
-                success = r >= 0;
+                var savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                success = savedCount >= 0;
             }
 
             if (success && proceed)
@@ -1555,8 +1555,8 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                     }
                 }
 
-                var r = await dbContextScope.SaveChangesAsync(serviceHeader);
-                success = r >= 0;
+                var savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                success = savedCount >= 0;
             }
 
             if (success && proceed)
