@@ -1705,9 +1705,9 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
             // Only one submission may exist per data reference. A second insert for the same
             // reference throws, naming the existing record's description.
-            var temp = await FindCreditReferenceBureauDataSubmissionAsync(creditReferenceBureauDataSubmissionDTO.DataReference, serviceHeader);
-            if (temp != null)
-                throw new InvalidOperationException($"\'{temp.DataReferenceDescription}\' already exists!");
+            var existing = await FindCreditReferenceBureauDataSubmissionAsync(creditReferenceBureauDataSubmissionDTO.DataReference, serviceHeader);
+            if (existing != null)
+                throw new InvalidOperationException($"\'{existing.DataReferenceDescription}\' already exists!");
 
             using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
             {
@@ -1744,12 +1744,12 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
             if (creditReferenceBureauDataSubmissionDTO == null || creditReferenceBureauDataSubmissionDTO.Id == Guid.Empty)
                 return false;
 
-            var temp = await FindCreditReferenceBureauDataSubmissionAsync(creditReferenceBureauDataSubmissionDTO.DataReference, serviceHeader);
+            var existing = await FindCreditReferenceBureauDataSubmissionAsync(creditReferenceBureauDataSubmissionDTO.DataReference, serviceHeader);
             // The same data reference is allowed only when it belongs to the record being updated.
             // Otherwise the update throws, as on insert.
-            if (temp != null)
-                if (!temp.Id.Equals(creditReferenceBureauDataSubmissionDTO.Id))
-                    throw new InvalidOperationException($"\'{temp.DataReferenceDescription}\' already exists!");
+            if (existing != null)
+                if (!existing.Id.Equals(creditReferenceBureauDataSubmissionDTO.Id))
+                    throw new InvalidOperationException($"\'{existing.DataReferenceDescription}\' already exists!");
 
             using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
             {
@@ -1865,20 +1865,20 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
 
             // A history is only created for an existing submission. An unknown or empty submission
             // Id returns null and nothing is saved.
-            var temp = await FindCreditReferenceBureauDataSubmissionAsync(creditReferenceBureauDataSubmissionHistoryDTO.CreditReferenceBureauDataSubmissionId, serviceHeader);
-            if (temp == null)
+            var submission = await FindCreditReferenceBureauDataSubmissionAsync(creditReferenceBureauDataSubmissionHistoryDTO.CreditReferenceBureauDataSubmissionId, serviceHeader);
+            if (submission == null)
                 return null;
 
             // Monthly submissions use the month number (1–12) and all others use the day of the
             // year (1–366). This makes the trace number repeat within a month or a day, which lets
             // FindCreditReferenceBureauDataSubmissionHistoriesAsync(String) return every history
             // of that period.
-            var r = temp.SubmissionType.Equals((Byte)SubmissionType.Monthly) ? DateTime.Now.Month : DateTime.Now.DayOfYear;
+            var periodNumber = submission.SubmissionType.Equals((Byte)SubmissionType.Monthly) ? DateTime.Now.Month : DateTime.Now.DayOfYear;
             // Trace number layout is "{submission Id}-{year}-{SubmissionType padded to 4}-{month
             // or day padded to 4}", upper-cased so the Guid's hex letters are capitals. For
             // example, a submission type byte of 2 on day 7 ends in "-0002-0007". Two histories
             // created for the same submission in the same period get the same number.
-            creditReferenceBureauDataSubmissionHistoryDTO.SystemTraceAuditNumber = $"{temp.Id}-{DateTime.Now.Year}-{temp.SubmissionType.ToString().PadLeft(4, '0')}-{r.ToString().PadLeft(4, '0')}".ToUpper();
+            creditReferenceBureauDataSubmissionHistoryDTO.SystemTraceAuditNumber = $"{submission.Id}-{DateTime.Now.Year}-{submission.SubmissionType.ToString().PadLeft(4, '0')}-{periodNumber.ToString().PadLeft(4, '0')}".ToUpper();
 
             using (IDbContextScope dbContextScope = _dbContextScopeFactory.Create())
             {
