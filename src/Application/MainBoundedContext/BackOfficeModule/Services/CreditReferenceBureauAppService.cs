@@ -2109,14 +2109,14 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                 {
                     // The content is read as ASCII bytes. Anything that is not a JSON string is
                     // left unparsed.
-                    var arr = Encoding.ASCII.GetString(media.Content);
-                    if (!arr.IsJsonString())
+                    var json = Encoding.ASCII.GetString(media.Content);
+                    if (!json.IsJsonString())
                         return;
 
-                    dynamic temp = JsonConvert.DeserializeObject(arr);
+                    dynamic parsed = JsonConvert.DeserializeObject(json);
                     // Only the top-level "data" member holds the records. Interpolation turns it
                     // back into JSON text for the typed deserialisation below.
-                    String data = $"{temp.data}";
+                    String data = $"{parsed.data}";
 
                     // The data reference decides which list is filled. Exactly one list is set per
                     // history.
