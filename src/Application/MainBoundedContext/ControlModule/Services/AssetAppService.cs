@@ -803,7 +803,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                     if (currentPostingPeriod != null &&
                         (DateTime.Today.Year - asset.CreatedDate.Year) > 0)
                     {
-                        Guid? _day = null;
+                        Guid? parentJournalId = null;
                         // Both the accumulated depreciation and the depreciation expense accounts
                         // must be set, because the journal is posted between them.
                         if (asset.ItemRegisterAssetTypeAccumulatedDepreciationAccountId != null && asset.ItemRegisterAssetTypeAccumulatedDepreciationAccountId != Guid.Empty &&
@@ -816,7 +816,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                             if (previousDepreciation == null)
                                 assetDepreciation.BeginningBookValue = asset.OpeningBookValue;
                             var _depreciationMethod = asset.ItemRegisterAssetTypeDepreciationMethod;
-                            var _dbl = Convert.ToDouble(asset.ResidualValue);
+                            var residualValue = Convert.ToDouble(asset.ResidualValue);
                             // Months of use in the year of acquisition. An asset created in March
                             // gives 10, and one created in December gives 1.
                             var _noOfMonths = 13 - asset.CreatedDate.Month;
@@ -828,25 +828,25 @@ namespace Application.MainBoundedContext.ControlModule.Services
                             {
                                 case DepreciationMethod.DecliningBalance:
                                     // Rate = 1 - (residual / opening)^(1 / useful life).
-                                    assetDepreciation.DepreciationRate = (decimal)(1.0 - Math.Pow(_dbl / (double)(double)asset.OpeningBookValue, (double)1 / asset.UsefulLife));
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DB((double)(double)asset.OpeningBookValue, (double)_dbl, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), _noOfMonths);
+                                    assetDepreciation.DepreciationRate = (decimal)(1.0 - Math.Pow(residualValue / (double)(double)asset.OpeningBookValue, (double)1 / asset.UsefulLife));
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), _noOfMonths);
                                     break;
                                 case DepreciationMethod.DoubleDeclining:
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DDB((double)(double)asset.OpeningBookValue, (double)_dbl, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DDB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
                                     assetDepreciation.DepreciationRate = (decimal)((double)(double)100 / asset.UsefulLife);
                                     break;
                                 case DepreciationMethod.StraightLine:
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SLN((double)(double)asset.OpeningBookValue, (double)_dbl, asset.UsefulLife);
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SLN((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife);
                                     // Rate as a percentage. A useful life of 5 gives 20.
                                     assetDepreciation.DepreciationRate = (decimal)((double)(double)100 / asset.UsefulLife);
                                     break;
                                 case DepreciationMethod.SumYearDigits:
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SYD((double)(double)asset.OpeningBookValue, (double)_dbl, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SYD((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
                                     var _denominator = (asset.UsefulLife * (asset.UsefulLife + 1)) / 2;
                                     assetDepreciation.DepreciationRate = (decimal)(asset.UsefulLife - (DateTime.Today.Year - asset.CreatedDate.Year) + 1) / _denominator;
                                     break;
                                 case DepreciationMethod.VariableDeclining:
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.VDB((double)(double)asset.OpeningBookValue, (double)_dbl, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), asset.ItemRegisterAssetTypeFactor);
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.VDB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), asset.ItemRegisterAssetTypeFactor);
                                     break;
 
                                 default:
@@ -878,7 +878,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                                 // The journal amount is the year's expense, dated today, for the
                                 // asset's branch.
                                 var journal = Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg.JournalFactory.CreateJournal(
-                                            _day, currentPostingPeriod.Id, asset.BranchId,
+                                            parentJournalId, currentPostingPeriod.Id, asset.BranchId,
                                             null, assetDepreciation.DepreciationExpenses, asset.TagNumber, "Asset Depreciation", reference,
                                             moduleNavigationItemCode, (int)SystemTransactionCode.AssetDepreciation, DateTime.Today, serviceHeader);
 
