@@ -496,7 +496,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
 
             // Journals are posted only when this is set to Authorize below. An Unauthorize
             // decision saves the status and posts nothing.
-            int _procurementAuthOption = 0;
+            int appliedAuthOption = 0;
             // Book value defaults to the purchase price and accumulated depreciation to zero.
             // These defaults apply to an asset that has never been depreciated.
             var endingBookValue = assetDisposalDTO.AssetPurchasePrice;
@@ -529,7 +529,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                             sourceItem.AuthorizationRemarks = assetDisposalDTO.AuthorizationRemarks;
                             sourceItem.AuthorizedBy = serviceHeader.ApplicationUserName;
                             sourceItem.AuthorizedDate = DateTime.Now;
-                            _procurementAuthOption = (int)ProcurementAuthOption.Authorize;
+                            appliedAuthOption = (int)ProcurementAuthOption.Authorize;
                             break;
                         case ProcurementAuthOption.Unauthorize:
                             sourceItem.RecordStatus = (int)ProcurementAuthStatus.Unauthorized;
@@ -552,7 +552,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                 {
                     #region Perform Journal Posting
 
-                    if (_procurementAuthOption == (int)ProcurementAuthOption.Authorize)
+                    if (appliedAuthOption == (int)ProcurementAuthOption.Authorize)
                     {
                         var journals = new List<Domain.MainBoundedContext.AccountsModule.Aggregates.JournalAgg.Journal>();
 
@@ -786,7 +786,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                 foreach (var asset in assetsNotDisposed)
                 {
                     var assetDepreciation = new AssetDepreciationDTO();
-                    var _accumulatedDepreciation = 0.0M;
+                    var accumulatedDepreciation = 0.0M;
 
                     // The previous record supplies the carried-forward accumulated depreciation.
                     // Without one, accumulation starts at zero.
@@ -794,7 +794,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                     if (previousDepreciation != null)
                     {
                         assetDepreciation.BeginningBookValue = previousDepreciation.EndingBookValue;
-                        _accumulatedDepreciation = previousDepreciation.AccumulatedDepreciation;
+                        accumulatedDepreciation = previousDepreciation.AccumulatedDepreciation;
                     }
 
                     // Depreciation is charged only when there is a current posting period and the
@@ -815,21 +815,21 @@ namespace Application.MainBoundedContext.ControlModule.Services
                             // when there is no previous record to carry from.
                             if (previousDepreciation == null)
                                 assetDepreciation.BeginningBookValue = asset.OpeningBookValue;
-                            var _depreciationMethod = asset.ItemRegisterAssetTypeDepreciationMethod;
+                            var depreciationMethod = asset.ItemRegisterAssetTypeDepreciationMethod;
                             var residualValue = Convert.ToDouble(asset.ResidualValue);
                             // Months of use in the year of acquisition. An asset created in March
                             // gives 10, and one created in December gives 1.
-                            var _noOfMonths = 13 - asset.CreatedDate.Month;
+                            var noOfMonths = 13 - asset.CreatedDate.Month;
 
                             // Every method receives the asset's age in whole calendar years as its
                             // period, except SLN. An unknown method leaves the expense and rate at
                             // zero.
-                            switch ((DepreciationMethod)_depreciationMethod)
+                            switch ((DepreciationMethod)depreciationMethod)
                             {
                                 case DepreciationMethod.DecliningBalance:
                                     // Rate = 1 - (residual / opening)^(1 / useful life).
                                     assetDepreciation.DepreciationRate = (decimal)(1.0 - Math.Pow(residualValue / (double)(double)asset.OpeningBookValue, (double)1 / asset.UsefulLife));
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), _noOfMonths);
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), noOfMonths);
                                     break;
                                 case DepreciationMethod.DoubleDeclining:
                                     assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DDB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
@@ -842,8 +842,8 @@ namespace Application.MainBoundedContext.ControlModule.Services
                                     break;
                                 case DepreciationMethod.SumYearDigits:
                                     assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SYD((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
-                                    var _denominator = (asset.UsefulLife * (asset.UsefulLife + 1)) / 2;
-                                    assetDepreciation.DepreciationRate = (decimal)(asset.UsefulLife - (DateTime.Today.Year - asset.CreatedDate.Year) + 1) / _denominator;
+                                    var denominator = (asset.UsefulLife * (asset.UsefulLife + 1)) / 2;
+                                    assetDepreciation.DepreciationRate = (decimal)(asset.UsefulLife - (DateTime.Today.Year - asset.CreatedDate.Year) + 1) / denominator;
                                     break;
                                 case DepreciationMethod.VariableDeclining:
                                     assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.VDB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), asset.ItemRegisterAssetTypeFactor);
@@ -858,7 +858,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                             assetDepreciation.TotalDepreciableCost = asset.OpeningBookValue - asset.ResidualValue;
                             // Adds this year's expense to the carried total. Example: 1800 carried
                             // plus 1800 this year gives 3600.
-                            assetDepreciation.AccumulatedDepreciation = _accumulatedDepreciation + assetDepreciation.DepreciationExpenses;
+                            assetDepreciation.AccumulatedDepreciation = accumulatedDepreciation + assetDepreciation.DepreciationExpenses;
                             assetDepreciation.EndingBookValue = assetDepreciation.BeginningBookValue - assetDepreciation.DepreciationExpenses;
 
                             // A record and journal are produced only while the ending book value
