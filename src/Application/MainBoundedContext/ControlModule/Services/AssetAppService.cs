@@ -828,25 +828,25 @@ namespace Application.MainBoundedContext.ControlModule.Services
                             {
                                 case DepreciationMethod.DecliningBalance:
                                     // Rate = 1 - (residual / opening)^(1 / useful life).
-                                    assetDepreciation.DepreciationRate = (decimal)(1.0 - Math.Pow(residualValue / (double)(double)asset.OpeningBookValue, (double)1 / asset.UsefulLife));
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), noOfMonths);
+                                    assetDepreciation.DepreciationRate = (decimal)(1.0 - Math.Pow(residualValue / (double)asset.OpeningBookValue, (double)1 / asset.UsefulLife));
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DB((double)asset.OpeningBookValue, residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), noOfMonths);
                                     break;
                                 case DepreciationMethod.DoubleDeclining:
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DDB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
-                                    assetDepreciation.DepreciationRate = (decimal)((double)(double)100 / asset.UsefulLife);
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.DDB((double)asset.OpeningBookValue, residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
+                                    assetDepreciation.DepreciationRate = (decimal)((double)100 / asset.UsefulLife);
                                     break;
                                 case DepreciationMethod.StraightLine:
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SLN((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife);
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SLN((double)asset.OpeningBookValue, residualValue, asset.UsefulLife);
                                     // Rate as a percentage. A useful life of 5 gives 20.
-                                    assetDepreciation.DepreciationRate = (decimal)((double)(double)100 / asset.UsefulLife);
+                                    assetDepreciation.DepreciationRate = (decimal)((double)100 / asset.UsefulLife);
                                     break;
                                 case DepreciationMethod.SumYearDigits:
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SYD((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.SYD((double)asset.OpeningBookValue, residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year));
                                     var denominator = (asset.UsefulLife * (asset.UsefulLife + 1)) / 2;
                                     assetDepreciation.DepreciationRate = (decimal)(asset.UsefulLife - (DateTime.Today.Year - asset.CreatedDate.Year) + 1) / denominator;
                                     break;
                                 case DepreciationMethod.VariableDeclining:
-                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.VDB((double)(double)asset.OpeningBookValue, (double)residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), asset.ItemRegisterAssetTypeFactor);
+                                    assetDepreciation.DepreciationExpenses = (decimal)this._financialsService.VDB((double)asset.OpeningBookValue, residualValue, asset.UsefulLife, (double)(DateTime.Today.Year - asset.CreatedDate.Year), asset.ItemRegisterAssetTypeFactor);
                                     break;
 
                                 default:
