@@ -132,27 +132,27 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
                 {
                     // A detached aggregate is built from the DTO only to carry the new values and
                     // to take part in the duplicate check. It is never added to the repository.
-                    var temp = CurrencyFactory.CreateCurrency(currencyDTO.Description, currencyDTO.Symbol, currencyDTO.ISOCode, (int)currencyDTO.ISONumber);
+                    var updatedCurrency = CurrencyFactory.CreateCurrency(currencyDTO.Description, currencyDTO.Symbol, currencyDTO.ISOCode, (int)currencyDTO.ISONumber);
                     if (currencyDTO.IsLocked)
-                        temp.Lock();
+                        updatedCurrency.Lock();
                     else
-                        temp.UnLock();
+                        updatedCurrency.UnLock();
 
-                    var spec = CurrencySpecifications.CurrencyISONumber((int)temp.ISONumber);
+                    var spec = CurrencySpecifications.CurrencyISONumber((int)updatedCurrency.ISONumber);
                     var list = _currencyRepository.AllMatching(spec, serviceHeader);
                     // The currency being edited, and currencies that the comparer treats as equal
                     // to the new values, are dropped from the matches. Any match left over means
                     // the ISO number already belongs to another currency, and an exception is
                     // thrown instead of returning false.
                     if (list != null)
-                        if (list.Except(new List<Currency> { currency, temp }, new CurrencyEqualityComparer()).Any())
+                        if (list.Except(new List<Currency> { currency, updatedCurrency }, new CurrencyEqualityComparer()).Any())
                             throw new InvalidOperationException(
                                 String.Format("Sorry, but currency number '{0}' has already been assigned to {1}!",
-                                              temp.ISONumber, String.Join(",", list.Select(x => x.Description))));
+                                              updatedCurrency.ISONumber, String.Join(",", list.Select(x => x.Description))));
 
                     // Merge copies the values from the temporary aggregate onto the tracked
                     // entity, and SaveChanges then writes them.
-                    _currencyRepository.Merge(currency, temp, serviceHeader);
+                    _currencyRepository.Merge(currency, updatedCurrency, serviceHeader);
 
                     //Saves changes
                     return scope.SaveChanges(serviceHeader) >= 0;
