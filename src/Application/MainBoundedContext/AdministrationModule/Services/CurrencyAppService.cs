@@ -88,14 +88,14 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
             using (var scope = _dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
             {
                 //Ensure that there isn't an existing 'ISONumber'...
-                var spec = CurrencySpecifications.CurrencyISONumber((int)currencyDTO.ISONumber);
+                var spec = CurrencySpecifications.CurrencyISONumber(currencyDTO.ISONumber);
                 // The ISO number must be unique. Any stored currency with the same number blocks
                 // the add, whatever its code or description.
                 if (_currencyRepository.AllMatchingCount(spec, serviceHeader) != 0)
                     return null;
 
                 //Create a currency aggregate...
-                var currency = CurrencyFactory.CreateCurrency(currencyDTO.Description, currencyDTO.Symbol, currencyDTO.ISOCode, (int)currencyDTO.ISONumber);
+                var currency = CurrencyFactory.CreateCurrency(currencyDTO.Description, currencyDTO.Symbol, currencyDTO.ISOCode, currencyDTO.ISONumber);
                 // The lock state is copied from the DTO onto the new aggregate before it is added,
                 // so the saved row keeps the caller's choice.
                 if (currencyDTO.IsLocked)
@@ -132,13 +132,13 @@ namespace Application.MainBoundedContext.AdministrationModule.Services
                 {
                     // A detached aggregate is built from the DTO only to carry the new values and
                     // to take part in the duplicate check. It is never added to the repository.
-                    var updatedCurrency = CurrencyFactory.CreateCurrency(currencyDTO.Description, currencyDTO.Symbol, currencyDTO.ISOCode, (int)currencyDTO.ISONumber);
+                    var updatedCurrency = CurrencyFactory.CreateCurrency(currencyDTO.Description, currencyDTO.Symbol, currencyDTO.ISOCode, currencyDTO.ISONumber);
                     if (currencyDTO.IsLocked)
                         updatedCurrency.Lock();
                     else
                         updatedCurrency.UnLock();
 
-                    var spec = CurrencySpecifications.CurrencyISONumber((int)updatedCurrency.ISONumber);
+                    var spec = CurrencySpecifications.CurrencyISONumber(updatedCurrency.ISONumber);
                     var list = _currencyRepository.AllMatching(spec, serviceHeader);
                     // The currency being edited, and currencies that the comparer treats as equal
                     // to the new values, are dropped from the matches. Any match left over means
