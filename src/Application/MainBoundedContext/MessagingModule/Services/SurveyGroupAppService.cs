@@ -328,10 +328,10 @@ namespace Application.MainBoundedContext.MessagingModule.Services
             {
                 using (_dbContextScopeFactory.CreateReadOnly())
                 {
-                    var obj = _surveyGroupRepository.Get(surveyGroupId, serviceHeader);
-                    if (obj != null)
+                    var surveyGroup = _surveyGroupRepository.Get(surveyGroupId, serviceHeader);
+                    if (surveyGroup != null)
                     {
-                        return obj.ProjectedAs<SurveyGroupDTO>();
+                        return surveyGroup.ProjectedAs<SurveyGroupDTO>();
                     }
                     return null;
                 }
