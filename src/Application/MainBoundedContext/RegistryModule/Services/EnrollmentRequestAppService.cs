@@ -468,20 +468,20 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 if (enrollmentRequestSignatoryDTOExisting != null && enrollmentRequestSignatoryDTOExisting.Any())
                 {
                     //Add non-existents
-                    var x1 = (enrollmentRequestSignatoryDTOExisting ?? new List<EnrollmentRequestSignatoryDTO>()).Select(c => { return c; });
-                    var x2 = (enrollmentRequestSignatoryDTOs ?? new List<EnrollmentRequestSignatoryDTO>()).Select(c => { return c; });
+                    var existingSignatories = (enrollmentRequestSignatoryDTOExisting ?? new List<EnrollmentRequestSignatoryDTO>()).Select(c => { return c; });
+                    var incomingSignatories = (enrollmentRequestSignatoryDTOs ?? new List<EnrollmentRequestSignatoryDTO>()).Select(c => { return c; });
 
                     #region Behold these
 
                     // Despite the name, this holds the signatories present in both lists, as
                     // decided by the DTO equality comparer.
-                    var newEnrollmentRequestSignatoryDTO = x1.Intersect(x2, new EnrollmentRequestSignatoryDTOEqualityComparer());
+                    var newEnrollmentRequestSignatoryDTO = existingSignatories.Intersect(incomingSignatories, new EnrollmentRequestSignatoryDTOEqualityComparer());
                     // These are supplied signatories with no stored match, and they become new
                     // rows.
-                    var discardedEnrollmentRequestSignatoryDTO = x2.Except(newEnrollmentRequestSignatoryDTO, new EnrollmentRequestSignatoryDTOEqualityComparer());
+                    var discardedEnrollmentRequestSignatoryDTO = incomingSignatories.Except(newEnrollmentRequestSignatoryDTO, new EnrollmentRequestSignatoryDTOEqualityComparer());
                     // These are stored signatories missing from the supplied list, and they are
                     // deleted. Passing null or an empty list therefore removes them all.
-                    var deletedEnrollmentRequestSignatoryDTO = x1.Except(newEnrollmentRequestSignatoryDTO, new EnrollmentRequestSignatoryDTOEqualityComparer());
+                    var deletedEnrollmentRequestSignatoryDTO = existingSignatories.Except(newEnrollmentRequestSignatoryDTO, new EnrollmentRequestSignatoryDTOEqualityComparer());
                     #endregion
 
                     foreach (var enrollmentRequestSignatoryDTO in discardedEnrollmentRequestSignatoryDTO)
@@ -539,17 +539,17 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                 if (existingEnrollmentRequestNextOfKin != null && existingEnrollmentRequestNextOfKin.Any())
                 {
                     //Add non-existents
-                    var x1 = (existingEnrollmentRequestNextOfKin ?? new List<EnrollmentRequestNextOfKinDTO>()).Select(c => { return c; });
-                    var x2 = (enrollmentRequestNextOfKinDTOs ?? new List<EnrollmentRequestNextOfKinDTO>()).Select(c => { return c; });
+                    var existingNextOfKins = (existingEnrollmentRequestNextOfKin ?? new List<EnrollmentRequestNextOfKinDTO>()).Select(c => { return c; });
+                    var incomingNextOfKins = (enrollmentRequestNextOfKinDTOs ?? new List<EnrollmentRequestNextOfKinDTO>()).Select(c => { return c; });
 
                     #region Behold these
 
                     // This holds the next of kin present in both lists, matched by the next-of-kin
                     // DTO comparer.
-                    var newEnrollmentRequestNextOfKinDTO = x1.Intersect(x2, new EnrollmentRequestNextOfKinDTOEqualityComparer());
-                    var discardedEnrollmentRequestNextOfKinDTO = x2.Except(newEnrollmentRequestNextOfKinDTO, new EnrollmentRequestNextOfKinDTOEqualityComparer());
+                    var newEnrollmentRequestNextOfKinDTO = existingNextOfKins.Intersect(incomingNextOfKins, new EnrollmentRequestNextOfKinDTOEqualityComparer());
+                    var discardedEnrollmentRequestNextOfKinDTO = incomingNextOfKins.Except(newEnrollmentRequestNextOfKinDTO, new EnrollmentRequestNextOfKinDTOEqualityComparer());
                     // Stored next of kin not supplied are deleted, so an empty list clears them.
-                    var deletedEnrollmentRequestNextOfKinDTO = x1.Except(newEnrollmentRequestNextOfKinDTO, new EnrollmentRequestNextOfKinDTOEqualityComparer());
+                    var deletedEnrollmentRequestNextOfKinDTO = existingNextOfKins.Except(newEnrollmentRequestNextOfKinDTO, new EnrollmentRequestNextOfKinDTOEqualityComparer());
                     #endregion
 
                     foreach (var enrollmentRequestNextOfKinDTO in discardedEnrollmentRequestNextOfKinDTO)
