@@ -380,22 +380,22 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                             // IsSequenceValid either returns true or throws, so the else path
                             // after the check never runs. An out-of-sequence band surfaces as
                             // InvalidOperationException from this method, not as a false result.
-                            bool result3 = IsSequenceValid(currentGradingSchedule, riskClassificationSchedule);
+                            bool sequenceValid = IsSequenceValid(currentGradingSchedule, riskClassificationSchedule);
 
                             // The band with the highest lower limit is treated as the last one;
                             // the new band is placed right after its upper limit.
                             var maxiumGradingSchedule = currentGradingSchedule.OrderByDescending(x => x.DaysPastDueLowerLimit).FirstOrDefault();
 
-                            if (result3)
+                            if (sequenceValid)
                             {
                                 // Only the incoming lower limit is used. The stored band becomes
                                 // (highest saved upper + 1) to (incoming lower - 1); the incoming
                                 // upper limit is overwritten. Example: last saved band 0..30 and
                                 // incoming lower 61 give a stored band of 31..60.
-                                var temp = riskClassificationSchedule.DaysPastDueLowerLimit;
+                                var incomingLowerLimit = riskClassificationSchedule.DaysPastDueLowerLimit;
 
                                 riskClassificationSchedule.DaysPastDueLowerLimit = maxiumGradingSchedule.DaysPastDueUpperLimit + 1;
-                                riskClassificationSchedule.DaysPastDueUpperLimit = temp - 1;
+                                riskClassificationSchedule.DaysPastDueUpperLimit = incomingLowerLimit - 1;
 
                                 NumericRange daysPastDueRange3 = new NumericRange(riskClassificationSchedule.DaysPastDueLowerLimit, riskClassificationSchedule.DaysPastDueUpperLimit);
                                 RiskClassificationSchedule riskClassificationScheduleToAdd3 = RiskClassificationScheduleFactory.CreateRiskClassificationSchedule(riskClassificationMode.Id, daysPastDueRange3, riskClassificationSchedule.Classification, riskClassificationSchedule.Provisioning);
