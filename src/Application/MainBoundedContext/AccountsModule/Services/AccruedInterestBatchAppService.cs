@@ -156,13 +156,13 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         // The largest configured page size is used, which keeps the number of
                         // spool round-trips low.
                         var pageSize = DefaultSettings.Instance.PageSizes[DefaultSettings.Instance.PageSizes.Count - 1];
-                        var result2 = this._customerAccountBalanceSpoolAppService.FindCustomerAccountBalanceSpoolEntries(
+                        var spoolPage = this._customerAccountBalanceSpoolAppService.FindCustomerAccountBalanceSpoolEntries(
                             accruedInterestBatchDTO.CustomerAccountBalanceSpoolId, (int)ReportCustomerFilter.Interest, null, (int)ReportDateFilter.PostingPeriodYTDSummation, pageIndex, pageSize, serviceHeader);
 
-                        if (result2 != null && result2.PageCollection != null)
+                        if (spoolPage != null && spoolPage.PageCollection != null)
                         {
-                            totalItems = result2.ItemsCount;
-                            UpdateAccruedInterestBatchEntries(result, result2.PageCollection, serviceHeader);
+                            totalItems = spoolPage.ItemsCount;
+                            UpdateAccruedInterestBatchEntries(result, spoolPage.PageCollection, serviceHeader);
 
                             if (totalItems > pageSize)
                             {
@@ -174,13 +174,13 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                 // is expected to come back empty, so nothing is inserted.
                                 for (; pageSize * pageIndex <= totalItems; pageIndex++)
                                 {
-                                    result2 = this._customerAccountBalanceSpoolAppService.FindCustomerAccountBalanceSpoolEntries(
+                                    spoolPage = this._customerAccountBalanceSpoolAppService.FindCustomerAccountBalanceSpoolEntries(
                                         accruedInterestBatchDTO.CustomerAccountBalanceSpoolId, (int)ReportCustomerFilter.Interest, null,
                                         (int)ReportDateFilter.PostingPeriodYTDSummation, pageIndex, pageSize, serviceHeader);
-                                    if (result2 == null || result2.PageCollection == null)
+                                    if (spoolPage == null || spoolPage.PageCollection == null)
                                         break;
 
-                                    UpdateAccruedInterestBatchEntries(result, result2.PageCollection, serviceHeader);
+                                    UpdateAccruedInterestBatchEntries(result, spoolPage.PageCollection, serviceHeader);
                                 }
                             }
                         }
