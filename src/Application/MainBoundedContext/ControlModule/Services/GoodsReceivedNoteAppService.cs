@@ -499,8 +499,8 @@ namespace Application.MainBoundedContext.ControlModule.Services
                     // Stock, assets, purchase orders and journals are handled only after this save
                     // succeeds, each in scopes of their own, so a failure in a later step does not
                     // undo the authorization.
-                    int cc = await dbContextScope.SaveChangesAsync(serviceHeader);
-                    result = cc > 0;
+                    int savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                    result = savedCount > 0;
                 }
 
                 // Only an authorization that saved goes on to supply and stock work; a rejection
