@@ -58,53 +58,43 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         /// </summary>
         public BankToBankRequestAppService(IDbContextScopeFactory dbContextScopeFactory, IRepository<BankToBankRequest> bankToBankRequestRepository, IRepository<BankToBankRequestEntry> bankToBankRequestEntryRepository, IPostingPeriodAppService postingPeriodAppService, IJournalEntryPostingService journalEntryPostingService, ICustomerAccountAppService customerAccountAppService, IPayrollNumberAppService payrollNumberAppService, ISqlCommandAppService sqlCommandAppService, IBrokerService brokerService, IServiceBrokerConfigOptions serviceBrokerConfigOptions)
         {
-            bool flag = dbContextScopeFactory == null;
-            if (flag)
+            if (dbContextScopeFactory == null)
             {
                 throw new ArgumentNullException("dbContextScopeFactory");
             }
-            bool flag2 = bankToBankRequestRepository == null;
-            if (flag2)
+            if (bankToBankRequestRepository == null)
             {
                 throw new ArgumentNullException("bankToBankRequestRepository");
             }
-            bool flag3 = bankToBankRequestEntryRepository == null;
-            if (flag3)
+            if (bankToBankRequestEntryRepository == null)
             {
                 throw new ArgumentNullException("bankToBankRequestEntryRepository");
             }
-            bool flag4 = postingPeriodAppService == null;
-            if (flag4)
+            if (postingPeriodAppService == null)
             {
                 throw new ArgumentNullException("postingPeriodAppService");
             }
-            bool flag5 = journalEntryPostingService == null;
-            if (flag5)
+            if (journalEntryPostingService == null)
             {
                 throw new ArgumentNullException("journalEntryPostingService");
             }
-            bool flag6 = customerAccountAppService == null;
-            if (flag6)
+            if (customerAccountAppService == null)
             {
                 throw new ArgumentNullException("customerAccountAppService");
             }
-            bool flag7 = payrollNumberAppService == null;
-            if (flag7)
+            if (payrollNumberAppService == null)
             {
                 throw new ArgumentNullException("payrollNumberAppService");
             }
-            bool flag8 = sqlCommandAppService == null;
-            if (flag8)
+            if (sqlCommandAppService == null)
             {
                 throw new ArgumentNullException("sqlCommandAppService");
             }
-            bool flag9 = brokerService == null;
-            if (flag9)
+            if (brokerService == null)
             {
                 throw new ArgumentNullException("brokerService");
             }
-            bool flag10 = serviceBrokerConfigOptions == null;
-            if (flag10)
+            if (serviceBrokerConfigOptions == null)
             {
                 throw new ArgumentNullException("serviceBrokerConfigOptions");
             }
