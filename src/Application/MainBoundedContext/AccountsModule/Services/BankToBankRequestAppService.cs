@@ -118,9 +118,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         /// </summary>
         public async Task<BankToBankRequestDTO> AddNewBankToBankRequestAsync(BankToBankRequestDTO bankToBankRequestDTO, Boolean autoMatch, ServiceHeader serviceHeader)
         {
-            bool flag4 = bankToBankRequestDTO == null;
             BankToBankRequestDTO result;
-            if (flag4)
+            if (bankToBankRequestDTO == null)
             {
                 result = null;
             }
@@ -130,15 +129,13 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 // The value date is checked only when it is set and not DateTime.MinValue. With no
                 // value date, flag stays false, but the later out-of-range override repeats this
                 // same test, so an empty value date never raises an exception.
-                bool flag2 = bankToBankRequestDTO.ValueDate != null && bankToBankRequestDTO.ValueDate != DateTime.MinValue;
-                if (flag2)
+                if (bankToBankRequestDTO.ValueDate != null && bankToBankRequestDTO.ValueDate != DateTime.MinValue)
                 {
                     flag = this._postingPeriodAppService.EvaluateValueDateValidity((DateTime)bankToBankRequestDTO.ValueDate, bankToBankRequestDTO.ValueDateOverridePermitted, serviceHeader);
                 }
                 Tuple<String, CustomerAccountDTO> tupleCustomerAccountDetails = new Tuple<String, CustomerAccountDTO>(String.Empty, null);
                 CustomerAccountDTO ancillaryCustomerAccountDTOMatch = null;
-                bool flag3 = autoMatch;
-                if (flag3)
+                if (autoMatch)
                 {
                     // Lookup failures never throw from here. MatchCustomerAccount returns the
                     // error text in Item1 and a null account, so a failed lookup leaves the
@@ -146,8 +143,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     tupleCustomerAccountDetails = this.MatchCustomerAccount(bankToBankRequestDTO, serviceHeader);
                     ancillaryCustomerAccountDTOMatch = tupleCustomerAccountDetails.Item2;
 
-                    bool flag8 = ancillaryCustomerAccountDTOMatch != null;
-                    if (flag8)
+                    if (ancillaryCustomerAccountDTOMatch != null)
                     {
                         bankToBankRequestDTO.BranchId = ancillaryCustomerAccountDTOMatch.BranchId;
                     }
@@ -156,8 +152,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     // bank-deposits control account. If no mapping exists, ChartOfAccountId keeps
                     // whatever the caller supplied.
                     SystemGeneralLedgerAccountMappingSummaryDTO mappingSummaryDTO = _journalEntryPostingService.GetCachedSystemGeneralLedgerAccountMappingForSystemGeneralLedgerAccountCode((Int32)SystemGeneralLedgerAccountCode.AccountsPay_BankDepositsControl, serviceHeader);
-                    bool flag9 = mappingSummaryDTO != null;
-                    if (flag9)
+                    if (mappingSummaryDTO != null)
                     {
                         bankToBankRequestDTO.ChartOfAccountId = mappingSummaryDTO.ChartOfAccountId;
                     }
@@ -167,8 +162,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest bankToBankRequest = BankToBankRequestFactory.CreateBankToBankRequest(bankToBankRequestDTO.BranchId, bankToBankRequestDTO.ChartOfAccountId, bankToBankRequestDTO.TransactionReferenceCode, bankToBankRequestDTO.TransactionDate, bankToBankRequestDTO.TotalAmount, bankToBankRequestDTO.Currency, bankToBankRequestDTO.DocumentReferenceNumber, bankToBankRequestDTO.BankCode, bankToBankRequestDTO.BranchCode, bankToBankRequestDTO.PaymentDate, bankToBankRequestDTO.PaymentReferenceCode, bankToBankRequestDTO.PaymentCode, bankToBankRequestDTO.PaymentMode, bankToBankRequestDTO.PaymentAmount, bankToBankRequestDTO.AdditionalInfo, bankToBankRequestDTO.AccountNumber, bankToBankRequestDTO.AccountName, bankToBankRequestDTO.InstitutionCode, bankToBankRequestDTO.InstitutionName, bankToBankRequestDTO.SystemTraceAuditNumber, bankToBankRequestDTO.ValueDate);
-                    bool flag5 = string.IsNullOrWhiteSpace(bankToBankRequestDTO.TransactionReferenceCode);
-                    if (flag5)
+                    if (string.IsNullOrWhiteSpace(bankToBankRequestDTO.TransactionReferenceCode))
                     {
                         // A missing transaction reference is filled with the current tick count,
                         // for example 638000000000000000. Two requests created within the same
@@ -180,20 +174,16 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     // whatever RecordStatus the factory set. ReconcileBankToBankRequestAsync later
                     // requires that status to be Awaiting.
                     bankToBankRequest.Status = (Byte)((ancillaryCustomerAccountDTOMatch != null) ? (Int32)BankToBankRequestStatus.PendingReconciliation : (Int32)BankToBankRequestStatus.PendingMatch);
-                    bool flag6 = bankToBankRequest.Status == (Byte)BankToBankRequestStatus.PendingReconciliation;
-                    if (flag6)
+                    if (bankToBankRequest.Status == (Byte)BankToBankRequestStatus.PendingReconciliation)
                     {
                         bankToBankRequest.RecordStatus = (Byte)RecordStatus.Active;
                     }
                     // This test runs after the status is set, so an invalid value date overrides
                     // PendingReconciliation with ExceptionRaised. The default entry below is then
                     // skipped, because it needs PendingReconciliation.
-                    bool flag7 = flag;
-                    bool flag8 = !flag7;
-                    if (flag8)
+                    if (!flag)
                     {
-                        bool flag12 = bankToBankRequestDTO.ValueDate != null && bankToBankRequestDTO.ValueDate != DateTime.MinValue;
-                        if (flag12)
+                        if (bankToBankRequestDTO.ValueDate != null && bankToBankRequestDTO.ValueDate != DateTime.MinValue)
                         {
                             bankToBankRequest.Status = (Byte)BankToBankRequestStatus.ExceptionRaised;
                             bankToBankRequest.ExceptionMessage = "Value date is out of range";
@@ -207,8 +197,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 }
                 // ancillaryCustomerAccountDTOMatch is non-null here, because PendingReconciliation
                 // is set only when a match was found.
-                bool flag10 = bankToBankRequestDTO != null && bankToBankRequestDTO.Status == (Byte)BankToBankRequestStatus.PendingReconciliation;
-                if (flag10)
+                if (bankToBankRequestDTO != null && bankToBankRequestDTO.Status == (Byte)BankToBankRequestStatus.PendingReconciliation)
                 {
                     BankToBankRequestEntryDTO defaultBankToBankRequestEntryDTO = new BankToBankRequestEntryDTO
                     {
@@ -221,8 +210,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         Status = (Byte)BankToBankRequestEntryStatus.Pending
                     };
                     defaultBankToBankRequestEntryDTO = (await this.AddNewBankToBankRequestEntryAsync(defaultBankToBankRequestEntryDTO, serviceHeader));
-                    bool flag11 = defaultBankToBankRequestEntryDTO != null;
-                    if (flag11)
+                    if (defaultBankToBankRequestEntryDTO != null)
                     {
                         // The broker is notified only once the default entry exists. A request
                         // left without any apportionment is never queued for posting.
@@ -242,16 +230,14 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         /// </summary>
         public async Task<BankToBankRequestDTO> AddNewBankToBankRequestAsync(BankToBankRequestDTO bankToBankRequestDTO, List<BankToBankRequestEntryDTO> bankToBankRequestEntryDTOs, Boolean autoMatch, ServiceHeader serviceHeader)
         {
-            bool flag = bankToBankRequestDTO == null || bankToBankRequestEntryDTOs == null || !bankToBankRequestEntryDTOs.Any();
             BankToBankRequestDTO result;
-            if (flag)
+            if (bankToBankRequestDTO == null || bankToBankRequestEntryDTOs == null || !bankToBankRequestEntryDTOs.Any())
             {
                 result = null;
             }
             else
             {
-                bool flag2 = bankToBankRequestEntryDTOs.Sum((BankToBankRequestEntryDTO x) => x.ApportionedAmount) != bankToBankRequestDTO.PaymentAmount;
-                if (flag2)
+                if (bankToBankRequestEntryDTOs.Sum((BankToBankRequestEntryDTO x) => x.ApportionedAmount) != bankToBankRequestDTO.PaymentAmount)
                 {
                     throw new InvalidOperationException("Sorry, but apportioned values must be equal to payment amount!");
                 }
@@ -259,12 +245,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 // added one AllOutstandingLiability entry for the full amount. That entry is
                 // removed below so that only the caller's entries remain.
                 bankToBankRequestDTO = await this.AddNewBankToBankRequestAsync(bankToBankRequestDTO, autoMatch, serviceHeader);
-                bool flag3 = bankToBankRequestDTO != null;
-                if (flag3)
+                if (bankToBankRequestDTO != null)
                 {
                     await this.RemoveBankToBankRequestEntriesAsync(await this.FindBankToBankRequestEntriesByBankToBankRequestIdAsync(bankToBankRequestDTO.Id, serviceHeader), serviceHeader);
-                    Boolean flag4 = (await this.AddNewBankToBankRequestEntriesAsync(bankToBankRequestDTO.Id, bankToBankRequestEntryDTOs, serviceHeader));
-                    if (flag4)
+                    if (await this.AddNewBankToBankRequestEntriesAsync(bankToBankRequestDTO.Id, bankToBankRequestEntryDTOs, serviceHeader))
                     {
                         // The request is re-read so that the branch-company verification flag,
                         // which this DTO does not receive from the caller, is present for the
@@ -274,16 +258,14 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         // Awaiting, so an auto-matched request (PendingReconciliation) returns
                         // false here and is neither reconciled nor auto-authorized.
                         bool statusReconciled = (await this.ReconcileBankToBankRequestAsync(bankToBankRequestDTO, serviceHeader));
-                        bool flag5 = statusReconciled;
-                        if (flag5)
+                        if (statusReconciled)
                         {
                             // When the branch company does not enforce verification, the request
                             // is authorized straight away under this audit remark. A null flag
                             // leaves the request awaiting manual audit.
                             if (bankToBankRequestDTO.BranchCompanyEnforceBankToBankReconciliationVerification != null)
                             {
-                                bool flag6 = !(bool)bankToBankRequestDTO.BranchCompanyEnforceBankToBankReconciliationVerification;
-                                if (flag6)
+                                if (!(bool)bankToBankRequestDTO.BranchCompanyEnforceBankToBankReconciliationVerification)
                                 {
                                     bankToBankRequestDTO.AuditRemarks = "(Verification Bypassed)";
                                     await this.AuditBankToBankRequestReconciliationAsync(bankToBankRequestDTO, (Int32)BankToBankRequestAuthOption.Authorize, serviceHeader);
