@@ -286,9 +286,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         /// </summary>
         public async Task<bool> UpdateBankToBankRequestAsync(BankToBankRequestDTO bankToBankRequestDTO, ServiceHeader serviceHeader)
         {
-            bool flag = bankToBankRequestDTO == null || bankToBankRequestDTO.Id == Guid.Empty;
             bool result;
-            if (flag)
+            if (bankToBankRequestDTO == null || bankToBankRequestDTO.Id == Guid.Empty)
             {
                 result = false;
             }
@@ -297,8 +296,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest entity = await this._bankToBankRequestRepository.GetAsync(bankToBankRequestDTO.Id, serviceHeader);
-                    bool flag2 = entity != null;
-                    if (flag2)
+                    if (entity != null)
                     {
                         entity.ValueDate = bankToBankRequestDTO.ValueDate;
                         entity.DocumentReferenceNumber = bankToBankRequestDTO.PaymentReferenceCode;
@@ -335,16 +333,14 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 // A value date that is set but outside the allowed posting window throws rather
                 // than returning false. The window comes from the posting-period service and
                 // depends on ValueDateOverridePermitted.
-                bool flag = bankToBankRequestDTO.ValueDate != null && !this._postingPeriodAppService.EvaluateValueDateValidity((DateTime)bankToBankRequestDTO.ValueDate, bankToBankRequestDTO.ValueDateOverridePermitted, serviceHeader);
-                if (flag)
+                if (bankToBankRequestDTO.ValueDate != null && !this._postingPeriodAppService.EvaluateValueDateValidity((DateTime)bankToBankRequestDTO.ValueDate, bankToBankRequestDTO.ValueDateOverridePermitted, serviceHeader))
                 {
                     throw new ArgumentOutOfRangeException("ValueDate", "Sorry, but value date is out of range!");
                 }
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest entityBankToBankRequest = await this._bankToBankRequestRepository.GetAsync(bankToBankRequestDTO.Id, serviceHeader);
-                    bool flag2 = entityBankToBankRequest == null || entityBankToBankRequest.Status != (Byte)BankToBankRequestStatus.PendingMatch || entityBankToBankRequest.RecordStatus != (Byte)RecordStatus.Awaiting;
-                    if (flag2)
+                    if (entityBankToBankRequest == null || entityBankToBankRequest.Status != (Byte)BankToBankRequestStatus.PendingMatch || entityBankToBankRequest.RecordStatus != (Byte)RecordStatus.Awaiting)
                     {
                         result = false;
                     }
@@ -352,13 +348,11 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     {
                         // A null or empty branch or ledger account in the DTO keeps the stored
                         // value instead of clearing it.
-                        bool flag3 = bankToBankRequestDTO.BranchId != null && bankToBankRequestDTO.BranchId != Guid.Empty;
-                        if (flag3)
+                        if (bankToBankRequestDTO.BranchId != null && bankToBankRequestDTO.BranchId != Guid.Empty)
                         {
                             entityBankToBankRequest.BranchId = bankToBankRequestDTO.BranchId;
                         }
-                        bool flag4 = bankToBankRequestDTO.ChartOfAccountId != null && bankToBankRequestDTO.ChartOfAccountId != Guid.Empty;
-                        if (flag4)
+                        if (bankToBankRequestDTO.ChartOfAccountId != null && bankToBankRequestDTO.ChartOfAccountId != Guid.Empty)
                         {
                             entityBankToBankRequest.ChartOfAccountId = bankToBankRequestDTO.ChartOfAccountId;
                         }
@@ -391,8 +385,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest entityBankToBankRequest = await this._bankToBankRequestRepository.GetAsync(bankToBankRequestDTO.Id, serviceHeader);
-                    bool flag = entityBankToBankRequest == null || entityBankToBankRequest.Status == (Byte)BankToBankRequestStatus.PendingMatch;
-                    if (flag)
+                    if (entityBankToBankRequest == null || entityBankToBankRequest.Status == (Byte)BankToBankRequestStatus.PendingMatch)
                     {
                         result = false;
                     }
@@ -427,8 +420,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         result = flag2;
                         // Only a successful authorization is sent to the broker. Rejections are
                         // saved but not queued.
-                        bool flag3 = flag2 && requestAuthOption == (Int32)BankToBankRequestAuthOption.Authorize;
-                        if (flag3)
+                        if (flag2 && requestAuthOption == (Int32)BankToBankRequestAuthOption.Authorize)
                         {
                             this._brokerService.ProcessBankToBankRequests(DMLCommand.Create, serviceHeader, new List<BankToBankRequestDTO> { bankToBankRequestDTO }.ToArray());
                         }
@@ -447,8 +439,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             using (this._dbContextScopeFactory.CreateReadOnly(DbContextScopeOption.JoinExisting))
             {
                 List<BankToBankRequest> list = await this._bankToBankRequestRepository.GetAllAsync(serviceHeader);
-                bool flag = list != null && list.Any<BankToBankRequest>();
-                if (flag)
+                if (list != null && list.Any<BankToBankRequest>())
                 {
                     result = list.ProjectedAsCollection<BankToBankRequestDTO>();
                 }
@@ -472,8 +463,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 ISpecification<BankToBankRequest> bankToBankRequestSpecification = BankToBankRequestSpecifications.BankToBankRequestWithStatus(status, startDate, endDate, text, bankToBankRequestFilter);
                 List<String> sortCollection = new List<string> { "SequentialId" };
                 PageCollectionInfo<BankToBankRequest> pagedCollectionInfo = await this._bankToBankRequestRepository.AllMatchingPagedAsync(bankToBankRequestSpecification, pageIndex, pageSize, sortCollection, true, serviceHeader, new System.Linq.Expressions.Expression<Func<BankToBankRequest, Object>>[0]);
-                bool flag = pagedCollectionInfo != null;
-                if (flag)
+                if (pagedCollectionInfo != null)
                 {
                     List<BankToBankRequestDTO> bankToBankRequestDTOCollection = pagedCollectionInfo.PageCollection.ProjectedAsCollection<BankToBankRequestDTO>();
                     Int32 itemsCount = pagedCollectionInfo.ItemsCount;
@@ -518,8 +508,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 ISpecification<BankToBankRequest> bankToBankRequestSpecification = BankToBankRequestSpecifications.BankToBankRequestWithStatusAndRecordStatus(status, recordStatus, startDate, endDate, text, bankToBankRequestFilter);
                 List<String> sortCollection = new List<string> { "SequentialId" };
                 PageCollectionInfo<BankToBankRequest> pagedCollectionInfo = await this._bankToBankRequestRepository.AllMatchingPagedAsync(bankToBankRequestSpecification, pageIndex, pageSize, sortCollection, true, serviceHeader, new System.Linq.Expressions.Expression<Func<BankToBankRequest, Object>>[0]);
-                bool flag = pagedCollectionInfo != null;
-                if (flag)
+                if (pagedCollectionInfo != null)
                 {
                     List<BankToBankRequestDTO> bankToBankRequestDTOCollection = pagedCollectionInfo.PageCollection.ProjectedAsCollection<BankToBankRequestDTO>();
                     Int32 itemsCount = pagedCollectionInfo.ItemsCount;
@@ -541,8 +530,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 ISpecification<BankToBankRequest> bankToBankRequestSpecification = BankToBankRequestSpecifications.BankToBankRequestWithDateRangeAndFullText(startDate, endDate, text, bankToBankRequestFilter);
                 List<String> sortCollection = new List<string> { "SequentialId" };
                 PageCollectionInfo<BankToBankRequest> pagedCollectionInfo = await this._bankToBankRequestRepository.AllMatchingPagedAsync(bankToBankRequestSpecification, pageIndex, pageSize, sortCollection, true, serviceHeader, new System.Linq.Expressions.Expression<Func<BankToBankRequest, Object>>[0]);
-                bool flag = pagedCollectionInfo != null;
-                if (flag)
+                if (pagedCollectionInfo != null)
                 {
                     List<BankToBankRequestDTO> bankToBankRequestDTOCollection = pagedCollectionInfo.PageCollection.ProjectedAsCollection<BankToBankRequestDTO>();
                     Int32 itemsCount = pagedCollectionInfo.ItemsCount;
