@@ -555,13 +555,11 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             bool result = false;
             // Only PendingReconciliation or PendingVerification requests can be marked Posted. Any
             // other status makes the whole method return false.
-            bool flag = await this.MarkBankToBankRequestPostedAsync(bankToBankRequestId, serviceHeader);
-            if (flag)
+            if (await this.MarkBankToBankRequestPostedAsync(bankToBankRequestId, serviceHeader))
             {
                 BankToBankRequestDTO bankToBankRequestDTO = await this.FindBankToBankRequestAsync(bankToBankRequestId, serviceHeader);
-                bool flag2 = bankToBankRequestDTO == null || bankToBankRequestDTO.Status != (Int32)BankToBankRequestStatus.Posted;
                 Boolean result2;
-                if (flag2)
+                if (bankToBankRequestDTO == null || bankToBankRequestDTO.Status != (Int32)BankToBankRequestStatus.Posted)
                 {
                     result2 = result;
                 }
@@ -569,14 +567,12 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 {
                     // A request with no debit ledger account cannot be posted. The return value is
                     // the result of marking the exception, not a posting result.
-                    bool flag3 = bankToBankRequestDTO.ChartOfAccountId == null || bankToBankRequestDTO.ChartOfAccountId == Guid.Empty;
-                    if (flag3)
+                    if (bankToBankRequestDTO.ChartOfAccountId == null || bankToBankRequestDTO.ChartOfAccountId == Guid.Empty)
                     {
                         return this.MarkBankToBankRequestExceptionRaised(bankToBankRequestId, "Invalid Debit G/L Account Identifier", serviceHeader);
                     }
                     PostingPeriodDTO postingPeriodDTO = this._postingPeriodAppService.FindCachedCurrentPostingPeriod(serviceHeader);
-                    bool flag4 = postingPeriodDTO == null;
-                    if (flag4)
+                    if (postingPeriodDTO == null)
                     {
                         result = this.MarkBankToBankRequestExceptionRaised(bankToBankRequestId, "Invalid Posting Period", serviceHeader);
                     }
@@ -587,8 +583,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         // If the entries are missing, the branch is missing, or the entries no
                         // longer sum to PaymentAmount, no journal is built. The request is then
                         // marked ExceptionRaised and the method returns false.
-                        bool flag5 = bankToBankRequestEntryDTOs != null && bankToBankRequestDTO.BranchId != null && bankToBankRequestDTO.BranchId != Guid.Empty && (bankToBankRequestDTO.PaymentAmount == bankToBankRequestEntryDTOs.Sum((BankToBankRequestEntryDTO x) => x.ApportionedAmount));
-                        if (flag5)
+                        if (bankToBankRequestEntryDTOs != null && bankToBankRequestDTO.BranchId != null && bankToBankRequestDTO.BranchId != Guid.Empty && (bankToBankRequestDTO.PaymentAmount == bankToBankRequestEntryDTOs.Sum((BankToBankRequestEntryDTO x) => x.ApportionedAmount)))
                         {
                             // Journals are attributed to the auditor when there is one. The shared
                             // serviceHeader is modified in place, so later use of the same header
@@ -609,8 +604,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                 // excess.
                                 Decimal apportionedAmountBalanceRemaining = bankToBankRequestEntryDTO.ApportionedAmount;
                                 String postingRemarks = bankToBankRequestEntryDTO.Remarks;
-                                bool flag6 = !String.IsNullOrWhiteSpace(bankToBankRequestEntryDTO.LoanRepaymentModeDescription);
-                                if (flag6)
+                                if (!String.IsNullOrWhiteSpace(bankToBankRequestEntryDTO.LoanRepaymentModeDescription))
                                 {
                                     // The repayment-mode description is appended after '>', for
                                     // example "Loan 12 - Jane>Monthly".
@@ -623,8 +617,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                         {
                                             // An entry with no customer account posts nothing. Its
                                             // share of the primary journal is left unbalanced.
-                                            bool flag8 = bankToBankRequestEntryDTO.CustomerAccountId != null && bankToBankRequestEntryDTO.CustomerAccountId != Guid.Empty;
-                                            if (flag8)
+                                            if (bankToBankRequestEntryDTO.CustomerAccountId != null && bankToBankRequestEntryDTO.CustomerAccountId != Guid.Empty)
                                             {
                                                 CustomerAccountDTO customerAccountDTO = this._customerAccountAppService.FindCustomerAccountDTO((Guid)bankToBankRequestEntryDTO.CustomerAccountId, serviceHeader);
                                                 this._customerAccountAppService.FetchCustomerAccountsProductDescription(new List<CustomerAccountDTO>
@@ -695,8 +688,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                                                         Decimal apportionedAmountPenalties = Math.Min(limitPenalties, apportionedAmountBalanceRemaining);
                                                                         Decimal apportionedAmountInterests = Math.Min(limitCharges, apportionedAmountBalanceRemaining - apportionedAmountPenalties);
                                                                         Decimal apportionedAmountPrinciples = Math.Min(limitPreferred, apportionedAmountBalanceRemaining - (apportionedAmountInterests + apportionedAmountPenalties));
-                                                                        bool flag9 = customerAccountDTO.CustomerAccountTypeTargetProductPenaltyReceivableChartOfAccountId != null && customerAccountDTO.CustomerAccountTypeTargetProductPenaltyReceivableChartOfAccountId != Guid.Empty;
-                                                                        if (flag9)
+                                                                        if (customerAccountDTO.CustomerAccountTypeTargetProductPenaltyReceivableChartOfAccountId != null && customerAccountDTO.CustomerAccountTypeTargetProductPenaltyReceivableChartOfAccountId != Guid.Empty)
                                                                         {
                                                                             this._journalEntryPostingService.PerformSingleEntry(primaryJournal, (Guid)customerAccountDTO.CustomerAccountTypeTargetProductPenaltyReceivableChartOfAccountId, customerAccountDTO.Id, apportionedAmountPenalties, null, postingRemarks);
                                                                         }
@@ -714,8 +706,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                                             // to the default FOSA account, else the first FOSA
                                                             // account, else the first clearing account, else
                                                             // back to the loan account itself.
-                                                            bool flag10 = apportionedAmountBalance > 0m;
-                                                            if (flag10)
+                                                            if (apportionedAmountBalance > 0m)
                                                             {
                                                                 CustomerAccountDTO returnCustomerAccountDTOToSource = null;
                                                                 // The finally block makes sure the excess is posted
@@ -728,18 +719,15 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                                                         (Int32)ProductCode.FosaAccount,
                                                                         (Int32)ProductCode.ClearingAccount
                                                                     }, serviceHeader);
-                                                                    bool flag11 = customerResourceCollection != null && customerResourceCollection.Any<CustomerAccountDTO>();
-                                                                    if (flag11)
+                                                                    if (customerResourceCollection != null && customerResourceCollection.Any<CustomerAccountDTO>())
                                                                     {
                                                                         this._customerAccountAppService.FetchCustomerAccountsProductDescription(customerResourceCollection, serviceHeader, true);
                                                                         IEnumerable<CustomerAccountDTO> fosaAccountDTOCollection = from x in customerResourceCollection
                                                                                                                                    where x.CustomerAccountTypeProductCode == (Int32)ProductCode.FosaAccount
                                                                                                                                    select x;
-                                                                        bool flag12 = fosaAccountDTOCollection != null && fosaAccountDTOCollection.Any<CustomerAccountDTO>();
-                                                                        if (flag12)
+                                                                        if (fosaAccountDTOCollection != null && fosaAccountDTOCollection.Any<CustomerAccountDTO>())
                                                                         {
-                                                                            bool flag13 = fosaAccountDTOCollection.Any((CustomerAccountDTO x) => x.CustomerAccountTypeTargetProductIsDefault);
-                                                                            if (flag13)
+                                                                            if (fosaAccountDTOCollection.Any((CustomerAccountDTO x) => x.CustomerAccountTypeTargetProductIsDefault))
                                                                             {
                                                                                 returnCustomerAccountDTOToSource = (from x in fosaAccountDTOCollection
                                                                                                                     where x.CustomerAccountTypeTargetProductIsDefault
@@ -755,8 +743,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                                                             IEnumerable<CustomerAccountDTO> clearingAccountDTOCollection = from x in customerResourceCollection
                                                                                                                                            where x.CustomerAccountTypeProductCode == (Int32)ProductCode.ClearingAccount
                                                                                                                                            select x;
-                                                                            bool flag14 = clearingAccountDTOCollection != null && clearingAccountDTOCollection.Any<CustomerAccountDTO>();
-                                                                            if (flag14)
+                                                                            if (clearingAccountDTOCollection != null && clearingAccountDTOCollection.Any<CustomerAccountDTO>())
                                                                             {
                                                                                 returnCustomerAccountDTOToSource = clearingAccountDTOCollection.FirstOrDefault<CustomerAccountDTO>();
                                                                             }
@@ -765,8 +752,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                                                 }
                                                                 finally
                                                                 {
-                                                                    bool flag15 = returnCustomerAccountDTOToSource != null;
-                                                                    if (flag15)
+                                                                    if (returnCustomerAccountDTOToSource != null)
                                                                     {
                                                                         this._journalEntryPostingService.PerformSingleEntry(primaryJournal, returnCustomerAccountDTOToSource.CustomerAccountTypeTargetProductChartOfAccountId, returnCustomerAccountDTOToSource.Id, apportionedAmountBalance, null, String.Format("Excess - {0} - {1}", bankToBankRequestDTO.DocumentReferenceNumber ?? "", bankToBankRequestDTO.TransactionReferenceCode ?? ""));
                                                                     }
@@ -803,8 +789,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                         }
                                     case ApportionTo.InstitutionalGeneralLedgerAccount:
                                         {
-                                            bool flag17 = bankToBankRequestEntryDTO.ChartOfAccountId != null && bankToBankRequestEntryDTO.ChartOfAccountId != Guid.Empty;
-                                            if (flag17)
+                                            if (bankToBankRequestEntryDTO.ChartOfAccountId != null && bankToBankRequestEntryDTO.ChartOfAccountId != Guid.Empty)
                                             {
                                                 this._journalEntryPostingService.PerformSingleEntry(primaryJournal, (Guid)bankToBankRequestEntryDTO.ChartOfAccountId, apportionedAmountBalanceRemaining, null, postingRemarks);
                                             }
@@ -826,8 +811,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         {
                             this.MarkBankToBankRequestExceptionRaised(bankToBankRequestId, "Invalid Apportionment Entries", serviceHeader);
                         }
-                        bool flag18 = journals.Any<Journal>();
-                        if (flag18)
+                        if (journals.Any<Journal>())
                         {
 
                             // The result is decided inside the bulk-save callback. It is true only
@@ -851,8 +835,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                         foreach (BankToBankRequestEntryDTO item in bankToBankRequestEntryDTOs)
                                         {
                                             BankToBankRequestEntry entityBankToBankRequestEntry = this._bankToBankRequestEntryRepository.Get(item.Id, serviceHeader);
-                                            bool flag7 = entityBankToBankRequestEntry != null && entityBankToBankRequestEntry.Status == (Byte)BankToBankRequestEntryStatus.Pending;
-                                            if (flag7)
+                                            if (entityBankToBankRequestEntry != null && entityBankToBankRequestEntry.Status == (Byte)BankToBankRequestEntryStatus.Pending)
                                             {
                                                 entityBankToBankRequestEntry.Status = (Byte)BankToBankRequestEntryStatus.Posted;
                                             }
@@ -889,8 +872,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest entityBankToBankRequest = await this._bankToBankRequestRepository.GetAsync(bankToBankRequestId, serviceHeader);
-                    bool flag = entityBankToBankRequest != null && entityBankToBankRequest.Status == (Byte)BankToBankRequestStatus.ExceptionRaised;
-                    if (flag)
+                    if (entityBankToBankRequest != null && entityBankToBankRequest.Status == (Byte)BankToBankRequestStatus.ExceptionRaised)
                     {
                         entityBankToBankRequest.Status = (Byte)BankToBankRequestStatus.PendingVerification;
                         entityBankToBankRequest.ExceptionMessage = (String)null;
@@ -899,8 +881,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         result2 = flag2;
                     }
                 }
-                bool flag3 = result2;
-                if (flag3)
+                if (result2)
                 {
                     BankToBankRequestDTO bankToBankRequestDTO = new BankToBankRequestDTO
                     {
