@@ -902,9 +902,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         /// </summary>
         public async Task<BankToBankRequestEntryDTO> AddNewBankToBankRequestEntryAsync(BankToBankRequestEntryDTO bankToBankRequestEntryDTO, ServiceHeader serviceHeader)
         {
-            bool flag = bankToBankRequestEntryDTO == null;
             BankToBankRequestEntryDTO result;
-            if (flag)
+            if (bankToBankRequestEntryDTO == null)
             {
                 result = null;
             }
@@ -913,8 +912,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest entityBankToBankRequest = await this._bankToBankRequestRepository.GetAsync(bankToBankRequestEntryDTO.BankToBankRequestId, serviceHeader);
-                    bool flag2 = entityBankToBankRequest != null;
-                    if (flag2)
+                    if (entityBankToBankRequest != null)
                     {
                         BankToBankRequestEntry entityBankToBankRequestEntry = BankToBankRequestEntryFactory.CreateBankToBankRequestEntry(bankToBankRequestEntryDTO.BankToBankRequestId, bankToBankRequestEntryDTO.CustomerAccountId, bankToBankRequestEntryDTO.ChartOfAccountId, bankToBankRequestEntryDTO.LoanRepaymentModeId, bankToBankRequestEntryDTO.ApportionTo, bankToBankRequestEntryDTO.ApportionedComponent, bankToBankRequestEntryDTO.ApportionedAmount, bankToBankRequestEntryDTO.Remarks);
                         entityBankToBankRequestEntry.Status = (Byte)BankToBankRequestEntryStatus.Pending;
@@ -994,8 +992,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (this._dbContextScopeFactory.CreateReadOnly(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequestEntry bankToBankRequestEntry = await this._bankToBankRequestEntryRepository.GetAsync(bankToBankRequestEntryId, serviceHeader);
-                    bool flag = bankToBankRequestEntry != null;
-                    if (flag)
+                    if (bankToBankRequestEntry != null)
                     {
                         result = bankToBankRequestEntry.ProjectedAs<BankToBankRequestEntryDTO>();
                     }
@@ -1018,9 +1015,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         /// </summary>
         public async Task<Boolean> RemoveBankToBankRequestEntriesAsync(List<BankToBankRequestEntryDTO> bankToBankRequestEntryDTOs, ServiceHeader serviceHeader)
         {
-            bool flag = bankToBankRequestEntryDTOs == null;
             bool result;
-            if (flag)
+            if (bankToBankRequestEntryDTOs == null)
             {
                 result = false;
             }
@@ -1030,12 +1026,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 {
                     foreach (BankToBankRequestEntryDTO bankToBankRequestEntryDTO in bankToBankRequestEntryDTOs)
                     {
-                        bool flag2 = bankToBankRequestEntryDTO.Id != Guid.Empty;
-                        if (flag2)
+                        if (bankToBankRequestEntryDTO.Id != Guid.Empty)
                         {
                             BankToBankRequestEntry entityBankToBankRequestEntry = await this._bankToBankRequestEntryRepository.GetAsync(bankToBankRequestEntryDTO.Id, serviceHeader);
-                            bool flag3 = entityBankToBankRequestEntry != null;
-                            if (flag3)
+                            if (entityBankToBankRequestEntry != null)
                             {
                                 this._bankToBankRequestEntryRepository.Remove(entityBankToBankRequestEntry, serviceHeader);
                             }
@@ -1054,9 +1048,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         /// </summary>
         public async Task<Boolean> UpdateBankToBankRequestEntryCollectionAsync(Guid bankToBankRequestId, List<BankToBankRequestEntryDTO> bankToBankRequestEntryCollection, ServiceHeader serviceHeader)
         {
-            bool flag = bankToBankRequestEntryCollection == null;
             bool result;
-            if (flag)
+            if (bankToBankRequestEntryCollection == null)
             {
                 result = false;
             }
@@ -1065,30 +1058,25 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest entityBankToBankRequest = await this._bankToBankRequestRepository.GetAsync(bankToBankRequestId, serviceHeader);
-                    bool flag2 = entityBankToBankRequest != null;
-                    if (flag2)
+                    if (entityBankToBankRequest != null)
                     {
-                        bool flag3 = entityBankToBankRequest.Status != (Byte)BankToBankRequestStatus.PendingMatch;
-                        if (flag3)
+                        if (entityBankToBankRequest.Status != (Byte)BankToBankRequestStatus.PendingMatch)
                         {
                             throw new InvalidOperationException(String.Format("Sorry, but the status of the target must be '{0}' - the current status is '{1}'.", EnumHelper.GetDescription(BankToBankRequestStatus.PendingMatch), EnumHelper.GetDescription((BankToBankRequestStatus)entityBankToBankRequest.Status)));
                         }
                         List<BankToBankRequestEntryDTO> bankToBankRequestEntryDTOCollection = await this.FindBankToBankRequestEntriesByBankToBankRequestIdAsync(entityBankToBankRequest.Id, serviceHeader);
-                        bool flag4 = bankToBankRequestEntryDTOCollection != null && bankToBankRequestEntryDTOCollection.Any<BankToBankRequestEntryDTO>();
-                        if (flag4)
+                        if (bankToBankRequestEntryDTOCollection != null && bankToBankRequestEntryDTOCollection.Any<BankToBankRequestEntryDTO>())
                         {
                             foreach (BankToBankRequestEntryDTO removeBankToBankRequestEntryDTO in bankToBankRequestEntryDTOCollection)
                             {
                                 BankToBankRequestEntry removeEntityBankToBankRequestEntry = await this._bankToBankRequestEntryRepository.GetAsync(removeBankToBankRequestEntryDTO.Id, serviceHeader);
-                                bool flag5 = removeEntityBankToBankRequestEntry != null;
-                                if (flag5)
+                                if (removeEntityBankToBankRequestEntry != null)
                                 {
                                     this._bankToBankRequestEntryRepository.Remove(removeEntityBankToBankRequestEntry, serviceHeader);
                                 }
                             }
                         }
-                        bool flag6 = bankToBankRequestEntryCollection != null && bankToBankRequestEntryCollection.Any<BankToBankRequestEntryDTO>();
-                        if (flag6)
+                        if (bankToBankRequestEntryCollection != null && bankToBankRequestEntryCollection.Any<BankToBankRequestEntryDTO>())
                         {
                             foreach (BankToBankRequestEntryDTO bankToBankRequestEntryDTO in bankToBankRequestEntryCollection)
                             {
@@ -1135,8 +1123,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 {
                     ISpecification<BankToBankRequestEntry> bankToBankRequestEntrySpecification = BankToBankRequestEntrySpecifications.BankToBankRequestEntryWithBankToBankRequestId(bankToBankRequestId);
                     List<BankToBankRequestEntry> bankToBankRequestEntryCollection = await this._bankToBankRequestEntryRepository.AllMatchingAsync(bankToBankRequestEntrySpecification, serviceHeader, new System.Linq.Expressions.Expression<Func<BankToBankRequestEntry, Object>>[0]);
-                    bool flag = bankToBankRequestEntryCollection != null && bankToBankRequestEntryCollection.Any<BankToBankRequestEntry>();
-                    if (flag)
+                    if (bankToBankRequestEntryCollection != null && bankToBankRequestEntryCollection.Any<BankToBankRequestEntry>())
                     {
                         result = bankToBankRequestEntryCollection.ProjectedAsCollection<BankToBankRequestEntryDTO>();
                     }
@@ -1161,8 +1148,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 ISpecification<BankToBankRequestEntry> bankToBankRequestEntrySpecification = BankToBankRequestEntrySpecifications.BankToBankRequestEntryWithBankToBankRequestId(bankToBankRequestId, status, text, bankToBankRequestEntryFilter);
                 List<String> sortCollection = new List<string> { "SequentialId" };
                 PageCollectionInfo<BankToBankRequestEntry> pagedCollectionInfo = await this._bankToBankRequestEntryRepository.AllMatchingPagedAsync(bankToBankRequestEntrySpecification, pageIndex, pageSize, sortCollection, true, serviceHeader, new System.Linq.Expressions.Expression<Func<BankToBankRequestEntry, Object>>[0]);
-                bool flag = pagedCollectionInfo != null;
-                if (flag)
+                if (pagedCollectionInfo != null)
                 {
                     List<BankToBankRequestEntryDTO> bankToBankRequestEntryDTOCollection = pagedCollectionInfo.PageCollection.ProjectedAsCollection<BankToBankRequestEntryDTO>();
                     Int32 itemsCount = pagedCollectionInfo.ItemsCount;
@@ -1205,8 +1191,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 ISpecification<BankToBankRequest> bankToBankRequestSpecification = BankToBankRequestSpecifications.QueableBankToBankRequest(daysCap);
                 List<String> sortCollection = new List<string> { "SequentialId" };
                 PageCollectionInfo<BankToBankRequest> pagedCollectionInfo = await this._bankToBankRequestRepository.AllMatchingRandomAsync(bankToBankRequestSpecification, pageSize, sortCollection, true, serviceHeader, new System.Linq.Expressions.Expression<Func<BankToBankRequest, Object>>[0]);
-                bool flag = pagedCollectionInfo != null;
-                if (flag)
+                if (pagedCollectionInfo != null)
                 {
                     List<BankToBankRequestDTO> bankToBankRequestDTOCollection = pagedCollectionInfo.PageCollection.ProjectedAsCollection<BankToBankRequestDTO>();
                     Int32 itemsCount = pagedCollectionInfo.ItemsCount;
