@@ -1218,15 +1218,13 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         public async Task<Boolean> ParseBankToBankRequestsImportAsync(String fileName, Boolean autoMatch, ServiceHeader serviceHeader)
         {
             String importPath = this._serviceBrokerConfigOptions.GetServiceBrokerSettings(serviceHeader).FileUploadDirectory;
-            bool flag = !String.IsNullOrWhiteSpace(importPath) && !String.IsNullOrWhiteSpace(fileName);
             bool result;
-            if (flag)
+            if (!String.IsNullOrWhiteSpace(importPath) && !String.IsNullOrWhiteSpace(fileName))
             {
                 String filePath = Path.Combine(importPath, fileName);
                 // Rejects a fileName that resolves outside the upload directory, for example one
                 // containing "..\\", before the file is opened.
-                bool flag2 = IsWithinDirectory(importPath, filePath) && File.Exists(filePath);
-                if (flag2)
+                if (IsWithinDirectory(importPath, filePath) && File.Exists(filePath))
                 {
                     List<BankToBankRequestDTO> bankToBankRequestDTOCollection = new List<BankToBankRequestDTO>();
                     Random randomGenerator = new Random();
@@ -1238,18 +1236,15 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                             while (csvReader.HasMoreRecords)
                             {
                                 DataRecord dataRecord = csvReader.ReadDataRecord();
-                                bool flag3 = dataRecord.Count > 1;
-                                if (flag3)
+                                if (dataRecord.Count > 1)
                                 {
-                                    bool flag4 = dataRecord.Count == 5;
-                                    if (flag4)
+                                    if (dataRecord.Count == 5)
                                     {
                                         Decimal paymentAmount;
                                         // An unparsable amount leaves zero, so it is dropped by
                                         // the <= 0 check together with negative amounts.
                                         Decimal.TryParse(dataRecord[4], out paymentAmount);
-                                        bool flag5 = paymentAmount <= 0m;
-                                        if (!flag5)
+                                        if (paymentAmount > 0m)
                                         {
                                             // Trace number built from columns 2 and 3 plus a
                                             // two-digit random suffix from 10 to 98. For example,
@@ -1283,8 +1278,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     // Records are saved one at a time after the whole file has been read. A
                     // failure partway through leaves the earlier records saved. A file with no
                     // usable records returns false.
-                    bool flag6 = bankToBankRequestDTOCollection.Any<BankToBankRequestDTO>();
-                    if (flag6)
+                    if (bankToBankRequestDTOCollection.Any<BankToBankRequestDTO>())
                     {
                         foreach (BankToBankRequestDTO bankToBankRequestDTO in bankToBankRequestDTOCollection)
                         {
@@ -1316,8 +1310,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         private async Task<Boolean> MarkBankToBankRequestEntryRejectedAsync(Guid bankToBankRequestEntryId, String remarks, ServiceHeader serviceHeader)
         {
             bool result = false;
-            bool flag = bankToBankRequestEntryId == Guid.Empty;
-            if (flag)
+            if (bankToBankRequestEntryId == Guid.Empty)
             {
                 result = false;
             }
@@ -1326,8 +1319,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequestEntry bankToBankRequestEntry = await this._bankToBankRequestEntryRepository.GetAsync(bankToBankRequestEntryId, serviceHeader);
-                    bool flag2 = bankToBankRequestEntry != null && bankToBankRequestEntry.Status == (Byte)BankToBankRequestEntryStatus.Pending;
-                    if (flag2)
+                    if (bankToBankRequestEntry != null && bankToBankRequestEntry.Status == (Byte)BankToBankRequestEntryStatus.Pending)
                     {
                         bankToBankRequestEntry.Status = (Byte)BankToBankRequestEntryStatus.Rejected;
                         bankToBankRequestEntry.Remarks = remarks;
@@ -1347,8 +1339,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         private Boolean MarkBankToBankRequestExceptionRaised(Guid bankToBankRequestId, String exceptionMessage, ServiceHeader serviceHeader)
         {
             bool result = false;
-            bool flag = bankToBankRequestId == Guid.Empty;
-            if (flag)
+            if (bankToBankRequestId == Guid.Empty)
             {
                 result = false;
             }
@@ -1357,11 +1348,9 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest bankToBankRequest = this._bankToBankRequestRepository.Get(bankToBankRequestId, serviceHeader);
-                    bool flag2 = bankToBankRequest != null;
-                    if (flag2)
+                    if (bankToBankRequest != null)
                     {
-                        bool flag3 = bankToBankRequest.Status != (Byte)BankToBankRequestStatus.Posted;
-                        if (!flag3)
+                        if (bankToBankRequest.Status == (Byte)BankToBankRequestStatus.Posted)
                         {
                             bankToBankRequest.Status = (Byte)BankToBankRequestStatus.ExceptionRaised;
                             bankToBankRequest.ExceptionMessage = exceptionMessage;
@@ -1382,8 +1371,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
         private async Task<Boolean> MarkBankToBankRequestPostedAsync(Guid bankToBankRequestId, ServiceHeader serviceHeader)
         {
             bool result = false;
-            bool flag = bankToBankRequestId == Guid.Empty;
-            if (flag)
+            if (bankToBankRequestId == Guid.Empty)
             {
                 result = false;
             }
@@ -1392,12 +1380,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest bankToBankRequest = await this._bankToBankRequestRepository.GetAsync(bankToBankRequestId, serviceHeader);
-                    bool flag2 = bankToBankRequest != null;
-                    if (flag2)
+                    if (bankToBankRequest != null)
                     {
                         BankToBankRequestStatus bankToBankRequestStatus = (BankToBankRequestStatus)bankToBankRequest.Status;
-                        bool flag3 = bankToBankRequestStatus == BankToBankRequestStatus.PendingReconciliation || bankToBankRequestStatus == BankToBankRequestStatus.PendingVerification;
-                        if (flag3)
+                        if (bankToBankRequestStatus == BankToBankRequestStatus.PendingReconciliation || bankToBankRequestStatus == BankToBankRequestStatus.PendingVerification)
                         {
                             bankToBankRequest.Status = (Byte)BankToBankRequestStatus.Posted;
                             Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
@@ -1423,16 +1409,13 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             try
             {
                 List<PayrollNumberDTO> payrollNumberDTOCollection = this._payrollNumberAppService.FindPayrollNumbers(bankToBankRequestDTO.DocumentReferenceNumber, serviceHeader);
-                bool flag = payrollNumberDTOCollection != null && payrollNumberDTOCollection.Count == 1;
-                if (flag)
+                if (payrollNumberDTOCollection != null && payrollNumberDTOCollection.Count == 1)
                 {
                     PayrollNumberDTO payrollNumberDTO = payrollNumberDTOCollection.FirstOrDefault<PayrollNumberDTO>();
-                    bool flag2 = payrollNumberDTO != null;
-                    if (flag2)
+                    if (payrollNumberDTO != null)
                     {
                         List<CustomerAccountDTO> customerAccountDTOCollection = this._customerAccountAppService.FindCustomerAccountDTOsByCustomerIdAndCustomerAccountTypeTargetProductId(payrollNumberDTO.CustomerId, payrollNumberDTO.PayrollNumberTypeCustomerAccountTypeTargetProductId, serviceHeader);
-                        bool flag3 = customerAccountDTOCollection != null && customerAccountDTOCollection.Any<CustomerAccountDTO>();
-                        if (flag3)
+                        if (customerAccountDTOCollection != null && customerAccountDTOCollection.Any<CustomerAccountDTO>())
                         {
                             customerAccountDTO = customerAccountDTOCollection.FirstOrDefault<CustomerAccountDTO>();
                         }
