@@ -877,8 +877,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         entityBankToBankRequest.Status = (Byte)BankToBankRequestStatus.PendingVerification;
                         entityBankToBankRequest.ExceptionMessage = (String)null;
                         Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                        bool flag2 = num > 0;
-                        result2 = flag2;
+                        result2 = num > 0;
                     }
                 }
                 if (result2)
@@ -1324,8 +1323,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         bankToBankRequestEntry.Status = (Byte)BankToBankRequestEntryStatus.Rejected;
                         bankToBankRequestEntry.Remarks = remarks;
                         Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                        bool flag3 = num > 0;
-                        result = flag3;
+                        result = num > 0;
                     }
                 }
             }
@@ -1355,8 +1353,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                             bankToBankRequest.Status = (Byte)BankToBankRequestStatus.ExceptionRaised;
                             bankToBankRequest.ExceptionMessage = exceptionMessage;
                             Int32 num = dbContextScope.SaveChanges(serviceHeader);
-                            bool flag4 = num > 0;
-                            result = flag4;
+                            result = num > 0;
                         }
                     }
                 }
@@ -1387,8 +1384,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         {
                             bankToBankRequest.Status = (Byte)BankToBankRequestStatus.Posted;
                             Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                            bool flag4 = num > 0;
-                            result = flag4;
+                            result = num > 0;
                         }
                     }
                 }
