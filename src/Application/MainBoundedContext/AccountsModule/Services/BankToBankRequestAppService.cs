@@ -125,13 +125,13 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             }
             else
             {
-                bool flag = false;
+                bool valueDateIsValid = false;
                 // The value date is checked only when it is set and not DateTime.MinValue. With no
-                // value date, flag stays false, but the later out-of-range override repeats this
+                // value date, valueDateIsValid stays false, but the later out-of-range override repeats this
                 // same test, so an empty value date never raises an exception.
                 if (bankToBankRequestDTO.ValueDate != null && bankToBankRequestDTO.ValueDate != DateTime.MinValue)
                 {
-                    flag = this._postingPeriodAppService.EvaluateValueDateValidity((DateTime)bankToBankRequestDTO.ValueDate, bankToBankRequestDTO.ValueDateOverridePermitted, serviceHeader);
+                    valueDateIsValid = this._postingPeriodAppService.EvaluateValueDateValidity((DateTime)bankToBankRequestDTO.ValueDate, bankToBankRequestDTO.ValueDateOverridePermitted, serviceHeader);
                 }
                 Tuple<String, CustomerAccountDTO> tupleCustomerAccountDetails = new Tuple<String, CustomerAccountDTO>(String.Empty, null);
                 CustomerAccountDTO ancillaryCustomerAccountDTOMatch = null;
@@ -181,7 +181,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     // This test runs after the status is set, so an invalid value date overrides
                     // PendingReconciliation with ExceptionRaised. The default entry below is then
                     // skipped, because it needs PendingReconciliation.
-                    if (!flag)
+                    if (!valueDateIsValid)
                     {
                         if (bankToBankRequestDTO.ValueDate != null && bankToBankRequestDTO.ValueDate != DateTime.MinValue)
                         {
@@ -416,11 +416,11 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 
                         }
                         int num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                        bool flag2 = num > 0;
-                        result = flag2;
+                        bool saved = num > 0;
+                        result = saved;
                         // Only a successful authorization is sent to the broker. Rejections are
                         // saved but not queued.
-                        if (flag2 && requestAuthOption == (Int32)BankToBankRequestAuthOption.Authorize)
+                        if (saved && requestAuthOption == (Int32)BankToBankRequestAuthOption.Authorize)
                         {
                             this._brokerService.ProcessBankToBankRequests(DMLCommand.Create, serviceHeader, new List<BankToBankRequestDTO> { bankToBankRequestDTO }.ToArray());
                         }
