@@ -190,10 +190,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         }
                     }
                     this._bankToBankRequestRepository.Add(bankToBankRequest, serviceHeader);
-                    Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
+                    Int32 savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
                     // A save that writes no rows makes the method return null, and no default
                     // entry is created.
-                    bankToBankRequestDTO = ((num > 0) ? bankToBankRequest.ProjectedAs<BankToBankRequestDTO>() : null);
+                    bankToBankRequestDTO = ((savedCount > 0) ? bankToBankRequest.ProjectedAs<BankToBankRequestDTO>() : null);
                 }
                 // ancillaryCustomerAccountDTOMatch is non-null here, because PendingReconciliation
                 // is set only when a match was found.
@@ -415,8 +415,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                 }
 
                         }
-                        int num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                        bool saved = num > 0;
+                        int savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                        bool saved = savedCount > 0;
                         result = saved;
                         // Only a successful authorization is sent to the broker. Rejections are
                         // saved but not queued.
@@ -876,8 +876,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     {
                         entityBankToBankRequest.Status = (Byte)BankToBankRequestStatus.PendingVerification;
                         entityBankToBankRequest.ExceptionMessage = (String)null;
-                        Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                        result2 = num > 0;
+                        Int32 savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                        result2 = savedCount > 0;
                     }
                 }
                 if (result2)
@@ -976,8 +976,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         }
                         this._bankToBankRequestEntryRepository.Add(entityBankToBankRequestEntry, serviceHeader);
                     }
-                    Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                    result = (num >= 0);
+                    Int32 savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                    result = (savedCount >= 0);
                 }
             }
             return result;
@@ -1098,8 +1098,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                 this._bankToBankRequestEntryRepository.Add(addEntityBankToBankRequestEntry, serviceHeader);
                             }
                         }
-                        Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                        result = (num >= 0);
+                        Int32 savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                        result = (savedCount >= 0);
                     }
                     else
                     {
@@ -1322,8 +1322,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     {
                         bankToBankRequestEntry.Status = (Byte)BankToBankRequestEntryStatus.Rejected;
                         bankToBankRequestEntry.Remarks = remarks;
-                        Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                        result = num > 0;
+                        Int32 savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                        result = savedCount > 0;
                     }
                 }
             }
@@ -1352,8 +1352,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         {
                             bankToBankRequest.Status = (Byte)BankToBankRequestStatus.ExceptionRaised;
                             bankToBankRequest.ExceptionMessage = exceptionMessage;
-                            Int32 num = dbContextScope.SaveChanges(serviceHeader);
-                            result = num > 0;
+                            Int32 savedCount = dbContextScope.SaveChanges(serviceHeader);
+                            result = savedCount > 0;
                         }
                     }
                 }
@@ -1383,8 +1383,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         if (bankToBankRequestStatus == BankToBankRequestStatus.PendingReconciliation || bankToBankRequestStatus == BankToBankRequestStatus.PendingVerification)
                         {
                             bankToBankRequest.Status = (Byte)BankToBankRequestStatus.Posted;
-                            Int32 num = await dbContextScope.SaveChangesAsync(serviceHeader);
-                            result = num > 0;
+                            Int32 savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
+                            result = savedCount > 0;
                         }
                     }
                 }
