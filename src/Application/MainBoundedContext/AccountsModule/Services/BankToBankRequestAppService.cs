@@ -558,10 +558,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             if (await this.MarkBankToBankRequestPostedAsync(bankToBankRequestId, serviceHeader))
             {
                 BankToBankRequestDTO bankToBankRequestDTO = await this.FindBankToBankRequestAsync(bankToBankRequestId, serviceHeader);
-                Boolean result2;
+                Boolean posted;
                 if (bankToBankRequestDTO == null || bankToBankRequestDTO.Status != (Int32)BankToBankRequestStatus.Posted)
                 {
-                    result2 = result;
+                    posted = result;
                 }
                 else
                 {
@@ -847,9 +847,9 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                             }, journals);
                         }
                     }
-                    result2 = result;
+                    posted = result;
                 }
-                return result2;
+                return posted;
             }
             return result;
         }
@@ -868,7 +868,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             }
             else
             {
-                bool result2 = false;
+                bool unposted = false;
                 using (IDbContextScope dbContextScope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
                 {
                     BankToBankRequest entityBankToBankRequest = await this._bankToBankRequestRepository.GetAsync(bankToBankRequestId, serviceHeader);
@@ -877,10 +877,10 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         entityBankToBankRequest.Status = (Byte)BankToBankRequestStatus.PendingVerification;
                         entityBankToBankRequest.ExceptionMessage = (String)null;
                         Int32 savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
-                        result2 = savedCount > 0;
+                        unposted = savedCount > 0;
                     }
                 }
-                if (result2)
+                if (unposted)
                 {
                     BankToBankRequestDTO bankToBankRequestDTO = new BankToBankRequestDTO
                     {
@@ -888,7 +888,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     };
                     this._brokerService.ProcessBankToBankRequests(DMLCommand.Create, serviceHeader, new List<BankToBankRequestDTO> { bankToBankRequestDTO }.ToArray());
                 }
-                result = result2;
+                result = unposted;
             }
             return result;
         }
