@@ -663,7 +663,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                                                         // recognises the interest received. It moves the
                                                                         // same amount from the interest-charged account to
                                                                         // the interest-received account.
-                                                                        Journal incomeJournal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, (Guid)customerAccountDTO.BranchId, bankToBankRequestDTO.Id, limitCharges, primaryDescription, secondaryDescription, String.Format("{0}>Interest Received", reference), moduleNavigationItemCode, (Int32)SystemTransactionCode.BankToBankRequestPosting, bankToBankRequestDTO.ValueDate, serviceHeader, 0, true);
+                                                                        Journal incomeJournal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, customerAccountDTO.BranchId, bankToBankRequestDTO.Id, limitCharges, primaryDescription, secondaryDescription, String.Format("{0}>Interest Received", reference), moduleNavigationItemCode, (Int32)SystemTransactionCode.BankToBankRequestPosting, bankToBankRequestDTO.ValueDate, serviceHeader, 0, true);
                                                                         this._journalEntryPostingService.PerformDoubleEntry(incomeJournal, customerAccountDTO.CustomerAccountTypeTargetProductInterestReceivedChartOfAccountId, customerAccountDTO.CustomerAccountTypeTargetProductInterestChargedChartOfAccountId, customerAccountDTO, 1, null, null, null);
                                                                         journals.Add(incomeJournal);
                                                                         apportionedAmountBalance = apportionedAmountBalanceRemaining - limitCharges;
@@ -693,7 +693,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                                                             this._journalEntryPostingService.PerformSingleEntry(primaryJournal, (Guid)customerAccountDTO.CustomerAccountTypeTargetProductPenaltyReceivableChartOfAccountId, customerAccountDTO.Id, apportionedAmountPenalties, null, postingRemarks);
                                                                         }
                                                                         this._journalEntryPostingService.PerformSingleEntry(primaryJournal, customerAccountDTO.CustomerAccountTypeTargetProductInterestReceivableChartOfAccountId, customerAccountDTO.Id, apportionedAmountInterests, null, postingRemarks);
-                                                                        Journal incomeJournal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, (Guid)customerAccountDTO.BranchId, bankToBankRequestDTO.Id, apportionedAmountInterests, primaryDescription, secondaryDescription, String.Format("{0}>Interest Received", reference), moduleNavigationItemCode, (Int32)SystemTransactionCode.BankToBankRequestPosting, bankToBankRequestDTO.ValueDate, serviceHeader, 0, true);
+                                                                        Journal incomeJournal = JournalFactory.CreateJournal(null, postingPeriodDTO.Id, customerAccountDTO.BranchId, bankToBankRequestDTO.Id, apportionedAmountInterests, primaryDescription, secondaryDescription, String.Format("{0}>Interest Received", reference), moduleNavigationItemCode, (Int32)SystemTransactionCode.BankToBankRequestPosting, bankToBankRequestDTO.ValueDate, serviceHeader, 0, true);
                                                                         this._journalEntryPostingService.PerformDoubleEntry(incomeJournal, customerAccountDTO.CustomerAccountTypeTargetProductInterestReceivedChartOfAccountId, customerAccountDTO.CustomerAccountTypeTargetProductInterestChargedChartOfAccountId, customerAccountDTO, 1, null, null, null);
                                                                         journals.Add(incomeJournal);
                                                                         this._journalEntryPostingService.PerformSingleEntry(primaryJournal, customerAccountDTO.CustomerAccountTypeTargetProductChartOfAccountId, customerAccountDTO.Id, apportionedAmountPrinciples, null, postingRemarks);
@@ -843,7 +843,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                         dbContextScope.SaveChanges(serviceHeader);
                                     }
                                 }
-                                result = (bool)(cb.RowCount > 0);
+                                result = cb.RowCount > 0;
                             }, journals);
                         }
                     }
@@ -875,7 +875,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                     if (entityBankToBankRequest != null && entityBankToBankRequest.Status == (Byte)BankToBankRequestStatus.ExceptionRaised)
                     {
                         entityBankToBankRequest.Status = (Byte)BankToBankRequestStatus.PendingVerification;
-                        entityBankToBankRequest.ExceptionMessage = (String)null;
+                        entityBankToBankRequest.ExceptionMessage = null;
                         Int32 savedCount = await dbContextScope.SaveChangesAsync(serviceHeader);
                         unposted = savedCount > 0;
                     }
