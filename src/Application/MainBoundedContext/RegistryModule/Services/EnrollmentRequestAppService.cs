@@ -473,18 +473,18 @@ namespace Application.MainBoundedContext.RegistryModule.Services
 
                     #region Behold these
 
-                    // Despite the name, this holds the signatories present in both lists, as
+                    // This holds the signatories present in both lists, as
                     // decided by the DTO equality comparer.
-                    var newEnrollmentRequestSignatoryDTO = existingSignatories.Intersect(incomingSignatories, new EnrollmentRequestSignatoryDTOEqualityComparer());
+                    var matchedSignatories = existingSignatories.Intersect(incomingSignatories, new EnrollmentRequestSignatoryDTOEqualityComparer());
                     // These are supplied signatories with no stored match, and they become new
                     // rows.
-                    var discardedEnrollmentRequestSignatoryDTO = incomingSignatories.Except(newEnrollmentRequestSignatoryDTO, new EnrollmentRequestSignatoryDTOEqualityComparer());
+                    var signatoriesToAdd = incomingSignatories.Except(matchedSignatories, new EnrollmentRequestSignatoryDTOEqualityComparer());
                     // These are stored signatories missing from the supplied list, and they are
                     // deleted. Passing null or an empty list therefore removes them all.
-                    var deletedEnrollmentRequestSignatoryDTO = existingSignatories.Except(newEnrollmentRequestSignatoryDTO, new EnrollmentRequestSignatoryDTOEqualityComparer());
+                    var signatoriesToDelete = existingSignatories.Except(matchedSignatories, new EnrollmentRequestSignatoryDTOEqualityComparer());
                     #endregion
 
-                    foreach (var enrollmentRequestSignatoryDTO in discardedEnrollmentRequestSignatoryDTO)
+                    foreach (var enrollmentRequestSignatoryDTO in signatoriesToAdd)
                     {
                         var addressSignatory = new Address(enrollmentRequestSignatoryDTO.AddressAddressLine1, enrollmentRequestSignatoryDTO.AddressAddressLine2, enrollmentRequestSignatoryDTO.AddressStreet,
                             enrollmentRequestSignatoryDTO.AddressPostalCode, enrollmentRequestSignatoryDTO.AddressCity, enrollmentRequestSignatoryDTO.AddressEmail,
@@ -497,7 +497,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     }
 
                     // Remove those that wasn't provided
-                    foreach (var enrollmentRequestSignatoryDTO in deletedEnrollmentRequestSignatoryDTO)
+                    foreach (var enrollmentRequestSignatoryDTO in signatoriesToDelete)
                     {
                         // Deletions reload by Id, so the stored DTOs must carry their row Ids.
                         EnrollmentRequestSignatory enrollmentRequestSignatory = _enrollmentRequestSignatoryRepository.Get(enrollmentRequestSignatoryDTO.Id, serviceHeader);
@@ -546,13 +546,13 @@ namespace Application.MainBoundedContext.RegistryModule.Services
 
                     // This holds the next of kin present in both lists, matched by the next-of-kin
                     // DTO comparer.
-                    var newEnrollmentRequestNextOfKinDTO = existingNextOfKins.Intersect(incomingNextOfKins, new EnrollmentRequestNextOfKinDTOEqualityComparer());
-                    var discardedEnrollmentRequestNextOfKinDTO = incomingNextOfKins.Except(newEnrollmentRequestNextOfKinDTO, new EnrollmentRequestNextOfKinDTOEqualityComparer());
+                    var matchedNextOfKins = existingNextOfKins.Intersect(incomingNextOfKins, new EnrollmentRequestNextOfKinDTOEqualityComparer());
+                    var nextOfKinsToAdd = incomingNextOfKins.Except(matchedNextOfKins, new EnrollmentRequestNextOfKinDTOEqualityComparer());
                     // Stored next of kin not supplied are deleted, so an empty list clears them.
-                    var deletedEnrollmentRequestNextOfKinDTO = existingNextOfKins.Except(newEnrollmentRequestNextOfKinDTO, new EnrollmentRequestNextOfKinDTOEqualityComparer());
+                    var nextOfKinsToDelete = existingNextOfKins.Except(matchedNextOfKins, new EnrollmentRequestNextOfKinDTOEqualityComparer());
                     #endregion
 
-                    foreach (var enrollmentRequestNextOfKinDTO in discardedEnrollmentRequestNextOfKinDTO)
+                    foreach (var enrollmentRequestNextOfKinDTO in nextOfKinsToAdd)
                     {
                         var addressSignatory = new Address(enrollmentRequestNextOfKinDTO.AddressAddressLine1, enrollmentRequestNextOfKinDTO.AddressAddressLine2, enrollmentRequestNextOfKinDTO.AddressStreet,
                             enrollmentRequestNextOfKinDTO.AddressPostalCode, enrollmentRequestNextOfKinDTO.AddressCity, enrollmentRequestNextOfKinDTO.AddressEmail,
@@ -570,7 +570,7 @@ namespace Application.MainBoundedContext.RegistryModule.Services
                     }
 
                     // Remove those that wasn't provided
-                    foreach (var enrollmentRequestNextOfKinDTO in deletedEnrollmentRequestNextOfKinDTO)
+                    foreach (var enrollmentRequestNextOfKinDTO in nextOfKinsToDelete)
                     {
                         EnrollmentRequestNextOfKin enrollmentRequestNextOfKin = _enrollmentRequestNextOfKinRepository.Get(enrollmentRequestNextOfKinDTO.Id, serviceHeader);
                         if (enrollmentRequestNextOfKin != null)
