@@ -788,13 +788,18 @@ namespace Application.MainBoundedContext.ControlModule.Services
                     var assetDepreciation = new AssetDepreciationDTO();
                     var accumulatedDepreciation = 0.0M;
 
-                    // The previous record supplies the carried-forward accumulated depreciation.
-                    // Without one, accumulation starts at zero.
+                    // The previous record supplies the carried-forward book value and accumulated
+                    // depreciation. Without one, the book value starts from the opening book value
+                    // and accumulation starts at zero.
                     var previousDepreciation = await FindLastAssetDepreciationByAssetIdAsync(asset.Id, serviceHeader);
                     if (previousDepreciation != null)
                     {
                         assetDepreciation.BeginningBookValue = previousDepreciation.EndingBookValue;
                         accumulatedDepreciation = previousDepreciation.AccumulatedDepreciation;
+                    }
+                    else
+                    {
+                        assetDepreciation.BeginningBookValue = asset.OpeningBookValue;
                     }
 
                     // Depreciation is charged only when there is a current posting period and the
@@ -811,10 +816,6 @@ namespace Application.MainBoundedContext.ControlModule.Services
                         {
                             #region depreciation calculation
 
-                            // The beginning book value starts from the opening book value only
-                            // when there is no previous record to carry from.
-                            if (previousDepreciation == null)
-                                assetDepreciation.BeginningBookValue = asset.OpeningBookValue;
                             var depreciationMethod = asset.ItemRegisterAssetTypeDepreciationMethod;
                             var residualValue = Convert.ToDouble(asset.ResidualValue);
                             // Months of use in the year of acquisition. An asset created in March
