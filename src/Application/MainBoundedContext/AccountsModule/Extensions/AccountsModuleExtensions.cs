@@ -155,11 +155,13 @@ namespace Application.MainBoundedContext.AccountsModule.Extensions
         }
 
         /// <summary>
-        /// Deserializes the incoming and outgoing payloads and tags each with its payload type. The
-        /// DTO itself must not be null.
+        /// Fills Payloads from the incoming and outgoing payloads, each tagged with its payload
+        /// type. The DTO itself must not be null.
         /// </summary>
         public static void ExtractPayloads(this BrokerRequestDTO brokerRequestDTO)
         {
+            brokerRequestDTO.Payloads = new List<BrokerRequestPayloadDTO>();
+
             if (!string.IsNullOrWhiteSpace(brokerRequestDTO.IncomingPlainTextPayload))
             {
                 var requestPayload = JsonConvert.DeserializeObject<BrokerRequestPayloadDTO>(brokerRequestDTO.IncomingPlainTextPayload);
@@ -169,6 +171,7 @@ namespace Application.MainBoundedContext.AccountsModule.Extensions
                     // Broker payloads reuse the BankToMobilePayloadType values for request and
                     // response.
                     requestPayload.PayloadType = (int)BankToMobilePayloadType.Request;
+                    brokerRequestDTO.Payloads.Add(requestPayload);
                 }
             }
 
@@ -178,6 +181,7 @@ namespace Application.MainBoundedContext.AccountsModule.Extensions
                 if (responsePayload != null)
                 {
                     responsePayload.PayloadType = (int)BankToMobilePayloadType.Response;
+                    brokerRequestDTO.Payloads.Add(responsePayload);
                 }
             }
         }

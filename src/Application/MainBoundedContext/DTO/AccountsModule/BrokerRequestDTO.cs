@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Application.MainBoundedContext.DTO.AccountsModule
 {
@@ -11,5 +12,7 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
         public Guid Id { get; set; }
 
         public Guid? PointOfSaleTerminalId { get; set; }
+
+        public List<BrokerRequestPayloadDTO> Payloads { get; set; }
     }
 }
