@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Application.MainBoundedContext.AccountsModule.Services;
 using Application.MainBoundedContext.DTO.AccountsModule;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.BudgetHierarchyAgg;
 using Xunit;
 
 namespace Tests.AccountsModule
@@ -21,6 +22,21 @@ namespace Tests.AccountsModule
 
             Assert.Equal(new[] { root.Id, child.Id }, flattened.Select(h => h.Id));
             Assert.Equal(new[] { 0, 1 }, flattened.Select(h => h.Depth));
+        }
+
+        [Fact]
+        public void UpdatedHeadingKeepsItsStoredDepth()
+        {
+            var service = Fixture.Resolve<IBudgetHierarchyAppService>();
+            var heading = BudgetHierarchyFactory.CreateBudgetHierarchy(null, null, "Fuel", 0, null);
+            heading.Depth = 1;
+            Fixture.Add(heading);
+
+            Assert.True(service.UpdateBudgetHierarchy(new BudgetHierarchyDTO { Id = heading.Id, Description = "Fuel and oil" }, Fixture.ServiceHeader));
+
+            var updated = service.FindBudgetHierarchy(heading.Id, Fixture.ServiceHeader);
+            Assert.Equal("Fuel and oil", updated.Description);
+            Assert.Equal(1, updated.Depth);
         }
 
         [Fact]

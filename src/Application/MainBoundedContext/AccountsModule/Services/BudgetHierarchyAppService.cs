@@ -74,8 +74,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 
         /// <summary>
         /// Returns false for null input, an empty id or an unknown heading. The update is done by
-        /// merging a freshly built entity onto the stored one, so any field not set by the factory
-        /// or the lock call takes the freshly built value.
+        /// merging a freshly built entity onto the stored one; the stored depth is carried over.
         /// </summary>
         public bool UpdateBudgetHierarchy(BudgetHierarchyDTO budgetHierarchyDTO, ServiceHeader serviceHeader)
         {
@@ -95,6 +94,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                         budgetHierarchy.Lock();
                     else
                         budgetHierarchy.UnLock();
+
+                    budgetHierarchy.Depth = origintalBudgetPlanningHierarchy.Depth;
 
                     _budgetHierarchyRepository.Merge(origintalBudgetPlanningHierarchy, budgetHierarchy, serviceHeader);
 
