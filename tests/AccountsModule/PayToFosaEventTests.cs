@@ -70,6 +70,25 @@ namespace Tests.AccountsModule
         }
 
         [Fact]
+        public async Task EntryWithoutATargetAccountIsRejectedNotPosted()
+        {
+            var service = Fixture.Resolve<IPayToFosaEventAppService>();
+            var payToFosaEvent = NewEvent();
+            payToFosaEvent.BranchId = Seeded.BranchId;
+
+            var added = await service.AddNewPayToFosaEventAsync(payToFosaEvent, Fixture.ServiceHeader);
+            await service.AddNewPayToFosaEventEntryAsync(new PayToFosaEventEntryDTO { PayToFosaEventId = added.Id, Apportion = (int)ApportionTo.InternalAccount, ChartOfAccountId = Seed.ChartOfAccount("Sundry income", 41200).Id, ApportionedAmount = 600m }, Fixture.ServiceHeader);
+            var untargeted = await service.AddNewPayToFosaEventEntryAsync(new PayToFosaEventEntryDTO { PayToFosaEventId = added.Id, Apportion = (int)ApportionTo.InternalAccount, ApportionedAmount = 400m }, Fixture.ServiceHeader);
+            await service.ReconcilePayToFosaEventAsync(added, Fixture.ServiceHeader);
+
+            Assert.True(await service.PostPayToFosaEventAsync(added.Id, 0, Fixture.ServiceHeader));
+
+            var rejected = (await service.FindPayToFosaEventEntriesByPayToFosaEventIdAsync(added.Id, Fixture.ServiceHeader)).Single(e => e.Id == untargeted.Id);
+            Assert.Equal((int)PayToFosaEventEntryStatus.Rejected, rejected.Status);
+            Assert.Equal("Invalid Credit G/L Account Identifier", rejected.Remarks);
+        }
+
+        [Fact]
         public async Task ApportionmentsMustAddUpToTheAmount()
         {
             var entries = new List<PayToFosaEventEntryDTO> { new PayToFosaEventEntryDTO { Apportion = (int)ApportionTo.InternalAccount, ApportionedAmount = 999m } };

@@ -396,9 +396,9 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 				return false;
 
 			// Bulk-save completion callback. It reads payToFosaEventEntryDTOs through the closure,
-			// so that list must be loaded before BulkSave runs. On success every loaded entry is
-			// marked Posted in one scope. The result follows the reported row count whether or not
-			// an exception was raised.
+			// so that list must be loaded before BulkSave runs. On success every loaded entry that
+			// was not rejected is marked Posted in one scope. The result follows the reported row
+			// count whether or not an exception was raised.
 			var cb = new Action<BulkCopyWrapper>(x =>
 				{
 					if (x.ExceptionRaised)
@@ -412,7 +412,7 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 							foreach (var payToFosaEventEntryDTO in payToFosaEventEntryDTOs)
 							{
 								var payToFosaEventEntry = this._payToFosaEventEntryRepository.Get(payToFosaEventEntryDTO.Id, serviceHeader);
-								if (payToFosaEventEntry != null)
+								if (payToFosaEventEntry != null && payToFosaEventEntry.Status == (byte)PayToFosaEventEntryStatus.Initiated)
 								{
 									payToFosaEventEntry.Status = (byte)PayToFosaEventEntryStatus.Posted;
 								}
@@ -681,10 +681,9 @@ namespace Application.MainBoundedContext.AccountsModule.Services
 													}
 													else
 													{
-														// Entries with no target account are only marked
-														// rejected, and only if already Posted. Their share
-														// is left out of the journal, which the settlement
-														// leg still covers in full.
+														// Entries with no target account are marked
+														// rejected. Their share is left out of the journal,
+														// which the settlement leg still covers in full.
 														await MarkPayToFosaEventEntryRejectedAsync(payToFosaEventEntryDTO.Id, "Invalid Credit Customer Account Identifier", serviceHeader);
 													}
 												}
@@ -1110,9 +1109,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
             using (var scope = this._dbContextScopeFactory.Create(DbContextScopeOption.JoinExisting))
             {
                 var payToFosaEventEntry = await _payToFosaEventEntryRepository.GetAsync(payToFosaEventEntryId, serviceHeader);
-                // Only an entry already Posted can be rejected. Entries still Initiated are left
-                // unchanged.
-                if (payToFosaEventEntry != null && payToFosaEventEntry.Status == (int)PayToFosaEventEntryStatus.Posted)
+                // Only an entry still Initiated, that is one not yet posted, can be rejected.
+                if (payToFosaEventEntry != null && payToFosaEventEntry.Status == (int)PayToFosaEventEntryStatus.Initiated)
                 {
                     payToFosaEventEntry.Status = (int)PayToFosaEventEntryStatus.Rejected;
                     payToFosaEventEntry.Remarks = remarks;
