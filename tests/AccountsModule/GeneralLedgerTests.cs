@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Application.MainBoundedContext.AccountsModule.Services;
@@ -48,6 +49,20 @@ namespace Tests.AccountsModule
             Assert.Equal(-750m, journalEntries.FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(rent.Id, DateTime.Today, DateTime.Today, null, 0, 0, false, Fixture.ServiceHeader).BalanceCarriedForward);
             var line = journalEntries.FindGeneralLedgerTransactionsByChartOfAccountIdAndDateRange(rent.Id, DateTime.Today, DateTime.Today, "Rent accrual", 0, 0, false, Fixture.ServiceHeader).PageCollection.Single();
             Assert.Equal(new object[] { "Rent accrual", DateTime.Today }, new object[] { line.JournalPrimaryDescription, line.JournalValueDate });
+        }
+
+        [Fact]
+        public void ReplacedEntriesKeepTheirCostCenters()
+        {
+            var service = Fixture.Resolve<IGeneralLedgerAppService>();
+            var ledger = AddLedger(300m);
+            var costCenterId = Guid.NewGuid();
+            var contraCostCenterId = Guid.NewGuid();
+
+            Assert.True(service.UpdateGeneralLedgerEntries(ledger.Id, new List<GeneralLedgerEntryDTO> { new GeneralLedgerEntryDTO { BranchId = Guid.NewGuid(), ChartOfAccountId = Guid.NewGuid(), ContraChartOfAccountId = Guid.NewGuid(), CostCenterId = costCenterId, ContraCostCenterId = contraCostCenterId, PrimaryDescription = "Stationery", Reference = "S1", Amount = 300m, ValueDate = DateTime.Today } }, Fixture.ServiceHeader));
+
+            var entry = service.FindGeneralLedgerEntriesByGeneralLedgerId(ledger.Id, Fixture.ServiceHeader).Single();
+            Assert.Equal(new Guid?[] { costCenterId, contraCostCenterId }, new[] { entry.CostCenterId, entry.ContraCostCenterId });
         }
 
         [Fact]

@@ -453,8 +453,6 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                             {
                                 //---Convert to a raw-DTO for the BulkCopy process...into GeneralLedgerEntryBulkCopyDTO
                                 var bcpBatchEntries = new List<GeneralLedgerEntryBulkCopyDTO>();
-                                // Cost center Ids are not copied into the bulk-copy DTO, so rows
-                                // written by this path leave those columns at their defaults.
                                 batchEntries.ForEach(c =>
                                 {
                                     var bcpEntry = new GeneralLedgerEntryBulkCopyDTO
@@ -466,6 +464,8 @@ namespace Application.MainBoundedContext.AccountsModule.Services
                                         ContraChartOfAccountId = c.ContraChartOfAccountId,
                                         CustomerAccountId = c.CustomerAccountId,
                                         ContraCustomerAccountId = c.ContraCustomerAccountId,
+                                        CostCenterId = c.CostCenterId,
+                                        ContraCostCenterId = c.ContraCostCenterId,
                                         PrimaryDescription = c.PrimaryDescription,
                                         SecondaryDescription = c.SecondaryDescription,
                                         Reference = c.Reference,

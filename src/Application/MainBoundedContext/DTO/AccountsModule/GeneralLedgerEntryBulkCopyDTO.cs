@@ -18,6 +18,10 @@ namespace Application.MainBoundedContext.DTO.AccountsModule
 
         public Guid? ContraCustomerAccountId { get; set; }
 
+        public Guid? CostCenterId { get; set; }
+
+        public Guid? ContraCostCenterId { get; set; }
+
         public string PrimaryDescription { get; set; }
 
         public string SecondaryDescription { get; set; }
