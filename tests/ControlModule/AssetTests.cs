@@ -86,6 +86,20 @@ namespace Tests.ControlModule
         }
 
         [Fact]
+        public void SecondDepreciationRunInTheSameYearChargesNothingMore()
+        {
+            var service = Seed.Resolve<IAssetAppService>();
+            var asset = NewAsset(Seed.AssetItem("AS-107"), 10000, 1000);
+            Seed.Sql("UPDATE " + DefaultSettings.Instance.TablePrefix + "assets SET createddate = @createdDate WHERE id = @id", new { createdDate = DateTime.Today.AddYears(-1), id = asset.Id });
+
+            Assert.True(service.AddNewAssetDepreciationAsync(0, Seed.Header).Result);
+            service.AddNewAssetDepreciationAsync(0, Seed.Header).Wait();
+
+            Assert.Equal(1800m, service.FindLastAssetDepreciationByAssetIdAsync(asset.Id, Seed.Header).Result.AccumulatedDepreciation);
+            Assert.Equal(new[] { 1800m }, Seed.PostedAmounts(service.FindAssetAsync(asset.Id, Seed.Header).Result.ItemRegisterAssetTypeAccumulatedDepreciationAccountId));
+        }
+
+        [Fact]
         public void YearlyDepreciationRatesDecliningBalanceAndSumOfYearsDigitsFromTheYearOfAcquisition()
         {
             var service = Seed.Resolve<IAssetAppService>();

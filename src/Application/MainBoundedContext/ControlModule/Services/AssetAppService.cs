@@ -802,11 +802,13 @@ namespace Application.MainBoundedContext.ControlModule.Services
                         assetDepreciation.BeginningBookValue = asset.OpeningBookValue;
                     }
 
-                    // Depreciation is charged only when there is a current posting period and the
-                    // asset was created in an earlier calendar year. Assets created this year are
+                    // Depreciation is charged only when there is a current posting period, the
+                    // asset was created in an earlier calendar year and it has not been depreciated
+                    // yet this calendar year. Assets created or already depreciated this year are
                     // skipped.
                     if (currentPostingPeriod != null &&
-                        (DateTime.Today.Year - asset.CreatedDate.Year) > 0)
+                        (DateTime.Today.Year - asset.CreatedDate.Year) > 0 &&
+                        (previousDepreciation == null || previousDepreciation.CreatedDate.Year != DateTime.Today.Year))
                     {
                         Guid? parentJournalId = null;
                         // Both the accumulated depreciation and the depreciation expense accounts
