@@ -63,5 +63,27 @@ namespace Tests.HumanResourcesModule
             await Assert.ThrowsAsync<InvalidOperationException>(() => service.AddNewPerformanceMeasureAsync(measure(5), Fixture.ServiceHeader));
             Assert.Single(await service.FindPerformanceMeasuresByEmployeeAppraisalPeriodIdAndEmployeeIdAsync(periodId, employeeId, Fixture.ServiceHeader));
         }
+
+        [Fact]
+        public async Task MeasureMovedIntoAPillarCannotOutweighIt()
+        {
+            var pillars = Fixture.Resolve<IPerformancePillarAppService>();
+            var pillar = await pillars.AddNewPerformancePillarAsync(new PerformancePillarDTO { Description = "Quality", Weight = 10 }, Fixture.ServiceHeader);
+            var otherPillar = await pillars.AddNewPerformancePillarAsync(new PerformancePillarDTO { Description = "Reach", Weight = 10 }, Fixture.ServiceHeader);
+            var employeeId = Guid.NewGuid();
+            var periodId = Guid.NewGuid();
+            var objectives = Fixture.Resolve<IPerformanceObjectiveAppService>();
+            var objective = await objectives.AddNewPerformanceObjectiveAsync(new PerformanceObjectiveDTO { PerformancePillarId = pillar.Id, EmployeeId = employeeId, Description = "Fewer errors" }, Fixture.ServiceHeader);
+            var otherObjective = await objectives.AddNewPerformanceObjectiveAsync(new PerformanceObjectiveDTO { PerformancePillarId = otherPillar.Id, EmployeeId = employeeId, Description = "More members" }, Fixture.ServiceHeader);
+            var service = Fixture.Resolve<IPerformanceMeasureAppService>();
+            await service.AddNewPerformanceMeasureAsync(new PerformanceMeasureDTO { EmployeeAppraisalPeriodId = periodId, PerformanceObjectiveId = objective.Id, PerformanceObjectivePerformancePillarId = pillar.Id, PerformanceObjectiveEmployeeId = employeeId, Description = "Error rate", Weight = 6 }, Fixture.ServiceHeader);
+            var moved = await service.AddNewPerformanceMeasureAsync(new PerformanceMeasureDTO { EmployeeAppraisalPeriodId = periodId, PerformanceObjectiveId = otherObjective.Id, PerformanceObjectivePerformancePillarId = otherPillar.Id, PerformanceObjectiveEmployeeId = employeeId, Description = "New members", Weight = 8 }, Fixture.ServiceHeader);
+
+            moved.PerformanceObjectiveId = objective.Id;
+            moved.PerformanceObjectivePerformancePillarId = pillar.Id;
+            moved.PerformanceObjectiveEmployeeId = employeeId;
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() => service.UpdatePerformanceMeasureAsync(moved, Fixture.ServiceHeader));
+        }
     }
 }

@@ -280,18 +280,19 @@ namespace Application.MainBoundedContext.HumanResourcesModule.Services
                     }
                     else
                     {
-                        // For an update, the stored copy of this measure is taken out of the list
-                        // so its old weight is not counted next to the new one. Example: siblings
-                        // 10 and 15, changing the 15 to 20 gives 10 + 20 = 30.
+                        // For an update, the stored copy of this measure, if it is already under
+                        // this pillar, is taken out of the list so its old weight is not counted
+                        // next to the new one. Example: siblings 10 and 15, changing the 15 to 20
+                        // gives 10 + 20 = 30.
                         var performanceMeasure = performanceMeasures.FirstOrDefault(x => x.Id == performanceMeasureDTO.Id);
                         if (performanceMeasure != null)
                         {
                             performanceMeasures.Remove(performanceMeasure);
+                        }
 
-                            if ((performanceMeasureDTO.Weight + performanceMeasures.Sum(x => x.Weight)) > performancePillar.Weight)
-                            {
-                                throw new InvalidOperationException("Performance pillar weight cannot be exceeded!");
-                            }
+                        if ((performanceMeasureDTO.Weight + performanceMeasures.Sum(x => x.Weight)) > performancePillar.Weight)
+                        {
+                            throw new InvalidOperationException("Performance pillar weight cannot be exceeded!");
                         }
                     }                                      
                 }
