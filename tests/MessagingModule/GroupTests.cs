@@ -30,6 +30,21 @@ namespace Tests.MessagingModule
         }
 
         [Fact]
+        public void MessageGroupTargetsChangeWhenOnlyTheTargetsAreUpdated()
+        {
+            var service = Fixture.Resolve<IMessageGroupAppService>();
+            var name = "Drivers " + Guid.NewGuid().ToString("N");
+            var group = new MessageGroupDTO { Description = name, Target = (int)MessageTarget.Region, MembershipStatus = MessagingSetup.MembershipStatus };
+            service.AddNewMessageGroup(group, new List<MessageGroupTargetDTO> { new MessageGroupTargetDTO { TargetIdentifier = Guid.NewGuid().ToString() } }, true, Fixture.ServiceHeader);
+            group.Id = service.FindMessageGroups(name, 0, 10, Fixture.ServiceHeader).PageCollection.Single().Id;
+            var employerId = Guid.NewGuid().ToString();
+
+            Assert.True(service.UpdateMessageGroup(group, new List<MessageGroupTargetDTO> { new MessageGroupTargetDTO { TargetIdentifier = employerId } }, true, Fixture.ServiceHeader));
+
+            Assert.Equal(employerId, service.FindMessageGroupTargets(group.Id, Fixture.ServiceHeader).Single().TargetIdentifier);
+        }
+
+        [Fact]
         public async Task MessageGroupOfARoleReachesTheCustomersOfItsUsers()
         {
             var role = await Fixture.Resolve<IRoleAppService>().AddNewRoleAsync(new RoleDTO { Description = "Cashiers " + Guid.NewGuid().ToString("N") }, Fixture.ServiceHeader);

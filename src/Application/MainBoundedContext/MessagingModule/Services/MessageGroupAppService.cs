@@ -171,9 +171,9 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                         );
                         #endregion
                         _messageGroupRepository.Merge(currentMessageGroup, updatedMessageGroup, serviceHeader);
-                        // The result is true only if SaveChanges reports affected rows, so
-                        // submitting identical values returns false.
-                        return (contextScope.SaveChanges(serviceHeader) > 0);
+                        // A found group reports true even when the submitted values change no
+                        // row, so an unchanged group still counts as updated.
+                        return (contextScope.SaveChanges(serviceHeader) >= 0);
                     }
                 }
             return false;
@@ -188,8 +188,8 @@ namespace Application.MainBoundedContext.MessagingModule.Services
         /// <returns></returns>
         public bool UpdateMessageGroup(MessageGroupDTO messageGroupDTO, List<MessageGroupTargetDTO> messageGroupTargets, bool honorDeletes, ServiceHeader serviceHeader)
         {
-            // Targets are updated only when the group update saved at least one change. An
-            // unchanged group therefore also skips the target list.
+            // Targets are updated whenever the group was found, also when its own values are
+            // unchanged.
             bool updated = UpdateMessageGroup(messageGroupDTO, serviceHeader);
             if (updated)
             {
