@@ -81,5 +81,18 @@ namespace Tests.MessagingModule
 
             Assert.Equal(second.Id, (await service.FindCustomersBySurveyGroupIdAsync(group.Id, null, 0, 0, 10, Fixture.ServiceHeader)).PageCollection.Single().Id);
         }
+
+        [Fact]
+        public async Task SurveyGroupTargetsChangeWhenOnlyTheTargetsAreUpdated()
+        {
+            var service = Fixture.Resolve<ISurveyGroupAppService>();
+            var group = await service.AddNewSurveyGroupAsync(new SurveyGroupDTO { Description = "Pilot", Target = (int)MessageTarget.Individual, MembershipStatus = MessagingSetup.MembershipStatus }, Fixture.ServiceHeader);
+            await service.UpdateSurveyGroupTargetsAsync(group.Id, new List<SurveyGroupTargetDTO> { new SurveyGroupTargetDTO { TargetIdentifier = Guid.NewGuid().ToString() } }, true, Fixture.ServiceHeader);
+            var customerId = Guid.NewGuid().ToString();
+
+            Assert.True(await service.UpdateSurveyGroupAsync(group, new List<SurveyGroupTargetDTO> { new SurveyGroupTargetDTO { TargetIdentifier = customerId } }, true, Fixture.ServiceHeader));
+
+            Assert.Equal(customerId, (await service.FindSurveyGroupTargetsAsync(group.Id, Fixture.ServiceHeader)).Single().TargetIdentifier);
+        }
     }
 }

@@ -115,8 +115,8 @@ namespace Application.MainBoundedContext.MessagingModule.Services
         }
 
         /// <summary>
-        /// Returns false for a null DTO, an empty Id, an unknown group, or a save that changed no
-        /// rows.
+        /// Returns false for a null DTO, an empty Id or an unknown group. A found group returns true,
+        /// also when the submitted values change no row.
         /// </summary>
         public async Task<bool> UpdateSurveyGroupAsync(SurveyGroupDTO surveyGroupDTO, ServiceHeader serviceHeader)
         {
@@ -136,19 +136,19 @@ namespace Application.MainBoundedContext.MessagingModule.Services
 
                     _surveyGroupRepository.Merge(surveyGroup, surveyGroupForUpdate, serviceHeader);
 
-                    return await dbContextScope.SaveChangesAsync(serviceHeader) > 0;
+                    return await dbContextScope.SaveChangesAsync(serviceHeader) >= 0;
                 }
                 return false;
             }
         }
 
         /// <summary>
-        /// Targets are only touched when the group update reports a change.
+        /// Targets are only touched when the group update finds the group.
         /// </summary>
         public async Task<bool> UpdateSurveyGroupAsync(SurveyGroupDTO surveyGroupDTO, List<SurveyGroupTargetDTO> surveyGroupTargets, bool honorDeletes, ServiceHeader serviceHeader)
         {
-            // UpdateSurveyGroupAsync is false when no row changed. Resubmitting identical group
-            // values therefore also skips any target changes.
+            // UpdateSurveyGroupAsync is true for a found group, also when its values are
+            // unchanged, so target changes are applied on their own too.
             var result = await UpdateSurveyGroupAsync(surveyGroupDTO, serviceHeader);
             if (result)
             {
