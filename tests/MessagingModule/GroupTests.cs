@@ -94,5 +94,17 @@ namespace Tests.MessagingModule
 
             Assert.Equal(customerId, (await service.FindSurveyGroupTargetsAsync(group.Id, Fixture.ServiceHeader)).Single().TargetIdentifier);
         }
+
+        [Fact]
+        public async Task SurveyGroupLosesAllTargetsWhenAllAreRemoved()
+        {
+            var service = Fixture.Resolve<ISurveyGroupAppService>();
+            var group = await service.AddNewSurveyGroupAsync(new SurveyGroupDTO { Description = "Pilot", Target = (int)MessageTarget.Individual, MembershipStatus = MessagingSetup.MembershipStatus }, Fixture.ServiceHeader);
+            await service.UpdateSurveyGroupTargetsAsync(group.Id, new List<SurveyGroupTargetDTO> { new SurveyGroupTargetDTO { TargetIdentifier = Guid.NewGuid().ToString() } }, true, Fixture.ServiceHeader);
+
+            Assert.True(await service.UpdateSurveyGroupAsync(group, new List<SurveyGroupTargetDTO>(), true, Fixture.ServiceHeader));
+
+            Assert.Null(await service.FindSurveyGroupTargetsAsync(group.Id, Fixture.ServiceHeader));
+        }
     }
 }

@@ -194,7 +194,7 @@ namespace Application.MainBoundedContext.MessagingModule.Services
             if (updated)
             {
                 #region Update message group targets...
-                if (messageGroupTargets != null && messageGroupTargets.Any())
+                if (messageGroupTargets != null)
                     UpdateMessageGroupTargets(
                         messageGroupDTO.Id,
                         messageGroupTargets,

@@ -153,7 +153,7 @@ namespace Application.MainBoundedContext.MessagingModule.Services
             if (result)
             {
                 // it's possible that user deleted all targets.
-                if (surveyGroupTargets != null && surveyGroupTargets.Any())
+                if (surveyGroupTargets != null)
                 {
                     await UpdateSurveyGroupTargetsAsync(surveyGroupDTO.Id, surveyGroupTargets, honorDeletes, serviceHeader);
                 }
