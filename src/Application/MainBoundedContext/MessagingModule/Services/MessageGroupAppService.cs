@@ -438,21 +438,26 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                             case MessageTarget.Role:
                                 List<Guid> roleMessageTargetList = new List<Guid>();
                                 #region Look through message targets and hook identifiers up to the GUID employee id that exist in the web security database... 
-                                // The profile application name is set per request from the service
-                                // header, so ProfileBase.Create below reads profiles of that
-                                // application domain. This assignment is process-wide state shared
-                                // by concurrent calls.
-                                ProfileManager.ApplicationName = string.Format("/{0}", serviceHeader.ApplicationDomainName);
                                 // look through message targets and hook identifiers up to the employee that exist within the web security database...
                                 foreach (var messageGroupTarget in messageGroupTargets)
                                     // role...
                                     foreach (var userName in Roles.GetUsersInRole(messageGroupTarget.TargetIdentifier))
                                     {
-                                        var profile = ProfileBase.Create(userName);
+                                        // The profile application name is set per request from the
+                                        // service header, so the profile is read from that
+                                        // application domain. The assignment is process-wide state
+                                        // shared by concurrent calls, so it is made and the profile
+                                        // read under one lock on the shared provider.
                                         // The "EmployeeId" profile property must hold a GUID
                                         // string. Guid.Parse throws if it is missing or malformed,
                                         // and the whole lookup then fails, not just that user.
-                                        var employeeId = profile["EmployeeId"];
+                                        object employeeId;
+                                        lock (ProfileManager.Provider)
+                                        {
+                                            ProfileManager.ApplicationName = string.Format("/{0}", serviceHeader.ApplicationDomainName);
+                                            var profile = ProfileBase.Create(userName);
+                                            employeeId = profile["EmployeeId"];
+                                        }
                                         var employee = _employeeRepository.Get<EmployeeSummaryDTO>(Guid.Parse(employeeId.ToString()), serviceHeader);
                                         // A role member whose employee record is missing is
                                         // skipped. A user who belongs to several targeted roles

@@ -367,13 +367,6 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                             case MessageTarget.UserGroup:
                                 var userIds = new List<Guid>();
 
-                                // The profile store is read under an application name built from
-                                // the caller's domain, so a domain name "abc" gives "/abc". This
-                                // must be set before ProfileBase.Create below.
-                                // ProfileManager.ApplicationName is static, so the value applies
-                                // to the whole process, not just this call.
-                                ProfileManager.ApplicationName = string.Format("/{0}", serviceHeader.ApplicationDomainName);
-    
                                 //in this implementation administrator user groups will be excluded and will not be allowed to participate in survey groups
                                 foreach (var target in targets)
                                 {
@@ -388,7 +381,18 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                                         // Guid.Parse. A user whose "EmployeeId" is not a Guid
                                         // string makes Guid.Parse throw, and the whole lookup
                                         // fails rather than skipping that user.
-                                        var employeeId = ProfileBase.Create(username)["EmployeeId"];
+                                        // The profile store is read under an application name built
+                                        // from the caller's domain, so a domain name "abc" gives
+                                        // "/abc". ProfileManager.ApplicationName is static, shared
+                                        // by the whole process, so it is set and the profile read
+                                        // under one lock on the shared provider, and a concurrent
+                                        // call for another domain cannot change it in between.
+                                        object employeeId;
+                                        lock (ProfileManager.Provider)
+                                        {
+                                            ProfileManager.ApplicationName = string.Format("/{0}", serviceHeader.ApplicationDomainName);
+                                            employeeId = ProfileBase.Create(username)["EmployeeId"];
+                                        }
     
                                         var employee = await _employeeRepository.GetAsync<EmployeeSummaryDTO>(Guid.Parse(employeeId.ToString()), serviceHeader);
                                         if (employee != null)
@@ -481,11 +485,6 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                             case MessageTarget.UserGroup:
                                 var userIds = new List<Guid>();
 
-                                // This sets the same static, process-wide profile application name
-                                // as the async version. It must happen before the profiles are
-                                // read.
-                                ProfileManager.ApplicationName = string.Format("/{0}", serviceHeader.ApplicationDomainName);
-
                                 //in this implementation administrator user groups will be excluded and will not be allowed to participate in survey groups
                                 foreach (var target in targets)
                                 {
@@ -494,8 +493,15 @@ namespace Application.MainBoundedContext.MessagingModule.Services
                                     foreach (var username in usernames)
                                     {
                                         // An "EmployeeId" value that is not a Guid string makes
-                                        // Guid.Parse throw here as well.
-                                        var employeeId = ProfileBase.Create(username)["EmployeeId"];
+                                        // Guid.Parse throw here as well. The static, process-wide
+                                        // profile application name is set and read under the same
+                                        // lock as in the async version.
+                                        object employeeId;
+                                        lock (ProfileManager.Provider)
+                                        {
+                                            ProfileManager.ApplicationName = string.Format("/{0}", serviceHeader.ApplicationDomainName);
+                                            employeeId = ProfileBase.Create(username)["EmployeeId"];
+                                        }
 
                                         var employee = _employeeRepository.Get<EmployeeSummaryDTO>(Guid.Parse(employeeId.ToString()), serviceHeader);
                                         if (employee != null)
