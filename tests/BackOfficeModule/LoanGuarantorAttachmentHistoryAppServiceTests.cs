@@ -91,6 +91,22 @@ namespace Tests.BackOfficeModule
         }
 
         [Fact]
+        public void ProportionalModeSharesTheLoanByTheAmountsGuaranteed()
+        {
+            var lastName = "Njoroge" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var loanAccountDTO = AddDefaultedLoan(lastName);
+
+            Fixture.Add(LoanGuarantorFactory.CreateLoanGuarantor(BackOfficeTestData.AddCustomer("Mercy", "Achieng").Id, loanAccountDTO.CustomerId, loanAccountDTO.CustomerAccountTypeTargetProductId, loanAccountDTO.LoanCaseId, 0m, 0m, 3000m, 0m, 0d, 1));
+
+            Assert.True(Attach(loanAccountDTO, "FullyActive"));
+
+            var history = _service.FindLoanGuarantorAttachmentHistories(DateTime.Today, DateTime.Today.AddDays(1), lastName, (int)CustomerFilter.Name, 0, 10, Fixture.ServiceHeader).PageCollection.Single();
+
+            Assert.Equal(new[] { 1800m, 3600m, 3600m }, _service.FindLoanGuarantorAttachmentHistoryEntriesByLoanGuarantorAttachmentHistoryId(history.Id, Fixture.ServiceHeader).Select(x => x.PrincipalAttached).OrderBy(x => x));
+            Assert.Equal(0m, PrincipalBalance(loanAccountDTO.Id));
+        }
+
+        [Fact]
         public void GuarantorsOutsideTheMembershipStatusesTakeNothing()
         {
             var loanAccountDTO = AddDefaultedLoan("Kiprop");

@@ -164,12 +164,12 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                 {
                                     switch ((GuarantorAttachmentMode) guarantorAttachmentMode)
                                     {
-                                        case GuarantorAttachmentMode.Equal:
-                                            // The divisor is the sum over all of the loan's
-                                            // guarantors, not only the accepted ones. The test on
+                                        case GuarantorAttachmentMode.Proportional:
+                                            // The divisor is the sum over the accepted guarantors,
+                                            // so their shares cover the whole balance. The test on
                                             // the next line stops the division when that sum is
                                             // zero or negative.
-                                            decimal totalGuaranteeAmount = targetLoanGuarantorDTOs.Sum(x => x.AmountGuaranteed);
+                                            decimal totalGuaranteeAmount = preliminaryLoanGuarantorDTOs.Sum(x => x.AmountGuaranteed);
                                             if (totalGuaranteeAmount*-1 < decimal.Zero)
                                             {
                                                 foreach (var acceptedLoanGuarantorDTO in preliminaryLoanGuarantorDTOs)
@@ -184,18 +184,18 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                                 }
                                             }
                                             break;
-                                        case GuarantorAttachmentMode.Proportional:
+                                        case GuarantorAttachmentMode.Equal:
                                             // The outstanding amount is split evenly by head
                                             // count, whatever each guarantor pledged. Example:
                                             // principal -9000 with three accepted guarantors gives
                                             // 3000 each. A balance that is not negative gives each
                                             // of them zero.
-                                            decimal proportionalPrincipalShare = (customerLoanAccountDTO.PrincipalBalance*-1 > decimal.Zero ? customerLoanAccountDTO.PrincipalBalance*-1 : decimal.Zero)/preliminaryLoanGuarantorDTOs.Count();
-                                            decimal proportionalInterestShare = (customerLoanAccountDTO.InterestBalance*-1 > decimal.Zero ? customerLoanAccountDTO.InterestBalance*-1 : decimal.Zero)/preliminaryLoanGuarantorDTOs.Count();
+                                            decimal equalPrincipalShare = (customerLoanAccountDTO.PrincipalBalance*-1 > decimal.Zero ? customerLoanAccountDTO.PrincipalBalance*-1 : decimal.Zero)/preliminaryLoanGuarantorDTOs.Count();
+                                            decimal equalInterestShare = (customerLoanAccountDTO.InterestBalance*-1 > decimal.Zero ? customerLoanAccountDTO.InterestBalance*-1 : decimal.Zero)/preliminaryLoanGuarantorDTOs.Count();
                                             foreach (var acceptedLoanGuarantorDTO in preliminaryLoanGuarantorDTOs)
                                             {
-                                                acceptedLoanGuarantorDTO.PrincipalAttached = proportionalPrincipalShare;
-                                                acceptedLoanGuarantorDTO.InterestAttached = proportionalInterestShare;
+                                                acceptedLoanGuarantorDTO.PrincipalAttached = equalPrincipalShare;
+                                                acceptedLoanGuarantorDTO.InterestAttached = equalInterestShare;
                                             }
                                             break;
                                         // In Manual mode, PrincipalAttached and InterestAttached
