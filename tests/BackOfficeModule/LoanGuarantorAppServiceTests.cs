@@ -1,6 +1,10 @@
 using System;
 using Application.MainBoundedContext.BackOfficeModule.Services;
 using Application.MainBoundedContext.DTO.BackOfficeModule;
+using Application.MainBoundedContext.DTO.RegistryModule;
+using Application.MainBoundedContext.RegistryModule.Services;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.CustomerAccountAgg;
+using Domain.MainBoundedContext.AccountsModule.Aggregates.InvestmentProductAgg;
 using Domain.MainBoundedContext.AccountsModule.Aggregates.LoanProductAgg;
 using Infrastructure.Crosscutting.Framework.Utils;
 using Xunit;
@@ -43,6 +47,24 @@ namespace Tests.BackOfficeModule
 
             Assert.Equal(4, _service.EvaluateLoanApplicationMinimums(loanProduct.Id, 200000m, null, Fixture.ServiceHeader).MinimumGuarantors);
             Assert.Equal(2, _service.EvaluateLoanApplicationMinimums(loanProduct.Id, 50000m, null, Fixture.ServiceHeader).MinimumGuarantors);
+        }
+
+        [Fact]
+        public void LoaneeTakesTheExemptionOfTheSecondAppraisalProduct()
+        {
+            var loanProduct = BackOfficeTestData.AddLoanProduct("Appraised loan");
+            var membershipClass = Fixture.Resolve<IMembershipClassAppService>().AddNewMembershipClass(new MembershipClassDTO { Description = "Exempted", EnforceInvestmentProductExemptions = true }, Fixture.ServiceHeader);
+            var loanee = RegistryModule.Seed.Customer("Faith", membershipClassId: membershipClass.Id);
+
+            var shares = Fixture.Add(new InvestmentProduct { Code = 31, Description = "Shares", ChartOfAccountId = BackOfficeTestData.AddChartOfAccount("Shares").Id });
+            var deposits = Fixture.Add(new InvestmentProduct { Code = 32, Description = "Deposits", ChartOfAccountId = BackOfficeTestData.AddChartOfAccount("Deposits").Id });
+
+            Fixture.Add(new LoanProductAppraisalProduct { LoanProductId = loanProduct.Id, ProductCode = (int)ProductCode.Investment, TargetProductId = shares.Id });
+            Fixture.Add(new LoanProductAppraisalProduct { LoanProductId = loanProduct.Id, ProductCode = (int)ProductCode.Investment, TargetProductId = deposits.Id });
+            Fixture.Add(new InvestmentProductExemption { InvestmentProductId = deposits.Id, BranchId = Seeded.BranchId, MembershipClassId = membershipClass.Id, AppraisalMultiplier = 5m });
+            Fixture.Add(CustomerAccountFactory.CreateCustomerAccount(loanee.Id, Seeded.BranchId, null, (int)ProductCode.Investment, shares.Id, shares.Code, 1, null));
+
+            Assert.Equal(5m, _service.EvaluateLoaneeCommitments(loanee.Id, loanProduct.Id, Fixture.ServiceHeader).AppraisalFactor);
         }
 
         [Fact]

@@ -1135,10 +1135,6 @@ namespace Application.MainBoundedContext.BackOfficeModule.Services
                                         }
                                     }
                                 }
-
-                                // Only the first appraisal investment product is checked for an
-                                // exemption. The loop stops whether or not one matched.
-                                break;
                             }
                         }
                     }
