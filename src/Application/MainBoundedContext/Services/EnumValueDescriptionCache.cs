@@ -30,8 +30,8 @@ namespace Application.MainBoundedContext.Services
 
                 var values = fields.Select(f => (int)f.GetValue(null)).ToArray();
 
-                // Only members carrying a DescriptionAttribute add an entry here.
-                var descriptions = fields.Select(f => f.GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault()).OfType<DescriptionAttribute>().ToArray().Select(a => a.Description).ToArray();
+                // One entry per member, in the order of the values: its DescriptionAttribute's text, or its name when it has none.
+                var descriptions = fields.Select(f => f.GetCustomAttributes(typeof(DescriptionAttribute), false).OfType<DescriptionAttribute>().Select(a => a.Description).DefaultIfEmpty(f.Name).First()).ToArray();
 
                 _cache[type] = valuesAndDescriptions = new Tuple<int[], string[]>(values, descriptions);
             }
