@@ -63,6 +63,7 @@ namespace Tests.ControlModule
 
             Assert.True(service.CancelGoodsDispatchNoteAsync(service.FindGoodsDispatchNoteAsync(goodsDispatchNote.Id, Seed.Header).Result, Seed.Header).Result);
             Assert.Equal(0m, Seed.PostedAmounts(category.ExpenseChartOfAccountId).Sum());
+            Assert.Equal((byte)GoodsDispatchNoteStatus.Cancelled, service.FindGoodsDispatchNoteAsync(goodsDispatchNote.Id, Seed.Header).Result.Status);
         }
 
         [Fact]

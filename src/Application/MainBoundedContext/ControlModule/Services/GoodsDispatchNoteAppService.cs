@@ -297,7 +297,7 @@ namespace Application.MainBoundedContext.ControlModule.Services
                 }
 
                 #region update delivery note status
-                goodsDispatchNoteDTO.Status = (byte)GoodsDispatchNoteStatus.Approved;
+                goodsDispatchNoteDTO.Status = (byte)GoodsDispatchNoteStatus.Cancelled;
                 goodsDispatchNoteDTO.CancelledDate = DateTime.Now;
                 goodsDispatchNoteDTO.CancelledBy = serviceHeader.ApplicationUserName;
 
