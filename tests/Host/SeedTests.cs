@@ -70,9 +70,10 @@ namespace Tests.Host
         [Fact]
         public void SeededAssetOfLastYearIsDepreciatedForThisYear()
         {
-            Assert.True(Fixture.Command<bool>("IAssetAppService.AddNewAssetDepreciationAsync", new { moduleNavigationItemCode = 0 }));
+            // Another test's run may have depreciated it for this year already; it is charged once either way.
+            Fixture.Command<bool>("IAssetAppService.AddNewAssetDepreciationAsync", new { moduleNavigationItemCode = 0 });
 
-            Assert.Equal(18000m, Fixture.Command<AssetDepreciationDTO>("IAssetAppService.FindLastAssetDepreciationByAssetIdAsync", new { assetId = Seeded.AssetId }).DepreciationExpenses);
+            Assert.Equal(18000m, Fixture.Command<List<AssetDepreciationDTO>>("IAssetAppService.FindAssetDepreciationsAsync", new { assetId = Seeded.AssetId }).Single().DepreciationExpenses);
         }
 
         [Fact]
